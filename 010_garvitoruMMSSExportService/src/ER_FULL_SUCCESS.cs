@@ -1,0 +1,15 @@
+namespace garvito.ru.MMSS.ExportService {
+
+  	using System;
+  	
+  	using Ch.Elca.Iiop.Idl;
+  	
+	#pragma warning disable 1591
+	
+	
+	[RepositoryIDAttribute("IDL:garvito.ru/MMSS/ExportService/ER_FULL_SUCCESS:1.0")]
+	public sealed class ER_FULL_SUCCESS : Ch.Elca.Iiop.Idl.IIdlEntity {
+		public const System.Int32 ConstVal = 0;
+		private ER_FULL_SUCCESS(){}
+	}
+}

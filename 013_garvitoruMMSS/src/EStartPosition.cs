@@ -1,0 +1,8 @@
+using System;
+using Ch.Elca.Iiop;
+using Ch.Elca.Iiop.Idl;
+using omg.org.CosNaming;
+using omg.org.CORBA;
+namespace garvito.ru.MMSS{
+	[Ch.Elca.Iiop.Idl.RepositoryIDAttribute("IDL:garvito.ru/MMSS/EStartPosition:1.0")]	[Ch.Elca.Iiop.Idl.IdlEnum()]	[System.Serializable()]	public enum EStartPosition{spAtKeyFrame, spExactly, spOneFrameBack, spNearestKeyFrame, spAtKeyFrameOrAtEos, spStrict }
+}

@@ -1,0 +1,8 @@
+using System;
+using Ch.Elca.Iiop;
+using Ch.Elca.Iiop.Idl;
+using omg.org.CosNaming;
+using omg.org.CORBA;
+namespace garvito.ru.MMSS{
+	[Ch.Elca.Iiop.Idl.RepositoryIDAttribute("IDL:garvito.ru/MMSS/EVolumeHealth:1.0")]	[Ch.Elca.Iiop.Idl.IdlEnum()]	[System.Serializable()]	public enum EVolumeHealth{VH_Corrupted, VH_Restored, VH_InMaintenance, VH_Unknown }
+}

@@ -1,0 +1,30 @@
+using Ch.Elca.Iiop.Idl;
+
+namespace garvito.ru.InfraServer {
+
+    [System.SerializableAttribute()]
+    [RepositoryIDAttribute("IDL:garvito.ru/InfraServer/EStatus:1.0")]
+    [IdlEnumAttribute()]
+    public enum EStatus {
+        
+        S_Added,
+        
+        S_Started,
+        
+        S_StartingFailed,
+        
+        S_Stopped,
+        
+        S_Removed,
+        
+        S_Abended,
+        
+        S_Starting,
+        
+        S_Stopping,
+        
+        S_Changed,
+        
+        S_LicenseFailed
+    }
+}

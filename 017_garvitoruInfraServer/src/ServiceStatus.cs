@@ -1,0 +1,16 @@
+using Ch.Elca.Iiop.Idl;
+
+namespace garvito.ru.InfraServer {
+
+    [System.SerializableAttribute()]
+    [RepositoryIDAttribute("IDL:garvito.ru/InfraServer/ServiceStatus:1.0")]
+    [IdlEnumAttribute()]
+    public enum ServiceStatus {
+        
+        SS_STARTED,
+        
+        SS_STOPPED,
+        
+        SS_UNKNOWN
+    }
+}

@@ -1,0 +1,159 @@
+using System;
+using Ch.Elca.Iiop;
+using Ch.Elca.Iiop.Idl;
+using omg.org;
+namespace garvito.ru {
+namespace InfraServer {
+[InterfaceTypeAttribute(IdlTypeInterface.AbstractInterface)]
+[RepositoryIDAttribute("IDL:garvito.ru/InfraServer/Domain:1.0")]
+public interface Domain : Ch.Elca.Iiop.Idl.IIdlEntity {
+	[FromIdlName("BeginTransaction")]
+	[ThrowsIdlException(typeof(garvito.ru.InfraServer.Domain_package.Failed ))]
+	garvito.ru.InfraServer.Transaction BeginTransaction(
+		[StringValueAttribute]
+		[WideCharAttribute(false)]
+		string serviceName, 
+		[StringValueAttribute]
+		[WideCharAttribute(false)]
+		string operation, 
+		int secTimeout);
+	[FromIdlName("Execute")]
+	[ThrowsIdlException(typeof(garvito.ru.InfraServer.Domain_package.Failed ))]
+	void Execute(
+		[StringValueAttribute]
+		[WideCharAttribute(false)]
+		string serviceName, 
+		[StringValueAttribute]
+		[WideCharAttribute(false)]
+		string operation, 
+		[StringValueAttribute]
+		[WideCharAttribute(false)]
+		string lockedAt, 
+		[ObjectIdlType(IdlTypeObject.Any)]
+		object dataIn, 
+		[IdlSequence(0)]
+		out  garvito.ru.InfraServer.Domain_package.SHostData[] dataOut);
+	[FromIdlName("GetName")]
+	[return : StringValueAttribute]
+	[return : WideCharAttribute(false)]
+	string GetName();
+	[FromIdlName("GetFriendlyName")]
+	[return : StringValueAttribute]
+	[return : WideCharAttribute(true)]
+	[ThrowsIdlException(typeof(garvito.ru.InfraServer.Domain_package.Failed ))]
+	string GetFriendlyName();
+	[FromIdlName("SetFriendlyName")]
+	[ThrowsIdlException(typeof(garvito.ru.InfraServer.Domain_package.Failed ))]
+	void SetFriendlyName(
+		[StringValueAttribute]
+		[WideCharAttribute(true)]
+		string name);
+	[FromIdlName("DistributeTickets")]
+	[ThrowsIdlException(typeof(garvito.ru.InfraServer.Domain_package.NodeNameIsInvalid ))]
+	[ThrowsIdlException(typeof(garvito.ru.InfraServer.Domain_package.Failed ))]
+	void DistributeTickets(
+		[IdlSequence(0)]
+		Ticket[] newTickets);
+	[FromIdlName("EnumerateHostStatuses")]
+	[return : IdlSequence(0)]
+	HostStatus[] EnumerateHostStatuses(
+		bool onlyOwned, 
+		bool compact);
+	[FromIdlName("GetTickets")]
+	[return : IdlSequence(0)]
+	Ticket[] GetTickets();
+	[FromIdlName("GetNewTickets")]
+	[return : IdlSequence(0)]
+	[ThrowsIdlException(typeof(garvito.ru.InfraServer.Domain_package.TicketsOutdated ))]
+	Ticket[] GetNewTickets(
+		[IdlSequence(0)]
+		Ticket[] clientTickets);
+	[FromIdlName("PropagateDomainInfo")]
+	void PropagateDomainInfo();
+	[FromIdlName("OnNodeActivated")]
+	[ThrowsIdlException(typeof(garvito.ru.InfraServer.Domain_package.UnknownNode ))]
+	void OnNodeActivated(
+		[StringValueAttribute]
+		[WideCharAttribute(false)]
+		string node, 
+		[StringValueAttribute]
+		[WideCharAttribute(false)]
+		string endpoints);
+	[FromIdlName("OnChanged")]
+	void OnChanged(
+		[IdlSequence(0)]
+		Ticket[] newTickets);
+	[FromIdlName("ContainsNode")]
+	bool ContainsNode(
+		[StringValueAttribute]
+		[WideCharAttribute(false)]
+		string name);
+	[FromIdlName("IsActivated")]
+	bool IsActivated();
+	[FromIdlName("HintNodeEndpoints")]
+	void HintNodeEndpoints(
+		[StringValueAttribute]
+		[WideCharAttribute(false)]
+		string node, 
+		[StringValueAttribute]
+		[WideCharAttribute(false)]
+		string endpoints);
+}
+[RepositoryIDAttribute("IDL:garvito.ru/InfraServer/EHostState:1.0")]
+[System.SerializableAttribute()]
+[IdlEnumAttribute()]
+public enum EHostState {
+	HOST_STARTED = 0,
+	HOST_STOPPED,
+	HOST_CRASHED,
+	HOST_ALIEN,
+	HOST_FORBIDDEN,
+	HOST_UNKNOWN_STATE,
+}
+[RepositoryIDAttribute("IDL:garvito.ru/InfraServer/EPartUpdated:1.0")]
+[System.SerializableAttribute()]
+[IdlEnumAttribute()]
+public enum EPartUpdated {
+	PART_CONFIG = 0,
+	PART_TICKETS,
+}
+[RepositoryIDAttribute("IDL:garvito.ru/InfraServer/ESystemIntegrityFileError:1.0")]
+[System.SerializableAttribute()]
+[IdlEnumAttribute()]
+public enum ESystemIntegrityFileError {
+	SI_FILE_NOT_FOUND = 0,
+	SI_FILE_MODIFIED,
+}
+[RepositoryIDAttribute("IDL:garvito.ru/InfraServer/ESystemIntegrityManifestState:1.0")]
+[System.SerializableAttribute()]
+[IdlEnumAttribute()]
+public enum ESystemIntegrityManifestState {
+	SI_MANIFEST_NOT_FOUND = 0,
+	SI_MANIFEST_UNSIGNED,
+	SI_MANIFEST_SIGNATURE_ERROR,
+	SI_MANIFEST_ERROR,
+	SI_MANIFEST_TRUSTED,
+}
+[RepositoryIDAttribute("IDL:garvito.ru/InfraServer/ESystemIntegrityState:1.0")]
+[System.SerializableAttribute()]
+[IdlEnumAttribute()]
+public enum ESystemIntegrityState {
+	SI_UNKNOWN = 0,
+	SI_COMPROMISED,
+	SI_TRUSTED,
+}
+[RepositoryIDAttribute("IDL:garvito.ru/InfraServer/ETicketType:1.0")]
+[System.SerializableAttribute()]
+[IdlEnumAttribute()]
+public enum ETicketType {
+	E_NONE = 0,
+	E_ADDING,
+	E_ADDED,
+	E_REMOVING,
+	E_REMOVED,
+}
+
+
+
+}
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Runtime.InteropServices;
+using Ch.Elca.Iiop.Idl;
+using Ch.Elca.Iiop.Util;
+using Ch.Elca.Iiop.Services;
+namespace garvito.ru.InfraServer.LicenseService_package {
+  [Serializable]
+  [StructLayout(LayoutKind.Auto)]
+  [IdlStructAttribute()]
+  [RepositoryIDAttribute("IDL:garvito.ru/InfraServer/LicenseService/LS_EventStatusChanging:1.0")]
+  [ExplicitSerializationOrderedAttribute()]
+  public struct LS_EventStatusChanging : Ch.Elca.Iiop.Idl.IIdlEntity {
+    [StringValueAttribute]
+    [WideCharAttribute(false)]
+    [ExplicitSerializationOrderNrAttribute(0)]
+    public System.String host;
+    [ExplicitSerializationOrderNrAttribute(1)]
+    public garvito.ru.InfraServer.LicenseService_package.LS_Status old_status;
+    [ExplicitSerializationOrderNrAttribute(2)]
+    public garvito.ru.InfraServer.LicenseService_package.LS_Status new_status;
+    public LS_EventStatusChanging(System.String host, garvito.ru.InfraServer.LicenseService_package.LS_Status old_status, garvito.ru.InfraServer.LicenseService_package.LS_Status new_status) {
+      this.host = host;
+      this.old_status = old_status;
+      this.new_status = new_status;
+    }
+  }
+}

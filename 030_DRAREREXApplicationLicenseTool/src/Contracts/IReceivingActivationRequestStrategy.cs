@@ -1,0 +1,7 @@
+namespace DRAREREX.Application.LicenseTool.Contracts
+{
+	public interface IReceivingActivationRequestStrategy
+	{
+		string GetRequest(string productId);
+	}
+}

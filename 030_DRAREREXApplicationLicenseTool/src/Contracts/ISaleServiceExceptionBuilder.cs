@@ -1,0 +1,9 @@
+using System;
+
+namespace DRAREREX.Application.LicenseTool.Contracts
+{
+	public interface ISaleServiceExceptionBuilder
+	{
+		Exception GetException(string errorMessage);
+	}
+}

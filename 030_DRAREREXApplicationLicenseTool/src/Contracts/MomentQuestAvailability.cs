@@ -1,0 +1,9 @@
+namespace DRAREREX.Application.LicenseTool.Contracts
+{
+	public enum MomentQuestAvailability
+	{
+		NotAllowed,
+		Allowed,
+		ForceAllowed
+	}
+}

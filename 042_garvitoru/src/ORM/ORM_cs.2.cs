@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using Ch.Elca.Iiop.Idl;
+using Ch.Elca.Iiop.Marshalling;
+using Ch.Elca.Iiop.Services;
+using Ch.Elca.Iiop.Util;
+using Ch.Elca.Iiop;
+using Ch.Elca.Iiop.Interception;
+using omg.org.CORBA;
+using omg.org.IOP;
+using omg.org.PortableInterceptor;
+using garvito.ru.Notification;
+namespace garvito.ru.ORM {
+[Serializable]
+[IdlEnum]
+[RepositoryID("IDL:garvito.ru/ORM/InitiatorType:1.0")]
+public enum InitiatorType {
+    RI_User = 0,
+    RI_Macro = 1,
+}
+
+[Serializable]
+[IdlEnum]
+[RepositoryID("IDL:garvito.ru/ORM/JsonEventType:1.0")]
+public enum JsonEventType {
+    JE_Device = 0,
+    JE_Detector = 1,
+    JE_Macro = 2,
+    JE_StateControl = 3,
+    JE_Notification = 4,
+    JE_Ptz = 5,
+    JE_Alert = 6,
+    JE_AlertState = 7,
+    JE_Comment = 8,
+    JE_StorageVolumeHealth = 9,
+    JE_Integrity = 10,
+    JE_TextEvent = 11,
+    JE_Internal = 12,
+    JE_LoosingVmdaData = 13,
+    JE_System = 14,
+    JE_StorageRecordState = 15,
+    JE_Audit = 16,
+    JE_Mask = 17,
+    JE_Transfer = 18,
+    JE_ZoneState = 19,
+    JE_Statistics = 20,
+    JE_DeviceNodeOperation = 21,
+    JE_Image = 22,
+}
+
+[Serializable]
+[IdlEnum]
+[RepositoryID("IDL:garvito.ru/ORM/MacroInitiatorType:1.0")]
+public enum MacroInitiatorType {
+    MIT_DetectorEvent = 0,
+    MIT_TimezoneEvent = 1,
+    MIT_Alert = 2,
+    MIT_IpDeviceStateEvent = 3,
+    MIT_WriteArchiveEvent = 4,
+    MIT_RelayEvent = 5,
+    MIT_PtzEvent = 6,
+    MIT_AuditEvent = 7,
+    MIT_VolumeHealthEvent = 8,
+    MIT_Manual = 9,
+    MIT_Timeout = 10,
+    MIT_Auto = 11,
+    MIT_KeepaliveInterrupt = 12,
+    MIT_TextEvent = 13,
+    MIT_HostStatus = 14,
+    MIT_ArmStateEvent = 15,
+    MIT_FaceDetectedEvent = 16,
+    MIT_PlateDetectedEvent = 17,
+    MIT_StatisticsEvent = 18,
+    MIT_DetectorInstability = 19,
+    MIT_Keepalive = 20,
+    MIT_Macro = 21,
+    MIT_Unknown = 22,
+}
+
+[InterfaceType(IdlTypeInterface.ConcreteInterface)]
+[RepositoryID("IDL:garvito.ru/ORM/RealtimeRecognizerConfiguration:1.0")]
+public interface RealtimeRecognizerConfiguration : IIdlEntity {
+
+    [FromIdlName("InsertList")]
+    void InsertList(garvito.ru.RealtimeRecognition.List list);
+    
+    [FromIdlName("ChangeList")]
+    void ChangeList(garvito.ru.RealtimeRecognition.List list,[IdlSequence(0)]garvito.ru.Notification.Guid[] linksAdded,[IdlSequence(0)]garvito.ru.Notification.Guid[] linksRemoved);
+    
+    [FromIdlName("RemoveList")]
+    void RemoveList(garvito.ru.Notification.Guid listId);
+    
+    [FromIdlName("InsertItem")]
+    void InsertItem(garvito.ru.RealtimeRecognition.Item item);
+    
+    [FromIdlName("ChangeItem")]
+    void ChangeItem(garvito.ru.RealtimeRecognition.Item item);
+    
+    [FromIdlName("RemoveItem")]
+    void RemoveItem(garvito.ru.Notification.Guid itemId);
+    
+    [FromIdlName("Clear")]
+    void Clear([WideChar(false)][StringValue]System.String identifyYourself);
+    
+    [FromIdlName("GetLists")]
+    [return : IdlSequence(0)]
+    garvito.ru.RealtimeRecognition.List[] GetLists();
+    
+    [FromIdlName("GetItems")]
+    [return : IdlSequence(0)]
+    garvito.ru.RealtimeRecognition.Item[] GetItems();
+    
+    [FromIdlName("GetLinks")]
+    [return : IdlSequence(0)]
+    global::garvito.ru.ORM.Link[] GetLinks();
+    
+    [FromIdlName("GetData")]
+    System.Boolean GetData([IdlSequence(0)]out global::garvito.ru.ORM.Data[] result,System.Int32 limit,System.Int32 offset);
+    
+    [FromIdlName("GetDataByIds")]
+    [return : IdlSequence(0)]
+    global::garvito.ru.ORM.Data[] GetDataByIds([IdlSequence(0)][WideChar(false)][StringValue]System.String[] dataIds);
+    
+    [FromIdlName("GetListedFaceImage")]
+    [return : IdlSequence(0)]
+    System.Byte[] GetListedFaceImage(garvito.ru.Notification.Guid listId,garvito.ru.Notification.Guid faceId);
+}
+
+[InterfaceType(IdlTypeInterface.ConcreteInterface)]
+[RepositoryID("IDL:garvito.ru/ORM/RealtimeRecognizerExternal:1.0")]
+public interface RealtimeRecognizerExternal : IIdlEntity {
+
+    [FromIdlName("GetListedFaceImage")]
+    [ThrowsIdlException(typeof(global::garvito.ru.ORM.EmptyResult))]
+    [return : IdlSequence(0)]
+    System.Byte[] GetListedFaceImage(garvito.ru.Notification.Guid listId,[WideChar(false)][StringValue]System.String faceId);
+}
+
+[Serializable]
+[IdlEnum]
+[RepositoryID("IDL:garvito.ru/ORM/RuleActionType:1.0")]
+public enum RuleActionType {
+    RAT_WriteArchive = 0,
+    RAT_RaiseAlert = 1,
+    RAT_SwitchRelay = 2,
+    RAT_GotoPreset = 3,
+    RAT_VoiceNotification = 4,
+    RAT_EmailNotification = 5,
+    RAT_SmsNotification = 6,
+    RAT_GUI = 7,
+    RAT_ArmState = 8,
+    RAT_MMExport = 9,
+    RAT_SinkAudioNotification = 10,
+    RAT_GroupAction = 11,
+    RAT_SpecialAction = 12,
+    RAT_Replication = 13,
+    RAT_ServiceState = 14,
+    RAT_ConfigureAction = 15,
+    RAT_InvokeMacroAction = 16,
+    RAT_WebQueryAction = 17,
+    RAT_CloseAlert = 18,
+    RAT_PushEvent = 19,
+}
+
+[Serializable]
+[IdlEnum]
+[RepositoryID("IDL:garvito.ru/ORM/ZoneAlertState:1.0")]
+public enum ZoneAlertState {
+    ZAS_None = 0,
+    ZAS_WantReaction = 1,
+    ZAS_WantProcessing = 2,
+    ZAS_Closed = 3,
+}
+}
+namespace garvito.ru.RealtimeRecognition {
+
+
+[Serializable]
+[IdlEnum]
+[RepositoryID("IDL:garvito.ru/RealtimeRecognition/DataType:1.0")]
+public enum DataType {
+    DT_ImageFace = 0,
+    DT_ImageSeqFood = 1,
+    DT_Plate = 2,
+}
+
+[Serializable]
+[IdlEnum]
+[RepositoryID("IDL:garvito.ru/RealtimeRecognition/ListType:1.0")]
+public enum ListType {
+    ELT_Any = 0,
+    ELT_Face = 1,
+    ELT_LPR = 2,
+    ELT_Food = 3,
+}
+
+[InterfaceType(IdlTypeInterface.ConcreteInterface)]
+[RepositoryID("IDL:garvito.ru/RealtimeRecognition/RealtimeRecognizer:1.0")]
+public interface RealtimeRecognizer : IIdlEntity {
+
+    [FromIdlName("ChangeLists")]
+    global::garvito.ru.RealtimeRecognition.ChangeListResult ChangeLists([IdlSequence(0)]global::garvito.ru.RealtimeRecognition.List[] added,[IdlSequence(0)]global::garvito.ru.RealtimeRecognition.List[] changed,
+                                                                       [IdlSequence(0)]garvito.ru.Notification.Guid[] removed);
+    
+    [FromIdlName("ChangeItems")]
+    global::garvito.ru.RealtimeRecognition.ChangeItemResult ChangeItems([IdlSequence(0)]global::garvito.ru.RealtimeRecognition.Item[] added,[IdlSequence(0)]global::garvito.ru.RealtimeRecognition.Item[] changed,
+                                                                       [IdlSequence(0)]garvito.ru.Notification.Guid[] removed);
+    
+    [FromIdlName("GetLists")]
+    [return : IdlSequence(0)]
+    global::garvito.ru.RealtimeRecognition.List[] GetLists(global::garvito.ru.RealtimeRecognition.ListType type,[IdlSequence(0)]garvito.ru.Notification.Guid[] ids);
+    
+    [FromIdlName("GetItems")]
+    [return : IdlSequence(0)]
+    global::garvito.ru.RealtimeRecognition.Item[] GetItems([IdlSequence(0)]global::garvito.ru.RealtimeRecognition.RequiredItem[] ItemIds,System.Boolean loadImages,System.Boolean loadVectors);
+    
+    [FromIdlName("Clear")]
+    void Clear([WideChar(false)][StringValue]System.String identifyYourself);
+}
+}

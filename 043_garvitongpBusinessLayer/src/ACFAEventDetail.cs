@@ -1,0 +1,11 @@
+using System.ComponentModel;
+
+namespace garvito.ngp.BusinessLayer
+{
+    public class ACFAEventDetail : INamedComponent
+    {
+        public string Name { set; get; }
+        public string DisplayName { set; get; }
+        public string Data { set; get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace garvito.ngp.BusinessLayer
+{
+    public enum AppDataType
+    {
+        Vmda,
+        Volume,
+        HumanBone,
+        Mask,
+    }
+     
+}//ns

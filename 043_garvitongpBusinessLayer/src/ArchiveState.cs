@@ -1,0 +1,36 @@
+using System;
+
+namespace garvito.ngp.BusinessLayer
+{
+	[Serializable]
+	public class ArchiveStateEventArgs : EventArgs
+	{
+		public ArchiveState state;
+
+		public ArchiveStateEventArgs(ArchiveState state)
+		{
+			this.state = state;
+		}
+	}
+
+	/// <summary>
+	/// Состояние архива
+	/// </summary>
+	public enum ArchiveState
+	{
+		/// <summary>
+		/// Архив онлайн, вовсю ведется запись
+		/// </summary>
+		write,
+
+		/// <summary>
+		/// Архив онлайн, ожидаем нужный момент для начала записи
+		/// </summary>
+		wait,
+
+		/// <summary>
+		/// Архив офлайн
+		/// </summary>
+		offline
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace garvito.ngp.BusinessLayer
+{
+    public class CounterOutdatedException : ApplicationException
+    {
+        public CounterOutdatedException() : base() { }
+    }
+}

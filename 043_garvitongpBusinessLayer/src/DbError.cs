@@ -1,0 +1,12 @@
+using System;
+
+namespace garvito.ngp.BusinessLayer
+{
+	public class DbError : Exception
+	{
+		public DbError(string message)
+			: base(message)
+		{
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using Drarerex.Ngp.BusinessLayer.Configuration;
+
+namespace garvito.ngp.BusinessLayer
+{
+	public enum DetectorMediaTypeEnum
+	{
+		Video,
+		Audio
+	}
+}

@@ -1,0 +1,9 @@
+namespace garvito.ngp.BusinessLayer
+{
+	public enum EZoneState
+	{
+		EZS_Disarm,
+		EZS_Arm,
+		EZS_ArmPrivate
+	}
+}

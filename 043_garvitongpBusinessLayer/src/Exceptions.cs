@@ -1,0 +1,59 @@
+using System;
+
+namespace garvito.ngp.BusinessLayer
+{
+	public class InvalidSponsorHostException : Exception
+	{
+		public InvalidSponsorHostException()
+		{ }
+	}
+
+	public class FriendlyNameNotSetException : Exception
+	{
+		public FriendlyNameNotSetException() :
+			base()
+		{ }
+	}
+
+	public class LicenseFailed : ApplicationException
+	{
+		public LicenseFailed() : base() { }
+		public LicenseFailed(string message) : base(message) { }
+	}
+
+	public class LicenseOther : LicenseFailed
+	{
+		public LicenseOther() : base() { }
+		public LicenseOther(string message) : base(message) { }
+	}
+
+	public class LicenseNotFound : LicenseFailed
+	{
+		public LicenseNotFound() : base("Лицензионный документ не найден") { }
+	}
+
+	public class LicenseInvalid : LicenseFailed
+	{
+		public LicenseInvalid() : base("Проверка подлинности лицензионного документа не прошла") { }
+	}
+
+	public class LicenseMismatch : LicenseFailed
+	{
+		public LicenseMismatch() : base("Лицензионный документ не подходит к данному хосту") { }
+	}
+
+	public class LicenseOutOfRange : LicenseFailed
+	{
+		public LicenseOutOfRange() : base("Текущий момент не попадает во временной интервал действия лицензионного документа") { }
+	}
+
+	public class LicenseLimitExceeded : LicenseFailed
+	{
+		public LicenseLimitExceeded() : base("Превышено количество экземпляров запрошенного приложения") { }
+	}
+
+	public class LicenseExpired : LicenseFailed
+	{
+		public LicenseExpired() : base() { }
+	}
+}

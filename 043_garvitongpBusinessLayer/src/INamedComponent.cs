@@ -1,0 +1,9 @@
+namespace garvito.ngp.BusinessLayer
+{
+	////////////////////////////////////////////////////////////////////////////////
+
+	public interface INamedComponent : IComponent
+	{
+		string Name { get; }
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+using garvito.ngp.BusinessLayer.Common;
+
+namespace garvito.ngp.BusinessLayer
+{
+    public interface IPlateMacroCondition
+    {
+        string Camera { get; set; }
+        Guid List { get; set; }
+        Guid[] Objects { get; set; }
+        bool Presence { get; set; }
+    }
+}

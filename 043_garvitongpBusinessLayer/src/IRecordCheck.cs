@@ -1,0 +1,12 @@
+using System;
+using garvito.ngp.BusinessLayer.Common;
+
+namespace garvito.ngp.BusinessLayer
+{
+    public interface IRecordCheck
+    {
+        string Camera { get; set; }
+        string Archive { get; set; }
+        TimeSpan Depth { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace garvito.ngp.BusinessLayer
+{
+    public interface IServerStateCondition
+    {
+        string Subject { get; set; }
+        ServerState State { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using garvito.ngp.BusinessLayer.Common;
+
+namespace garvito.ngp.BusinessLayer
+{
+    public interface ISpecialFilter
+    {
+        string Key { get; set; }
+        object Value { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using garvito.ngp.BusinessLayer.Common;
+
+namespace garvito.ngp.BusinessLayer
+{
+    public interface ITextEventCondition
+    {
+        string Source { get; set; }
+        string Text { get; set; }
+    }
+}

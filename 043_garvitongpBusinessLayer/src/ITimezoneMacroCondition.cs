@@ -1,0 +1,12 @@
+using System;
+using garvito.ngp.BusinessLayer.Common;
+using garvito.ru.NVRBL;
+
+namespace garvito.ngp.BusinessLayer
+{
+    public interface ITimezoneMacroCondition
+    {
+        Guid TimezoneId { get; set; }
+        TimezonesBoundary BoundaryCase { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace garvito.ngp.BusinessLayer
+{
+    public interface ITimezoneMacroMode : IMacroMode
+    {
+        Guid Timezone {get; set;}
+    }
+}

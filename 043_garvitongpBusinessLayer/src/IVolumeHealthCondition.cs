@@ -1,0 +1,12 @@
+using garvito.ngp.BusinessLayer.Archive;
+using garvito.ngp.BusinessLayer.Common;
+
+namespace garvito.ngp.BusinessLayer
+{
+    public interface IVolumeHealthCondition
+    {
+        string Storage { get; set; }
+        string Volume { get; set; }
+        VolumeInformation.VolumeHealthCase Health { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace garvito.ngp.BusinessLayer
+{
+    public class InvalidCounterTagsException : ApplicationException
+    {
+        public InvalidCounterTagsException() : base() { }
+    }
+}

@@ -1,0 +1,19 @@
+namespace garvito.ngp.BusinessLayer
+{
+	/// <summary>
+	/// Represents a license service status.
+	/// </summary>
+	public enum LicenseServiceStatus
+	{
+		Unknown = 0,
+		OK,
+		NoKey,
+		InvalidKey,
+		MismatchingKey,
+		Expired,
+		DemoInactive,
+		DemoExpired,
+		DemoActive,
+		Unavailable
+	}
+}

@@ -1,0 +1,10 @@
+namespace garvito.ngp.BusinessLayer
+{
+
+	public struct Limit
+	{
+		public string Name;
+		public long Value;
+	}
+
+}

@@ -1,0 +1,7 @@
+namespace garvito.ngp.BusinessLayer
+{
+    public enum MacroInitiatorType
+    {
+        User, Detector, Timezone, Alert, Timeout, Auto
+    }
+}

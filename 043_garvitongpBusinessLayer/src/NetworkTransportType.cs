@@ -1,0 +1,12 @@
+namespace garvito.ngp.BusinessLayer
+{
+	public enum NetworkTransportType
+	{
+		EAUTO = 0,
+		ETCP = 1,
+		EUDP = 2,
+		EMULTICAST = 3
+
+	}
+
+}

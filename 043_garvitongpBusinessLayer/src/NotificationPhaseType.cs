@@ -1,0 +1,11 @@
+namespace garvito.ngp.BusinessLayer
+{
+	/// <summary>
+	/// Represents a enumeration of supported notification phases.
+	/// </summary>
+	public enum NotificationPhaseType	
+	{
+		OnePhase,
+		TwoPhases,
+	}
+}

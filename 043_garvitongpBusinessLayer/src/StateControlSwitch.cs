@@ -1,0 +1,9 @@
+namespace garvito.ngp.BusinessLayer
+{
+	public enum StateControlSwitch
+	{
+		Neutral,
+		On,
+		Off
+	}
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Xml;
+using System.Xml.Serialization;
+using garvito.ngp.Common.Config;
+
+namespace garvito.ngp.BusinessLayer.Impl {
+
+	public class FaceMacroCondition : MacroCondition, IFaceMacroCondition
+	{
+        public String Camera { get; set; }
+        public Guid List { get; set; }
+        public Guid[] Objects { get; set; }
+		public bool Presence { get; set; }
+
+		public FaceMacroCondition()
+		{
+            Camera  = "";
+			List    = Guid.Empty;
+			Objects = new Guid[ 0 ];
+			Presence = true;
+		}
+
+		public FaceMacroCondition( IFaceMacroCondition cond )
+		{
+            Camera = (String)cond.Camera.Clone();
+			List = new Guid( cond.List.ToByteArray() );
+			Objects = (Guid[])cond.Objects.Clone();
+			Presence = cond.Presence;
+		}
+
+		public override Object Clone()
+		{
+			return new FaceMacroCondition( this );
+		}
+
+		public override void TakeDataFromXml( XmlReader reader )
+		{
+			Path = reader.ReadElementString( "Path" );
+            Camera = reader.ReadElementString("Camera");
+			List = new Guid( reader.ReadElementString( "List" ) );
+			if ( reader.Name == "Objects" )
+			{
+				var serializer = XmlSerializersStorage.Get( typeof( BoostVector<Guid> ), "Objects" );
+				var valuesAsVector = (BoostVector<Guid>)serializer.Deserialize( reader );
+				Objects = valuesAsVector.Data as Guid[];
+			}
+			if ( reader.Name == "Presence" )
+			{
+				Presence = Boolean.Parse( reader.ReadElementString( "Presence" ) );
+			}
+		}
+
+		public override void DumpDataToXml( XmlWriter writer )
+		{
+			writer.WriteElementString("Path", Path);
+            writer.WriteElementString("Camera", Camera);
+			writer.WriteElementString("List", List.ToString());
+
+			if ( Objects.Length > 0 )
+			{
+				var tmp = Objects as Guid[];
+				var objectsVector = new BoostVector<Guid>( tmp );
+
+				XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
+				ns.Add( "", "" );
+				var serializer = XmlSerializersStorage.Get( typeof( BoostVector<Guid> ), "Objects" );
+				serializer.Serialize( writer, objectsVector, ns );
+			}
+			writer.WriteElementString( "Presence", Presence ? "true" : "false" );
+		}
+
+		public override bool Equals( MacroCondition other )
+		{
+			var plateCond = other as FaceMacroCondition;
+			if ( plateCond == null )
+				return false;
+
+			return Path == plateCond.Path && 
+                        Camera == plateCond.Camera &&
+                        List.Equals(plateCond.List) && 
+                        Objects == plateCond.Objects && 
+                        Presence == plateCond.Presence;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace garvito.ngp.BusinessLayer.Impl
+{
+
+    internal class MicrophoneSource: MediaSourceImpl
+    {
+        public MicrophoneSource(Host host, string origin) : base(host, origin, origin, "audio")
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using garvito.ngp.BusinessLayer.Detector;
+
+namespace garvito.ngp.BusinessLayer.Impl
+{
+    class SceneDescription : Detector2BaseEvent, ISceneDescription
+    {
+        public SceneDescription(string name) : base(name) { }
+    }
+}

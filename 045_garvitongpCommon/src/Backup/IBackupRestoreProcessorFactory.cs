@@ -1,0 +1,9 @@
+namespace garvito.ngp.Common.Backup
+{
+    public interface IBackupRestoreProcessorFactory
+    {
+        IBackupProcessor CreateBackupProcessor(BackupParameters backupParameters);
+        IRestoreProcessor CreateRestoreProcessor(RestoreParameters parameters);
+        ITicketOfflineProcessor CreateTicketOfflineProcessor(TicketParameters parameters);
+    }
+}

@@ -1,0 +1,7 @@
+namespace garvito.ngp.Common.Backup
+{
+    public interface IConfigProcessor
+    {
+        string DoWork();
+    }
+}

@@ -1,0 +1,10 @@
+namespace garvito.ngp.Common
+{
+	public enum ChangeAction
+	{
+		Add,
+		Remove,
+		Changed
+	}
+
+}

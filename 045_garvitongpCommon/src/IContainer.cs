@@ -1,0 +1,11 @@
+using System;
+
+namespace garvito.ngp.Common
+{
+    public interface IContainer : IDisposable
+    {
+        IContainer CreateContainer();
+        MarshalByRefObject FindExternalObject(string name);
+    }
+
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace lorvivio.Attributes
+{
+    [AttributeUsage( AttributeTargets.Class )]
+    class AllowEmptyParameterList : Attribute
+    { }
+}

@@ -1,0 +1,12 @@
+using lorvivio.Interfaces;
+
+namespace lorvivio.Commands
+{
+    class ExitCommand : ICommand
+    {
+        public CommandResult Execute(IBusinessLayerProvider blProvider)
+        {
+            return new CommandResult(ECommandResult.Finished);
+        }
+    }
+}

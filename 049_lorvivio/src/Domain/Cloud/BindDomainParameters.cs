@@ -1,0 +1,7 @@
+namespace lorvivio.Domain.Cloud
+{
+    public class BindDomainParameters
+    {
+        public string Token { get; set; }
+    }
+}

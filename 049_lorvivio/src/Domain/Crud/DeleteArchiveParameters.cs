@@ -1,0 +1,7 @@
+namespace lorvivio.Domain.Crud
+{
+    class DeleteArchiveParameters
+    {
+        public bool RemoveFiles { get; set; }
+    }
+}

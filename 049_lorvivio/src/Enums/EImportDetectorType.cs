@@ -1,0 +1,9 @@
+namespace lorvivio.Enums
+{
+    public enum EImportDetectorType
+    {
+        ObjectTracker,
+        IntellivisionTracker,
+        FaceDetector
+    }
+}

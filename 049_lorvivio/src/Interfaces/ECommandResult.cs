@@ -1,0 +1,14 @@
+namespace lorvivio.Interfaces
+{
+    public enum ECommandResult
+    {
+        Success,
+        Finished,
+        UnknownCommand,
+        Error,
+        CriticalError,
+        AuthenticationError,
+        DuplicateImportJobError,
+        NotFoundError
+    }
+}

@@ -1,0 +1,7 @@
+namespace lorvivio.Interfaces
+{
+    public interface ICommand
+    {
+        CommandResult Execute( IBusinessLayerProvider blProvider );
+    }
+}

@@ -1,0 +1,9 @@
+using lorvivio.Parsers;
+
+namespace lorvivio.Interfaces
+{
+    public interface ICommandFactory
+    {
+        ICommand CreateCommand( ParsedCommandResult commandInfo );
+    }
+}

@@ -1,0 +1,9 @@
+using lorvivio.Parsers;
+
+namespace lorvivio.Interfaces
+{
+    public interface ICommandParser
+    {
+        ParsedCommandResult GetNextCommand( ITokenizer source );
+    }
+}

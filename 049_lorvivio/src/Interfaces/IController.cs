@@ -1,0 +1,10 @@
+using System;
+
+namespace lorvivio.Interfaces
+{
+    public interface IController
+    {
+        void Run();
+        event EventHandler<CommandReceivedEventArgs> CommandReceived;
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace lorvivio.Interfaces
+{
+    public interface IControllerFactory
+    {
+        IController CreateController( Dictionary<string, string> args );
+    }
+}

@@ -1,0 +1,8 @@
+namespace lorvivio.Interfaces
+{
+    public interface IModelObject
+    {
+        string TypeName { get; }
+        object Build();
+    }
+}

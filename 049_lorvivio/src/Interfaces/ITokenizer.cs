@@ -1,0 +1,10 @@
+using lorvivio.Parsers;
+
+namespace lorvivio.Interfaces
+{
+    public interface ITokenizer
+    {
+        Token GetNextToken();
+        bool UseEscapeCharacters { get; set; }
+    }
+}

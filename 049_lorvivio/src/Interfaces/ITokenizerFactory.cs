@@ -1,0 +1,9 @@
+using System.IO;
+
+namespace lorvivio.Interfaces
+{
+    public interface ITokenizerFactory
+    {
+        ITokenizer CreateTokenizer( Stream stream );
+    }
+}

@@ -1,0 +1,8 @@
+namespace lorvivio.Parsers
+{
+    public enum ETokenStatus
+    {
+        Ok,
+        Broken
+    }
+}

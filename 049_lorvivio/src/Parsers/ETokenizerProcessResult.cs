@@ -1,0 +1,12 @@
+namespace lorvivio.Parsers
+{
+    public enum ETokenizerProcessResult
+    {
+        Ok,
+        MissingObjectId,
+        MissingEquals,
+        MissingParameterName,
+        MissingHost,
+        BrokenToken
+    }
+}

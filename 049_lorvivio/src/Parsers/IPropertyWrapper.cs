@@ -1,0 +1,7 @@
+namespace lorvivio.Parsers
+{
+    interface IPropertyWrapper
+    {
+        bool SetValue( string propertyValue );
+    }
+}

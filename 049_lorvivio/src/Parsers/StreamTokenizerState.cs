@@ -1,0 +1,9 @@
+namespace lorvivio.Parsers
+{
+    enum StreamTokenizerState
+    {
+        Normal,
+        Group,
+        Comment
+    }
+}
