@@ -249,7 +249,7 @@ namespace garvito.ru.NVRBL {
         EZS_ArmPrivate = 2,
     }
 
-    [InterfaceTypeAttribute(Ch.Elca.Iiop.Idl.IdlTypeInterface.ConcreteInterface)]
+    [Ch.Elca.Iiop.Idl.InterfaceTypeAttribute(Ch.Elca.Iiop.Idl.IdlTypeInterface.ConcreteInterface)]
     [RepositoryIDAttribute("IDL:garvito.ru/NVRBL/LogicServer:1.0")]
     public interface LogicServer : IIdlEntity {
 
@@ -304,7 +304,7 @@ namespace garvito.ru.NVRBL {
         LSOM_Extended = 1,
     }
 
-    [InterfaceTypeAttribute(Ch.Elca.Iiop.Idl.IdlTypeInterface.ConcreteInterface)]
+    [Ch.Elca.Iiop.Idl.InterfaceTypeAttribute(Ch.Elca.Iiop.Idl.IdlTypeInterface.ConcreteInterface)]
     [RepositoryIDAttribute("IDL:garvito.ru/NVRBL/StatisticsService:1.0")]
     public interface StatisticsService : IIdlEntity {
 
@@ -313,7 +313,7 @@ namespace garvito.ru.NVRBL {
         garvito.ru.NVRBL.EndpointStatistics[] GetStatisticsByEndpoints([WideCharAttribute(false), StringValue(), IdlSequenceAttribute((Int32) 0)] string[] endpoints);
     }
 
-    [InterfaceTypeAttribute(Ch.Elca.Iiop.Idl.IdlTypeInterface.ConcreteInterface)]
+    [Ch.Elca.Iiop.Idl.InterfaceTypeAttribute(Ch.Elca.Iiop.Idl.IdlTypeInterface.ConcreteInterface)]
     [RepositoryIDAttribute("IDL:garvito.ru/NVRBL/Zone:1.0")]
     public interface Zone : IIdlEntity {
 

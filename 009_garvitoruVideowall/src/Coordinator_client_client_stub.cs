@@ -188,7 +188,7 @@ namespace garvito.ru.Videowall {
         }
     }
     
-    [InterfaceTypeAttribute(IdlTypeInterface.ConcreteInterface)]
+    [Ch.Elca.Iiop.Idl.InterfaceTypeAttribute(IdlTypeInterface.ConcreteInterface)]
     [RepositoryIDAttribute("IDL:garvito.ru/Videowall/Coordinator:1.0")]
     public interface Coordinator : Ch.Elca.Iiop.Idl.IIdlEntity {
         

@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using Ch.Elca.Iiop.Idl;
 using omg.org.CORBA;
 using omg.org.CosNaming;
-using omg.org.CosNaming.NamingContextPackage;
 using garvito.ru.heatMap;
 using garvito.ru.vmda;
 

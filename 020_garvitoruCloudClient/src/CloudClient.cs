@@ -4,7 +4,7 @@ using Ch.Elca.Iiop.Idl;
 using Ch.Elca.Iiop;
 namespace garvito.ru.CloudClient {
   [RepositoryIDAttribute("IDL:garvito.ru/CloudClient/RegHelper:1.0")]
-  [InterfaceType(IdlTypeInterface.ConcreteInterface)]
+  [Ch.Elca.Iiop.Idl.InterfaceType(IdlTypeInterface.ConcreteInterface)]
   public interface RegHelper : IIdlEntity {
     [FromIdlName(@"Bind")]
     EDomainOperationResult Bind(

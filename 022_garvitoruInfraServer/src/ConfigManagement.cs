@@ -51,12 +51,6 @@ namespace garvito.ru.InfraServer {
     }
 
     namespace _New {
-        public enum EStartupType : int {
-            STARTUP_NONE,
-            STARTUP_AUTO,
-            STARTUP_MANUAL,
-        };
-
         [Ch.Elca.Iiop.Idl.RepositoryID("IDL:garvito.ru/InfraServer/New/SOffer:1.0")]
         [Serializable()]
         [Ch.Elca.Iiop.Idl.IdlStruct()]

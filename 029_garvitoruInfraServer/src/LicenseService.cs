@@ -2,7 +2,6 @@ using System;
 using Ch.Elca.Iiop;
 using Ch.Elca.Iiop.Idl;
 using Ch.Elca.Iiop.Services;
-using Ch.Elca.Iiop.Util;
 namespace garvito.ru.InfraServer {
   [InterfaceType(IdlTypeInterface.ConcreteInterface)]
   [RepositoryIDAttribute("IDL:garvito.ru/InfraServer/LicenseService:1.0")]

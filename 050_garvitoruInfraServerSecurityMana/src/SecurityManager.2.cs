@@ -2,8 +2,6 @@ namespace garvito.ru.InfraServer.SecurityManager
 {
     using System;
     using System.Runtime.InteropServices;
-    using Ch.Elca.Iiop.CorbaObjRef;
-    using Ch.Elca.Iiop.MessageHandling;
     using Ch.Elca.Iiop.Idl;
     using Ch.Elca.Iiop;
     using omg.org.CORBA;

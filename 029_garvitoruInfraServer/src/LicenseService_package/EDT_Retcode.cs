@@ -1,6 +1,5 @@
 using System;
 using Ch.Elca.Iiop.Idl;
-using Ch.Elca.Iiop.Util;
 using Ch.Elca.Iiop.Services;
 namespace garvito.ru.InfraServer.LicenseService_package {
   [Serializable]

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Ch.Elca.Iiop.Idl;
-using Ch.Elca.Iiop.Util;
 using Ch.Elca.Iiop.Services;
 namespace garvito.ru.InfraServer.LicenseService_package {
   [Serializable]

@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Ch.Elca.Iiop.Idl;
-using Ch.Elca.Iiop.Marshalling;
 using Ch.Elca.Iiop.Services;
-using Ch.Elca.Iiop.Util;
 using Ch.Elca.Iiop;
-using Ch.Elca.Iiop.Interception;
 using omg.org.CORBA;
-using omg.org.IOP;
-using omg.org.PortableInterceptor;
 using garvito.ru.Notification;
 namespace garvito.ru.ORM {
 [Serializable]

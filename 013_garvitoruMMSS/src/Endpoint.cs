@@ -1,0 +1,6 @@
+// The MMSS Endpoint interface that StorageEndpoint extends and StorageSource returns; no file declared it.
+namespace garvito.ru.MMSS {
+ [Ch.Elca.Iiop.Idl.RepositoryIDAttribute("IDL:garvito.ru/MMSS/Endpoint:1.0")]
+ [Ch.Elca.Iiop.Idl.InterfaceType(Ch.Elca.Iiop.Idl.IdlTypeInterface.AbstractInterface)]public interface Endpoint : Ch.Elca.Iiop.Idl.IIdlEntity {
+ }
+}
