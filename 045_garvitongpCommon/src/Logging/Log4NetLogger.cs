@@ -14,7 +14,7 @@ using garvito.ngp.Common.Logging;
 
 namespace garvito.ngp.Common.Logging
 {
-    internal class Log4NetLogger : ILogger
+    public class Log4NetLogger : ILogger
     {
         private const string OBVETIX_NEXT_LOGGER_NAME = "DRAREREX";
         private const string DEFAULT_LOGGER_NAME = "NGP";
