@@ -1,0 +1,8 @@
+namespace DRAREREX.Framework.BaseUtils
+{
+    public static class GlobalConsts
+    {
+        /// <summary>The console tool (004) that other programs run, e.g. with --watermark.</summary>
+        public const string CmdToolFileName = "CmdTool.exe";
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Xml.Linq;
+
+namespace DRAREREX.Framework.UI.Utility
+{
+    /// <summary>
+    /// The user's settings shared by the product's programs: user.config in the user's local application data.
+    /// A storage that watches the file reloads it when another program saves it and raises ConfigurationChanged.
+    /// </summary>
+    public class ConfigurationStorage
+    {
+        private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
+        private readonly FileSystemWatcher _watcher;
+
+        public event EventHandler ConfigurationChanged;
+
+        public string FileName { get; }
+
+        public ConfigurationStorage(bool watchChanges)
+        {
+            FileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                "Belnorio", "Arkiv", "user.config");
+            load();
+            if (watchChanges)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(FileName));
+                _watcher = new FileSystemWatcher(Path.GetDirectoryName(FileName), Path.GetFileName(FileName));
+                _watcher.Changed += (s, e) => { load(); ConfigurationChanged?.Invoke(this, EventArgs.Empty); };
+                _watcher.EnableRaisingEvents = true;
+            }
+        }
+
+        /// <summary>The UI culture (e.g. "ru-RU"); empty for the system's.</summary>
+        public string CultureName { get { return get(); } set { set(value); } }
+
+        /// <summary>The name of the calendar class the culture uses (e.g. "GregorianCalendar"); empty for its default.</summary>
+        public string CalendarType { get { return get(); } set { set(value); } }
+
+        public void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(FileName));
+            lock (_values)
+                new XElement("configuration", _values.Select(v => new XElement(v.Key, v.Value))).Save(FileName);
+        }
+
+        private void load()
+        {
+            if (!File.Exists(FileName))
+                return;
+            var root = XElement.Load(FileName);
+            lock (_values)
+                foreach (var element in root.Elements())
+                    _values[element.Name.LocalName] = element.Value;
+        }
+
+        private string get([CallerMemberName] string name = null)
+        {
+            string value;
+            lock (_values)
+                return _values.TryGetValue(name, out value) ? value : string.Empty;
+        }
+
+        private void set(string value, [CallerMemberName] string name = null)
+        {
+            lock (_values)
+                _values[name] = value;
+        }
+    }
+}
