@@ -24,7 +24,8 @@ namespace DRAREREX.Application.TrayTool
             {
                 bool createNew;
 
-                var mutex = new Mutex(true, WindowsIdentity.GetCurrent().User + "{5D48CDCC-EF10-4618-9DB1-7F8345B4F4BA}", out createNew);
+                // One tray per user. Environment.UserName names the user: Mono does not implement WindowsIdentity.User.
+                var mutex = new Mutex(true, Environment.UserName + "{5D48CDCC-EF10-4618-9DB1-7F8345B4F4BA}", out createNew);
                 if (createNew)
                 {
                     System.Windows.Forms.Application.EnableVisualStyles();

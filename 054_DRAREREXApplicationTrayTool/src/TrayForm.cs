@@ -392,10 +392,9 @@ namespace DRAREREX.Application.TrayTool
 
             if ( e.Button == MouseButtons.Left )
             {
-                // NotifyIcon shows its context menu only on right click; invoking its non-public
-                // ShowContextMenu method opens the same menu on left click.
-                typeof(NotifyIcon).GetMethod("ShowContextMenu", System.Reflection.BindingFlags.Instance |
-                System.Reflection.BindingFlags.NonPublic).Invoke(_trayIcon, null);
+                // NotifyIcon shows its context menu only on right click; left click opens the same
+                // menu at the pointer (Mono's NotifyIcon has no non-public ShowContextMenu to invoke).
+                _trayMenu.Show(Cursor.Position);
             }
         }
 
