@@ -6,16 +6,8 @@ using NUnit.Framework;
 namespace Tests
 {
     [TestFixture]
-    public class LogRotateServiceTests
+    public class LogRotateServiceTests : ServiceOptsFixture
     {
-        string _saved;
-
-        [SetUp]
-        public void SetUp() { _saved = RegistryHelper.GetNGPNTServiceOpts(); }
-
-        [TearDown]
-        public void TearDown() { RegistryHelper.SetNGPNTServiceOpts(_saved); }
-
         [Test]
         public void TheServiceDoesNotStartWithoutServiceOptions()
         {

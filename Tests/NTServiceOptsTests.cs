@@ -4,17 +4,21 @@ using NUnit.Framework;
 
 namespace Tests
 {
-    [TestFixture]
-    public class NTServiceOptsTests
+    /// <summary>Gives the host service's options (NTServiceOpts) back as they were after each test.</summary>
+    public abstract class ServiceOptsFixture
     {
         string _saved;
 
         [SetUp]
-        public void SetUp() { _saved = RegistryHelper.GetNGPNTServiceOpts(); }
+        public void SaveServiceOpts() { _saved = RegistryHelper.GetNGPNTServiceOpts(); }
 
         [TearDown]
-        public void TearDown() { RegistryHelper.SetNGPNTServiceOpts(_saved); }
+        public void RestoreServiceOpts() { RegistryHelper.SetNGPNTServiceOpts(_saved); }
+    }
 
+    [TestFixture]
+    public class NTServiceOptsTests : ServiceOptsFixture
+    {
         [Test]
         public void EditedOptionsMergeOverTheStoredOnes()
         {
