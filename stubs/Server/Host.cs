@@ -1,0 +1,144 @@
+// Stand-in for the vendor server's host agent and domain (garvito.ru.InfraServer HostAgent, Domain): one
+// live node, this machine, member of at most one domain. Proclaiming a domain on a free node makes it the
+// domain's one node; a ticket that removes the node makes it free again; other nodes cannot join (there
+// are none). Each membership change is a host status event; a new friendly name is an ObjName event.
+using System;
+using garvito.ru.InfraServer;
+using SHostData = garvito.ru.InfraServer.Domain_package.SHostData;
+using garvito.ru.Notification;
+using omg.org.CosTrading;
+
+namespace NgpServerStub
+{
+    public class HostAgentServant : Servant, HostAgent
+    {
+        private readonly Node _node;
+        private string _friendlyName;
+
+        public HostAgentServant(Node node)
+        {
+            _node = node;
+            _friendlyName = node.Name;
+        }
+
+        public string NodeName { get { return _node.Name; } }
+        public string HostName { get { return Environment.MachineName; } }
+        public int TimeZone { get { return (int)TimeZoneInfo.Local.GetUtcOffset(System.DateTime.Now).TotalMinutes; } }
+
+        public Domain GetDomain() { return _node.Domain; }
+
+        /// <summary>A free node becomes the one node of a new domain; a member node proclaims nothing (null).</summary>
+        public Domain Proclaim(string newDomainName)
+        {
+            lock (_node)
+            {
+                if (_node.Domain != null)
+                    return null;
+                _node.SetDomain(new DomainServant(_node, newDomainName));
+                return _node.Domain;
+            }
+        }
+
+        public HostStatus GetSelfInfo() { return _node.Status(); }
+
+        public bool IsActive(string sRemoteHostName)
+        {
+            return sRemoteHostName == "" || sRemoteHostName == _node.Name;
+        }
+
+        public PlatformInfo GetPlatformInfo()
+        {
+            OperatingSystem os = Environment.OSVersion;
+            return new PlatformInfo(os.Platform.ToString(), os.Version.ToString(), os.VersionString,
+                Environment.Is64BitOperatingSystem ? "x86_64" : "x86", Environment.MachineName, "", new NameValuePair[0]);
+        }
+
+        public void GetTransportInfo(out string serverAddr, out string clientAddr, out int serverPortBase)
+        {
+            serverAddr = _node.Address;
+            clientAddr = _node.Address;
+            serverPortBase = _node.Port;
+        }
+
+        public string GetFriendlyName() { return _friendlyName; }
+
+        public void SetFriendlyName(string friendlyName)
+        {
+            _friendlyName = friendlyName;
+            _node.InfraEvents.Push(Idl.Event(EEventScope.SCOPE_DOMAIN, "hosts/" + _node.Name, new ObjName(_node.Name, friendlyName)));
+        }
+
+        /// <summary>The stand-in checks no manifests, so the integrity is unknown.</summary>
+        public SystemIntegrityStatus GetSystemIntegrityStatus()
+        {
+            return new SystemIntegrityStatus(ESystemIntegrityState.SI_UNKNOWN, new SystemIntegrityManifestStatus[0]);
+        }
+
+        public PlatformStat GetPlatformStat() { throw Unserved(); }
+        public Lookup GetTraderLookup() { throw Unserved(); }
+        public void Ping(string uniqueClientSession) { throw Unserved(); }
+        public HostStatus GetSelfState() { throw Unserved(); }
+        public BlobIterator GetInstallPackage(InstallPackageInfo req) { throw Unserved(); }
+        public GroupOperation GetOperation(string name) { throw Unserved(); }
+    }
+
+    public class DomainServant : Servant, Domain
+    {
+        private readonly Node _node;
+        private string _friendlyName;
+        public readonly string Name;
+
+        public DomainServant(Node node, string name)
+        {
+            _node = node;
+            Name = name;
+            _friendlyName = name;
+        }
+
+        public string GetName() { return Name; }
+
+        public HostStatus[] EnumerateHostStatuses(bool onlyOwned, bool compact)
+        {
+            return new[] { _node.Status() };
+        }
+
+        public string GetFriendlyName() { return _friendlyName; }
+
+        public void SetFriendlyName(string name)
+        {
+            _friendlyName = name;
+            _node.InfraEvents.Push(Idl.Event(EEventScope.SCOPE_DOMAIN, Name, new ObjName(Name, name)));
+        }
+
+        /// <summary>A removing ticket for this node leaves the domain; tickets for other nodes fail.</summary>
+        public void DistributeTickets(Ticket[] newTickets)
+        {
+            foreach (Ticket t in newTickets)
+            {
+                if (t.Node != _node.Name)
+                    throw new garvito.ru.InfraServer.Domain_package.Failed();
+                if (t.Type == ETicketType.E_REMOVING || t.Type == ETicketType.E_REMOVED)
+                {
+                    lock (_node)
+                    {
+                        if (_node.Domain == this)
+                            _node.SetDomain(null);
+                    }
+                }
+            }
+        }
+
+        /// <summary>The node's endpoints are its own; there is no other node to hint.</summary>
+        public void HintNodeEndpoints(string node, string endpoints) { }
+
+        public Transaction BeginTransaction(string serviceName, string operation, int secTimeout) { throw Unserved(); }
+        public void Execute(string serviceName, string operation, string lockedAt, object dataIn, out SHostData[] dataOut) { throw Unserved(); }
+        public Ticket[] GetTickets() { throw Unserved(); }
+        public Ticket[] GetNewTickets(Ticket[] clientTickets) { throw Unserved(); }
+        public void PropagateDomainInfo() { throw Unserved(); }
+        public void OnNodeActivated(string node, string endpoints) { throw Unserved(); }
+        public void OnChanged(Ticket[] newTickets) { throw Unserved(); }
+        public bool ContainsNode(string name) { throw Unserved(); }
+        public bool IsActivated() { throw Unserved(); }
+    }
+}
