@@ -57,9 +57,7 @@ namespace NgpServerStub
         {
             SConfigPacket packet = Packet(itemName);
             if (packet.ServiceName == null)
-            {
                 throw new InvalidName { Reason = itemName + " is not configured" };
-            }
             EStatus status = !started ? EStatus.S_Stopped
                 : packet.Meta.LicensedFeatures.Any(f => f.Count > 0) ? EStatus.S_LicenseFailed : EStatus.S_Started;
             lock (_states)
@@ -82,17 +80,6 @@ namespace NgpServerStub
                         Idl.Now(), p.Version.Id);
                 }).ToArray();
             }
-        }
-
-        public ServiceStatus GetStatus(NameComponent[] theName)
-        {
-            EStatus status;
-            lock (_states)
-            {
-                if (!_states.TryGetValue(ItemName(theName), out status))
-                    return ServiceStatus.SS_UNKNOWN;
-            }
-            return status == EStatus.S_Started ? ServiceStatus.SS_STARTED : ServiceStatus.SS_STOPPED;
         }
 
         public void Start(NameComponent[] theName, bool withDependencies) { Set(ItemName(theName), true); }
@@ -123,6 +110,7 @@ namespace NgpServerStub
                 _Stop(p.ServiceName, false);
         }
 
+        public ServiceStatus GetStatus(NameComponent[] theName) { throw Unserved(); }
         public void RestartApplications() { throw Unserved(); }
         public void RestartLicensedApplications() { throw Unserved(); }
         public void LogRotate() { throw Unserved(); }

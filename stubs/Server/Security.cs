@@ -30,7 +30,6 @@ namespace NgpServerStub
         private SConfig _config;
         private readonly Dictionary<string, string> _passwords = new Dictionary<string, string>();
         private readonly Dictionary<string, string> _challenges = new Dictionary<string, string>();
-        private readonly HashSet<string> _sessions = new HashSet<string>();
 
         public SecurityServant()
         {
@@ -131,7 +130,7 @@ namespace NgpServerStub
         public SRole GetRoleById(string index)
         {
             lock (this)
-                return _config.roles.FirstOrDefault(r => r.index == index);
+                return Idl.Fill(_config.roles.FirstOrDefault(r => r.index == index));
         }
 
         public byte[] PreAuthenticate(string login)
@@ -161,26 +160,13 @@ namespace NgpServerStub
                     expected = sha.ComputeHash(challenge.Concat(Encoding.UTF8.GetBytes(password)).ToArray());
                 if (!expected.SequenceEqual(response))
                     throw new AuthFailed();
-                string token = Guid.NewGuid().ToString();
-                _sessions.Add(token);
-                return Encoding.UTF8.GetBytes(token);
+                return Encoding.UTF8.GetBytes(Guid.NewGuid().ToString());
             }
         }
 
-        public byte[] AuthenticateEx(byte[] response, byte[] challenge, bool insecureToken, out long passwordTimeLeft, out bool isPwdExpired)
-        {
-            passwordTimeLeft = long.MaxValue;
-            isPwdExpired = false;
-            return Authenticate(response, challenge, insecureToken);
-        }
-
-        public void RenewSession(string sessionToken) { }
-
-        public void CloseSession(string sessionToken)
-        {
-            lock (this)
-                _sessions.Remove(sessionToken);
-        }
+        public byte[] AuthenticateEx(byte[] response, byte[] challenge, bool insecureToken, out long passwordTimeLeft, out bool isPwdExpired) { throw Unserved(); }
+        public void RenewSession(string sessionToken) { throw Unserved(); }
+        public void CloseSession(string sessionToken) { throw Unserved(); }
 
         public SRole[] GetRoles(string sinceIndex, int maxCount, out string nextIndex) { throw Unserved(); }
         public SUsersConfig GetUsers(string[] rolesIndexes, string sinceIndex, int maxCount, out string nextIndex) { throw Unserved(); }
