@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using omg.org.CORBA;
+using TypeCode = omg.org.CORBA.TypeCode;
 
 namespace garvito.ngp.Common.Serialization
 {

@@ -1,0 +1,10 @@
+namespace garvito.ngp.Common.Backup
+{
+    public interface IBackupProcessor : IConfigProcessor
+    {
+    }
+
+    public interface IRestoreProcessor : IConfigProcessor
+    {
+    }
+}
