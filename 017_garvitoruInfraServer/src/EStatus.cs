@@ -25,6 +25,11 @@ namespace garvito.ru.InfraServer {
         
         S_Changed,
         
-        S_LicenseFailed
+        S_LicenseFailed,
+
+        // Names the admin client (025) uses for the same values.
+        eObjectStatus_Normal = S_Added,
+        ST_STARTED = S_Started,
+        ST_STOPED = S_Stopped
     }
 }

@@ -11,6 +11,12 @@ namespace garvito.ru.InfraServer {
         
         SS_STOPPED,
         
-        SS_UNKNOWN
+        SS_UNKNOWN,
+
+        // Names the admin client (025) uses for the same values.
+        Started = SS_STARTED,
+        active = SS_STARTED,
+        Stopped = SS_STOPPED,
+        Unknown = SS_UNKNOWN
     }
 }

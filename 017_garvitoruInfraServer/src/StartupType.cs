@@ -13,6 +13,15 @@ namespace garvito.ru.InfraServer {
         
         ST_DISABLED,
 
-        ST_DELETED
+        ST_DELETED,
+
+        // Names the admin client (025) uses for the same values.
+        AUTOMATIC = ST_AUTOMATIC,
+        STARTUP_AUTO = ST_AUTOMATIC,
+        MANUAL = ST_MANUAL,
+        STARTUP_MANUAL = ST_MANUAL,
+        DISABLED = ST_DISABLED,
+        STARTUP_DISABLED = ST_DISABLED,
+        STARTUP_UNUSED = ST_DELETED
     }
 }

@@ -10,6 +10,8 @@ namespace garvito.ru.InfraServer
         [Serializable()]
         [RepositoryID("IDL:garvito.ru/InfraServer/New/EStartupType:1.0")]
         [IdlEnum()]
-        public enum EStartupType {START_UNKNOWN,START_AUTO,START_MANUAL,START_DISABLED};
+        public enum EStartupType {START_UNKNOWN,START_AUTO,START_MANUAL,START_DISABLED,
+            // Names the admin client (025) uses for the same values.
+            StLocal = START_UNKNOWN, SuTAuto = START_AUTO, SuTManual = START_MANUAL, SuTUnused = START_DISABLED};
     }
 }

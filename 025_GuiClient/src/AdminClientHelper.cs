@@ -9,15 +9,11 @@ using omg.org.CosNaming;
 using omg.org.CosTrading;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
-using garvito.ngp.Common.Tasks;
 using garvito.ngp.Component;
-using garvito.ru.CommonServer;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer._New;
 using Clogging = garvito.ngp.Common.Logging;
-using Component = garvito.ru.InfraServer._New.Component;
 using _New = garvito.ru.InfraServer._New;
-using garvito.ngp.Common.LicenseService;
 
 namespace GuiClient
 {

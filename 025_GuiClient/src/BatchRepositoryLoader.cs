@@ -6,7 +6,6 @@ using omg.org.CosNaming;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using garvito.ru.InfraServer._New;
-using garvito.ru.InfraServer._New.Object;
 
 namespace GuiClient
 {

@@ -14,17 +14,9 @@ using Newtonsoft.Json;
 
 using omg.org.CORBA;
 using omg.org.CosTrading;
-using garvito.ngp.Common.Tasks;
-using garvito.ru.CommonServer;
 using garvito.ru.InfraServer._New;
 using garvito.ngp.Common.Logging;
-using garvito.ngp.Common.LicenseService;
 using Clogging = garvito.ngp.Common.Logging;
-using Component = garvito.ru.InfraServer._New.Component;
-using ConfigProperty = garvito.ru.InfraServer._New.Property;
-using constraint = garvito.ru.InfraServer._New.constraint;
-using constraint_Helper = garvito.ru.InfraServer._New.constraint_Helper;
-using DependencyProperty = garvito.ru.InfraServer._New.DependencyProperty;
 
 namespace GuiClient
 {

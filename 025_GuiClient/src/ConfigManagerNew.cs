@@ -1,10 +1,6 @@
-using Ch.Elca.Iiop.Util;
 using ConfiguratorInterface;
 using omg.org.CosTrading;
 using garvito.ngp.Common;
-using Component = garvito.ru.InfraServer._New.Component;
-using ConfigProperty = garvito.ru.InfraServer._New.Property;
-using Trader = omg.org.CosTrading._Lookup_Stub;
 using garvito.ngp.Common.Logging;
 
 namespace GuiClient

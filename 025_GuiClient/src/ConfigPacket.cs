@@ -3,6 +3,7 @@ using omg.org.CosNaming;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer._New;
 using garvito.ngp.Common;
+using SLicensedFeature = garvito.ru.InfraServer._New.SLicensedFeature;
 
 namespace GuiClient
 {

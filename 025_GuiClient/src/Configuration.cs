@@ -3,11 +3,9 @@ using System.Linq;
 using Ch.Elca.Iiop.Idl;
 using omg.org.CosNaming;
 using garvito.ngp.Common;
-using garvito.ngp.Common.FilterExpressions;
 using garvito.ngp.Common.Logging;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer._New;
-using garvito.ru.InfraServer._New.Interface;
 
 namespace GuiClient
 {

@@ -21,10 +21,9 @@ using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer._New;
-using ConfiguratorInterface = garvito.ngp.Common.ConfiguratorInterface;
-using Configuration_ConfigurationHelper = garvito.ru.InfraServer.Configuration_package.ConfigurationHelper;
 using SMainConfig = garvito.ru.InfraServer._New.SMainConfig;
 using StartupType = garvito.ru.InfraServer.StartupType;
+using SLicensedFeature = garvito.ru.InfraServer.SLicensedFeature;
 
 namespace GuiClient
 {
@@ -49,7 +48,7 @@ namespace GuiClient
         /// place before it is sent.
         /// </summary>
         MetaConfig _metaConfig;
-        IContainer components;
+        System.ComponentModel.IContainer components;
         Button buttonReset;
         Button buttonRevisions;
         Label labelName;
@@ -473,7 +472,7 @@ namespace GuiClient
             // Changed unless the chosen revision equals the last listed entry, so Save stays
             // available to store an older revision anew. Example: revisions 1 to 5 listed, picking
             // 3 gives changed and picking 5 gives unchanged.
-            ConfigChanged(_currentRevision.nRevision != revisions[revisions.Length - 1].nRevision);
+            ConfigChanged(revisions.Length == 0 || _currentRevision.nRevision != revisions[revisions.Length - 1].nRevision);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System.Linq;
 using ConfiguratorInterface;
 using omg.org.CosNaming;
 using garvito.ru.InfraServer._New;
-using garvito.ru.InfraServer._New.Object;
 
 namespace GuiClient
 {

@@ -437,7 +437,7 @@ namespace GuiClient
 		static ManagerImpl()
 		{
 			// sometimes we get wrong CodePage from regional configuration. this is force to ASCII
-			ZipConstants.DefaultCodePage = Encoding.ASCII.CodePage;
+			ZipStrings.CodePage = Encoding.ASCII.CodePage;
 		}
 
 		public IObjectInfo[] FindObjects(string type, string condition)
@@ -1178,7 +1178,7 @@ namespace GuiClient
 				RevisionInfo revision;
 				config.GetConfigDocument(out mainConf, out revision);
 				MetaConfig metaConf = config.GetMetaConfigByRevision(revision);
-				metaConf.eStartupType = StartupType.ST_Disabled;
+				metaConf.eStartupType = StartupType.STARTUP_UNUSED;
 				config.PutConfigDocument(mainConf, metaConf, null, ref revision);
 			}
 			catch(garvito.ru.InfraServer.Failure ex)

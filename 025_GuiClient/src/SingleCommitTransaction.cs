@@ -6,13 +6,12 @@ using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using garvito.ru.InfraServer;
 using ConfiguratorInterface;
-using InfraServer._New;
+using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
 using omg.org.CosNaming;
 using garvito.ru.InfraServer._New;
 using System.Threading;
 using System.Diagnostics;
 using ConfigManager = garvito.ru.InfraServer.ConfigManager;
-using garvito.ru.InfraServer.StorageWrapper.ConfigSystemDB;
 
 namespace GuiClient
 {
@@ -598,7 +597,7 @@ namespace GuiClient
 
                             Log.Info( ex, "[SingleCommitTransaction] Could not execute operation an error occurred" );
 
-                            if ( ex is ExecutionManager_package.OperationFailed || ex is InvalidName || NetworkConnectionException.IsNetworkConnectionProblem( ex ) )
+                            if ( ex is garvito.ru.InfraServer.ExecutionManager_package.OperationFailed || ex is InvalidName || NetworkConnectionException.IsNetworkConnectionProblem( ex ) )
                             {
                                 return;
                             }

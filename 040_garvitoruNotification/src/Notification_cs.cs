@@ -315,6 +315,9 @@ namespace garvito.ru.Notification {
     public enum  EEventScope {
         SCOPE_NODE = 0,
         SCOPE_DOMAIN = 1,
+        // Names the client code (025, 044) uses for the same values.
+        Local = SCOPE_NODE,
+        Global = SCOPE_DOMAIN,
     }
 
     [Ch.Elca.Iiop.Idl.RepositoryIDAttribute("IDL:garvito.ru/Notification/EventConsumer:1.0")]

@@ -109,6 +109,12 @@ public enum EHostState {
 	HOST_ALIEN,
 	HOST_FORBIDDEN,
 	HOST_UNKNOWN_STATE,
+	// Names the admin client (025) uses for the same values.
+	AgentRunning = HOST_STARTED,
+	ManualInactive = HOST_STOPPED,
+	AgentDeath = HOST_CRASHED,
+	NoManvr = HOST_FORBIDDEN,
+	ShuttingDown = HOST_UNKNOWN_STATE,
 }
 [RepositoryIDAttribute("IDL:garvito.ru/InfraServer/EPartUpdated:1.0")]
 [System.SerializableAttribute()]

@@ -1,0 +1,12 @@
+namespace GuiClient
+{
+    /// <summary>
+    /// An ExecutionManager command deferred by SingleCommitTransaction (queued in ExecMgrOperationQuene).
+    /// </summary>
+    internal enum ExecManagerOperation
+    {
+        Start,
+        Stop,
+        Restart
+    }
+}
