@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Runtime.Remoting;
 using omg.org.CosNaming;
 
 namespace garvito.ngp.Common
@@ -18,6 +19,7 @@ namespace garvito.ngp.Common
         /// </summary>
         private List<IContainer> _containers = null;
         private object _lock = new object();
+        private readonly List<Application.BaseCorbaService> _services = new List<Application.BaseCorbaService>();
 
         internal Container(NamingContextExt namingService)
         {
@@ -53,6 +55,27 @@ namespace garvito.ngp.Common
             return (System.MarshalByRefObject)_namingService;
         }
 
+        /// <summary>
+        /// Serves the object on this process's channel until it is removed or the container is disposed.
+        /// </summary>
+        public void Add(Application.BaseCorbaService service)
+        {
+            RemotingServices.Marshal(service);
+            lock (_lock)
+            {
+                _services.Add(service);
+            }
+        }
+
+        public void Remove(Application.BaseCorbaService service)
+        {
+            lock (_lock)
+            {
+                _services.Remove(service);
+            }
+            RemotingServices.Disconnect(service);
+        }
+
         #endregion
 
         #region IDisposable Members
@@ -74,6 +97,11 @@ namespace garvito.ngp.Common
                     _containers.Clear();
                     _containers = null;
                 }
+                foreach (var service in _services)
+                {
+                    RemotingServices.Disconnect(service);
+                }
+                _services.Clear();
             }
         }
 

@@ -62,6 +62,11 @@ namespace garvito.ngp.Common
         {
         }
 
+        public CorbaRoot(string endpoints)
+            : this(endpoints, null, 0)
+        {
+        }
+
         public CorbaRoot(string endpoints, string logfilePath, int logLevel)
         {
             _root = RootContainer_Create(endpoints, logfilePath, logLevel);

@@ -45,7 +45,7 @@ namespace garvito.ngp.Common
         /// <param name="argumentValue">Параметр для проверки</param>
         /// <param name="argumentName">Имя параметра для сообщения об ошибке</param>
         /// <returns>Значение параметра - при удачном прохождении проверки</returns>
-        public static T ArgumentNotNull<T>(T argumentValue, string argumentName) where T : class
+        public static T ArgumentNotNull<T>(this T argumentValue, string argumentName) where T : class
         {
             if (argumentValue == null)
             {
@@ -60,7 +60,7 @@ namespace garvito.ngp.Common
         /// <typeparam name="T"></typeparam>
         /// <param name="argumentValue"></param>
         /// <param name="argumentName"></param>
-        public static T ArgumentNotNullOrEmpty<T>(T argumentValue, string argumentName) where T : class, System.Collections.IEnumerable
+        public static T ArgumentNotNullOrEmpty<T>(this T argumentValue, string argumentName) where T : class, System.Collections.IEnumerable
         {
             ArgumentNotNull(argumentValue, argumentName);
             var enumerator = argumentValue.GetEnumerator();

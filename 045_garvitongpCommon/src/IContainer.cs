@@ -2,7 +2,7 @@ using System;
 
 namespace garvito.ngp.Common
 {
-    public interface IContainer : IDisposable
+    public interface IContainer : garvito.ngp.Application.IContainerTrans
     {
         IContainer CreateContainer();
         MarshalByRefObject FindExternalObject(string name);

@@ -119,6 +119,16 @@ namespace garvito.ngp.Common
             return Parse(name).QualifyNode(nodeName).ToString();
         }
 
+        public ObjectName QualifyHost(string hostName)
+        {
+            return QualifyNode(hostName);
+        }
+
+        public static String QualifyHost(string name, string hostName)
+        {
+            return QualifyNode(name, hostName);
+        }
+
         public ObjectName Unqualify(string defaultNodeName, string defaultDomainName)
         {
             var result = Clone() as ObjectName;
@@ -144,6 +154,16 @@ namespace garvito.ngp.Common
         public static String UnqualifyNode(string name, string nodeName)
         {
             return Parse(name).UnqualifyNode(nodeName).ToString();
+        }
+
+        public ObjectName UnqualifyHost(string hostName)
+        {
+            return UnqualifyNode(hostName);
+        }
+
+        public static String UnqualifyHost(string name, string hostName)
+        {
+            return UnqualifyNode(name, hostName);
         }
 
         /// <summary>

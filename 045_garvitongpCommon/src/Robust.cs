@@ -65,6 +65,14 @@ namespace garvito.ngp.Common
 			}
 		}
 
+		/// <summary>
+		/// The object itself, acquired on first use (null when it can't be acquired)
+		/// </summary>
+		public T Ref
+		{
+			get { return AcquirableObject; }
+		}
+
 		public Robust(AcquireObjectDelegate acquire) : this(acquire, default(T))
 		{
 		}

@@ -61,6 +61,11 @@ namespace garvito.ngp.Common
         /// </summary>
         public static bool NgpDisableHardwareDecoding => Environment.GetEnvironmentVariable("NGP_DISABLE_HW_DECODING") == "1";
 
+        /// <summary>
+        /// The port of the host's main ORB (the naming service and the host agent listen on it)
+        /// </summary>
+        public static ushort TaoMainPort => NgpPortBase;
+
         #endregion
 
         #region Access point parse routines
@@ -124,7 +129,7 @@ namespace garvito.ngp.Common
                 if (ids.Length >= 2)
                     return ids[0];
             }
-            Log.Error(new Exception(), "incorrect access point format of the component: {0}", accessPoint);
+            Logging.Log.Error(new Exception(), "incorrect access point format of the component: {0}", accessPoint);
             return string.Empty;
         }
 
@@ -142,7 +147,7 @@ namespace garvito.ngp.Common
                 if (ids.Length >= 2)
                     return ids[0];
             }
-            Log.Error(new Exception(), "incorrect access point format of the component: {0}", accessPoint);
+            Logging.Log.Error(new Exception(), "incorrect access point format of the component: {0}", accessPoint);
             return string.Empty;
         }
 
@@ -233,7 +238,7 @@ namespace garvito.ngp.Common
         /// </summary>
         /// <param name="time"></param>
         /// <returns></returns>
-        public static string ToPosixString(DateTime time)
+        public static string ToPosixString(this DateTime time)
         {
             if (time == DateTime.MinValue)
                 return "19010101T000000.000";
@@ -321,7 +326,7 @@ namespace garvito.ngp.Common
             }
             catch (Exception ex)
             {
-                Log.Error(ex);
+                Logging.Log.Error(ex);
                 throw new FormatException($"PosixTime parse error: '{srcDateTime}'");
             }
         }
@@ -364,7 +369,7 @@ namespace garvito.ngp.Common
             }
             catch (Exception ex)
             {
-                Log.Warn("Can't convert string to rectangle: {0}, message: {1}", value, ex.Message);
+                Logging.Log.Warn("Can't convert string to rectangle: {0}, message: {1}", value, ex.Message);
                 return new RectangleF();
             }
         }
@@ -442,6 +447,22 @@ namespace garvito.ngp.Common
             return false;
 	    }
         #endregion
+
+        /// <summary>
+        /// Writes a message to the log
+        /// </summary>
+        public static void Log(string format, params object[] args)
+        {
+            Logging.Log.Info(format, args);
+        }
+
+        /// <summary>
+        /// Writes an exception to the log
+        /// </summary>
+        public static void Log(Exception ex)
+        {
+            Logging.Log.Error(ex);
+        }
 
         public static bool IsRunUnderUnix
         {
