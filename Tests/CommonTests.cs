@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Text;
+using NUnit.Framework;
+using garvito.ngp.Common;
+using garvito.ngp.Common.Config;
+using garvito.ngp.Common.Serialization;
+using garvito.ru.InfraServer;
+
+namespace Tests
+{
+    /// <summary>045 garvito.ngp.Common: object names, Boost XML configs, stored events, the native root.</summary>
+    [TestFixture]
+    public class CommonTests
+    {
+        [TestCase("hosts/N/T.1/a/b", ENameType.NT_LOCAL_NAME, "", "N", "T", "1", "a/b")]
+        [TestCase("domains/D/N/T.1", ENameType.NT_GLOBAL_NAME, "D", "N", "T", "1", "")]
+        [TestCase("T.1/ap", ENameType.NT_INCOMPLETE, "", "", "T", "1", "ap")]
+        [TestCase("Owner/T.1", ENameType.NT_SHARED, "", "Owner", "T", "1", "")]
+        [TestCase("roles/R", ENameType.NT_ROLE_NAME, "", "R", "", "", "")]
+        public void ParsesEachShapeAndRendersItBack(string text, ENameType type, string domain, string parent,
+            string objectType, string id, string accessPoint)
+        {
+            var name = ObjectName.Parse(text);
+
+            Assert.That(new object[] { name.NameType, name.Domain ?? "", name.ObjectParent, name.ObjectType, name.ObjectId, name.AccessPoint },
+                Is.EqualTo(new object[] { type, domain, parent, objectType, id, accessPoint }));
+            Assert.That(name.ToString(), Is.EqualTo(text));
+        }
+
+        [Test]
+        public void AHostlessNameNeedsEveryComponent()
+        {
+            Assert.Throws<ObjectName.EInvalidName>(() => ObjectName.Parse("hosts/N"));
+        }
+
+        [Test]
+        public void QualifyingMovesANameToItsNodeAndDomainAndBack()
+        {
+            var global = ObjectName.Parse("T.1/ap").Qualify("N", "D");
+
+            Assert.That(global.ToString(), Is.EqualTo("domains/D/N/T.1/ap"));
+            Assert.That(global.Unqualify("M", "D").ToString(), Is.EqualTo("hosts/N/T.1/ap"));
+            Assert.That(ObjectName.UnqualifyHost("hosts/N/T.1/ap", "N"), Is.EqualTo("T.1/ap"));
+        }
+
+        public class SampleConfig : BoostConfig
+        {
+            public string name;
+            public BoostVector<string> cameras = new BoostVector<string>();
+            public BoostMap<string, int> ports = new BoostMap<string, int>();
+        }
+
+        [Test]
+        public void BoostConfigRoundTripsInBoostArchiveForm()
+        {
+            var config = new SampleConfig { name = "lobby", cameras = new BoostVector<string>(new[] { "hosts/N/Cam.1", "hosts/N/Cam.2" }) };
+            config.ports.Data.Add("http", 80);
+            var stream = new MemoryStream();
+            config.Serialize(stream);
+            string xml = Encoding.UTF8.GetString(stream.ToArray());
+
+            StringAssert.Contains("<!DOCTYPE boost_serialization>", xml);
+            StringAssert.Contains("<boost_serialization signature=\"serialization::archive\" version=\"14\">", xml);
+            StringAssert.Contains("<count>2</count>", xml);
+            Assert.That(BoostConfig.DeserializeVersion(new MemoryStream(stream.ToArray())), Is.EqualTo("14"));
+
+            var back = BoostConfig.Deserialize<SampleConfig>(new MemoryStream(stream.ToArray()));
+            Assert.That(back.name, Is.EqualTo("lobby"));
+            Assert.That(back.cameras.Data, Is.EqualTo(config.cameras.Data));
+            Assert.That(back.ports.Data["http"], Is.EqualTo(80));
+        }
+
+        [Test]
+        public void StoredEventComesBackAsItsIdlType()
+        {
+            var status = new SItemStatus("hosts/N/Cam.1", EStatus.S_Changed, "20240101T120000.000", "7");
+            var stream = new MemoryStream();
+            ObjectSerializer.Serialize(status, stream);
+            stream.Position = 0;
+
+            Assert.That(ObjectSerializer.Deserialize(stream), Is.EqualTo(status));
+        }
+
+        [Test]
+        public void NativeRootContainerIsCreatedAndReleased()
+        {
+            var root = new CorbaRoot("iiop:1.2@localhost:20111", null, "OFF");
+            Assert.That(root.Handle, Is.Not.EqualTo(IntPtr.Zero));
+            root.Dispose();
+            Assert.That(root.Handle, Is.EqualTo(IntPtr.Zero));
+
+            Assert.Throws<ApplicationException>(() => new CorbaRoot(""));
+        }
+    }
+}
