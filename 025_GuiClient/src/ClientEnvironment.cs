@@ -70,7 +70,7 @@ namespace GuiClient
 
         private static string DefaultLanguage
         {
-            get { return CultureInfo.CurrentUICulture.Name.Substring(0, 2); }
+            get { return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName; }
         }
 
     }
