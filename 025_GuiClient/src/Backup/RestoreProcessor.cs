@@ -1,9 +1,8 @@
-using System;
-
 namespace GuiClient.Backup
 {
     /// <summary>
-    /// Restores what BackupProcessor saved, through the same ngpsh command ("backup restoreJson").
+    /// Restores what BackupProcessor saved, through the same ngpsh command ("backup restoreJson");
+    /// a restored part is first emptied where DeleteLocal/DeleteShared ask for it.
     /// </summary>
     public class RestoreProcessor : ProcessorBase<garvito.ngp.Common.Backup.RestoreParameters>, garvito.ngp.Common.Backup.IRestoreProcessor
     {
@@ -14,30 +13,12 @@ namespace GuiClient.Backup
 
         public string DoWork()
         {
-            string restorePart = string.Empty;
+            string parts = (Parameters.WorkLocal ? (Parameters.DeleteLocal ? " local delete_local" : " local") : "")
+                + (Parameters.WorkShared ? (Parameters.DeleteShared ? " shared delete_shared" : " shared") : "")
+                + (Parameters.WorkLicense ? " license" : "") + (Parameters.WorkTickets ? " tickets" : "");
 
-            if (Parameters.WorkLocal)
-            {
-                restorePart += Parameters.DeleteLocal ? " local delete_local" : " local";
-            }
-            if (Parameters.WorkShared)
-            {
-                restorePart += Parameters.DeleteShared ? " shared delete_shared" : " shared";
-            }
-            if (Parameters.WorkLicense)
-            {
-                restorePart += " license";
-            }
-            if (Parameters.WorkTickets)
-            {
-                restorePart += " tickets";
-            }
-
-            String commandLine = String.Format(
-                "-ORBDefaultInitRef corbaloc:{0} backup restoreJson \"{1}\" {2} {3}",
-                _sponsorEndpoints, Parameters.File.Replace(@"\", @"/"), Parameters.Host, restorePart);
-
-            return RunCommand("ngpsh", commandLine, true, null);
+            return RunCommand("ngpsh", string.Format("-ORBDefaultInitRef corbaloc:{0} backup restoreJson \"{1}\" {2} {3}",
+                _sponsorEndpoints, Parameters.File.Replace(@"\", @"/"), Parameters.Host, parts), true, null);
         }
     }
 }
