@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using CORBA = omg.org.CORBA;
 using garvito.ru.Notification;
 using Ch.Elca.Iiop.Idl;
+using ExplicitSerializationOrderNr = Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNrAttribute;
 
 namespace CommonNotification
 {

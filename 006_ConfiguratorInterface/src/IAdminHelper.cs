@@ -22,7 +22,7 @@ namespace ConfiguratorInterface
         void DeleteObject(NameComponent[] theName);
         void DeleteObject(string name);
 
-        Robust<ConfigRepository> ConfigRepository { get; }
+        Robust<garvito.ru.InfraServer._New.ConfigRepository> ConfigRepository { get; }
 
         IExecutionManager ExecutionManager { get; }
 

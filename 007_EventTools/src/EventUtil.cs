@@ -113,6 +113,11 @@ namespace EventTools {
 			}
 		}
 
+		private void sendButton_Click(object sender, EventArgs e) {
+			// Sends the selected tab's event through the channel that SetChannel opened.
+			connection.SendEvents(CurrentEvent);
+		}
+
 		private void clearButton_Click(object sender, EventArgs e) {
 			// Replaces the selected tab's event with a new one built from that tab's TypeCode.
 			CurrentEvent = DescribedEvent.CreateDescribedEvent((TypeCode)eventTabs.SelectedTab.Tag).Event;

@@ -14,6 +14,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
+using TypeCode = omg.org.CORBA.TypeCode;
 
 namespace EventTools
 {

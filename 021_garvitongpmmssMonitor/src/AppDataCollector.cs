@@ -80,7 +80,7 @@ namespace garvito.ngp.mmss.Monitor
 			var schemaSize = reader.ReadUInt16();
 			frameType = (reader.ReadSByte() != 0) ?
 				EAppDataFrameType.FT_Keyframe :
-				EAppDataFrameType.FT_Delta;
+				EAppDataFrameType.FT_Deltaframe;
 			var schemaName = readString(reader, Encoding.UTF8);
 			var version = reader.ReadUInt64();
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using garvito.ru.MMSS;
 using garvito.ru.MMSS.MonitorR;
+using PortParams = garvito.ru.MMSS.MonitorR.PortParams;
 
 namespace garvito.ngp.mmss.Monitor
 {

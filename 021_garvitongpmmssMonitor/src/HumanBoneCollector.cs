@@ -43,7 +43,7 @@ namespace garvito.ngp.mmss.Monitor
             List<SAppDataObject> objects;
             EAppDataFrameType frameType;
             _deserializer.Deserialize(buf, len, out objects, out frameType);
-            if (EAppDataFrameType.FRAME_FULL == frameType)
+            if (EAppDataFrameType.FT_Keyframe == frameType)
                 _objects.Clear();
             foreach (var obj in objects)
             {
