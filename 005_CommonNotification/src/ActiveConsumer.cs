@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using garvito.ngp.Common;
+using IContainer = garvito.ngp.Application.IContainer;
 using garvito.ngp.Common.Logging;
 using garvito.ru.Notification;
 

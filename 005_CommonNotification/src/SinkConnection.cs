@@ -6,6 +6,7 @@
 using System;
 using System.Linq;
 using garvito.ngp.Common;
+using IContainer = garvito.ngp.Application.IContainer;
 using garvito.ru.Notification;
 
 namespace CommonNotification

@@ -8,6 +8,7 @@
 using System;
 using System.Threading;
 using garvito.ngp.Common;
+using IContainer = garvito.ngp.Application.IContainer;
 using garvito.ru.Notification;
 using garvito.ru.Notification.StateControl_package;
 

@@ -2,8 +2,9 @@
  * Wraps a native monitor container from MMClient.dll around a Windows Forms control's window and
  * turns the strings the native side returns into CORBA object references. Construction does three
  * things: it creates the native container, resolves the monitor reference and sets up three
- * rendering-result collections. After that, a private window message drives Render, which asks the
- * native side to fill those collections and then records timestamps for each viewport. Export,
+ * rendering-result collections. After that, a timer on the control's thread (and a private window
+ * message, where the native side posts one) drives Render, which asks the native side to fill those
+ * collections and then records timestamps for each viewport. Export,
  * time-compression, merge and track-history calls all use the same native container pointer.
  * Dispose removes the window hook and the native container, and shuts the native library down when
  * the static instance count reaches zero.
@@ -707,11 +708,13 @@ namespace garvito.ngp.mmss.Monitor
         #endregion
     }
     /// <summary>
-    /// Subclasses an existing control's window to watch for one private message.
+    /// Subclasses an existing control's window to watch for one private message. No such message
+    /// reaches the window under X11, so a timer calls Render as well, 25 times a second.
     /// </summary>
     class MonitorNativeWindow : NativeWindow, IDisposable
     {
         MonitorContainer monitorContainer;
+        Timer renderTimer = new Timer { Interval = 40 };
 
         /// <summary>
         /// 0x8000 is WM_APP, the first Win32 message number reserved for an application's own use;
@@ -727,6 +730,8 @@ namespace garvito.ngp.mmss.Monitor
             this.monitorContainer = monitorContainer;
             AssignHandle(control.Handle);
             control.HandleDestroyed += new EventHandler(OnHandleDestroyed);
+            renderTimer.Tick += delegate { if (this.monitorContainer != null) this.monitorContainer.Render(); };
+            renderTimer.Start();
         }
         private void OnHandleDestroyed(object sender, EventArgs e)
         {
@@ -748,6 +753,7 @@ namespace garvito.ngp.mmss.Monitor
         /// </summary>
         public void Dispose()
         {
+            renderTimer.Dispose();
             ReleaseHandle();
             monitorContainer = null;
         }

@@ -3,7 +3,8 @@
  * It exports only the functions the code calls that need no media or server of their own: the
  * root container (a handle holding the endpoints and the gRPC connections added to it), the
  * process-wide CORBA reactor, the hardware-decoding switch, the monitor container (a handle; with
- * no video monitor of its own it selects the code's built-in fake monitor, and renders nothing),
+ * no video monitor of its own it selects the code's built-in fake monitor and renders the overlay
+ * samples of MonitorSamples.c),
  * and the list of this machine's audio capture devices (read from /proc/asound/pcm).
  * Strings arrive as UTF-8 (char*) or UTF-16 (uint16_t*), as Mono marshals them; layouts are 64-bit.
  */
@@ -195,13 +196,14 @@ EXPORT char *Monitor_CreateContainer(RootContainer *root, void *display, void *h
     return strdup("fake");
 }
 
-/* The stand-in has no video to draw, so every list comes back empty. */
+void MonitorSamples_Fill(int *countAppData, void *appData, int *countText, void *text); /* MonitorSamples.c */
+
+/* The stand-in has no video to draw; the overlay samples come from MonitorSamples.c. */
 EXPORT void Monitor_Render_QueryResults(MonitorContainer *container, int *countVideo, void *video,
     int *countAppData, void *appData, int *countText, void *text)
 {
     *countVideo = 0;
-    *countAppData = 0;
-    *countText = 0;
+    MonitorSamples_Fill(countAppData, appData, countText, text);
 }
 
 EXPORT void Monitor_DestroyContainer(MonitorContainer *container)
