@@ -3,6 +3,7 @@
 // sinks, and every batch goes to each connected consumer's sink in order, on one thread, so a client
 // that is inside a call to the server still gets its events. An empty batch every half heartbeat period
 // keeps consumers' connections alive and drops the consumers that are gone.
+// A poller (GetEventPoller) collects the events for a client that polls them.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -108,7 +109,43 @@ namespace NgpServerStub
         }
 
         public _Event[] GetLastEvents_method_is_obsolete() { throw Unserved(); }
-        public EventPoller GetEventPoller() { throw Unserved(); }
+
+        /// <summary>A poller collects the channel's events from now on until its client polls them.</summary>
+        public EventPoller GetEventPoller()
+        {
+            var poller = new Poller();
+            lock (_subscribers)
+                _subscribers.Add(new Subscriber { Sink = poller });
+            return poller;
+        }
+
+        /// <summary>Holds events until PollEvents; one its client stopped polling a minute ago is dropped.</summary>
+        private class Poller : Servant, EventPoller, EventSink
+        {
+            private readonly List<_Event> _events = new List<_Event>();
+            private System.DateTime _lastPoll = System.DateTime.UtcNow;
+
+            public void PutEvents(_Event[] theEvents)
+            {
+                lock (_events)
+                {
+                    if (System.DateTime.UtcNow - _lastPoll > System.TimeSpan.FromMinutes(1))
+                        throw new InvalidOperationException("poller not polled for a minute");
+                    _events.AddRange(theEvents);
+                }
+            }
+
+            public _Event[] PollEvents()
+            {
+                lock (_events)
+                {
+                    _lastPoll = System.DateTime.UtcNow;
+                    _Event[] result = _events.ToArray();
+                    _events.Clear();
+                    return result;
+                }
+            }
+        }
 
         /// <summary>Events that clients put into the channel go to its consumers.</summary>
         public EventSink CreateSink() { return this; }
