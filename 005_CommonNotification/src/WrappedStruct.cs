@@ -98,19 +98,19 @@ namespace CommonNotification
 				if (field.FieldType == typeof(garvito.ru.Notification.DateTime))
 				{
 					ftype = "System.DateTime";
-					get = "(System.DateTime)EventSet.ConvertObject(" + f + ")";
+					get = "garvito.ngp.Common.Utils.ParsePosixTime(" + f + ".value)";
 					set = f + " = new garvito.ru.Notification.DateTime(garvito.ngp.Common.Utils.ToPosixString(value))";
 				}
 				else if (field.FieldType == typeof(garvito.ru.Notification.TimeSpan))
 				{
 					ftype = "System.TimeSpan";
-					get = "(System.TimeSpan)EventSet.ConvertObject(" + f + ")";
+					get = string.Format("string.IsNullOrEmpty({0}.value) ? System.TimeSpan.Zero : System.TimeSpan.Parse({0}.value)", f);
 					set = f + " = new garvito.ru.Notification.TimeSpan(value.ToString())";
 				}
 				else if (field.FieldType == typeof(garvito.ru.Notification.Guid))
 				{
 					ftype = "System.Guid";
-					get = "(System.Guid)EventSet.ConvertObject(" + f + ")";
+					get = string.Format("{0}.value == null ? System.Guid.Empty : new System.Guid({0}.value)", f);
 					set = f + " = new garvito.ru.Notification.Guid(value.ToByteArray())";
 				}
 				else if (IsKeyTypeCode(member) && field.FieldType == typeof(int))
