@@ -141,7 +141,7 @@ namespace garvito.ngp.Component {
 			garvito.ngp.Application.IContainer container = GetManagerService<garvito.ngp.Application.IContainer>();
 			if (container != null) {
 				consumer = new CommonNotification.ActiveConsumer();
-				consumer.Receive += OnEvent;
+				consumer.Receive += (sender, events) => OnEvent(sender, Array.ConvertAll(events, ev => ev.Body));
 				consumer.Run(container, Site.Name + "/EventSupplier");
 			}
 		}

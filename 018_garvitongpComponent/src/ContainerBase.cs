@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Collections;
 using garvito.ngp.Application;
-using CosTrading;
+using omg.org.CosTrading;
 
 namespace garvito.ngp.Component {
 	//Clases utilizadas por container
