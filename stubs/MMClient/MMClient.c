@@ -85,6 +85,8 @@ EXPORT void *RootContainer_CreateForGrpc(const uint16_t *logfilePathUtf16, int l
     return root;
 }
 
+EXPORT void RootContainer_RemoveGrpcConnection(RootContainer *root, const char *domain);
+
 /* A connection to a domain replaces the one the root had to that domain. */
 EXPORT void RootContainer_AddGrpcConnection(RootContainer *root, const char *domain, const char *grpcUrl,
     const char **tokenKeys, const char **tokenValues, unsigned int tokensLength,
@@ -92,12 +94,7 @@ EXPORT void RootContainer_AddGrpcConnection(RootContainer *root, const char *dom
 {
     if (!root)
         return;
-    GrpcConnection **p = find_connection(root, domain);
-    if (*p) {
-        GrpcConnection *old = *p;
-        *p = old->next;
-        free_connection(old);
-    }
+    RootContainer_RemoveGrpcConnection(root, domain);
     GrpcConnection *c = calloc(1, sizeof(GrpcConnection));
     c->domain = dup_str(domain);
     c->url = dup_str(grpcUrl);
