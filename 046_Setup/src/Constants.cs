@@ -78,10 +78,9 @@ namespace Setup
         public static readonly string RedistExePath = Application.StartupPath;
 
         /// <summary>
-        /// This is null when the TEMP variable is missing, in which case the Path.Combine calls
-        /// below throw while the class initializes.
+        /// The TEMP variable, or the system's temp folder when it is missing.
         /// </summary>
-        public static readonly string TEMP_DIR = Environment.GetEnvironmentVariable("TEMP");
+        public static readonly string TEMP_DIR = Environment.GetEnvironmentVariable("TEMP") ?? Path.GetTempPath();
 
         public static readonly string ResourceFolderName = Path.Combine(LanguagesFolderName, "Setup");
 

@@ -9,7 +9,7 @@ namespace Setup.Prerequisites
     public abstract class DetectorPack : IPrerequisite
     {
         private readonly string
-            _installLogFilePath = Path.Combine(Environment.GetEnvironmentVariable("TEMP"), "DetectorPack install.log");
+            _installLogFilePath = Path.Combine(Constants.TEMP_DIR, "DetectorPack install.log");
         public abstract string Id { get; }
         public abstract string DistrPath { get; }
         public abstract SetupOSInfo.Platform Platform { get; }

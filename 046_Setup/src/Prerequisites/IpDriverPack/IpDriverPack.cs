@@ -10,7 +10,7 @@ using System.Diagnostics;
 using System.ServiceProcess;
 using System.Windows.Forms;
 
-using DRAREREX.Framework.BaseUtils.WindowsRegistry;
+using WindowsRegistry = DRAREREX.Framework.BaseUtils.WindowsRegistry;
 
 using Microsoft.Deployment.WindowsInstaller;
 
@@ -42,7 +42,7 @@ namespace Setup.Prerequisites.IpDriverPack
 
 		public abstract SetupOSInfo.Platform Platform { get; }
 
-		private string IPDriverPackRegKey => RegistryHelper.DRIVERPACK_REGKEY.SubPath;
+		private string IPDriverPackRegKey => WindowsRegistry.RegistryHelper.DRIVERPACK_REGKEY.SubPath;
 
 		public Constants.InstallStatus IsInstalled(string pathToExe)
 		{
@@ -118,8 +118,8 @@ namespace Setup.Prerequisites.IpDriverPack
 		private string GetInstalledVersion()
 		{
 			// An empty string means the registry holds no driver pack version.
-			var version = RegistryHelper.GetDriversVersion();
-			var vendorSpecificDrvPackKeys = string.Join(", ", RegistryHelper.DrvpackVendorSpecidifcKeys);
+			var version = WindowsRegistry.RegistryHelper.GetDriversVersion();
+			var vendorSpecificDrvPackKeys = string.Join(", ", WindowsRegistry.RegistryHelper.DrvpackVendorSpecidifcKeys);
 			Program.Logger.Info("We are going to look for " + vendorSpecificDrvPackKeys);
 
 			if (version == string.Empty)

@@ -1,0 +1,9 @@
+using System.Drawing;
+
+namespace Setup.Theme
+{
+    public interface IStyle
+    {
+        Color TitleForeColor { get; }
+    }
+}
