@@ -116,10 +116,10 @@ namespace Setup
             = DRAREREX.Framework.BaseUtils.WindowsRegistry.RegistryHelper.LANRINIX_REGKEY.ChildRegKey("Setup").SubPath;
 
         /// <summary>
-        /// Path.Combine inserts the separating backslash, giving
-        /// Software\Microsoft\Windows\CurrentVersion\RunOnce.
+        /// Joined with a backslash, as registry paths are (Path.Combine would use '/' under Mono),
+        /// giving Software\Microsoft\Windows\CurrentVersion\RunOnce.
         /// </summary>
-        public static readonly string RunOnceRegKey = Path.Combine(RunOnceParentRegKey, RunOnceKeyName);
+        public static readonly string RunOnceRegKey = RunOnceParentRegKey + @"\" + RunOnceKeyName;
 
         public static readonly string MutexName = @"ArkivDRAREREXSetupExeRunOnce_{CD0DC218-A26C-4BD9-9313-0B8C39CD1147}";
 

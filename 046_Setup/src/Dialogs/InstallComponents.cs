@@ -35,9 +35,9 @@ namespace Setup.Dialogs
 				Location = new Point(12, 40), Size = new Size(460, 270), AllowUserToAddRows = false, AllowUserToDeleteRows = false,
 				RowHeadersVisible = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill, BackgroundColor = SystemColors.Window
 			};
-			_grid.Columns.Add(new DataGridViewTextBoxColumn { ReadOnly = true, FillWeight = 50 });
-			_grid.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = Program.GetString("IsToInstallTreeColumnHeaderText"), FillWeight = 20 });
-			_grid.Columns.Add(new DataGridViewTextBoxColumn { ReadOnly = true, FillWeight = 30 });
+			_grid.Columns.Add(new DataGridViewTextBoxColumn { ReadOnly = true, FillWeight = 60 });
+			_grid.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = Program.GetString("IsToInstallTreeColumnHeaderText"), FillWeight = 12 });
+			_grid.Columns.Add(new DataGridViewTextBoxColumn { ReadOnly = true, FillWeight = 28 });
 			foreach (DataRow row in Program.MainWorkingTable.InstallationTbl.Rows)
 				addRow(row);
 			_grid.CurrentCellDirtyStateChanged += (sender, e) => _grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
@@ -66,7 +66,8 @@ namespace Setup.Dialogs
 				name = id;
 			if ((int)row["Level"] == 0)
 			{
-				int groupIndex = _grid.Rows.Add(name, false, "");
+				int groupIndex = _grid.Rows.Add(name, null, "");
+				_grid.Rows[groupIndex].Cells[1] = new DataGridViewTextBoxCell();
 				_grid.Rows[groupIndex].ReadOnly = true;
 				_grid.Rows[groupIndex].DefaultCellStyle.Font = new Font(_grid.Font, FontStyle.Bold);
 				return;

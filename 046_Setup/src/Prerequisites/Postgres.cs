@@ -1,11 +1,11 @@
 /*
- * The PostgreSQL server a server install needs. It counts as installed when the registry names
- * an installation folder; otherwise its unattended installer runs with the port and the admin
+ * The PostgreSQL server a server install needs. It counts as installed when its installer has
+ * registered an installation; otherwise its unattended installer runs with the port and the admin
  * account that BaseProduct then hands on to product.msi.
  */
 using System;
 using System.IO;
-using WindowsRegistry = DRAREREX.Framework.BaseUtils.WindowsRegistry;
+using Microsoft.Win32;
 
 namespace Setup.Prerequisites
 {
@@ -70,15 +70,31 @@ namespace Setup.Prerequisites
         {
             if (Program.CmdParams != null && !string.IsNullOrEmpty(Program.CmdParams.PostgresInstallDir))
                 return Program.CmdParams.PostgresInstallDir;
-            string installed = WindowsRegistry.RegistryHelper.GetPostgreInstallationPath();
+            string installed = getInstalledPath();
             if (!string.IsNullOrEmpty(installed))
                 return installed;
             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "PostgreSQL");
         }
 
+        /// <summary>
+        /// The base folder of the first PostgreSQL installation its installer registered, or "".
+        /// </summary>
+        private static string getInstalledPath()
+        {
+            using (RegistryKey installations = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\PostgreSQL\Installations"))
+            {
+                foreach (string name in installations == null ? new string[0] : installations.GetSubKeyNames())
+                {
+                    using (RegistryKey installation = installations.OpenSubKey(name))
+                        return installation.GetValue("Base Directory", "").ToString();
+                }
+            }
+            return "";
+        }
+
         public Constants.InstallStatus IsInstalled(string pathToExe)
         {
-            if (!string.IsNullOrEmpty(WindowsRegistry.RegistryHelper.GetPostgreInstallationPath()))
+            if (!string.IsNullOrEmpty(getInstalledPath()))
                 return Constants.InstallStatus.Installed;
             return IsInstalledFunctions.IsInstalledFunc(pathToExe);
         }
