@@ -424,7 +424,7 @@ namespace ZenteTix
                     try
                     {
                         // Attributes are reset first so that read-only files can be deleted.
-                        file.Attributes = FileAttributes.Normal;
+                        file.Attributes = System.IO.FileAttributes.Normal;
                         CommonHelper.Log(null,"ClearTicketsFolder. Removing " + file.FullName);
                         File.Delete(file.FullName);
                     }
