@@ -67,7 +67,6 @@ namespace Setup.Dialogs
 			if ((int)row["Level"] == 0)
 			{
 				int groupIndex = _grid.Rows.Add(name, null, "");
-				_grid.Rows[groupIndex].Cells[1] = new DataGridViewTextBoxCell();
 				_grid.Rows[groupIndex].ReadOnly = true;
 				_grid.Rows[groupIndex].DefaultCellStyle.Font = new Font(_grid.Font, FontStyle.Bold);
 				return;
