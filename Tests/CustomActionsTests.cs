@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DRAREREX.Framework.BaseUtils.WindowsRegistry;
-using Microsoft.Deployment.WindowsInstaller;
 using NUnit.Framework;
 using WindowsInstaller;
 
@@ -17,18 +16,7 @@ namespace Tests
         /// <summary>Runs an action as Windows Installer would, with the properties "NAME=value|..."; error boxes are closed.</summary>
         static InstallSession run(string action, string properties, bool deferred = false)
         {
-            var session = new InstallSession { Deferred = deferred };
-            var data = new CustomActionData();
-            foreach (var property in properties.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                string name = property.Substring(0, property.IndexOf('=')), value = property.Substring(name.Length + 1);
-                if (deferred)
-                    data[name] = value;
-                else
-                    session[name] = value;
-            }
-            if (deferred)
-                session["CustomActionData"] = data.ToString();
+            var session = new InstallSession(properties, deferred);
             using (var closer = new Timer { Interval = 300 })
             {
                 closer.Tick += (sender, e) => Application.OpenForms.Cast<Form>().ToList().ForEach(form => form.Close());

@@ -7,7 +7,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Microsoft.Deployment.WindowsInstaller;
 using Microsoft.Win32;
 using ZenteTix;
 
@@ -80,21 +79,10 @@ namespace WindowsInstaller
             return 0;
         }
 
-        /// <summary>Runs one action with the properties "NAME=value|..."; a deferred one gets them as its CustomActionData.</summary>
+        /// <summary>Runs one action with the properties "NAME=value|...".</summary>
         private static void run(string type, string action, bool deferred, string properties, params string[] inputFiles)
         {
-            var session = new InstallSession { Deferred = deferred };
-            var data = new CustomActionData();
-            foreach (string property in properties.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                string name = property.Substring(0, property.IndexOf('=')), value = property.Substring(name.Length + 1);
-                if (deferred)
-                    data[name] = value;
-                else
-                    session[name] = value;
-            }
-            if (deferred)
-                session["CustomActionData"] = data.ToString();
+            var session = new InstallSession(properties, deferred);
             var before = session.Properties.ToDictionary(p => p.Key, p => p.Value);
             long logLength = File.Exists(CommonHelper.LogFilePath) ? new FileInfo(CommonHelper.LogFilePath).Length : 0;
             int result = session.Run("ZenteTix!ZenteTix." + type + "." + action);

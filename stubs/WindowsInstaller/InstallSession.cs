@@ -40,6 +40,26 @@ namespace WindowsInstaller
         /// <summary>Runs the action as deferred: only CustomActionData (and ProductCode, UserSID) can be read.</summary>
         public bool Deferred;
 
+        /// <summary>
+        /// A session with the properties "NAME=value|..."; a deferred action gets them as its
+        /// CustomActionData.
+        /// </summary>
+        public InstallSession(string properties, bool deferred = false) : this()
+        {
+            Deferred = deferred;
+            var data = new CustomActionData();
+            foreach (string property in properties.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string name = property.Substring(0, property.IndexOf('=')), value = property.Substring(name.Length + 1);
+                if (deferred)
+                    data[name] = value;
+                else
+                    this[name] = value;
+            }
+            if (deferred)
+                this["CustomActionData"] = data.ToString();
+        }
+
         public InstallSession()
         {
             // The remoting function must be of the library's own delegate type: Mono hands the very
