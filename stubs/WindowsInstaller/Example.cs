@@ -1,8 +1,9 @@
 /*
- * Example: calls each of 016's 29 custom actions the way Windows Installer would, on input made
- * here in a folder under the temp folder (and the registry), and prints each result, the
- * properties it set and its log; then ValidatePortRange once more with an invalid port range.
- * Run it from bin/ under a display (the actions' error boxes are WinForms), with MONO_IOMAP=all.
+ * Example for the Windows Installer host stand-in (InstallSession): calls each of 016's 29 custom
+ * actions the way Windows Installer would, on input made here in a folder under the temp folder
+ * (and the registry), and prints each result, the properties it set and its log; then
+ * ValidatePortRange once more with an invalid port range. Run it from bin/ under a display (the
+ * actions' error boxes are WinForms), with MONO_IOMAP=all.
  */
 using System;
 using System.IO;
