@@ -7,7 +7,6 @@
  */
 using System;
 using System.Management;
-using DRAREREX.Framework.BaseUtils.Network;
 using Microsoft.Deployment.WindowsInstaller;
 
 namespace ZenteTix
