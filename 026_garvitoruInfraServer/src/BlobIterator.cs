@@ -1,7 +1,7 @@
 /*
  * InfraServer types that HostAgent.cs, ConfigManager.cs and the file browser name and no file declared:
- * the blob iterator that backups travel in, and the Global module's managers. Their operations come in
- * with the parts that call them.
+ * the blob iterator that backups travel in (the Global module's managers are in Global.cs). Its operations
+ * come in with the parts that call them.
  */
 using Ch.Elca.Iiop.Idl;
 
@@ -9,14 +9,4 @@ namespace garvito.ru.InfraServer {
 	[RepositoryID("IDL:garvito.ru/InfraServer/BlobIterator:1.0")]
 	[InterfaceType(IdlTypeInterface.ConcreteInterface)]
 	public interface BlobIterator : IIdlEntity { }
-}
-
-namespace garvito.ru.InfraServer.Global {
-	[RepositoryID("IDL:garvito.ru/InfraServer/Global/GroupsManager:1.0")]
-	[InterfaceType(IdlTypeInterface.ConcreteInterface)]
-	public interface GroupsManager : IIdlEntity { }
-
-	[RepositoryID("IDL:garvito.ru/InfraServer/Global/TimezonesManager:1.0")]
-	[InterfaceType(IdlTypeInterface.ConcreteInterface)]
-	public interface TimezonesManager : IIdlEntity { }
 }

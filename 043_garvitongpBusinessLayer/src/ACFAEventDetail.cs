@@ -7,5 +7,8 @@ namespace garvito.ngp.BusinessLayer
         public string Name { set; get; }
         public string DisplayName { set; get; }
         public string Data { set; get; }
+        public ISite Site { get; set; }
+        public event System.EventHandler Disposed;
+        public void Dispose() { }
     }
 }

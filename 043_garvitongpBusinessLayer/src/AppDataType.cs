@@ -6,6 +6,7 @@ namespace garvito.ngp.BusinessLayer
         Volume,
         HumanBone,
         Mask,
+        VMDA = Vmda, SVOV = Volume, HBON = HumanBone, MASK = Mask,
     }
      
 }//ns

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 namespace garvito.ngp.BusinessLayer
 {
 	/// <summary>

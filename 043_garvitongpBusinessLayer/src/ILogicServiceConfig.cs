@@ -2,6 +2,7 @@ namespace garvito.ngp.BusinessLayer
 {
 	public delegate void LogicConfigChangedDelegate( ILogicServiceConfig newConfig );
 	
+#if false // a repeat of ILogicServiceConfig; the build uses the one in BusinessLayer.cs
 	/// <summary>
 	/// Represents an access interface to common NGP parameters.
 	/// </summary>
@@ -9,4 +10,5 @@ namespace garvito.ngp.BusinessLayer
 	{
 		int ActiveChecks { get; set; }
 	}
+#endif
 }

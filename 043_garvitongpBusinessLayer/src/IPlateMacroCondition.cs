@@ -1,5 +1,4 @@
 using System;
-using garvito.ngp.BusinessLayer.Common;
 
 namespace garvito.ngp.BusinessLayer
 {

@@ -1,4 +1,3 @@
-using garvito.ngp.BusinessLayer.Common;
 using garvito.ru.Notification;
 
 namespace garvito.ngp.BusinessLayer

@@ -13,6 +13,7 @@ namespace garvito.ngp.BusinessLayer
 		DeviceStart
 	};
 
+#if false // a repeat of StateChangeEventArgs; the build uses the one in StateChangeEventArgs.cs
 	public class StateChangeEventArgs : EventArgs
 	{
 		public readonly CommonNotification.StateControlSwitch SwitchState;
@@ -32,6 +33,7 @@ namespace garvito.ngp.BusinessLayer
         {
         }
 	}
+#endif
 
     /// <summary>
     /// Represents a stateful object.

@@ -1,4 +1,3 @@
-using garvito.ngp.BusinessLayer.Common;
 
 namespace garvito.ngp.BusinessLayer
 {

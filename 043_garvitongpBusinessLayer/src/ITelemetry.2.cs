@@ -5,7 +5,6 @@ using System.Drawing;
 using Drarerex.Ngp.BusinessLayer.Configuration;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
 using garvito.ngp.Common;
-using garvito.ngp.BusinessLayer.Equipment;
 using garvito.ru.Equipment;
 using garvito.ru.Equipment.Observer_package;
 

@@ -1,5 +1,4 @@
 using System;
-using garvito.ngp.BusinessLayer.Common;
 using garvito.ru.NVRBL;
 
 namespace garvito.ngp.BusinessLayer

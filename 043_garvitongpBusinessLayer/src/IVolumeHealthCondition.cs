@@ -1,5 +1,4 @@
 using garvito.ngp.BusinessLayer.Archive;
-using garvito.ngp.BusinessLayer.Common;
 
 namespace garvito.ngp.BusinessLayer
 {

@@ -6,14 +6,17 @@ namespace garvito.ngp.BusinessLayer
 {
 	////////////////////////////////////////////////////////////////////////////////
 
+#if false // a repeat of ZoneState; the build uses the one in ZoneState.cs
 	public enum ZoneState
 	{
 		Disarmed,
 		Armed,
 	}
+#endif
 
 	////////////////////////////////////////////////////////////////////////////////
 
+#if false // a repeat of AlertEventArgs; the build uses the one in AlertEventArgs.cs
 	public class AlertEventArgs :
 		System.EventArgs
 	{
@@ -26,6 +29,7 @@ namespace garvito.ngp.BusinessLayer
 		public readonly IAlert Alert;
 		public readonly AlertChangeReason Reason;
 	}
+#endif
 
     ////////////////////////////////////////////////////////////////////////////////
 

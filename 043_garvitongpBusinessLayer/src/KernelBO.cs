@@ -333,6 +333,7 @@ namespace garvito.ngp.BusinessLayer
         bool UpdateCloudUrl(string cloudUrl);
     }
 
+#if false // a repeat of ProxySettings; the build uses the one in ProxySettings.cs
     /// <summary>
     /// Настройки прокси сервера
     /// </summary>
@@ -344,6 +345,7 @@ namespace garvito.ngp.BusinessLayer
         public string Password;				// Пароль
         public ECloudProxyType Type;		// Тип сервера
     }
+#endif
 
     /// <summary>
     /// Объект, содержащий информацию об устройстве.

@@ -35,6 +35,10 @@ namespace garvito.ngp.BusinessLayer
 			get { return String.Empty; }
 		}
 
+		public System.ComponentModel.ISite Site { get; set; }
+		public event EventHandler Disposed;
+		public void Dispose() { }
+
 		#pragma warning disable 0067
 		public event EventHandler DisplayNameChanged
 		{

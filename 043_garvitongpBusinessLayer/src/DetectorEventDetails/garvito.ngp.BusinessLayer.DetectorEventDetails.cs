@@ -11,7 +11,8 @@ namespace garvito.ngp.BusinessLayer.DetectorEventDetails
 	{
 		Undefined,
 		Enabled,
-		Disabled
+		Disabled,
+		HS_UNDEFINED = Undefined
 	}
 
 	public enum EVehicleClass
@@ -21,6 +22,7 @@ namespace garvito.ngp.BusinessLayer.DetectorEventDetails
 		Truck,
 		Bus,
 		Motorcycle,
-		LightCommercialVehicle
+		LightCommercialVehicle,
+		VC_UNDEFINED = VehicleClassUnknown
 	}
 }

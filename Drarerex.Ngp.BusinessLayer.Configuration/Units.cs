@@ -1,0 +1,261 @@
+/*
+ * The configuration object model's units: a unit is the typed view of one object's configuration in the
+ * configuration repository (an SConfigPacket: its friendly name in Meta, its values in the Main blob). A unit
+ * loads its values from the packet and saves them back into one; Load and Save reach the repository through
+ * the admin helper that 044 hands every unit. Written from 044's and 049's callers.
+ */
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using garvito.ngp.Common;
+using garvito.ru.InfraServer._New;
+
+namespace Drarerex.Ngp.BusinessLayer.Configuration
+{
+    public interface IUnit : INotifyPropertyChanged
+    {
+        /// <summary>The object's name in the repository (its access point).</summary>
+        string Id { get; }
+        string DisplayName { get; set; }
+        bool IsDirty { get; }
+        void SetDirty();
+        void Load();
+        void Save();
+        event EventHandler Loaded;
+        event EventHandler Saved;
+    }
+
+    public interface IDetectorUnit : IUnit { }
+    public interface IDetectorHostUnit : IUnit { }
+
+    [Flags]
+    public enum UnitCreationFlags
+    {
+        None = 0,
+        Single = 1, CreateOnlyOne = Single,
+        PersistAfterCreation = 2,
+        UsedAsItem = 4,
+        EmptyUidIfEventChannelUndefined = 8,
+        CreateObject = 16,
+        CantAddDouble = 32,
+        CanBindServerAfterCreation = 64,
+        CREATION_FLAG_CREATION_PAGE_UNAVAILABLE = 128,
+        AllowNameOverride = 256
+    }
+
+    /// <summary>Where a state's events are processed.</summary>
+    public enum EProcessingTypes { Normal, Local }
+
+    public enum EPolylineStyles { Null, Solid, Dotted, Dashed }
+}
+
+namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
+{
+    /// <summary>
+    /// A unit whose values are kept by name: typed properties of subclasses read and write them through
+    /// GetValue/SetValue. In the packet the values are the Main blob, an XML document
+    /// &lt;unit&gt;&lt;value name="..."&gt;text&lt;/value&gt;...&lt;/unit&gt;, each value in its invariant text form.
+    /// </summary>
+    public abstract class BaseUnit : IUnit
+    {
+        /// <summary>Packet parts: the Main blob and the Meta data.</summary>
+        public const int MaskMain = 1, MaskMeta = 2;
+        private const string ContentType = "text/xml";
+
+        private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
+        private readonly HashSet<string> _readOnly = new HashSet<string>();
+        private string _displayName = string.Empty;
+
+        protected BaseUnit(string id, ConfiguratorInterface.IAdminHelper adminHelper, bool isNew)
+        {
+            Id = id;
+            AdminHelper = adminHelper;
+            IsNew = isNew;
+            if (!isNew)
+                Load();
+        }
+
+        protected BaseUnit(string id) : this(id, null, true) { }
+
+        [Browsable(false)] public string Id { get; private set; }
+        [Browsable(false)] public ConfiguratorInterface.IAdminHelper AdminHelper { get; private set; }
+        /// <summary>Not yet in the repository: Save creates it.</summary>
+        [Browsable(false)] public bool IsNew { get; private set; }
+        [Browsable(false)] public bool IsDirty { get; private set; }
+
+        public virtual string DisplayName
+        {
+            get { return _displayName; }
+            set
+            {
+                if (_displayName == (value ?? string.Empty))
+                    return;
+                _displayName = value ?? string.Empty;
+                Changed("DisplayName");
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+        public event EventHandler Loaded;
+        public event EventHandler Saved;
+
+        public void SetDirty() { IsDirty = true; }
+
+        protected T GetValue<T>(string name, T defaultValue)
+        {
+            string text;
+            if (!_values.TryGetValue(name, out text))
+                return defaultValue;
+            return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(text);
+        }
+
+        protected void SetValue<T>(string name, T value)
+        {
+            string text = value == null ? null : TypeDescriptor.GetConverter(typeof(T)).ConvertToInvariantString(value);
+            string old;
+            if (_values.TryGetValue(name, out old) && old == text)
+                return;
+            if (text == null)
+                _values.Remove(name);
+            else
+                _values[name] = text;
+            Changed(name);
+        }
+
+        private void Changed(string name)
+        {
+            IsDirty = true;
+            var handler = PropertyChanged;
+            if (handler != null)
+                handler(this, new PropertyChangedEventArgs(name));
+        }
+
+        /// <summary>The settings the repository declares read-only for this object (the packet's "readonly" value).</summary>
+        public IEnumerable<string> GetReadOnlyPropertiesDeclaredInRepository()
+        {
+            return _readOnly;
+        }
+
+        /// <summary>Takes the values and the friendly name from a packet; the unit is then clean.</summary>
+        public void LoadFrom(SConfigPacket packet)
+        {
+            _values.Clear();
+            _readOnly.Clear();
+            if ((packet.Mask & MaskMain) != 0 && packet.Main.Data != null && packet.Main.Data.Length != 0)
+            {
+                var doc = XDocument.Load(new MemoryStream(packet.Main.Data));
+                foreach (var e in doc.Root.Elements("value"))
+                    _values[(string)e.Attribute("name")] = e.Value;
+                string readOnly;
+                if (_values.TryGetValue("readonly", out readOnly))
+                    _readOnly.UnionWith(readOnly.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+            if ((packet.Mask & MaskMeta) != 0)
+                _displayName = packet.Meta.FriendlyName.LongForm ?? string.Empty;
+            IsDirty = false;
+        }
+
+        /// <summary>Writes the values and the friendly name into a packet of this object and returns it.</summary>
+        public SConfigPacket SaveTo(SConfigPacket packet)
+        {
+            var doc = new XElement("unit", _values.Select(p => new XElement("value", new XAttribute("name", p.Key), p.Value)));
+            packet.ServiceName = ObjectName.Parse(Id).ToCosName();
+            packet.Main = new SMainConfig(ContentType, "utf-8", Encoding.UTF8.GetBytes(doc.ToString()));
+            packet.Meta.FriendlyName.LongForm = _displayName;
+            packet.Meta.FriendlyName.ShortForm = packet.Meta.FriendlyName.ShortForm ?? string.Empty;
+            packet.Mask |= MaskMain | MaskMeta;
+            if (packet.Offers == null) packet.Offers = new SOffer[0];
+            if (packet.MetaOffers == null) packet.MetaOffers = new SOffer[0];
+            return packet;
+        }
+
+        /// <summary>Reads the object's packet from the repository (nothing to read for a new unit).</summary>
+        public virtual void Load()
+        {
+            if (AdminHelper == null || IsNew)
+                return;
+            SConfigPacket packet = default(SConfigPacket);
+            AdminHelper.ConfigRepository.ExecuteMethod(repo => { packet = repo.GetConfig(ObjectName.Parse(Id).ToCosName()); });
+            LoadFrom(packet);
+            var handler = Loaded;
+            if (handler != null) handler(this, EventArgs.Empty);
+        }
+
+        /// <summary>Writes the unit into the repository: creates the object when new, else changes it.</summary>
+        public virtual void Save()
+        {
+            if (AdminHelper != null)
+            {
+                var cos = ObjectName.Parse(Id).ToCosName();
+                AdminHelper.ConfigRepository.ExecuteMethod(repo =>
+                {
+                    var packet = SaveTo(IsNew ? default(SConfigPacket) : repo.GetConfig(cos));
+                    var none = new SConfigPacket[0];
+                    var changes = IsNew ? new SChangeSet(new[] { packet }, none, none) : new SChangeSet(none, new[] { packet }, none);
+                    repo.Commit(changes, string.Empty);
+                });
+                IsNew = false;
+            }
+            IsDirty = false;
+            var handler = Saved;
+            if (handler != null) handler(this, EventArgs.Empty);
+        }
+    }
+
+    public interface IConnectionInfo
+    {
+        string Vendor { get; }
+        string Model { get; set; }
+        string Firmware { get; }
+        string DriverName { get; }
+        string DriverVersion { get; }
+        string LANAddress { get; }
+        ushort LANPort { get; }
+        string MACAddress { get; }
+    }
+
+    /// <summary>A device found on the network or listed by a driver.</summary>
+    public interface IDeviceInfo
+    {
+        string Name { get; }
+        string Vendor { get; }
+        string Model { get; }
+        string DriverName { get; }
+        string DriverVersion { get; }
+        string DeviceDescription { get; }
+        IConnectionInfo ConnectionInfo { get; }
+    }
+}
+
+namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
+{
+    public enum EDeviceConfigurationStatus { NotConfigured, Configured, ConfigurationFailed }
+
+    /// <summary>Which of a camera's streams a detector takes.</summary>
+    public enum CameraStreamEnum { _Min, Primary = _Min, High = _Min, Low, Alert, Archive }
+
+    public enum TagTrackPriority { None, Low, Medium, High, VeryHigh }
+}
+
+namespace Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo
+{
+    /// <summary>A kind of unit a driver describes (a device model, a detector ...), known by its id.</summary>
+    public class UnitType
+    {
+        public UnitType(string id) { Id = id; Properties = new Dictionary<string, object>(); }
+        public string Id { get; private set; }
+        public IDictionary<string, object> Properties { get; private set; }
+        public override string ToString() { return Id; }
+    }
+
+    public class DetectorType : UnitType
+    {
+        public DetectorType(string id, uint maxCount) : base(id) { MaxCount = maxCount; Events = new List<string>(); }
+        public uint MaxCount { get; private set; }
+        public IList<string> Events { get; private set; }
+    }
+}
