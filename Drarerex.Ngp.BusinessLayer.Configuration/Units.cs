@@ -21,6 +21,10 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration
         /// <summary>The object's name in the repository (its access point).</summary>
         string Id { get; }
         string DisplayName { get; set; }
+        /// <summary>Whether the object runs (a disabled one is kept but not started).</summary>
+        bool Enabled { get; set; }
+        /// <summary>The object's uid: its name in the repository.</summary>
+        string GetUid();
         bool IsDirty { get; }
         void SetDirty();
         void Load();
@@ -104,6 +108,14 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         public event EventHandler Saved;
 
         public void SetDirty() { IsDirty = true; }
+
+        public string GetUid() { return Id; }
+
+        public virtual bool Enabled
+        {
+            get { return GetValue("Enabled", true); }
+            set { SetValue("Enabled", value); }
+        }
 
         protected T GetValue<T>(string name, T defaultValue)
         {
