@@ -24,6 +24,7 @@ namespace garvito.ru.Notification {
     public enum EStateControlChange {
         SC_ON,
         SC_OFF,
+        Begin = SC_ON
     }
     #endregion
 

@@ -60,3 +60,12 @@ namespace garvito.ngp.BusinessLayer.SharedKeyValue
         event EventHandler<RecordChangedEventArgs> RecordChanged;
     }
 }
+
+namespace garvito.ngp.BusinessLayer.ClusterDiscovery
+{
+    /// <summary>None of the cluster's discovery services could be asked for its nodes.</summary>
+    public class DiscoveryFailedException : Exception
+    {
+        public DiscoveryFailedException(string message, Exception inner) : base(message, inner) { }
+    }
+}

@@ -148,7 +148,8 @@ namespace garvito.ngp.BusinessLayer
 	public enum ServerState
 	{
 		OFFLINE,
-		ONLINE
+		ONLINE,
+		Online = ONLINE
 	}
 
 	public enum SetPasswordError
@@ -204,7 +205,8 @@ namespace garvito.ngp.BusinessLayer
 			TREND_NONE,
 			TREND_RISING,
 			TREND_FALLING,
-			TREND_LEAVING
+			TREND_LEAVING,
+			UNDEFINED = TREND_NONE
 		}
 	}
 

@@ -17,5 +17,18 @@ namespace garvito.ngp.BusinessLayer
 		DeviceConfigurationChanged,
 		AllConsumersDisconnected,
 		NotEnoughBandwidth,
+		EET_StreamControl,
+		EET_StateControl,
+		EET_ActiveDirection,
+		EET_Angle,
+		EET_Channelization,
+		EET_FlowC,
+		EET_FlowV,
+		EET_Occupancy,
+		EET_Range,
+		EET_Rate,
+		EET_RecognizedVehicle,
+		EET_Speed,
+		EET_Strategy
 	}
 }

@@ -4,6 +4,8 @@ namespace garvito.ngp.BusinessLayer
 	{
 		EZS_Disarm,
 		EZS_Arm,
-		EZS_ArmPrivate
+		EZS_ArmPrivate,
+		ArmForced = EZS_Arm,
+		Reset = EZS_Disarm
 	}
 }

@@ -90,7 +90,8 @@ namespace garvito.ngp.BusinessLayer
         ALERT_MISSED	= 0x0008,
         ALERT_HARMLESS	= 0x0010,
         ALERT_SUSPICIOUS= 0x0020,
-        ALERT_DANGEROUS	= 0x0040
+        ALERT_DANGEROUS	= 0x0040,
+        Any = 0
     }
 
     public interface IAlertMacroCondition

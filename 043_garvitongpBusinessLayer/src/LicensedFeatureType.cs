@@ -44,6 +44,7 @@ namespace garvito.ngp.BusinessLayer
         FaceDetectorVisionLabs,
         PPEDetectorVisionLabs,
         ObjectPresenceDetector,
-        VehicleRecognitionRR
+        VehicleRecognitionRR,
+		Dummy
 	}
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using garvito.ngp.BusinessLayer.Exceptions;
 using garvito.ngp.BusinessLayer.GPIO;
 using garvito.ngp.BusinessLayer.Global;
-using garvito.ngp.BusinessLayer.Streaming;
 using garvito.ngp.Common;
 
 using omg.org.CosTrading;

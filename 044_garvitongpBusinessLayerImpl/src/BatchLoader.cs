@@ -21,7 +21,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         #region Activation
         public void Activate()
         {
-            Ngp.Common.Logging.Log.Info("[BatchLoader] Activated!");
+            ngp.Common.Logging.Log.Info("[BatchLoader] Activated!");
 
             lock (_lockThis)
             {
@@ -31,7 +31,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public void Deactivate()
         {
-            Ngp.Common.Logging.Log.Info("[BatchLoader] Deactivated!");
+            ngp.Common.Logging.Log.Info("[BatchLoader] Deactivated!");
 
             var disposableObjects = (Dictionary<string, IDisposable>) null;
 

@@ -10,6 +10,8 @@ using garvito.ru.InfraServer._New;
 using garvito.ru.Notification;
 using GuiClient;
 using ConfiguratorInterface;
+using DateTime = System.DateTime;
+using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -14,7 +14,7 @@ namespace garvito.ngp.BusinessLayer.Impl
     {
         private StateControlSwitch _currentState;
 
-        public event EventHandler<StateChangeEventArgs> StateChanged;
+        public event System.EventHandler<StateChangeEventArgs> StateChanged;
 
         public StateControlSwitch CurrentState
         {

@@ -4,7 +4,6 @@ using garvito.ngp.Common;
 using garvito.ngp.BusinessLayer;
 using Drarerex.BaseTypes;
 using omg.org.CosTrading;
-using omg.org.CosTrading.CosTradingRepos;
 using Drarerex.Localization;
 
 namespace garvito.ngp.BusinessLayer.Impl

@@ -1,4 +1,3 @@
-using garvito.ru.ObjectModel;
 using garvito.ru.NVRBL;
 
 namespace garvito.ngp.BusinessLayer.Impl

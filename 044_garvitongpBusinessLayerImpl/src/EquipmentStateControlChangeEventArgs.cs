@@ -2,13 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using garvito.ru.ObjectModel;
 using garvito.ru.Notification;
 using garvito.ru.ORM;
 
-using MMSS_CONF_GUI.Configurator.NSMain;
 using garvito.ngp.Component;
-using garvito.ngp.Common.GuiClient;
+using DateTime = System.DateTime;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using garvito.ngp.BusinessLayer.Configuration;
 using Drarerex.Ngp.BusinessLayer.Configuration;
 using Drarerex.Ngp.BusinessLayer.Types;
 using System.Xml;
@@ -7,20 +6,12 @@ using garvito.ngp.Common;
 using garvito.ru.InfraServer;
 using garvito.ru.MMSS;
 using omg.org.CosTrading;
-using garvito.ru.MMEVENTHANDLER;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Bindings;
 using Drarerex.Localization;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl;
-using omg_2eorg.CORBA;
-using omg.org.CosNotification;
-using garvito.ru.CommonNotification;
 using Drarerex.BaseTypes;
 using garvito.ngp.BusinessLayer.Archive;
 using garvito.ru.Notification;
-using garvito.ru.StateControl;
-using garvito.ngp.ExecutionManager;
-using garvito.ru.MMMONITOR_CONFIGURATOR;
-using garvito.ru.Audit_Configurator;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 

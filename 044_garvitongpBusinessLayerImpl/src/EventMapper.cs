@@ -7,6 +7,7 @@ using Castle.Core.Internal;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using garvito.ngp.Common;
+using DateTime = System.DateTime;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {
@@ -88,7 +89,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         class Getter
         {
             private readonly string _name;
-            private Lazy<Func<object, object>> _converter;
+            private System.Lazy<Func<object, object>> _converter;
 
             public Type Type { get; }
             public Getter(string name, Type type)
@@ -97,12 +98,12 @@ namespace garvito.ngp.BusinessLayer.Impl
                 Type = type;
                 if (Type.IsEnum)
                 {
-                    _converter = new Lazy<Func<object, object>>(() => value => Enum.ToObject(Type, value));
+                    _converter = new System.Lazy<Func<object, object>>(() => value => Enum.ToObject(Type, value));
                 }
                 else if (typeof(System.Collections.IList).IsAssignableFrom(type))
                 {
                     var valueType = Type.GetGenericArguments()[0];
-                    _converter = new Lazy<Func<object, object>>(() =>
+                    _converter = new System.Lazy<Func<object, object>>(() =>
                     {
                         Mapper mapper;
                         if (_mappers.Value.TryGetValue(valueType, out mapper)) return (value) =>
@@ -120,7 +121,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 }
                 else
                 {
-                    _converter = new Lazy<Func<object, object>>(() =>
+                    _converter = new System.Lazy<Func<object, object>>(() =>
                     {
                         Func<object, object> result;
                         return Mapper.Converters.TryGetValue(Type, out result) ? result : null;
@@ -243,7 +244,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             createMappers(typeof(EventList), result);
             return result;
         }
-        static Lazy<Dictionary<Type, Mapper>> _mappers = new Lazy<Dictionary<Type, Mapper>>(createMappers);
+        static System.Lazy<Dictionary<Type, Mapper>> _mappers = new System.Lazy<Dictionary<Type, Mapper>>(createMappers);
         static object _mappersLock = new object();
 
         public static T Create<T>(JsonEvent je, Dictionary<string, object> anyValues)

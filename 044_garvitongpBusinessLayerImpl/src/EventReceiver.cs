@@ -13,6 +13,7 @@ using garvito.ru.Equipment;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using CommonNotification;
+using DateTime = System.DateTime;
 
 namespace garvito.ngp.BusinessLayer.Impl {
     public class EventReceiver  : IDisposable {

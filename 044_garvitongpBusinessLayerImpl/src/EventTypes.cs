@@ -58,7 +58,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             }
         }
 
-        public static garvito.ngp.BusinessLayer.DeviceNodeOperationEventArgs ConvertJsonEventToDeviceNodeOperationEventArgs(ru.ORM.JsonEvent je, Dictionary<string, object> anyValues)
+        public static DeviceNodeOperationEventArgs ConvertJsonEventToDeviceNodeOperationEventArgs(ru.ORM.JsonEvent je, Dictionary<string, object> anyValues)
         {
             if (je.Type != ru.ORM.JsonEventType.JE_DETECTOR)
             {
@@ -70,7 +70,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             return new DeviceNodeOperationEventArgs(anyValues["id"].ToString(), anyValues["operation"].ToString(), operationResult);
         }
 
-        public static garvito.ngp.BusinessLayer.EndpointsStatisticsEventArgs ConvertJsonEventToEndpointStatisticsEvent(garvito.ru.ORM.JsonEvent je)
+        public static EndpointsStatisticsEventArgs ConvertJsonEventToEndpointStatisticsEvent(garvito.ru.ORM.JsonEvent je)
         {
             var anyValues = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(je.AnyValues);
             var endpoints = new Dictionary<string, ru.NVRBL.EndpointStatistics>();

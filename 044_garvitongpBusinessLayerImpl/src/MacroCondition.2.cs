@@ -4,7 +4,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
 using System.Collections.Generic;
-using Com.MELREMEX.OC.MMSS.MMS;
 using Drarerex.Ngp.BusinessLayer.Mm;
 
 namespace garvito.ngp.BusinessLayer.Impl

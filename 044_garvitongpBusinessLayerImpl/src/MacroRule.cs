@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using System.Xml;
 using System.IO;
 
-using Com.MELREMEX.OC.MMSS.MMS;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

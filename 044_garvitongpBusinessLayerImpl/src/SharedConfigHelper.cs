@@ -10,6 +10,7 @@ using garvito.ru.InfraServer._New;
 using CommonNotification;
 using ConfiguratorInterface;
 using omg.org.CosTrading;
+using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -2,9 +2,9 @@ using garvito.ngp.Common;
 using Drarerex.Logging;
 using Drarerex.Ngp.BusinessLayer.Configuration;
 using Drarerex.BaseTypes;
-using garvito.ru.MMVIDEO;
 using Drarerex.Execution;
 using garvito.ngp.BusinessLayer.Archive;
+using System.ComponentModel;
 namespace garvito.ngp.BusinessLayer.Impl
 {
     internal interface ICameraBackReferenceSetter

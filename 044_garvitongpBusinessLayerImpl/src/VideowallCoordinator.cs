@@ -21,6 +21,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
     internal class VideowallCoordinator : IVidewallCoordinator, IDisposable
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         Robust<ConfigRepository> _configRepo;
         string _accessPoint;
         StartableRobust<Coordinator> _coordinator;

@@ -95,7 +95,7 @@ namespace garvito.ngp.BusinessLayer.Impl
       {
         if (string.IsNullOrEmpty(Password))
           return "";
-        return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Password));
+        return System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Password));
       }
       set
       {
@@ -104,7 +104,7 @@ namespace garvito.ngp.BusinessLayer.Impl
           Password = "";
           return;
         }
-        Password = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(value));
+        Password = System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(value));
       }
     }
 

@@ -12,6 +12,7 @@ using garvito.ngp.Application;
 using ConfiguratorInterface;
 using garvito.ngp.Common.Config;
 using System.Xml.Serialization;
+using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -1,8 +1,7 @@
 using System;
-using MMSS_CONF_GUI.Configurator.NSMain;
-using garvito.ngp.Common.GuiClient;
 using garvito.ngp.Component;
 using garvito.ru.Notification;
+using DateTime = System.DateTime;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -197,6 +197,8 @@ public enum ModificationMethod {
     MM_KEEP_UNCHANGED = 0,
     
     MM_OVERWRITE_DATA = 1,
+    REPLACE = MM_OVERWRITE_DATA,
+    ADD = 2
 }
 
 

@@ -47,6 +47,14 @@ namespace garvito.ru.InfraServer.SecurityManager {
     [WideChar(false)]
     public string supervisorExport;
     
+    [ExplicitSerializationOrderNr(7)]
+    public SRestrictions restrictions;
+    
+    public SRole(string index, string name, string comment, string timezone, string cloudId, string supervisor, string supervisorExport, SRestrictions restrictions)
+      : this(index, name, comment, timezone, cloudId, supervisor, supervisorExport) {
+      this.restrictions = restrictions;
+    }
+    
     public SRole(string index, string name, string comment, string timezone, string cloudId, string supervisor, string supervisorExport) {
       this.index = index;
       this.name = name;
@@ -55,6 +63,7 @@ namespace garvito.ru.InfraServer.SecurityManager {
       this.cloudId = cloudId;
       this.supervisor = supervisor;
       this.supervisorExport = supervisorExport;
+      this.restrictions = new SRestrictions(new SLimit[0]);
     }
   }
   
@@ -374,6 +383,16 @@ namespace garvito.ru.InfraServer.SecurityManager {
     [IdlSequence(0)]
     public string[] rolesAssignmentsForNewUsers;
     
+    public ELDAPSearchMode searchMode;
+    
+    public string searchGroup;
+    
+    public SLDAPServer(string index, string serverName, string friendlyName, int port, string baseDn, string login, string pwd, bool useSSL, string searchFilter, string loginAttribute, string dnAttribute, string[] rolesAssignmentsForNewUsers, ELDAPSearchMode searchMode, string searchGroup)
+      : this(index, serverName, friendlyName, port, baseDn, login, pwd, useSSL, searchFilter, loginAttribute, dnAttribute, rolesAssignmentsForNewUsers) {
+      this.searchMode = searchMode;
+      this.searchGroup = searchGroup;
+    }
+    
     public SLDAPServer(string index, string serverName, string friendlyName, int port, string baseDn, string login, string pwd, bool useSSL, string searchFilter, string loginAttribute, string dnAttribute, string[] rolesAssignmentsForNewUsers) {
       this.index = index;
       this.serverName = serverName;
@@ -387,6 +406,8 @@ namespace garvito.ru.InfraServer.SecurityManager {
       this.loginAttribute = loginAttribute;
       this.dnAttribute = dnAttribute;
       this.rolesAssignmentsForNewUsers = rolesAssignmentsForNewUsers;
+      this.searchMode = ELDAPSearchMode.AUTOMATIC;
+      this.searchGroup = string.Empty;
     }
   }
   

@@ -18,7 +18,8 @@ namespace garvito.ru.InfraServer.LicenseService_package
     LS_DemoActive = (int) 6,
     LS_DemoInactive = (int) 7,
     LS_DemoExpired = (int) 8,
-    LS_Unavailable = (int) 9
+    LS_Unavailable = (int) 9,
+    UNDEFINED = 10
   };
 
   #endregion

@@ -465,5 +465,7 @@ namespace garvito.ru.NVRBL
 {
     [RepositoryID("IDL:garvito.ru/NVRBL/TimezonesBoundary:1.0")][IdlEnum]
     [Serializable]
-    public enum TimezonesBoundary { Beginning, Ending }
+    public enum TimezonesBoundary { Beginning, Ending,
+    Any
+ }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using omg._2eorg.CORBA;
 using garvito.ngp.BusinessLayer.Archive;
 using garvito.ru.MMSS;
 using Drarerex.Logging;

@@ -1,9 +1,7 @@
 using Drarerex.Execution;
 using Drarerex.Logging;
-using MMSTORAGE_CONFIGURATOR;
 using garvito.ngp.BusinessLayer.Archive;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Bindings;
-using garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Bindings.Channels;
 using garvito.ngp.Common;
 using garvito.ru.InfraServer;
 using omg.org.CosTrading;
