@@ -186,52 +186,55 @@ namespace garvito.ru.InfraServer.Global
     }
 }
 
-namespace garvito.ru.InfraServer.Global.Slice_package
+namespace garvito.ru.InfraServer.Global
 {
-    [Serializable]
-    public class XStale : Ch.Elca.Iiop.AbstractUserException
+    /// <summary>Types of the Slice interface (the callers reach them through this name).</summary>
+    public static class Slice_package
     {
-        public XStale() { }
-        protected XStale(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
-    }
-}
-
-namespace garvito.ru.InfraServer.Global.TimezonesManager_package
-{
-    using System.Runtime.Serialization;
-
-    /// <summary>A user exception carrying one string, kept across the wire.</summary>
-    [Serializable]
-    public abstract class XWithText : Ch.Elca.Iiop.AbstractUserException
-    {
-        protected string Text;
-        protected XWithText() { }
-        protected XWithText(string text) : base(text) { Text = text; }
-        protected XWithText(SerializationInfo info, StreamingContext context) : base(info, context) { Text = info.GetString("Text"); }
-        public override void GetObjectData(SerializationInfo info, StreamingContext context) { base.GetObjectData(info, context); info.AddValue("Text", Text); }
+        [Serializable]
+        public class XStale : Ch.Elca.Iiop.AbstractUserException
+        {
+            public XStale() { }
+            protected XStale(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+        }
     }
 
-    [Serializable]
-    public class XContainsNestedZones : XWithText
+    /// <summary>Types of the TimezonesManager interface.</summary>
+    public static class TimezonesManager_package
     {
-        public XContainsNestedZones(string Zone) : base(Zone) { }
-        protected XContainsNestedZones(SerializationInfo info, StreamingContext context) : base(info, context) { }
-        public string Zone { get { return Text; } }
-    }
+        /// <summary>A user exception carrying one string, kept across the wire.</summary>
+        [Serializable]
+        public abstract class XWithText : Ch.Elca.Iiop.AbstractUserException
+        {
+            protected string Text;
+            protected XWithText() { }
+            protected XWithText(string text) : base(text) { Text = text; }
+            protected XWithText(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { Text = info.GetString("Text"); }
+            public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) { base.GetObjectData(info, context); info.AddValue("Text", Text); }
+        }
 
-    [Serializable]
-    public class XTooManyOperands : XWithText
-    {
-        public XTooManyOperands(string SetOperation) : base(SetOperation) { }
-        protected XTooManyOperands(SerializationInfo info, StreamingContext context) : base(info, context) { }
-        public string SetOperation { get { return Text; } }
-    }
+        [Serializable]
+        public class XContainsNestedZones : XWithText
+        {
+            public XContainsNestedZones(string Zone) : base(Zone) { }
+            protected XContainsNestedZones(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+            public string Zone { get { return Text; } }
+        }
 
-    [Serializable]
-    public class XOutOfRange : XWithText
-    {
-        public XOutOfRange(string Field) : base(Field) { }
-        protected XOutOfRange(SerializationInfo info, StreamingContext context) : base(info, context) { }
-        public string Field { get { return Text; } }
+        [Serializable]
+        public class XTooManyOperands : XWithText
+        {
+            public XTooManyOperands(string SetOperation) : base(SetOperation) { }
+            protected XTooManyOperands(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+            public string SetOperation { get { return Text; } }
+        }
+
+        [Serializable]
+        public class XOutOfRange : XWithText
+        {
+            public XOutOfRange(string Field) : base(Field) { }
+            protected XOutOfRange(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+            public string Field { get { return Text; } }
+        }
     }
 }

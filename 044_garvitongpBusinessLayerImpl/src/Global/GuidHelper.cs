@@ -4,21 +4,20 @@
  */
 using System;
 using System.Collections.Generic;
-using Notification_cs;
 
 using garvito.ngp.BusinessLayer;
 
 namespace garvito.ngp.BusinessLayer.Impl.Global
 {
-    class GuidHelper
+    static class GuidHelper
     {
-        public static Guid Convert(ru.Notification.Guid raw)
+        public static Guid Convert(this ru.Notification.Guid raw)
         {
             // new Guid(byte[]) throws ArgumentException unless the array holds exactly 16 bytes.
             return new Guid(raw.value);
         }
 
-        public static ru.Notification.Guid Convert(Guid id)
+        public static ru.Notification.Guid Convert(this Guid id)
         {
             return new ru.Notification.Guid
             {
@@ -29,7 +28,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
         /// <summary>
         /// Converts eagerly into an array.
         /// </summary>
-        public static ru.Notification.Guid[] Convert(IEnumerable<Guid> ids)
+        public static ru.Notification.Guid[] Convert(this IEnumerable<Guid> ids)
         {
             var res = new List<ru.Notification.Guid>();
             foreach (var id in ids)
@@ -43,7 +42,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
         /// Converts lazily: each element, and any error it raises, is handled only when the result
         /// is enumerated.
         /// </summary>
-        public static IEnumerable<Guid> Convert(ru.Notification.Guid[] ids)
+        public static IEnumerable<Guid> Convert(this ru.Notification.Guid[] ids)
         {
             foreach (var id in ids)
             {

@@ -9,6 +9,8 @@ using garvito.ngp.BusinessLayer.Global;
 using Raw = garvito.ru.InfraServer.Global;
 using Local = garvito.ngp.BusinessLayer.Local;
 using garvito.ngp.BusinessLayer.Impl.Global;
+using Guid = System.Guid;
+using DateTime = System.DateTime;
 
 namespace garvito.ngp.BusinessLayer.Impl.Global
 {
