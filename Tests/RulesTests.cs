@@ -1,0 +1,60 @@
+// 044's rules and macro model: a macro with conditions, rules and actions written to XML and read back.
+using System;
+using System.IO;
+using System.Xml;
+using CommonNotification;
+using garvito.ngp.BusinessLayer.Impl;
+using garvito.ru.NVRBL;
+using NUnit.Framework;
+
+namespace Tests
+{
+    [TestFixture]
+    public class RulesTests
+    {
+        static Macro MakeMacro()
+        {
+            var macro = new Macro { Name = "night" };
+            macro.Conditions.Add(0, new TimezoneMacroCondition { TimezoneId = Guid.NewGuid(), BoundaryCase = TimezonesBoundary.Ending });
+            var wait = new MacroWaitRule { Timeout = TimeSpan.FromSeconds(30) };
+            wait.EventRules.Add(0, new MacroActionRule { Action = new SwitchRelayAction { Relay = "hosts/N/DeviceIpint.1/StateControl.relay0:0", Effect = StateControlSwitch.On } });
+            macro.EventRules.Add(0, wait);
+            macro.EventRules.Add(1, new MacroActionRule { Action = new GuiAction { Data = "<show/>", CancelData = "" } });
+            return macro;
+        }
+
+        static Macro RoundTrip(Macro macro)
+        {
+            var text = new StringWriter();
+            using (var writer = XmlWriter.Create(text))
+            {
+                writer.WriteStartElement("Macro");
+                macro.DumpDataToXml(writer);
+                writer.WriteEndElement();
+            }
+            var read = new Macro();
+            using (var reader = XmlReader.Create(new StringReader(text.ToString())))
+            {
+                reader.ReadStartElement("Macro");
+                read.TakeDataFromXml(reader);
+            }
+            return read;
+        }
+
+        [Test]
+        public void MacroReadBackFromXmlIsEqual()
+        {
+            var macro = MakeMacro();
+            Assert.IsTrue(Macro.AreEqual(macro, RoundTrip(macro)));
+        }
+
+        [Test]
+        public void ChangedActionMakesMacrosDiffer()
+        {
+            var macro = MakeMacro();
+            var other = RoundTrip(macro);
+            ((SwitchRelayAction)((MacroActionRule)((MacroWaitRule)other.EventRules[0]).EventRules[0]).Action).Effect = StateControlSwitch.Off;
+            Assert.IsFalse(Macro.AreEqual(macro, other));
+        }
+    }
+}
