@@ -69,7 +69,11 @@ namespace garvito.ru.InfraServer {
     FSP_None = 0,
     FSP_Read = 1,
     FSP_Write = 2,
-    FSP_Both = 3
+    FSP_Both = 3,
+    fsPermissions_None = FSP_None,
+    fsPermissions_R = FSP_Read,
+    fsPermissions_W = FSP_Write,
+    fsPermissions_RW = FSP_Both
   }
 
   [Ch.Elca.Iiop.Idl.RepositoryIDAttribute("IDL:garvito.ru/InfraServer/File:1.0")]

@@ -31,6 +31,14 @@ namespace garvito.ngp.BusinessLayer
 		/// <summary>
 		/// Архив офлайн
 		/// </summary>
-		offline
+		offline,
+		Unknown,
+		None,
+		Ok,
+		Online,
+		OffLine,
+		Recording,
+		Stopped,
+		Halted
 	}
 }

@@ -7,7 +7,12 @@ namespace garvito.ngp.BusinessLayer
 		None,
 		Executing,
 		Succeeded,
-		Failed
+		Failed,
+		Error,
+		InProcess,
+		OK,
+		Ok,
+		Pending
 	}
 		
 	public enum NotifierType
@@ -15,7 +20,11 @@ namespace garvito.ngp.BusinessLayer
 		Gsm,
 		Email,
 		AudioHost,
-		AudioIpint
+		AudioIpint,
+		Both,
+		EMail,
+		GSM,
+		Speaker
 	}
 
 	public interface WNetObject
@@ -155,7 +164,8 @@ namespace garvito.ngp.BusinessLayer
 	public enum SetPasswordError
 	{
 		Ok,
-		NotUnique
+		NotUnique,
+		WasInUse
 	}
 
 	public delegate void SharedConfigChangedDelegate(ISharedConfig newConfig);
@@ -165,7 +175,9 @@ namespace garvito.ngp.BusinessLayer
 	public enum SpeakMode
 	{
 		PlayOnServer,
-		PlayOnClients
+		PlayOnClients,
+		Core,
+		Stream
 	}
 
 	public delegate void SponsorHostDomainChangedDelegate(string node);
@@ -235,7 +247,13 @@ namespace garvito.ngp.BusinessLayer
 		Absolute,
 		Relative,
 		Continous,
-		Auto
+		Auto,
+		Speed,
+		SpeedEx,
+		TPM_Continuous,
+		TPM_Speed,
+		TPM_Step,
+		TPM_Tour
 	}
 
 	public delegate void TimezoneDeniedEventHandler(object sender, EventArgs e);
@@ -277,6 +295,11 @@ namespace garvito.ngp.BusinessLayer
 		HumanBone,
 		Mask,
 		TemperatureMatrix,
-		DepthMask
+		DepthMask,
+		AnalyticsChannel,
+		Human,
+		Remote,
+		VmdaBackground,
+		_Any
 	}
 }

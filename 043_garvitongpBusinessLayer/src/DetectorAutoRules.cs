@@ -16,7 +16,15 @@ namespace garvito.ngp.BusinessLayer
 		SwitchRelay,
 		VoiceNotification,
 		WriteArchive,
-		UnknownRuleActionType 
+		UnknownRuleActionType,
+		CreateArchive,
+		Custom,
+		GoToPresetOperation,
+		MakePhoto,
+		MakePhotoOperation,
+		PlayVideo,
+		PlayVideoOperation,
+		ShowAlert
 	}
 
 	/// <summary>

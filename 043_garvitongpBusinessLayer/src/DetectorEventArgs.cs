@@ -28,7 +28,11 @@ namespace garvito.ngp.BusinessLayer
         {
             Happened = 0,
             Began = 1,
-            Ended = 2
+            Ended = 2,
+            asOccurred = Happened,
+            asStart = Began,
+            asStop = Ended,
+            asDuring = 3
         }
         public readonly AlertState State;
         public IEnumerable<DetectorEventDetails.Detail> Details;

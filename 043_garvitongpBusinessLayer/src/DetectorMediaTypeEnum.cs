@@ -5,6 +5,7 @@ namespace garvito.ngp.BusinessLayer
 	public enum DetectorMediaTypeEnum
 	{
 		Video,
-		Audio
+		Audio,
+		VideoSource
 	}
 }

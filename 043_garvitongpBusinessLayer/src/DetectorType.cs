@@ -41,6 +41,13 @@ namespace garvito.ngp.BusinessLayer
 		NoAllSegment = 36,
 		NoOtherSegment = 37,
 		HumanPresenceDetected = 38,
-		boxTemperatureDetected = 39
+		boxTemperatureDetected = 39,
+		MaskChanged,
+		SG_MANIPULATOR,
+		SG_MAX_VOLUME,
+		SG_MIN_VOLUME,
+		SG_VOICE,
+		StaticObjectDetected,
+		Unknown
 	}
 }

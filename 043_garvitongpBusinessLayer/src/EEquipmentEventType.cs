@@ -29,6 +29,18 @@ namespace garvito.ngp.BusinessLayer
 		EET_Rate,
 		EET_RecognizedVehicle,
 		EET_Speed,
-		EET_Strategy
+		EET_Strategy,
+		DISABLED,
+		DISABLED_DUE_TO_EXPIRED_LICENSE,
+		DISCONNECTED,
+		ENABLED,
+		ET_CAM_LOST,
+		ET_CAM_RET,
+		ET_EMBEXT,
+		ET_EMBINT,
+		ET_EMBINT_RESTORED,
+		ET_NET_LOST,
+		ET_RS_LOST,
+		telemetry
 	}
 }

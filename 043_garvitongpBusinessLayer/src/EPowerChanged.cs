@@ -6,6 +6,9 @@ namespace garvito.ngp.BusinessLayer
 	{
 		POEWR_ON,
 		POWER_BATTERY,
-		POWER_UPS
+		POWER_UPS,
+		PowerChangedRestart,
+		PowerChangedShutdown,
+		PowerChangedWaitShutDown
 	}
 }

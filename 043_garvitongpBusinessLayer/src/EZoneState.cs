@@ -6,6 +6,9 @@ namespace garvito.ngp.BusinessLayer
 		EZS_Arm,
 		EZS_ArmPrivate,
 		ArmForced = EZS_Arm,
-		Reset = EZS_Disarm
+		Reset = EZS_Disarm,
+		Inactive,
+		Observed,
+		Recording
 	}
 }

@@ -11,6 +11,10 @@ namespace garvito.ngp.BusinessLayer
         Unknown,
         User,
         Macro,
+        AIT_RULE,
+        AIT_USER,
+        Detector,
+        NotSpecified
     }
 
     [Flags]
@@ -26,6 +30,10 @@ namespace garvito.ngp.BusinessLayer
         Pending = 0,
         OnReview = 1,
         Closed = 2,
+        Acknowledgement,
+        LS_EMPTY,
+        LS_START,
+        LS_STOP
     }
 
     public enum AlertSeverity
@@ -45,7 +53,12 @@ namespace garvito.ngp.BusinessLayer
 		/// <summary>
 		/// Это была тревога.
 		/// </summary>
-		Alarm = 8
+		Alarm = 8,
+		None = 0,
+		Suspicion = 16,
+		Confirmed = 32,
+		Problem = 64,
+		Critical = 128
 	}
 
     public struct AlertsSearchFilter

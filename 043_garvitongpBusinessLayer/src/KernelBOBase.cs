@@ -26,6 +26,8 @@ namespace garvito.ngp.BusinessLayer
 		Ok,						// Ok. Access granted
 		Blocked,				// Partial access only. Account has to be blocked with message from server
 		MustChangeCredentials,	// Partial access only. Account has to comply new password restrictions policy
-		PasswordExpired			// Partial access only. Account has to change password due to password retention restrictions
+		PasswordExpired, // Partial access only. Account has to change password due to password retention restrictions
+		PasswordMustBeChanged,
+		UserLocked
 	}
 }

@@ -17,6 +17,8 @@ namespace garvito.ngp.BusinessLayer
 	{
 		Running,
 		Completed,
-		Interrupted
+		Interrupted,
+		Failed,
+		NotStarted
 	}
 }

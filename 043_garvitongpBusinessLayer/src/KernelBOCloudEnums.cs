@@ -7,7 +7,13 @@ namespace garvito.ngp.BusinessLayer
 		HStopped,			// Ошибка при запуске хоста. Меняется при закрытии.
 		HCrashed,			// Сервис был остановлен. Меняется когда получен  STATUS_SERVICE_STOPPED.
 		HAlien,				// Хост запущен, но с другой технологической нацией.
-		HForbidden			// Запрещён. Проверка лицензии.
+		HForbidden, // Запрещён. Проверка лицензии.
+		AddingRetry,
+		Crashed,
+		Live,
+		NotExist,
+		Stranded,
+		UnreachableFromHub
 	}
 
 	public enum EBindDomainResult		// Привязка домена к облаку

@@ -28,6 +28,18 @@ namespace garvito.ngp.BusinessLayer
 		Failed,					// Ошибка при запросе
 		ProviderDoesNotExist,	// Не удалось найти провайдер для данной камеры. Это происходит, когда для камеры не используется провайдер удалённых настроек
 		NotSupported,			// Провайдер не поддерживает запрошенную операцию
-		Succeeded				// Всё хорошо
+		Succeeded, // Всё хорошо
+		BadOperation,
+		Disconnected,
+		Error,
+		Fail,
+		InputInvalid,
+		InvalidArgumentValue,
+		JobFailed,
+		RequestNotPerformed,
+		Success,
+		Successful,
+		UnexpectedError,
+		rsComponentDoesNotExist
 	}
 }

@@ -6,13 +6,20 @@ namespace garvito.ngp.BusinessLayer
 	{
 		NearestKeyFrame,
 		CurrentPosition,
-		OneFrameBack
+		OneFrameBack,
+		Auto,
+		Frame,
+		Key,
+		seekToClosestRandomAccessPoint,
+		seekToPreviousRandomAccessPoint
 	}
 
 	public enum ArchiveIteratorState
 	{
 		NotConnected,
 		Playing,
-		Paused
+		Paused,
+		NotViewed,
+		Viewed
 	}
 }

@@ -30,13 +30,18 @@ namespace garvito.ngp.BusinessLayer
 	{
 		Full,
 		Partial,
-		TryLater
+		TryLater,
+		AaaStorageCorbaExceptionRaised,
+		NoDataDisplayed,
+		NotFullResultDueToTimeout
 	}
 
 	public enum EArchiveScanMode
 	{
 		Exact,
-		Approximate
+		Approximate,
+		Events,
+		Ticks
 	}
 
 	#endregion

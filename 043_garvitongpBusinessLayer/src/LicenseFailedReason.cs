@@ -11,6 +11,14 @@ namespace garvito.ngp.BusinessLayer
 		OutOfRange,
 		Mismatch,
 		Other,
-        Unknown
+        Unknown,
+        FeatureIsNotAvailable,
+        LicenseExpireSoon,
+        LicensesSpent,
+        NodeIsNotLeader,
+        StartingUp,
+        Undefined,
+        UnknownError,
+        Unlicensed
 	}
 }

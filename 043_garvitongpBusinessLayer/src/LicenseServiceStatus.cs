@@ -14,6 +14,18 @@ namespace garvito.ngp.BusinessLayer
 		DemoInactive,
 		DemoExpired,
 		DemoActive,
-		Unavailable
+		Unavailable,
+		ExpiredKey,
+		Follower,
+		HostLock,
+		Independent,
+		Leader,
+		LeaderNop,
+		LicenseExpired,
+		NoLicensePresent,
+		Shutdown,
+		Succeeded,
+		Supervisor,
+		TamperedKey
 	}
 }

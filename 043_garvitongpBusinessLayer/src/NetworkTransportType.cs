@@ -5,8 +5,11 @@ namespace garvito.ngp.BusinessLayer
 		EAUTO = 0,
 		ETCP = 1,
 		EUDP = 2,
-		EMULTICAST = 3
-
+		EMULTICAST = 3,
+		Cell,
+		Leased,
+		Other,
+		Satellite
 	}
 
 }

@@ -7,5 +7,10 @@ namespace garvito.ngp.BusinessLayer
 	{
 		OnePhase,
 		TwoPhases,
+		Event,
+		PhaseType_Undefined,
+		Plain,
+		Start,
+		StartFinish
 	}
 }

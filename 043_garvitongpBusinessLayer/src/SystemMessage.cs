@@ -42,7 +42,67 @@ namespace garvito.ngp.BusinessLayer
 		AlertState,
 		UserCommentInserted,
 
-        StorageVolumeError
+        StorageVolumeError,
+		AAExecutionBegin,
+		AAExecutionEnd,
+		AAExecutionSkipped,
+		AddCommentVMDA,
+		AlertChangeState,
+		AlertRaise,
+		AlertRaiseOnRequest,
+		AviPlayerStateChangeOffLine,
+		AviPlayerStateChangeOnLine,
+		BL_AttachedActiveStateEvent,
+		BL_AttachedActiveStateEventReset,
+		BL_AttachedAlertState,
+		BL_AttachedCellularConnected,
+		BL_CameraDetectorMotion,
+		BL_CameraDetectorMotionReset,
+		BL_CameraDetectorNoMotion,
+		BL_CommonDeviceActivationEvent,
+		BL_CommonDeviceConnected,
+		BL_CommonDeviceConnecting,
+		BL_CommonDeviceFrozen,
+		BL_CommonDeviceInitializing,
+		BL_CommonDeviceNotActive,
+		BL_CommonDeviceNotConnected,
+		BL_CommonDeviceNotInitialized,
+		BL_CommonDeviceReconnect,
+		BL_CommonDeviceUnknown,
+		BL_CommonDeviceWaitingForInitialization,
+		BL_PtzMessage,
+		BL_PtzStateChanged,
+		BL_RelayDeactivated,
+		BL_RelayStarted,
+		DetectorAlertAggregated,
+		DetectorAlertDetectorOff,
+		DetectorAlertDetectorOn,
+		FileError,
+		IpDeviceStateFullOperative,
+		IpDeviceStateFullOperativeOther,
+		IpDeviceStateNotOperative,
+		IpDeviceStatePartiallyOperative1,
+		IpDeviceStatePartiallyOperative2,
+		IpDeviceStatePartiallyOperative3,
+		IpDeviceStatePartiallyOperative4,
+		IpDeviceStatePartiallyOperative5,
+		IpDeviceStatePartiallyOperative6,
+		NL_AlarmPeriodFinished,
+		NL_ExecuteActionFinished,
+		NL_ExecuteActionStarted,
+		NL_ExecuteMessageAction,
+		NL_MailSent,
+		NL_NewDetectorDetection,
+		NL_UserComment,
+		NotificationServiceMail,
+		NotificationServiceSms,
+		PTZFailureChangeState,
+		PTZOperativeChangeState,
+		PTZStatusChangeState,
+		RelayStateChangeOffLine,
+		RelayStateChangeOnLine,
+		StorageStateChangeOffLine,
+		StorageStateChangeOnLine
 	}
 
     public enum SystemEventParameterType
@@ -70,7 +130,19 @@ namespace garvito.ngp.BusinessLayer
 		DeviceName,
 		Comment,
 		CommentBeginsAt,
-        IpDeviceStream, 
+        IpDeviceStream,
+		AAType,
+		AccessPointId,
+		AlertComment,
+		AlertSeverity,
+		DetectorType,
+		EventTime,
+		NotificationMsgRecipient,
+		OriginId,
+		StreamMime,
+		UnitName,
+		UserId,
+		VolumeName
 	}
 
     public enum IpDeviceStream
@@ -87,7 +159,11 @@ namespace garvito.ngp.BusinessLayer
         // Управление реле
         Relay, 
 
-        Unknown
+        Unknown,
+        Audio1,
+        Audio2,
+        JpegStream,
+        PrimaryStream,
     }
 
     public enum SystemMessageSeverity
@@ -95,7 +171,11 @@ namespace garvito.ngp.BusinessLayer
 		Debug,
 		Info,
 		Alert,
-		Error
+		Error,
+		INFO,
+		MAJOR,
+		MINOR,
+		WARNING
 	}
 
 	public struct SystemMessageFilter

@@ -8,6 +8,9 @@ namespace garvito.ngp.BusinessLayer
 		WS_Green,
 		WS_Yellow,
 		WS_Red,
+		Error,
+		Good,
+		Low
 	}
 
 

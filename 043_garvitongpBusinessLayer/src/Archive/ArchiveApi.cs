@@ -105,7 +105,12 @@ namespace garvito.ngp.BusinessLayer.Archive
 
     public interface IStorageArchiveBinding : IArchiveBinding { }
 
-    public enum ReplicationState { Stopped, Started, InProgress, Completed, Failed }
+    /// <summary>How a replication (or the offline analytics that follow it) goes.</summary>
+    public enum ReplicationState
+    {
+        RS_DISABLED, RS_START, RS_FINISHED, RS_ERROR,
+        NO_OFFLINE_ANALITYCS, Idle, Starting, Updating, Stopped, ROS_COMPLETE
+    }
 
     public interface IReplicationArchiveBinding : IArchiveBinding
     {

@@ -9,7 +9,16 @@ namespace garvito.ngp.BusinessLayer.Archive
 	public enum ArchiveWriteMode
 	{
 		OnDemand,
-		Permanent
+		Permanent,
+		AllData,
+		Controllable,
+		MIRROR,
+		Normal,
+		OffDemand,
+		PermanentWrite,
+		Permanently,
+		REAL_TIME,
+		Temporarily
 	}
 
 	public enum EImportProgressStatus
@@ -18,7 +27,15 @@ namespace garvito.ngp.BusinessLayer.Archive
 		Finished,
 		FinishedByTimeout,
 		FinishedWithError,
-		FinishedWithNoData
+		FinishedWithNoData,
+		ERROR_FINISHED_WITH_NO_DATA,
+		ERROR_TIMEOUT,
+		ERROR_WITH_EXCEPTION,
+		FINISHED,
+		InternalError,
+		NoData,
+		Success,
+		TimeoutError
 	}
 
 	public enum EOfflineAnalyticsState
@@ -27,13 +44,25 @@ namespace garvito.ngp.BusinessLayer.Archive
 		StoppedByUserRequest,
 		StoppedWithError,
 		StoppedWithErrorNotReady,
-		StoppedWithErrorWrongTimeRange
+		StoppedWithErrorWrongTimeRange,
+		AsRecorded,
+		Failed,
+		InProgress,
+		STARTED,
+		STOPPED_WITH_ERROR,
+		STOPPED_WITH_ERROR_SOURCE_NOT_READY,
+		STOPPED_WITH_ERROR_WRONG_TIME_RANGE,
+		STOP_BY_USER,
+		Stopped,
+		Success
 	}
 
 
 	public enum EStorageType
 	{
 		Block,
-		Object
+		Object,
+		FlashWriteless,
+		Other
 	}
 }
