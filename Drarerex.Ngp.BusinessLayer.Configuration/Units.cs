@@ -185,13 +185,18 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             return packet;
         }
 
+        private static void Fail(Exception e)
+        {
+            throw new InvalidOperationException("The configuration repository failed: " + e.Message, e);
+        }
+
         /// <summary>Reads the object's packet from the repository (nothing to read for a new unit).</summary>
         public virtual void Load()
         {
             if (AdminHelper == null || IsNew)
                 return;
             SConfigPacket packet = default(SConfigPacket);
-            AdminHelper.ConfigRepository.ExecuteMethod(repo => { packet = repo.GetConfig(ObjectName.Parse(Id).ToCosName()); });
+            AdminHelper.ConfigRepository.ExecuteMethod(repo => { packet = repo.GetConfig(ObjectName.Parse(Id).ToCosName()); }, Fail);
             LoadFrom(packet);
             var handler = Loaded;
             if (handler != null) handler(this, EventArgs.Empty);
@@ -209,7 +214,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
                     var none = new SConfigPacket[0];
                     var changes = IsNew ? new SChangeSet(new[] { packet }, none, none) : new SChangeSet(none, new[] { packet }, none);
                     repo.Commit(changes, string.Empty);
-                });
+                }, Fail);
                 IsNew = false;
             }
             IsDirty = false;
