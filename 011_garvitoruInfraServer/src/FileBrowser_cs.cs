@@ -69,7 +69,12 @@ namespace garvito.ru.InfraServer {
     FSP_None = 0,
     FSP_Read = 1,
     FSP_Write = 2,
-    FSP_Both = 3
+    FSP_Both = 3,
+    // The names 044 Impl maps to its own FSPermissions.
+    fsPermissions_None = FSP_None,
+    fsPermissions_R = FSP_Read,
+    fsPermissions_W = FSP_Write,
+    fsPermissions_RW = FSP_Both
   }
 
   [Ch.Elca.Iiop.Idl.RepositoryIDAttribute("IDL:garvito.ru/InfraServer/File:1.0")]
@@ -88,6 +93,10 @@ namespace garvito.ru.InfraServer {
     [Ch.Elca.Iiop.Idl.ThrowsIdlExceptionAttribute(typeof(garvito.ru.InfraServer.PermissionError))]
     [Ch.Elca.Iiop.Idl.FromIdlNameAttribute("getSize")]
     long getSize();
+
+    // 044 Impl: a raw partition is its own owner.
+    [Ch.Elca.Iiop.Idl.FromIdlNameAttribute("isRawPartition")]
+    bool isRawPartition();
 
     [Ch.Elca.Iiop.Idl.FromIdlNameAttribute("Resize")]
     [Ch.Elca.Iiop.Idl.ThrowsIdlExceptionAttribute(typeof(garvito.ru.InfraServer.PermissionError))]
@@ -169,6 +178,10 @@ namespace garvito.ru.InfraServer {
     [Ch.Elca.Iiop.Idl.FromIdlNameAttribute("getTotalSpace")]
     [Ch.Elca.Iiop.Idl.ThrowsIdlExceptionAttribute(typeof(garvito.ru.InfraServer.PermissionError))]
     long getTotalSpace();
+
+    // 044 Impl walks up to the nearest mount point.
+    [Ch.Elca.Iiop.Idl.FromIdlNameAttribute("isMountPoint")]
+    bool isMountPoint();
 
     [Ch.Elca.Iiop.Idl.FromIdlNameAttribute("hasRawContent")]
     bool hasRawContent();

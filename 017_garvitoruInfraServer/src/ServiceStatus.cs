@@ -17,6 +17,8 @@ namespace garvito.ru.InfraServer {
         Started = SS_STARTED,
         active = SS_STARTED,
         Stopped = SS_STOPPED,
-        Unknown = SS_UNKNOWN
+        Unknown = SS_UNKNOWN,
+        // 044 WebServerConfigurator: the web server object is running.
+        AdminState_online = SS_STARTED
     }
 }

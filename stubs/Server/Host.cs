@@ -25,6 +25,12 @@ namespace NgpServerStub
         public string HostName { get { return Environment.MachineName; } }
         public int TimeZone { get { return (int)TimeZoneInfo.Local.GetUtcOffset(System.DateTime.Now).TotalMinutes; } }
 
+        public int GetTimeZoneOffset(long unixTime)
+        {
+            var at = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(unixTime);
+            return (int)TimeZoneInfo.Local.GetUtcOffset(at).TotalMinutes;
+        }
+
         public Domain GetDomain() { return _node.Domain; }
 
         /// <summary>A free node becomes the one node of a new domain; a member node proclaims nothing (null).</summary>

@@ -18,5 +18,8 @@ namespace garvito.ru.InfraServer.LicenseService_package {
       this.force = force;
       this.data = data;
     }
+    // 044 LicenseServiceClient distributes a key without forcing it.
+    public DistributeArgs(byte[] data) : this(false, data) {
+    }
   }
 }

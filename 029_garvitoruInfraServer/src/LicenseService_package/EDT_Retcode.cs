@@ -8,5 +8,7 @@ namespace garvito.ru.InfraServer.LicenseService_package {
   public enum EDT_Retcode {
     DT_OK = 0,
     DT_Again = 1,
+    // 044 LicenseServiceClient: the key was distributed.
+    LS_DKS_OK = DT_OK,
   }
 }

@@ -18,7 +18,21 @@ namespace garvito.ru.InfraServer.LicenseService_package
     LS_DemoActive = (int) 6,
     LS_DemoInactive = (int) 7,
     LS_DemoExpired = (int) 8,
-    LS_Unavailable = (int) 9
+    LS_Unavailable = (int) 9,
+    // Names 044 LicenseServiceClient maps to the service's status: a leader with a key, a key that
+    // expires soon, no key, a leader whose key did not load, a key bound to another host, an expired
+    // key, a service shut down; the follower, independent and supervisor roles have no counterpart
+    // here and take the remaining (demo) values.
+    LS_ST_LEADER = LS_OK,
+    LS_ST_LICENSE_EXPIRING = LS_OK_ExpireSoon,
+    LS_ST_NO_LICENSE_PRESENT = LS_NoKey,
+    LS_ST_LEADER_NO_KEY_LOADED = LS_InvalidKey,
+    LS_ST_HOSTLOCK = LS_MismatchingKey,
+    LS_ST_LICENSE_EXPIRED = LS_Expired,
+    LS_ST_FOLLOWER = LS_DemoActive,
+    LS_ST_INDEPENDENT = LS_DemoInactive,
+    LS_ST_SUPERVISOR = LS_DemoExpired,
+    LS_ST_SHUTDOWN = LS_Unavailable
   };
 
   #endregion

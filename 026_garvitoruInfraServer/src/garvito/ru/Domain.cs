@@ -115,6 +115,20 @@ public enum EHostState {
 	AgentDeath = HOST_CRASHED,
 	NoManvr = HOST_FORBIDDEN,
 	ShuttingDown = HOST_UNKNOWN_STATE,
+	// Names the business layer (044 Domain) uses: a live host, one the hub sees stopped, one the client
+	// lost (the layer's Crashed), one of another domain (stranded), one not admitted yet (add again).
+	Live = HOST_STARTED,
+	UnreachableFromHub = HOST_STOPPED,
+	UnreachableFromClient = HOST_CRASHED,
+	Stranded = HOST_ALIEN,
+	Crashed = HOST_FORBIDDEN,
+	// Names the console (033) uses: a stopped host leaves the tree, a critical one shows stopped, a
+	// starting or stopping one shows as alien.
+	S_STARTED = HOST_STARTED,
+	S_STOPPED = HOST_STOPPED,
+	S_CRITICAL = HOST_CRASHED,
+	S_STARTING = HOST_ALIEN,
+	S_STOPPING = HOST_FORBIDDEN,
 }
 [RepositoryIDAttribute("IDL:garvito.ru/InfraServer/EPartUpdated:1.0")]
 [System.SerializableAttribute()]
@@ -139,6 +153,8 @@ public enum ESystemIntegrityManifestState {
 	SI_MANIFEST_SIGNATURE_ERROR,
 	SI_MANIFEST_ERROR,
 	SI_MANIFEST_TRUSTED,
+	// The name 044 Root compares the native check's result with.
+	SYS_INTEGR_MMST_OK = SI_MANIFEST_TRUSTED,
 }
 [RepositoryIDAttribute("IDL:garvito.ru/InfraServer/ESystemIntegrityState:1.0")]
 [System.SerializableAttribute()]
@@ -147,6 +163,9 @@ public enum ESystemIntegrityState {
 	SI_UNKNOWN = 0,
 	SI_COMPROMISED,
 	SI_TRUSTED,
+	// The names 044 Root returns for a failed and a passed check.
+	SYS_INTEGR_ST_FAILED = SI_COMPROMISED,
+	SYS_INTEGR_ST_OK = SI_TRUSTED,
 }
 [RepositoryIDAttribute("IDL:garvito.ru/InfraServer/ETicketType:1.0")]
 [System.SerializableAttribute()]
@@ -157,6 +176,11 @@ public enum ETicketType {
 	E_ADDED,
 	E_REMOVING,
 	E_REMOVED,
+	// A ticket that adds a node (044 ETT_Form, 033 RT_ADD) or drops one (ETT_Forget, RT_REMOVE).
+	ETT_Form = E_ADDING,
+	RT_ADD = E_ADDING,
+	ETT_Forget = E_REMOVING,
+	RT_REMOVE = E_REMOVING,
 }
 
 

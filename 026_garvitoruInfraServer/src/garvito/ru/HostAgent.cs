@@ -80,6 +80,9 @@ public interface HostAgent : Ch.Elca.Iiop.Idl.IIdlEntity, garvito.ru.InfraServer
 	HostStatus GetSelfInfo();
 	[FromIdlName("GetSystemIntegrityStatus")]
 	SystemIntegrityStatus GetSystemIntegrityStatus();
+	// 044 Host: the host's offset from UTC, in minutes, at the given unix time (seconds).
+	[FromIdlName("GetTimeZoneOffset")]
+	int GetTimeZoneOffset(long unixTime);
 }
 [InterfaceTypeAttribute(IdlTypeInterface.AbstractInterface)]
 [RepositoryIDAttribute("IDL:garvito.ru/InfraServer/Participant:1.0")]
