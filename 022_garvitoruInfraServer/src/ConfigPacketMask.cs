@@ -16,4 +16,11 @@ namespace garvito.ru.InfraServer
         CPM_META = 2,
         CPM_OFFERS = 4
     }
+
+    // The same bits as 044 SecurityInfoProvider names them (the security manager's config and meta).
+    public enum RequiredFields
+    {
+        Config = 1,
+        MetaConfig = 2
+    }
 }

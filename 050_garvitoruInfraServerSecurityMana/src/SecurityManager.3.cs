@@ -197,6 +197,11 @@ public enum ModificationMethod {
     MM_KEEP_UNCHANGED = 0,
     
     MM_OVERWRITE_DATA = 1,
+    
+    // 044 SecurityConverter replaces the password policies and IP filters it holds, and "adds" an
+    // empty cloud public key, which it does not hold: that one must stay as it is.
+    REPLACE = MM_OVERWRITE_DATA,
+    ADD = MM_KEEP_UNCHANGED,
 }
 
 

@@ -47,7 +47,11 @@ namespace garvito.ru.InfraServer.SecurityManager {
     [WideChar(false)]
     public string supervisorExport;
     
-    public SRole(string index, string name, string comment, string timezone, string cloudId, string supervisor, string supervisorExport) {
+    // The role's limits (044 SecurityConverter and UserSession read and write them).
+    [ExplicitSerializationOrderNr(7)]
+    public SRestrictions restrictions;
+    
+    public SRole(string index, string name, string comment, string timezone, string cloudId, string supervisor, string supervisorExport, SRestrictions restrictions) {
       this.index = index;
       this.name = name;
       this.comment = comment;
@@ -55,6 +59,7 @@ namespace garvito.ru.InfraServer.SecurityManager {
       this.cloudId = cloudId;
       this.supervisor = supervisor;
       this.supervisorExport = supervisorExport;
+      this.restrictions = restrictions;
     }
   }
   
@@ -374,7 +379,16 @@ namespace garvito.ru.InfraServer.SecurityManager {
     [IdlSequence(0)]
     public string[] rolesAssignmentsForNewUsers;
     
-    public SLDAPServer(string index, string serverName, string friendlyName, int port, string baseDn, string login, string pwd, bool useSSL, string searchFilter, string loginAttribute, string dnAttribute, string[] rolesAssignmentsForNewUsers) {
+    // 044 SecurityConverter sends the search mode and its parameter (AUTOMATIC with "").
+    [ExplicitSerializationOrderNr(12)]
+    public ELDAPSearchMode searchMode;
+    
+    [ExplicitSerializationOrderNr(13)]
+    [StringValue]
+    [WideChar(true)]
+    public string searchModeParameter;
+    
+    public SLDAPServer(string index, string serverName, string friendlyName, int port, string baseDn, string login, string pwd, bool useSSL, string searchFilter, string loginAttribute, string dnAttribute, string[] rolesAssignmentsForNewUsers, ELDAPSearchMode searchMode, string searchModeParameter) {
       this.index = index;
       this.serverName = serverName;
       this.friendlyName = friendlyName;
@@ -387,6 +401,8 @@ namespace garvito.ru.InfraServer.SecurityManager {
       this.loginAttribute = loginAttribute;
       this.dnAttribute = dnAttribute;
       this.rolesAssignmentsForNewUsers = rolesAssignmentsForNewUsers;
+      this.searchMode = searchMode;
+      this.searchModeParameter = searchModeParameter;
     }
   }
   
