@@ -33,6 +33,14 @@ namespace garvito.ru.CloudClient {
     
     [FromIdlName(@"Unbind")]
     EDomainOperationResult Unbind();
+    
+    // 044 CloudClient sets the cloud's address.
+    [FromIdlName(@"UpdateCloudUrl")]
+    [ThrowsIdlException(typeof(InternalError))]
+    void UpdateCloudUrl(
+      [StringValue]
+      [WideChar(false)]
+      string cloudUrl);
   }
 }
 namespace garvito.ru.CloudClient {
@@ -43,7 +51,11 @@ namespace garvito.ru.CloudClient {
     DR_OK = 0,
     DR_ALREADY = 1,
     DR_INTERNAL_ERROR = 2,
-    DR_CLOUD_ERROR = 3
+    DR_CLOUD_ERROR = 3,
+    // Names 044 CloudClient uses: bound, bound already, the cloud refused the token.
+    Success = DR_OK,
+    AlreadyDone = DR_ALREADY,
+    InvalidToken = DR_CLOUD_ERROR
   }
   [IdlEnum]
   [RepositoryID("IDL:garvito.ru/CloudClient/EProxyType:1.0")]
@@ -52,7 +64,13 @@ namespace garvito.ru.CloudClient {
     PT_NONE = 0,
     PT_HTTP = 1,
     PT_HTTPS = 2,
-    PT_SOCKS5 = 3
+    PT_SOCKS5 = 3,
+    // Names 044 CloudClient uses: no proxy, a fixed (HTTP) proxy, a web (HTTPS) proxy; an undefined
+    // proxy type is sent as none.
+    None = PT_NONE,
+    Static = PT_HTTP,
+    Web = PT_HTTPS,
+    Undefined = PT_NONE
   }
 }
 namespace garvito.ru.CloudClient {

@@ -24,6 +24,10 @@ namespace garvito.ru.Notification {
     public enum EStateControlChange {
         SC_ON,
         SC_OFF,
+        // Names 044 uses: a source came on line (the macro conditions' first state), went off line.
+        EStateControlChange_OnLine = SC_ON,
+        Begin = SC_ON,
+        EStateControlChange_OffLine = SC_OFF,
     }
     #endregion
 
@@ -105,6 +109,10 @@ namespace garvito.ru.Notification.StateControl_package {
         DEFAULT_STATE,
         DAEMON,
         USER,
+        // Names 044 uses: a host's own requests (a user's, as the client's default), a PTZ patrol mode
+        // (below a user's).
+        PRIORITY_NORMAL = USER,
+        ePR_MEDIUM = DAEMON,
     }
     #endregion
 }

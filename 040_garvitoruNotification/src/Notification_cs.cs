@@ -161,11 +161,20 @@ namespace garvito.ru.Notification {
         [Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(3)]
         public System.Object Body;
 
-        public _Event(garvito.ru.Notification.EEventScope Scope, System.String Type, System.String[] Subjects, System.Object Body) {
+        // 044 Host sends a group member event that is not to be cached.
+        [Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(4)]
+        public System.Boolean Cached;
+
+        public _Event(garvito.ru.Notification.EEventScope Scope, System.String Type, System.String[] Subjects, System.Object Body, System.Boolean Cached) {
             this.Scope = Scope;
             this.Type = Type;
             this.Subjects = Subjects;
             this.Body = Body;
+            this.Cached = Cached;
+        }
+
+        public _Event(garvito.ru.Notification.EEventScope Scope, System.String Type, System.String[] Subjects, System.Object Body)
+            : this(Scope, Type, Subjects, Body, false) {
         }
     }
 
@@ -318,6 +327,9 @@ namespace garvito.ru.Notification {
         // Names the client code (025, 044) uses for the same values.
         Local = SCOPE_NODE,
         Global = SCOPE_DOMAIN,
+        // Names 044 Host uses: to the whole domain.
+        ES_DOMAIN = SCOPE_DOMAIN,
+        ES_BROADCAST = SCOPE_DOMAIN,
     }
 
     [Ch.Elca.Iiop.Idl.RepositoryIDAttribute("IDL:garvito.ru/Notification/EventConsumer:1.0")]
