@@ -107,7 +107,13 @@ namespace garvito.ru.Equipment.Observer_package {
     EMANUAL = 1,
     EAUTOMATIC = 2,
     EUSER_PRIORITY = 3,
-    EUSER_PRIORITY_MANUAL = 4
+    EUSER_PRIORITY_MANUAL = 4,
+    // Names 044 TelemetryChannel sets from the tag-and-track priority (none, low ... very high), in order.
+    eobs_disabled = EOFF,
+    eobs_low = EMANUAL,
+    eobs_medium = EAUTOMATIC,
+    eobs_high = EUSER_PRIORITY,
+    eobs_very_high = EUSER_PRIORITY_MANUAL
   }
 }
 namespace garvito.ru.Equipment.Telemetry_package {
@@ -118,7 +124,12 @@ namespace garvito.ru.Equipment.Telemetry_package {
     ENotError = 0,
     ESessionUnavailable = 1,
     EGeneralError = 2,
-    EPresetError = 3
+    EPresetError = 3,
+    // Names 044 TelemetryChannel and TelemetryControlSession use: done, failed, no such session.
+    EC_NO_ERROR = ENotError,
+    NGP_R_OK = ENotError,
+    EC_ERROR = EGeneralError,
+    NGP_R_NOSID = ESessionUnavailable
   }
   [Ch.Elca.Iiop.Idl.IdlEnumAttribute,
    Ch.Elca.Iiop.Idl.RepositoryIDAttribute("IDL:garvito.ru/Equipment/Telemetry/EValueFlag:1.0")]
@@ -127,7 +138,12 @@ namespace garvito.ru.Equipment.Telemetry_package {
     EUNKNOWN = 0,
     EABSOLUTE = 1,
     ERELATIVE = 2,
-    ECONTINUOUS = 3
+    ECONTINUOUS = 3,
+    // Names 044 TelemetryControlSession sends: an absolute value, a speed (continuous move; the extended
+    // speed too).
+    FLAG_ABSOLUTE = EABSOLUTE,
+    FLAG_SPEED = ECONTINUOUS,
+    FLAG_SPEEDEX = ECONTINUOUS
   }
   [Ch.Elca.Iiop.Idl.IdlEnumAttribute,
    Ch.Elca.Iiop.Idl.RepositoryIDAttribute("IDL:garvito.ru/Equipment/Telemetry/ETourState:1.0")]
