@@ -47,11 +47,15 @@ namespace garvito.ru.InfraServer.SecurityManager {
     [WideChar(false)]
     public string supervisorExport;
     
-    // The role's limits (044 SecurityConverter and UserSession read and write them).
     [ExplicitSerializationOrderNr(7)]
     public SRestrictions restrictions;
     
-    public SRole(string index, string name, string comment, string timezone, string cloudId, string supervisor, string supervisorExport, SRestrictions restrictions) {
+    public SRole(string index, string name, string comment, string timezone, string cloudId, string supervisor, string supervisorExport, SRestrictions restrictions)
+      : this(index, name, comment, timezone, cloudId, supervisor, supervisorExport) {
+      this.restrictions = restrictions;
+    }
+    
+    public SRole(string index, string name, string comment, string timezone, string cloudId, string supervisor, string supervisorExport) {
       this.index = index;
       this.name = name;
       this.comment = comment;
@@ -59,7 +63,7 @@ namespace garvito.ru.InfraServer.SecurityManager {
       this.cloudId = cloudId;
       this.supervisor = supervisor;
       this.supervisorExport = supervisorExport;
-      this.restrictions = restrictions;
+      this.restrictions = new SRestrictions(new SLimit[0]);
     }
   }
   
@@ -379,16 +383,21 @@ namespace garvito.ru.InfraServer.SecurityManager {
     [IdlSequence(0)]
     public string[] rolesAssignmentsForNewUsers;
     
-    // 044 SecurityConverter sends the search mode and its parameter (AUTOMATIC with "").
     [ExplicitSerializationOrderNr(12)]
     public ELDAPSearchMode searchMode;
     
     [ExplicitSerializationOrderNr(13)]
     [StringValue]
     [WideChar(true)]
-    public string searchModeParameter;
+    public string searchGroup;
     
-    public SLDAPServer(string index, string serverName, string friendlyName, int port, string baseDn, string login, string pwd, bool useSSL, string searchFilter, string loginAttribute, string dnAttribute, string[] rolesAssignmentsForNewUsers, ELDAPSearchMode searchMode, string searchModeParameter) {
+    public SLDAPServer(string index, string serverName, string friendlyName, int port, string baseDn, string login, string pwd, bool useSSL, string searchFilter, string loginAttribute, string dnAttribute, string[] rolesAssignmentsForNewUsers, ELDAPSearchMode searchMode, string searchGroup)
+      : this(index, serverName, friendlyName, port, baseDn, login, pwd, useSSL, searchFilter, loginAttribute, dnAttribute, rolesAssignmentsForNewUsers) {
+      this.searchMode = searchMode;
+      this.searchGroup = searchGroup;
+    }
+    
+    public SLDAPServer(string index, string serverName, string friendlyName, int port, string baseDn, string login, string pwd, bool useSSL, string searchFilter, string loginAttribute, string dnAttribute, string[] rolesAssignmentsForNewUsers) {
       this.index = index;
       this.serverName = serverName;
       this.friendlyName = friendlyName;
@@ -401,8 +410,8 @@ namespace garvito.ru.InfraServer.SecurityManager {
       this.loginAttribute = loginAttribute;
       this.dnAttribute = dnAttribute;
       this.rolesAssignmentsForNewUsers = rolesAssignmentsForNewUsers;
-      this.searchMode = searchMode;
-      this.searchModeParameter = searchModeParameter;
+      this.searchMode = ELDAPSearchMode.AUTOMATIC;
+      this.searchGroup = string.Empty;
     }
   }
   

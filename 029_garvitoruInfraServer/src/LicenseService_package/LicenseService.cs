@@ -32,7 +32,9 @@ namespace garvito.ru.InfraServer.LicenseService_package
     LS_ST_FOLLOWER = LS_DemoActive,
     LS_ST_INDEPENDENT = LS_DemoInactive,
     LS_ST_SUPERVISOR = LS_DemoExpired,
-    LS_ST_SHUTDOWN = LS_Unavailable
+    LS_ST_SHUTDOWN = LS_Unavailable,
+    // A condition's status before any is known (044 LicenseServerCondition); the service sends none.
+    UNDEFINED = 10
   };
 
   #endregion
