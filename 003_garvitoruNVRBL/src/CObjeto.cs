@@ -247,6 +247,10 @@ namespace garvito.ru.NVRBL {
         EZS_Disarm = 0,
         EZS_Arm = 1,
         EZS_ArmPrivate = 2,
+        // Names 044 Zone sends: a disarmed zone, an armed one, an armed one that records.
+        Inactive = EZS_Disarm,
+        Observed = EZS_Arm,
+        Recording = EZS_ArmPrivate,
     }
 
     [Ch.Elca.Iiop.Idl.InterfaceTypeAttribute(Ch.Elca.Iiop.Idl.IdlTypeInterface.ConcreteInterface)]
@@ -302,6 +306,9 @@ namespace garvito.ru.NVRBL {
     public enum LogicServerOperationMode {
         LSOM_Simple = 0,
         LSOM_Extended = 1,
+        // Names the NvrLogic service (044 ServerSide) uses.
+        LSOM_SIMPLE = LSOM_Simple,
+        LSOM_EXTENDED = LSOM_Extended,
     }
 
     [Ch.Elca.Iiop.Idl.InterfaceTypeAttribute(Ch.Elca.Iiop.Idl.IdlTypeInterface.ConcreteInterface)]

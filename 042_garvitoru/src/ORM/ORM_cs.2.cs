@@ -41,6 +41,36 @@ public enum JsonEventType {
     JE_Statistics = 20,
     JE_DeviceNodeOperation = 21,
     JE_Image = 22,
+    // Names 044's core uses (EventReceiver, Alert, Zone, Host, ReadAlertsConverter, EventTypes, main), by
+    // the event each reads or writes: an archive's record state (ConnectState), endpoint statistics, a
+    // device's state, a GPIO unit's state, the internal events (counters, replication, joystick); an
+    // alert's unset state type and an empty review event take the first value.
+    ConnectState = JE_StorageRecordState,
+    ESTESystemEndpointStatistics = JE_Statistics,
+    VolumeHealthChanged = JE_StorageVolumeHealth,
+    IpDeviceState = JE_Device,
+    GPIoUnitState = JE_StateControl,
+    DetectorEvent = JE_Detector,
+    JE_DETECTOR = JE_Detector,
+    JET_DETECTOR = JE_Detector,
+    MaskedEvent = JE_Mask,
+    ZoneState = JE_ZoneState,
+    ObjectCounterEvent = JE_Internal,
+    SystemEvent = JE_System,
+    DeviceNodeOperation = JE_DeviceNodeOperation,
+    Alert = JE_Alert,
+    JET_ALERT = JE_Alert,
+    ZoneAlertState = JE_AlertState,
+    JET_ALERT_STATE = JE_AlertState,
+    Macro = JE_Macro,
+    JET_MACRO = JE_Macro,
+    Audit = JE_Audit,
+    Comment = JE_Comment,
+    JET_USER_COMMENT = JE_Comment,
+    CASE_ReviewByUser = JE_Comment,
+    NOTIFICATION = JE_Notification,
+    JET_UNKNOWN = JE_Device,
+    CASE_Unknown = JE_Device,
 }
 
 [Serializable]
@@ -84,7 +114,11 @@ public enum MacroInitiatorType {
     ARM_STATE = MIT_ArmStateEvent,
     FACE = MIT_FaceDetectedEvent,
     PLATE = MIT_PlateDetectedEvent,
-    STATISTICS = MIT_StatisticsEvent
+    STATISTICS = MIT_StatisticsEvent,
+    // 044 Alert: a macro started by a detector event, by a user's (manual) rule, by the system (auto).
+    mitUserDetector = MIT_DetectorEvent,
+    mitUserRule = MIT_Manual,
+    mitSystemRule = MIT_Auto
 }
 
 [InterfaceType(IdlTypeInterface.ConcreteInterface)]
@@ -223,6 +257,15 @@ public enum ZoneAlertState {
     ZAS_WantReaction = 1,
     ZAS_WantProcessing = 2,
     ZAS_Closed = 3,
+    // Names 044 uses: an alert is raised (notified, opened, started) and waits for a reaction, it is
+    // being processed (ongoing), it is closed (reacted to, stopped).
+    ZAS_NOTIFIED = ZAS_WantReaction,
+    zasOpened = ZAS_WantReaction,
+    ZAS_START = ZAS_WantReaction,
+    ZAS_ONGOING = ZAS_WantProcessing,
+    ZAS_REACTED = ZAS_Closed,
+    zasClosed = ZAS_Closed,
+    ZAS_STOP = ZAS_Closed,
 }
 }
 namespace garvito.ru.RealtimeRecognition {

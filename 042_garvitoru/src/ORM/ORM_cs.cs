@@ -148,11 +148,22 @@ namespace garvito.ru.ORM
 
     [RepositoryID("IDL:garvito.ru/ORM/EJEInternalType:1.0")][IdlEnum]
     [Serializable]
-    public enum EJEInternalType { EJEI_ReplicationState, EJEI_ZoneState, EJEI_ReplicationProgress, EJEI_JoystickState, EJEI_Bookmark }
+    public enum EJEInternalType { EJEI_ReplicationState, EJEI_ZoneState, EJEI_ReplicationProgress, EJEI_JoystickState, EJEI_Bookmark,
+        // Names 044 EventReceiver switches on; a counter's change has no value of its own and takes the
+        // bookmark's, the one that no caller reads.
+        ReplicationStateChanged = EJEI_ReplicationState, ReplicationStateProgress = EJEI_ReplicationProgress,
+        JoysticWebapi = EJEI_JoystickState, ObjectCounterChange = EJEI_Bookmark }
 
     [RepositoryID("IDL:garvito.ru/ORM/ESystemEventType:1.0")][IdlEnum]
     [Serializable]
-    public enum ESystemEventType { SET_GENERIC_USB_DEVICE_ADD, SET_GENERIC_USB_DEVICE_REM, SET_VOLUME_ADD, SET_VOLUME_REM, SET_HID_ADD, SET_HID_REM, SET_POWER_ON, SET_POWER_BATTERY, SET_POWER_UPS, SET_SERIAL_PORT, SET_GSM_SERIAL_PORT }
+    public enum ESystemEventType { SET_GENERIC_USB_DEVICE_ADD, SET_GENERIC_USB_DEVICE_REM, SET_VOLUME_ADD, SET_VOLUME_REM, SET_HID_ADD, SET_HID_REM, SET_POWER_ON, SET_POWER_BATTERY, SET_POWER_UPS, SET_SERIAL_PORT, SET_GSM_SERIAL_PORT,
+        // Names 044 Host and EventReceiver use: serial ports and GSM modems found, a device switched on or
+        // off, and the power events (on battery the system nears collapse, the UPS closes it down, power
+        // back restarts it).
+        SERIAL_PORT_EVENT = SET_SERIAL_PORT, DevicesFound = SET_SERIAL_PORT,
+        MODEM_PORT_EVENT = SET_GSM_SERIAL_PORT, ModemFound = SET_GSM_SERIAL_PORT,
+        ON_EVENT = SET_GENERIC_USB_DEVICE_ADD, OFF_EVENT = SET_GENERIC_USB_DEVICE_REM,
+        NEARING_COLLAPSE_EVENT = SET_POWER_BATTERY, CLOSING_SYSTEM_EVENT = SET_POWER_UPS, RESTART_SYSTEM_EVENT = SET_POWER_ON }
 
     [RepositoryID("IDL:garvito.ru/ORM/Codec:1.0")][IdlEnum]
     [Serializable]
@@ -164,7 +175,12 @@ namespace garvito.ru.ORM
 
     [RepositoryID("IDL:garvito.ru/ORM/AlertSeverity:1.0")][IdlEnum]
     [Serializable]
-    public enum AlertSeverity { ASVR_Unclassified, ASVR_False, ASVR_RESERVED_UNUSED, ASVR_Warning, ASVR_Alarm }
+    public enum AlertSeverity { ASVR_Unclassified, ASVR_False, ASVR_RESERVED_UNUSED, ASVR_Warning, ASVR_Alarm,
+        // Names 044 Zone and Alert use: not classified, a false alarm, a suspicion (warning), a confirmed
+        // (critical) alarm; a "problem" has no value of its own and takes the unused one.
+        Null = ASVR_Unclassified, asNone = ASVR_Unclassified, False = ASVR_False,
+        Suspected = ASVR_Warning, asWarning = ASVR_Warning, Confirmed = ASVR_Alarm, asCritical = ASVR_Alarm,
+        asProblem = ASVR_RESERVED_UNUSED }
 
     [RepositoryID("IDL:garvito.ru/ORM/DataType:1.0")][IdlEnum]
     [Serializable]
