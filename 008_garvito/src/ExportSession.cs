@@ -62,16 +62,20 @@ namespace garvito
                 public struct MMSource : global::Ch.Elca.Iiop.Idl.IIdlEntity
                 {
                     #region Constructors
-                    public MMSource(string Origin, string Storage)
+                    public MMSource(string Origin, string Storage, ESourceUsage Usage)
                     {
                         this.Origin = Origin;
                         this.Storage = Storage;
+                        this.Usage = Usage;
                     }
                     #endregion
                     [global::Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(0), global::Ch.Elca.Iiop.Idl.StringValue, global::Ch.Elca.Iiop.Idl.WideChar(false)]
                     public string Origin;
                     [global::Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(1), global::Ch.Elca.Iiop.Idl.StringValue, global::Ch.Elca.Iiop.Idl.WideChar(false)]
                     public string Storage;
+                    // What the source is for (044 ExportSettingsHelper, GrabberChannel).
+                    [global::Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(2)]
+                    public ESourceUsage Usage;
                 }
                 [global::System.Serializable, global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto), global::Ch.Elca.Iiop.Idl.RepositoryID("IDL:garvito.ru/MMSS/Export/MMContext:1.0"), global::Ch.Elca.Iiop.Idl.IdlStruct, global::Ch.Elca.Iiop.Idl.ExplicitSerializationOrdered]
                 public struct MMContext : global::Ch.Elca.Iiop.Idl.IIdlEntity
@@ -127,6 +131,15 @@ namespace garvito
                     OF_EXE,
                     OF_MP4,
                 }
+                [global::System.Serializable, global::Ch.Elca.Iiop.Idl.RepositoryID("IDL:garvito.ru/MMSS/Export/ESourceUsage:1.0"), global::Ch.Elca.Iiop.Idl.IdlEnum]
+                public enum ESourceUsage // : int
+                {
+                    SU_Video,
+                    SU_MaskSource,
+                    SU_Track,
+                    // The name 044 GrabberChannel uses.
+                    Video = SU_Video,
+                }
                 [global::System.Serializable, global::Ch.Elca.Iiop.Idl.RepositoryID("IDL:garvito.ru/MMSS/Export/EPdfLayout:1.0"), global::Ch.Elca.Iiop.Idl.IdlEnum]
                 public enum EPdfLayout // : int
                 {
@@ -179,6 +192,9 @@ namespace garvito
                     TIMEZONE_OFFSET,
                     MASK_DETECTOR,
                     HOME_CONTAINER,
+                    // Settings 044's ExportSettingsHelper sends that the keys above lack; appended.
+                    TRACK_COLOR,
+                    INVERT_MASK,
                 }
                 #endregion
                 #region Interfaces

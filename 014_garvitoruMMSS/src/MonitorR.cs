@@ -772,6 +772,9 @@ namespace garvito.ru.MMSS {
       [global::Ch.Elca.Iiop.Idl.ThrowsIdlException(typeof(XOutOfRange))]
       [global::Ch.Elca.Iiop.Idl.ThrowsIdlException(typeof(XConnectFailed))]
       void AddByObjref([global::Ch.Elca.Iiop.Idl.IdlSequence(0)] ConnectByObjref[] cs);
+      // 044 (main.cs) disconnects a port from its group.
+      [global::Ch.Elca.Iiop.Idl.FromIdlName("RemovePort")]
+      void RemovePort(int portIndex);
     }
   }
 }

@@ -15,5 +15,10 @@ namespace garvito.ru.MMSS.ExportService.MMExportAssistant_package {
 		AS_RUNNING = 1, 
 		AS_YIELDED = 2, 
 		AS_DISPOSED = 3, 
+		// Names 044 MMExportAssistantController uses: the assistant works, it completed, it broke off
+		// (disposed).
+		WORKING = AS_RUNNING,
+		COMPLETED = AS_YIELDED,
+		BREAKED = AS_DISPOSED,
 	}
 }

@@ -12,6 +12,9 @@ namespace garvito.ru.MMSS.MonitorR.PortParams
         
         PORT_EMPTY = 0,
         
+        // The name 044 SourceToMonitorBinding uses.
+        empty = PORT_EMPTY,
+        
         PORT_VIDEO_DIRECT_RENDERING = 1,
         
         PORT_VIDEO_RENDER_TO_TEXTURE = 2,

@@ -212,10 +212,15 @@ namespace garvito.ru.MMSS.Export {
     [Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(2)]
     public float Blue;
     
-    public ColorInfo(float Red, float Green, float Blue) {
+    // 044 ExportSettingsHelper sends the colour's alpha too.
+    [Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(3)]
+    public float Alpha;
+    
+    public ColorInfo(float Red, float Green, float Blue, float Alpha) {
       this.Red = Red;
       this.Green = Green;
       this.Blue = Blue;
+      this.Alpha = Alpha;
     }
   }
   
@@ -484,9 +489,22 @@ namespace garvito.ru.MMSS.Export {
     [Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(1)]
     public string AuthToken;
     
-    public SNativeBLInfo(string Endpoints, string AuthToken) {
+    // 044 ExportSettingsHelper sends two more strings, both empty (the token authenticates).
+    [Ch.Elca.Iiop.Idl.WideCharAttribute(false)]
+    [Ch.Elca.Iiop.Idl.StringValueAttribute()]
+    [Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(2)]
+    public string Login;
+    
+    [Ch.Elca.Iiop.Idl.WideCharAttribute(false)]
+    [Ch.Elca.Iiop.Idl.StringValueAttribute()]
+    [Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(3)]
+    public string Password;
+    
+    public SNativeBLInfo(string Endpoints, string AuthToken, string Login, string Password) {
       this.Endpoints = Endpoints;
       this.AuthToken = AuthToken;
+      this.Login = Login;
+      this.Password = Password;
     }
   }
   
