@@ -383,8 +383,12 @@ namespace garvito.ru.InfraServer.SecurityManager {
     [IdlSequence(0)]
     public string[] rolesAssignmentsForNewUsers;
     
+    [ExplicitSerializationOrderNr(12)]
     public ELDAPSearchMode searchMode;
     
+    [ExplicitSerializationOrderNr(13)]
+    [StringValue]
+    [WideChar(true)]
     public string searchGroup;
     
     public SLDAPServer(string index, string serverName, string friendlyName, int port, string baseDn, string login, string pwd, bool useSSL, string searchFilter, string loginAttribute, string dnAttribute, string[] rolesAssignmentsForNewUsers, ELDAPSearchMode searchMode, string searchGroup)
