@@ -295,6 +295,9 @@ namespace garvito.ru.NVRBL {
         [return: IdlSequenceAttribute((Int32) 0)]
         garvito.ru.ORM.AlertFull[] GetActiveAlerts();
 
+        [FromIdlNameAttribute("GetCounter")]
+        garvito.ru.NVRBL.Counter GetCounter(garvito.ru.Notification.Guid counterId);
+
         [FromIdlNameAttribute("GetArchivesStates")]
         [return: IdlSequenceAttribute((Int32) 0)]
         garvito.ru.NVRBL.ArchiveStatistics[] GetArchivesStates([IdlSequenceAttribute((System.Int32) 0)] garvito.ru.NVRBL.ArchiveStatisticsRequest[] request);

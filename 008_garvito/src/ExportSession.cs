@@ -54,6 +54,15 @@ namespace garvito
                         EC_NOSPACE,
                         EC_EXISTS,
                         EC_NODATA,
+                        // Names 044 uses. ExportController: exporting (started), stopped, and finalizing,
+                        // which has no state here and is appended. ExportSessionController: created (none),
+                        // running (started), finished (stopped), failed (corrupted); starting and canceled
+                        // have no state here and are appended.
+                        SS_Finalizing,
+                        STARTING,
+                        CANCELED,
+                        SS_Exporting = EC_STARTED, SS_Stopped = EC_STOPPED,
+                        CREATED = EC_NONE, RUNNING = EC_STARTED, FINISHED = EC_STOPPED, FAILED = EC_CORRUPTED,
                     }
                     #endregion
                 } // namespace Session_package

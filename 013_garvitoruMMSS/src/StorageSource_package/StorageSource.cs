@@ -51,6 +51,12 @@ namespace garvito.ru.MMSS{
 		garvito.ru.MMSS.Endpoint GetBlockReaderEndpoint([Ch.Elca.Iiop.Idl.StringValue()][Ch.Elca.Iiop.Idl.WideChar(false)]string ptBeginTime);
 		[Ch.Elca.Iiop.Idl.FromIdlName("GetHistory")]
 		void GetHistory([Ch.Elca.Iiop.Idl.StringValue()][Ch.Elca.Iiop.Idl.WideChar(false)]string beginTime, [Ch.Elca.Iiop.Idl.StringValue()][Ch.Elca.Iiop.Idl.WideChar(false)]string endTime, int maxCount, int minGap, [Ch.Elca.Iiop.Idl.IdlSequence(0L)]out garvito.ru.MMSS.StorageSource_package.Interval[] intervals);
+		// 044 MediaSourceImpl: the history by scan mode, with a limit and a minimal gap (ms), and the days
+		// (ms since 1900-01-01) that hold records.
+		[Ch.Elca.Iiop.Idl.FromIdlName("GetHistory2")]
+		garvito.ru.MMSS.StorageSource_package.HistoryResult GetHistory2(garvito.ru.MMSS.StorageSource_package.HistoryScanMode mode, [Ch.Elca.Iiop.Idl.StringValue()][Ch.Elca.Iiop.Idl.WideChar(false)]string beginTime, [Ch.Elca.Iiop.Idl.StringValue()][Ch.Elca.Iiop.Idl.WideChar(false)]string endTime, int maxCount, long minGap, [Ch.Elca.Iiop.Idl.IdlSequence(0L)]out garvito.ru.MMSS.StorageSource_package.Interval[] intervals);
+		[Ch.Elca.Iiop.Idl.FromIdlName("GetCalendar")]
+		void GetCalendar(long beginTime, long endTime, [Ch.Elca.Iiop.Idl.IdlSequence(0L)]out long[] days);
 		[Ch.Elca.Iiop.Idl.FromIdlName("GetSize")]
 		void GetSize([Ch.Elca.Iiop.Idl.StringValue()][Ch.Elca.Iiop.Idl.WideChar(false)]string beginTime, [Ch.Elca.Iiop.Idl.StringValue()][Ch.Elca.Iiop.Idl.WideChar(false)]string endTime, out long size, out long duration);
 		[Ch.Elca.Iiop.Idl.FromIdlName("GetRelevantHistoryRange")]

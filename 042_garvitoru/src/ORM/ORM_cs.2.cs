@@ -288,6 +288,9 @@ public enum ListType {
     ELT_Face = 1,
     ELT_LPR = 2,
     ELT_Food = 3,
+    // Names 044 RealtimeRecognizer uses for the lists of faces and of plates.
+    ListedFaces = ELT_Face,
+    ListedPlates = ELT_LPR,
 }
 
 [InterfaceType(IdlTypeInterface.ConcreteInterface)]
@@ -312,5 +315,14 @@ public interface RealtimeRecognizer : IIdlEntity {
     
     [FromIdlName("Clear")]
     void Clear([WideChar(false)][StringValue]System.String identifyYourself);
+
+    // 044 RealtimeRecognizer: items filtered by text, at most limit of them, and a listed face's image.
+    [FromIdlName("GetItemsEx")]
+    [return : IdlSequence(0)]
+    global::garvito.ru.RealtimeRecognition.Item[] GetItemsEx([IdlSequence(0)]global::garvito.ru.RealtimeRecognition.RequiredItem[] ItemIds,System.Boolean loadImages,System.Boolean loadVectors,[WideChar(true)][StringValue]System.String filter,System.Int32 limit);
+
+    [FromIdlName("GetListedFaceImage")]
+    [return : IdlSequence(0)]
+    System.Byte[] GetListedFaceImage(garvito.ru.Notification.Guid listId,garvito.ru.Notification.Guid faceId);
 }
 }

@@ -482,6 +482,9 @@ namespace garvito.ru.NVRBL
     [RepositoryID("IDL:garvito.ru/NVRBL/TimezonesBoundary:1.0")][IdlEnum]
     [Serializable]
     public enum TimezonesBoundary { Beginning, Ending,
-    Any
+    Any,
+    // Names the NvrLogic service (044 ServerSide) and 044's tests use for a timezone's start and end.
+    TZ_BEGIN = Beginning, TIMEZONES_BOUNDARY_BEGIN = Beginning, TimezoneBegun = Beginning, ZONE_START = Beginning, Start = Beginning,
+    TIMEZONES_BOUNDARY_END = Ending, TimezoneFinished = Ending
  }
 }
