@@ -152,6 +152,47 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             return _readOnly;
         }
 
+        /// <summary>The unit's collections of child units, kept inside its own values.</summary>
+        private readonly List<IUnitCollectionStore> _collections = new List<IUnitCollectionStore>();
+
+        /// <summary>The child items last loaded (a collection that a subclass adds after loading reads them then).</summary>
+        private List<XElement> _items = new List<XElement>();
+
+        internal void AddCollection(IUnitCollectionStore collection)
+        {
+            _collections.Add(collection);
+            LoadItems(collection);
+        }
+
+        private void LoadItems(IUnitCollectionStore c)
+        {
+            c.Clear();
+            foreach (var e in _items.Where(i => (string)i.Attribute("collection") == c.Name))
+            {
+                var child = c.Load((string)e.Attribute("key"));
+                child._displayName = (string)e.Attribute("name") ?? string.Empty;
+                child.FromXml(e.Element("unit"));
+                child.IsDirty = false;
+            }
+        }
+
+        /// <summary>The values, then each child unit as &lt;item collection="..." key="..."&gt;&lt;unit&gt;...&lt;/item&gt;.</summary>
+        internal XElement ToXml()
+        {
+            return new XElement("unit", _values.Select(p => new XElement("value", new XAttribute("name", p.Key), p.Value)),
+                _collections.SelectMany(c => c.Items.Select(i => new XElement("item", new XAttribute("collection", c.Name),
+                    new XAttribute("key", i.Key), new XAttribute("name", i.Value.DisplayName), i.Value.ToXml()))));
+        }
+
+        internal void FromXml(XElement unit)
+        {
+            foreach (var e in unit.Elements("value"))
+                _values[(string)e.Attribute("name")] = e.Value;
+            _items = unit.Elements("item").ToList();
+            foreach (var c in _collections)
+                LoadItems(c);
+        }
+
         /// <summary>Takes the values and the friendly name from a packet; the unit is then clean.</summary>
         public void LoadFrom(SConfigPacket packet)
         {
@@ -159,9 +200,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             _readOnly.Clear();
             if ((packet.Mask & MaskMain) != 0 && packet.Main.Data != null && packet.Main.Data.Length != 0)
             {
-                var doc = XDocument.Load(new MemoryStream(packet.Main.Data));
-                foreach (var e in doc.Root.Elements("value"))
-                    _values[(string)e.Attribute("name")] = e.Value;
+                FromXml(XDocument.Load(new MemoryStream(packet.Main.Data)).Root);
                 string readOnly;
                 if (_values.TryGetValue("readonly", out readOnly))
                     _readOnly.UnionWith(readOnly.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
@@ -174,7 +213,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         /// <summary>Writes the values and the friendly name into a packet of this object and returns it.</summary>
         public SConfigPacket SaveTo(SConfigPacket packet)
         {
-            var doc = new XElement("unit", _values.Select(p => new XElement("value", new XAttribute("name", p.Key), p.Value)));
+            var doc = ToXml();
             packet.ServiceName = ObjectName.Parse(Id).ToCosName();
             packet.Main = new SMainConfig(ContentType, "utf-8", Encoding.UTF8.GetBytes(doc.ToString()));
             packet.Meta.FriendlyName.LongForm = _displayName;

@@ -1,0 +1,133 @@
+/*
+ * The typed units of the objects 044 creates and configures: each is the view of one object's packet in the
+ * configuration repository (its values through BaseUnit), with the constructors and members 044's core and
+ * 049 call. The registry (UnitTypeRegistry) maps their type names to these classes.
+ */
+using System;
+using System.Collections.Generic;
+using ConfiguratorInterface;
+using Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo;
+
+namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
+{
+    /// <summary>What the configuration model asks of the licence checker (044's LicenseRestrictionChecker).</summary>
+    public interface ILicenseRestrictionCheckerInternal { }
+
+    /// <summary>A unit of an application object (a service the server runs), known to the registry by type name.</summary>
+    public abstract class NgpApplicationUnit : BaseUnit
+    {
+        protected NgpApplicationUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+
+        /// <summary>The type name the registry gives the unit class T.</summary>
+        public static string GetNgpType<T>() where T : NgpApplicationUnit
+        {
+            return RepositoryManager.Get().UnitTypeRegistry.GetTypeName(typeof(T));
+        }
+
+        public string DisplayNameShort
+        {
+            get { return GetValue("DisplayNameShort", string.Empty); }
+            set { SetValue("DisplayNameShort", value); }
+        }
+
+        /// <summary>A device served by the generic driver (its settings are the driver's own, read remotely).</summary>
+        public virtual bool IsGenericDevice() { return false; }
+
+        /// <summary>The object that starts this one: the application part of its name.</summary>
+        public string GetLauncherID() { return garvito.ngp.Common.ObjectName.Parse(Id).FederalApplicationName; }
+    }
+}
+
+namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
+{
+    using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
+
+    /// <summary>A unit of an object that is named and kept in the repository and needs nothing else to load.</summary>
+    public abstract class ServiceUnit : NgpApplicationUnit
+    {
+        protected ServiceUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+    }
+
+    public class VideoDecoderUnit : ServiceUnit
+    {
+        public VideoDecoderUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        public VideoDecoderUnit(IAdminHelper adminHelper, string id, bool isNew) : this(id, adminHelper, isNew) { }
+    }
+
+    public class AudioDecoderUnit : ServiceUnit
+    {
+        public AudioDecoderUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        public AudioDecoderUnit(IAdminHelper adminHelper, string id, bool isNew) : this(id, adminHelper, isNew) { }
+    }
+
+    public class MMExportAgentUnit : ServiceUnit
+    {
+        public MMExportAgentUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+    }
+
+    public class MailNotifierUnit : ServiceUnit
+    {
+        public MailNotifierUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        public MailNotifierUnit(IAdminHelper adminHelper, string id, bool isNew) : this(id, adminHelper, isNew) { }
+    }
+
+    public class GsmNotifierUnit : ServiceUnit
+    {
+        public GsmNotifierUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        public GsmNotifierUnit(IEnumerable<string> gsmModemPorts, IEnumerable<string> serialPorts, IAdminHelper adminHelper, string id, bool isNew)
+            : this(id, adminHelper, isNew) { }
+    }
+
+    public class NTPServiceUnit : ServiceUnit
+    {
+        public NTPServiceUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+    }
+
+    public class OfflineAnalyticsUnit : ServiceUnit
+    {
+        public OfflineAnalyticsUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        public OfflineAnalyticsUnit(IAdminHelper adminHelper, string id, bool isNew) : this(id, adminHelper, isNew) { }
+    }
+
+    public class ObjectSearcherUnit : ServiceUnit
+    {
+        public ObjectSearcherUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        public ObjectSearcherUnit(string id, IAdminHelper adminHelper) : this(id, adminHelper, false) { }
+    }
+
+    public class RealtimeRecognizerUnit : ServiceUnit
+    {
+        public RealtimeRecognizerUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        public RealtimeRecognizerUnit(string id, IAdminHelper adminHelper) : this(id, adminHelper, false) { }
+    }
+
+    public class RealtimeRecognizerExternalUnit : ServiceUnit
+    {
+        public RealtimeRecognizerExternalUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+    }
+
+    public class AudioMonitorUnit : ServiceUnit
+    {
+        public AudioMonitorUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        public AudioMonitorUnit(IAdminHelper adminHelper, string id) : this(id, adminHelper, false) { }
+        public AudioMonitorUnit(IAdminHelper adminHelper, string id, string audioSource, string defaultAudio) : this(id, adminHelper, true)
+        {
+            AudioSource = audioSource;
+            DefaultAudio = defaultAudio;
+        }
+        public string AudioSource { get { return GetValue("AudioSource", string.Empty); } set { SetValue("AudioSource", value); } }
+        public string DefaultAudio { get { return GetValue("DefaultAudio", string.Empty); } set { SetValue("DefaultAudio", value); } }
+    }
+
+    public class VmdaDatabaseUnit : ServiceUnit
+    {
+        public VmdaDatabaseUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        public VmdaDatabaseUnit(string id, TradingHelper tradingHelper, IAdminHelper adminHelper, bool isNew) : this(id, adminHelper, isNew) { }
+    }
+
+    public class WebServerUnit : ServiceUnit
+    {
+        public WebServerUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        public WebServerUnit(string id, TradingHelper tradingHelper, IAdminHelper adminHelper, bool isNew) : this(id, adminHelper, isNew) { }
+    }
+}

@@ -1,0 +1,42 @@
+// The typed configuration units: the registry makes a unit by its type name, the unit (with its child units)
+// goes into a configuration packet and comes back; an unknown type name is an invalid configuration.
+using System.Linq;
+using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
+using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
+using NUnit.Framework;
+
+namespace Tests
+{
+    [TestFixture]
+    public class UnitsTests
+    {
+        [Test]
+        public void UnitMadeByTypeNameSavedToAPacketLoadsBack()
+        {
+            var registry = RepositoryManager.Get().UnitTypeRegistry;
+            var unit = (DeviceUnit)registry.CreateUnit("hosts/NODE/DeviceIpint.3/SourceEndpoint.video:0:0", null, true);
+            Assert.AreEqual("DeviceIpint", NgpApplicationUnit.GetNgpType<DeviceUnit>());
+            unit.IPAddress = "127.0.0.1";
+            unit.IPPort = 8080;
+            var channel = new VideoChannelUnit("0", unit) { ChannelId = 2 };
+            unit.VideoChannels.Add("0", channel);
+            channel.Detectors.Add("d1", new DeviceDetectorUnit("d1", "MotionDetection"));
+
+            var read = (DeviceUnit)registry.CreateUnit(unit.Id, null, true);
+            read.LoadFrom(unit.SaveTo(default(garvito.ru.InfraServer._New.SConfigPacket)));
+            Assert.AreEqual("127.0.0.1", read.IPAddress);
+            Assert.AreEqual(8080, read.IPPort);
+            Assert.AreEqual(2, read.VideoChannels.Find("0").ChannelId);
+            Assert.AreEqual("MotionDetection", read.VideoChannels.Single().Detectors.Find("d1").DetectorTypeName);
+            Assert.AreSame(read, read.VideoChannels.Single().NgpApplication);
+        }
+
+        [Test]
+        public void UnknownTypeNameIsAnInvalidConfiguration()
+        {
+            var registry = RepositoryManager.Get().UnitTypeRegistry;
+            Assert.Throws<InvalidConfigurationException>(() => registry.CreateUnit("hosts/NODE/NoSuchType.1/X", null, true));
+            Assert.Throws<InvalidConfigurationException>(() => registry.GetTypeName(typeof(VideoChannelUnit)));
+        }
+    }
+}
