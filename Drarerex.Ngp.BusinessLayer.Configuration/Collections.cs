@@ -8,13 +8,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
+namespace Drarerex.Ngp.BusinessLayer.Configuration
 {
     /// <summary>Makes a new child unit of one type for a collection.</summary>
     public interface IUnitCollectionItemFactory
     {
         string TypeName { get; }
-        BaseUnit CreateInstance();
+        IpintImpl.BaseUnit CreateInstance();
     }
 
     public interface IUnitCollection<T> : IEnumerable<T> where T : IUnit
@@ -28,6 +28,10 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         bool Contains(string key);
     }
 
+}
+
+namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
+{
     internal interface IUnitCollectionStore
     {
         string Name { get; }

@@ -13,6 +13,14 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
     /// <summary>What the configuration model asks of the licence checker (044's LicenseRestrictionChecker).</summary>
     public interface ILicenseRestrictionCheckerInternal { }
 
+    public class NTPServiceUnit : NgpApplicationUnit
+    {
+        public NTPServiceUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        /// <summary>The time synchronizer of the host the helper serves.</summary>
+        public NTPServiceUnit(IAdminClientHelper adminHelper, bool isNew)
+            : this("hosts/" + adminHelper.HostName + "/TimeSynchronizer.0/TimeSynchronizer", adminHelper, isNew) { }
+    }
+
     /// <summary>A unit of an application object (a service the server runs), known to the registry by type name.</summary>
     public abstract class NgpApplicationUnit : BaseUnit
     {
@@ -76,11 +84,6 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         public GsmNotifierUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
         public GsmNotifierUnit(IEnumerable<string> gsmModemPorts, IEnumerable<string> serialPorts, IAdminHelper adminHelper, string id, bool isNew)
             : this(id, adminHelper, isNew) { }
-    }
-
-    public class NTPServiceUnit : ServiceUnit
-    {
-        public NTPServiceUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
     }
 
     public class OfflineAnalyticsUnit : ServiceUnit

@@ -38,7 +38,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             Register("EMailModule", typeof(MailNotifierUnit));
             Register("VMDA_DB", typeof(VmdaDatabaseUnit));
             Register("HttpServer", typeof(WebServerUnit));
-            Register("NTPService", typeof(NTPServiceUnit));
+            Register("TimeSynchronizer", typeof(NTPServiceUnit));
             Register("AudioMonitor", typeof(AudioMonitorUnit));
             Register("MultiPlayer", typeof(MultiPlayerUnit));
             Register("AVIFilePlayer", typeof(AVIFilePlayerUnit));
