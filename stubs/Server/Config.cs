@@ -4,6 +4,7 @@
 // A commit checks the packets' versions, applies created, modified (only the parts in the mask) and
 // removed packets at once, and raises an item status event for each (S_Added, S_Changed, S_Removed).
 // Local names are stored without their "hosts/<node>/" prefix, and events name them with it.
+// The shared database's Global managers (timezones, groups) are in Global.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -233,8 +234,14 @@ namespace NgpServerStub
     {
         private readonly ConfigRepo _shared;
         private readonly SortedSet<string> _roles = new SortedSet<string>();
+        private readonly GlobalServant _groups, _timezones;
 
-        public SharedDatabaseServant(ConfigRepo shared) { _shared = shared; }
+        public SharedDatabaseServant(ConfigRepo shared, Node node)
+        {
+            _shared = shared;
+            _groups = new GlobalServant(node, false);
+            _timezones = new GlobalServant(node, true);
+        }
 
         public ConfigRepository GetSharedRepository() { return _shared; }
         public GuiManager GetGuiManager() { return this; }
@@ -270,7 +277,7 @@ namespace NgpServerStub
         public void Archive(string newDomainName) { throw Unserved(); }
         public BlobIterator Backup() { throw Unserved(); }
         public void Restore(BlobIterator it) { throw Unserved(); }
-        public garvito.ru.InfraServer.Global.GroupsManager GetGroupsManager() { throw Unserved(); }
-        public garvito.ru.InfraServer.Global.TimezonesManager GetTimezonesManager() { throw Unserved(); }
+        public garvito.ru.InfraServer.Global.GroupsManager GetGroupsManager() { return _groups; }
+        public garvito.ru.InfraServer.Global.TimezonesManager GetTimezonesManager() { return _timezones; }
     }
 }

@@ -115,7 +115,7 @@ namespace NgpServerStub
                 ns.rebind(ns.to_name("hosts/" + Name + "/" + e.Key), (MarshalByRefObject)e.Value);
             }
             ns.rebind(ns.to_name("HostAgent/HostAgent"), new HostAgentServant(this));
-            ns.rebind(ns.to_name("SharedDatabaseManagement/Manager"), new SharedDatabaseServant(SharedConfig));
+            ns.rebind(ns.to_name("SharedDatabaseManagement/Manager"), new SharedDatabaseServant(SharedConfig, this));
             ns.rebind(ns.to_name("SecurityManager/Server"), new SecurityServant());
             ns.rebind(ns.to_name("ExecutionManager/Dictionary"), new DictionaryServant(this));
             ns.rebind(ns.to_name("ExecutionManager/EventChannel"), InfraEvents);
