@@ -6,6 +6,7 @@
  * no video monitor of its own it selects the code's built-in fake monitor and renders the overlay
  * samples of MonitorSamples.c),
  * and the list of this machine's audio capture devices (read from /proc/asound/pcm).
+ * The sign-in and access checks (SecurityClient_*) are in SecurityClient.c.
  * Strings arrive as UTF-8 (char*) or UTF-16 (uint16_t*), as Mono marshals them; layouts are 64-bit.
  */
 #include <stdint.h>
@@ -66,6 +67,12 @@ static void set_token(GrpcConnection *c, const char *key, const char *value)
     c->tokenKeys[c->tokenCount] = dup_str(key);
     c->tokenValues[c->tokenCount] = dup_str(value);
     c->tokenCount++;
+}
+
+/* The endpoints of a root (for SecurityClient.c). */
+const char *root_endpoints(void *root)
+{
+    return root ? ((RootContainer *)root)->endpoints : NULL;
 }
 
 /* A root needs the endpoints of the node it talks to; without them there is none. */

@@ -5,6 +5,7 @@
 //   challenge = PreAuthenticate(login)
 //   response  = SHA-256(challenge bytes + UTF-8 of EncodePassword(password))
 //   token     = Authenticate(response, challenge, insecureToken)   (AuthFailed when they do not match)
+// A token's session is renewed until it is closed (RenewSession refuses a closed or unknown one).
 // It starts with one administrator, login "admin", password "admin", in the role "Administrators".
 using System;
 using System.Collections.Generic;
@@ -13,6 +14,7 @@ using System.Security.Cryptography;
 using System.Text;
 using _New = garvito.ru.InfraServer._New;
 using garvito.ru.InfraServer.SecurityManager;
+using omg.org.CORBA;
 using omg.org.CosNaming;
 
 namespace NgpServerStub
@@ -30,6 +32,7 @@ namespace NgpServerStub
         private SConfig _config;
         private readonly Dictionary<string, string> _passwords = new Dictionary<string, string>();
         private readonly Dictionary<string, string> _challenges = new Dictionary<string, string>();
+        private readonly HashSet<string> _sessions = new HashSet<string>();
 
         public SecurityServant()
         {
@@ -160,13 +163,29 @@ namespace NgpServerStub
                     expected = sha.ComputeHash(challenge.Concat(Encoding.UTF8.GetBytes(password)).ToArray());
                 if (!expected.SequenceEqual(response))
                     throw new AuthFailed();
-                return Encoding.UTF8.GetBytes(Guid.NewGuid().ToString());
+                string token = Guid.NewGuid().ToString();
+                _sessions.Add(token);
+                return Encoding.UTF8.GetBytes(token);
             }
         }
 
+        /// <summary>A session lives from its sign-in until it is closed; an unknown one is refused.</summary>
+        public void RenewSession(string sessionToken)
+        {
+            lock (this)
+            {
+                if (!_sessions.Contains(sessionToken))
+                    throw new OBJECT_NOT_EXIST(0, CompletionStatus.Completed_No);
+            }
+        }
+
+        public void CloseSession(string sessionToken)
+        {
+            lock (this)
+                _sessions.Remove(sessionToken);
+        }
+
         public byte[] AuthenticateEx(byte[] response, byte[] challenge, bool insecureToken, out long passwordTimeLeft, out bool isPwdExpired) { throw Unserved(); }
-        public void RenewSession(string sessionToken) { throw Unserved(); }
-        public void CloseSession(string sessionToken) { throw Unserved(); }
 
         public SRole[] GetRoles(string sinceIndex, int maxCount, out string nextIndex) { throw Unserved(); }
         public SUsersConfig GetUsers(string[] rolesIndexes, string sinceIndex, int maxCount, out string nextIndex) { throw Unserved(); }
