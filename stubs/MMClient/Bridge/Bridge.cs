@@ -223,7 +223,7 @@ namespace MMClientBridge
             if (!zones.TryGetValue(new Guid(tzId), out zone))
                 return false;
             DateTime now = DateTime.Now;
-            var ranges = new Ranges(zones, relations, now.AddYears(-1), now.AddSeconds(1)).Of(zone);
+            var ranges = new Ranges(zones, relations, now.AddYears(-1), now.AddYears(1)).Of(zone);
             while (ranges.MoveNext() && ranges.Current.Begin <= now)
             {
                 if (now < ranges.Current.End)
