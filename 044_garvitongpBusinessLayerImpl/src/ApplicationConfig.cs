@@ -150,7 +150,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             return new BlobIteratorImpl(Container, stream.ToArray(), "text/xml", "utf-8");
         }
 
-        public override IUIObjectConfig Create(string name, params object[] list)
+        public override void Create(string name, params object[] list)
         {
             ObjectName objName = _layoutName.ReplaceObjectTypeDotId(name);
 
@@ -170,7 +170,6 @@ namespace garvito.ngp.BusinessLayer.Impl
                     Add(uiConfig);
                     _config.configDictionary.Add(name, "");
                     Save();
-                    return uiConfig;
                 }
                 catch (TRANSIENT)
                 {

@@ -22,6 +22,8 @@ using garvito.ngp.mmss.Monitor;
 
 using garvito.ru.MMSS.Export;
 using garvito.ru.Notification;
+using Guid = System.Guid;
+using DateTime = System.DateTime;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

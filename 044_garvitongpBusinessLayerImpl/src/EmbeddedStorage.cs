@@ -43,7 +43,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 		#region Constructor
 
 
-		public EmbeddedStorage(IpDevice ipDevice, string accessPoint, string friendlyName, Lazy<EmbeddedStorageUnit> embeddedStorageUnit)
+		public EmbeddedStorage(IpDevice ipDevice, string accessPoint, string friendlyName, Common.Lazy<EmbeddedStorageUnit> embeddedStorageUnit)
 			: base(ipDevice, accessPoint, accessPoint.SimpleAccessPoint2Id(), friendlyName, embeddedStorageUnit)
 		{
         }

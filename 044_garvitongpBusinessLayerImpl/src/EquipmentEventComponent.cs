@@ -28,7 +28,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 		private object _lock = new object();
         private EEquipmentEventType _typeLastEquipmentEvent;
 
-        public EquipmentEventComponent(IServiceComponent serviceComponent, String accessPoint, String channelId, String friendlyNameLong, Lazy<T> unit)
+        public EquipmentEventComponent(IServiceComponent serviceComponent, String accessPoint, String channelId, String friendlyNameLong, Common.Lazy<T> unit)
 			: base((serviceComponent as IDeviceComponent).Host as Host, accessPoint, unit)
 		{
 			if (friendlyNameLong != null)

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
 using garvito.ngp.Common;
 using System.Linq;

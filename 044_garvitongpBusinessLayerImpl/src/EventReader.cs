@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using garvito.ru.ORM;
 using garvito.ru.Notification;
+using DateTime = System.DateTime;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 

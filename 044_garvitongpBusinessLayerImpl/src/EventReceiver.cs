@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using garvito.ru.MMSS.Storage_package;
 using garvito.ru.Notification;
+using Guid = System.Guid;
 using garvito.ru.InfraServer;
 using garvito.ngp.Common;
 using garvito.ngp.BusinessLayer.Archive;

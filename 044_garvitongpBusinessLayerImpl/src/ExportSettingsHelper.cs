@@ -171,7 +171,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             return contextMap.Values.ToArray();
         }
 
-        public static garvito.ru.MMSS.Export.Setting[] ExtractCommonSettings(IDictionary<string, Object> options, Domain.IDomain domain)
+        public static garvito.ru.MMSS.Export.Setting[] ExtractCommonSettings(IDictionary<string, Object> options, IDomain domain)
         {
             List<Setting> result = MakeCommonSettings(options);
             if (domain != null)
@@ -181,7 +181,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             return result.ToArray();
         }
 
-        public static Setting[] MakeDomainSettings(Domain.IDomain domain)
+        public static Setting[] MakeDomainSettings(IDomain domain)
         {
             List<Setting> result = new List<Setting>();
             Domain.Domain low = domain as Domain.Domain;

@@ -33,6 +33,7 @@ using garvito.ru.InfraServer._New;
 using garvito.ru.ORM;
 using garvito.ru.Stream;
 using garvito.ru.Notification;
+using TimeSpan = System.TimeSpan;
 using garvito.ru.Notification.StateControl_package;
 using garvito.ru.NVRBL;
 using garvito.ru.Videowall;

@@ -44,7 +44,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 			}
 		}
 
-		public override IHost Create(string hostName, params object[] createParams)
+		public override void Create(string hostName, params object[] createParams)
 		{
 			Ticket[] tickets = new Ticket[1];
 			tickets[0].DomainName = _domain.GetName();
@@ -58,14 +58,11 @@ namespace garvito.ngp.BusinessLayer.Impl
 			try
 			{
 				Add(h, h.Name);
-				return h;
 			}
 			catch
 			{
 				h.Dispose();
 			}
-
-			return Lookup(hostName);
 		}
 
 		public override void Delete(IHost h)

@@ -17,7 +17,6 @@ using Newtonsoft.Json;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer.LicenseService_package;
 
-using global::Ngp.Backup;
 using garvito.ngp.Common.Config;
 
 namespace garvito.ngp.BusinessLayer.Impl
@@ -181,7 +180,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 								var settings = JsonConvert.DeserializeObject<Dictionary<string, object>>(Encoding.UTF8.GetString(record.Value));
 								if (settings.ContainsKey(LEAD_LICENSE_SERVICE_NODE_NAME_SETTING_NAME))
 								{
-									_leadLicenseServiceNodeName = new Lazy<string>(() => Convert.ToString(settings[LEAD_LICENSE_SERVICE_NODE_NAME_SETTING_NAME]));
+									_leadLicenseServiceNodeName = new Common.Lazy<string>(() => Convert.ToString(settings[LEAD_LICENSE_SERVICE_NODE_NAME_SETTING_NAME]));
 								}
 							}
 						}

@@ -1,4 +1,5 @@
 using garvito.ru.Notification;
+using DateTime = System.DateTime;
 using garvito.ru.RealtimeRecognition;
 using System;
 using System.Collections.Generic;

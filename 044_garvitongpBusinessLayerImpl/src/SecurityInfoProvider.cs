@@ -14,6 +14,8 @@ using SecurityInfo;
 
 using garvito.ru.InfraServer.SecurityManager.SearchTypes.generic;
 using garvito.ru.InfraServer._New;
+using SConfigPacket = garvito.ru.InfraServer._New.SConfigPacket;
+using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
 using garvito.ru.InfraServer.SecurityManager.SearchTypes.user;
 
 namespace garvito.ngp.BusinessLayer.Impl

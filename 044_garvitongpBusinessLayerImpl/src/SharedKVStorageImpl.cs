@@ -8,7 +8,9 @@ using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer._New;
+using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
 using garvito.ru.Notification;
+using Guid = System.Guid;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -39,7 +39,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         private Dictionary<string, ETourState> _tourStates = new Dictionary<string, ETourState>();
         private object _trackerLock = new object();
 
-        public TelemetryChannel(IpDevice ipDevice, string accessPoint, string friendlyName, string accessPointPtz, Lazy<TelemetryUnit> unit)
+        public TelemetryChannel(IpDevice ipDevice, string accessPoint, string friendlyName, string accessPointPtz, Common.Lazy<TelemetryUnit> unit)
             : base(ipDevice, accessPoint, Utils.SimpleAccessPoint2Id(accessPoint), friendlyName, unit)
         {
             _ipDevice = ipDevice;

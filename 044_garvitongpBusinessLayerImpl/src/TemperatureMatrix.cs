@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Drarerex.Ngp.BusinessLayer.Configuration;
 using Drarerex.Ngp.BusinessLayer.Configuration.ObjectModel;
 using garvito.ngp.Common;

@@ -4,6 +4,7 @@
  * them, and DiscoveryProvider stays null unless overridden.
  */
 using System;
+using System.ComponentModel;
 using System.Linq;
 
 using garvito.ngp.Common;

@@ -169,8 +169,10 @@ namespace garvito.ngp.BusinessLayer.Impl
         }
     }
 
-    public class RawConfig : BoostConfig, ICloneable
+    public class RawConfig : BoostConfig, ICloneable, IVersionableConfig
     {
+        [XmlIgnore]
+        public string Revision { get; set; }
         // Общие настройки обрабатываются сервером Infra.
         [XmlIgnore]
         public bool Started;

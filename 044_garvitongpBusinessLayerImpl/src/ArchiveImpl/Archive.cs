@@ -80,13 +80,13 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
         private readonly MultiMap<string, IVideoComponent> _videoComponentsCache;
         private IEnumerable<string> _attachedChannels;
 
-        private Lazy<SConfigPacket> _configPacket;
-        private Lazy<MMSTORAGE_CONFIGURATOR.Configuration> _config;
-        private Lazy<VolumesCollection> _volumes;
-        private Lazy<RemoteFile> _tempVolume;
-        private Lazy<bool> _isFailoverMode;
-        private Lazy<PermissionsHolder> _permissions;
-        private Lazy<ArchiveBindingCollection> _bindings;
+        private Common.Lazy<SConfigPacket> _configPacket;
+        private Common.Lazy<MMSTORAGE_CONFIGURATOR.Configuration> _config;
+        private Common.Lazy<VolumesCollection> _volumes;
+        private Common.Lazy<RemoteFile> _tempVolume;
+        private Common.Lazy<bool> _isFailoverMode;
+        private Common.Lazy<PermissionsHolder> _permissions;
+        private Common.Lazy<ArchiveBindingCollection> _bindings;
 
         private bool _lastBindingsLoadState;
         private bool _isModified;
@@ -94,8 +94,8 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 
         private bool _isDisposing;
         private string _displayName;
-        private Lazy<ulong> _depthRestriction;
-        private Lazy<ulong> _flushTimeout;
+        private Common.Lazy<ulong> _depthRestriction;
+        private Common.Lazy<ulong> _flushTimeout;
         private OnlineConfigInfo _onlineConfigInfo;
 
         private readonly EventReceiver.Subscription _discardedSamplesSubscr = null;
@@ -177,7 +177,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 
                 return null;
             }
-            set { _tempVolume = Lazy<RemoteFile>.Return(value); }
+            set { _tempVolume = Common.Lazy<RemoteFile>.Return(value); }
         }
 
         public IVolumeCollection VolumeFiles
@@ -243,7 +243,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                     return;
                 }
 
-                _depthRestriction = Lazy<ulong>.Return(value);
+                _depthRestriction = Common.Lazy<ulong>.Return(value);
                 _isModified = true;
             }
         }
@@ -258,7 +258,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                     return;
                 }
 
-                _flushTimeout = Lazy<ulong>.Return(value);
+                _flushTimeout = Common.Lazy<ulong>.Return(value);
                 _isModified = true;
             }
         }
@@ -1194,24 +1194,24 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 
             this._attachedChannels = null;
 
-            this._configPacket = new Lazy<SConfigPacket>(acquireConfigPacket);
-            this._config = new Lazy<MMSTORAGE_CONFIGURATOR.Configuration>(acquireConfig);
+            this._configPacket = new Common.Lazy<SConfigPacket>(acquireConfigPacket);
+            this._config = new Common.Lazy<MMSTORAGE_CONFIGURATOR.Configuration>(acquireConfig);
 
             if (needToAcquireBindings)
             {
-                this._bindings = new Lazy<ArchiveBindingCollection>(acquireBindings);
+                this._bindings = new Common.Lazy<ArchiveBindingCollection>(acquireBindings);
             }
 
-            this._isFailoverMode = new Lazy<bool>(() =>
+            this._isFailoverMode = new Common.Lazy<bool>(() =>
             {
                 var result = false;
                 this._storage.ExecuteMethod(storage => result = storage.IsFailoverMode);
                 return result;
             });
-            this._permissions = new Lazy<PermissionsHolder>(acquirePermissionHolder);
+            this._permissions = new Common.Lazy<PermissionsHolder>(acquirePermissionHolder);
 
-            this._depthRestriction = new Lazy<ulong>(acquireDepthRestriction);
-            this._flushTimeout = new Lazy<ulong>(acquireFlushTimeout);
+            this._depthRestriction = new Common.Lazy<ulong>(acquireDepthRestriction);
+            this._flushTimeout = new Common.Lazy<ulong>(acquireFlushTimeout);
 
             this.initLazyVolumes(remoteFiles);
         }
@@ -1227,7 +1227,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                 }
             }
 
-            this._tempVolume = new Lazy<RemoteFile>(() =>
+            this._tempVolume = new Common.Lazy<RemoteFile>(() =>
             {
                 string path = null;
 
@@ -1262,7 +1262,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 
             if (remoteFiles == null)
             {
-                this._volumes = new Lazy<VolumesCollection>(() =>
+                this._volumes = new Common.Lazy<VolumesCollection>(() =>
                 {
                     var configuration = this.getConfiguration();
                     Dictionary<RemoteFile, MMSTORAGE_CONFIGURATOR.VolumeSettings> result =
@@ -1319,7 +1319,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
             }
             else
             {
-                this._volumes = new Lazy<VolumesCollection>(() =>
+                this._volumes = new Common.Lazy<VolumesCollection>(() =>
                     {
                         List<RemoteFile> volumes = new List<RemoteFile>();
 
@@ -1351,7 +1351,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                 return 0;
             }
 
-            _flushTimeout = Lazy<ulong>.Return(config.Storage.FlushTimeout);
+            _flushTimeout = Common.Lazy<ulong>.Return(config.Storage.FlushTimeout);
 
             return config.Storage.DepthRestriction;
         }
@@ -1365,7 +1365,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                 return 0;
             }
 
-            _depthRestriction = Lazy<ulong>.Return(config.Storage.DepthRestriction);
+            _depthRestriction = Common.Lazy<ulong>.Return(config.Storage.DepthRestriction);
 
             return config.Storage.FlushTimeout;
         }

@@ -73,7 +73,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
         protected Host HostImpl { get; private set; }
         protected IArchiveImpl ArchiveImpl { get; private set; }
         protected IList<IArchiveBindingChannel> Channels { get; private set; }
-        public Archive.IArchive Archive
+        public BusinessLayer.Archive.IArchive Archive
         {
             get { return ArchiveImpl; }
         }

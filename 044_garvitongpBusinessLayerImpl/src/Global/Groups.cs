@@ -13,6 +13,7 @@ using garvito.ngp.BusinessLayer.Local;
 using garvito.ngp.BusinessLayer.Global;
 using CommonNotification;
 using garvito.ru.Notification;
+using Guid = System.Guid;
 using garvito.ngp.BusinessLayer.Impl.Global;
 using System.Collections;
 using garvito.ngp.Common.Logging;

@@ -10,7 +10,7 @@ using garvito.ru.InfraServer._New;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static garvito.ngp.Common.OffersPropertyNames;
+using garvito.ngp.Common.OffersPropertyNames;
 using Guid = garvito.ru.Notification.Guid;
 using SOffer = garvito.ru.InfraServer._New.SOffer;
 using StorageSource_package = garvito.ru.MMSS.StorageSource_package;

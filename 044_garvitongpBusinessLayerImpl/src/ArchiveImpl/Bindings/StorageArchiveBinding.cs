@@ -5,7 +5,7 @@ using garvito.ngp.Common.Config;
 using garvito.ngp.Component;
 using MMSTORAGE_CONFIGURATOR;
 using System.Linq;
-using static garvito.ngp.Common.OffersPropertyNames;
+using garvito.ngp.Common.OffersPropertyNames;
 
 namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Bindings
 {
