@@ -1,4 +1,5 @@
 using System;
+using garvito.ngp.BusinessLayer.Archive;
 
 namespace garvito.ngp.BusinessLayer.RuleAction
 {
