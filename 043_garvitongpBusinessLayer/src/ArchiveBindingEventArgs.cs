@@ -1,5 +1,4 @@
 using System;
-using garvito.ngp.BusinessLayer.Archive;
 
 namespace garvito.ngp.BusinessLayer
 {

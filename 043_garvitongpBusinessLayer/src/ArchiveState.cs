@@ -2,6 +2,7 @@ using System;
 
 namespace garvito.ngp.BusinessLayer
 {
+#if false // an older ArchiveStateEventArgs; the build uses the one in KernelBOArchiveIntf.cs (garvito.ngp.BusinessLayer.Archive)
 	[Serializable]
 	public class ArchiveStateEventArgs : EventArgs
 	{
@@ -12,6 +13,7 @@ namespace garvito.ngp.BusinessLayer
 			this.state = state;
 		}
 	}
+#endif
 
 	/// <summary>
 	/// Состояние архива
@@ -39,6 +41,8 @@ namespace garvito.ngp.BusinessLayer
 		OffLine,
 		Recording,
 		Stopped,
-		Halted
+		Halted,
+		Write,
+		Offline
 	}
 }

@@ -1,10 +1,12 @@
 namespace garvito.ngp.BusinessLayer.Archive
 {
+#if false // a repeat of ArchiveState; the build uses the fuller one in ArchiveState.cs
 	public enum ArchiveState
 	{
 		Write,
 		Offline
 	}
+#endif
 
 	public enum ArchiveWriteMode
 	{
