@@ -1,8 +1,6 @@
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
-using Notification;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
-using Remoting;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

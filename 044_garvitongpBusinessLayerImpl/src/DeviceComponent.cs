@@ -7,7 +7,6 @@ using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
 using Drarerex.Ngp.CommonInterface;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
-using StateControl;
 using Log = garvito.ngp.Common.Logging.Log;
 using CommonNotification;
 

@@ -11,7 +11,6 @@ using garvito.ngp.BusinessLayer.Impl.Generic;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using garvito.ngp.Component;
-using garvito.ngp.Component.Model;
 using garvito.ru.InfraServer;
 using omg.org.CosTrading;
 using ConfiguratorInterface;

@@ -14,19 +14,16 @@ using garvito.ngp.Common;
 using garvito.ngp.Component;
 using garvito.ngp.mmss.Monitor;
 using omg.org.CosTrading;
-using omg.org.CosNotification;
 
 using ConfigModel = garvito.ngp.Common.ConfigurationModel;
 using ConfiguratorIface = garvito.ngp.Common.ConfiguratorInterface;
 using garvito.ngp.Common.Logging;
-using garvito.ngp.mmss.MonitorContainer;
 using garvito.ru.MMSS;
 using garvito.ru.InfraServer;
 using garvito.ru.MMSS.Export;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl;
 
 using garvito.ngp.BusinessLayer.Archive;
-using garvito.ngp.real.MMVideo;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

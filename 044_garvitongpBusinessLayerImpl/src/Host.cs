@@ -18,7 +18,6 @@ using omg.org.CosTrading;
 using garvito.ngp.BusinessLayer.Archive;
 using garvito.ngp.BusinessLayer.Impl.Global;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl;
-using garvito.ngp.BusinessLayer.Impl.Detector2Impl;
 using garvito.ngp.Common;
 using garvito.ngp.Component;
 using garvito.ngp.Common.Logging;

@@ -11,7 +11,6 @@ using garvito.ngp.Common.Logging;
 using garvito.ngp.Common.OffersPropertyNames;
 using garvito.ngp.Component;
 using garvito.ngp.BusinessLayer.Impl.Generic;
-using garvito.ngp.BusinessLayer.Impl.MMEventHandlers;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -12,7 +12,6 @@ using Drarerex.Ngp.BusinessLayer.ExportSession;
 using Drarerex.Ngp.BusinessLayer.Host;
 using Drarerex.Localization;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
-using garvito.ngp.BusinessLayer.License;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using Restriction=garvito.ngp.BusinessLayer.License.Restriction;

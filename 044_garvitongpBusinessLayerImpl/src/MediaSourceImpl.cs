@@ -20,7 +20,6 @@ using ConfigModel = garvito.ngp.Common.ConfigurationModel;
 using garvito.ru.MMSS;
 using garvito.ru.MMSS.StorageSource_package;
 using garvito.ngp.mmss.Monitor;
-using garvito.ngp.mmss.MonitorContainer;
 using garvito.ngp.Component;
 using garvito.ngp.BusinessLayer.Archive;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl;

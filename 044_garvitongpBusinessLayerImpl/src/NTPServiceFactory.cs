@@ -3,7 +3,6 @@ using Drarerex.Ngp.BusinessLayer.ServerAPI;
 using garvito.ngp.Common;
 using Drarerex.Ngp.BusinessLayer;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
-using CosTrading;
 using ConfiguratorInterface;
 
 namespace garvito.ngp.BusinessLayer.Impl

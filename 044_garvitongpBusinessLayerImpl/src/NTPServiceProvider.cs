@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using CosTrading;
 using Drarerex.Ngp.BusinessLayer;
 using Drarerex.CorbaHelpers;
 using Drarerex.Ngp.BusinessLayer.ServerAPI;

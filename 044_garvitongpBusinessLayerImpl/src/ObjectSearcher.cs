@@ -2,10 +2,8 @@ using System;
 using ConfiguratorInterface;
 using garvito.ngp.Common;
 using garvito.ru.ORM;
-using garvito.ngp.ExecutionManager;
 using Drarerex.Ngp.Configurator;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
-using garvito.CorbaSupport;
 using garvito.ngp.Component;
 using garvito.ngp.Common.Logging;
 namespace garvito.ngp.BusinessLayer.Impl

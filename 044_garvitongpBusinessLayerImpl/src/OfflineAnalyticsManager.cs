@@ -23,7 +23,6 @@ using omg.org.CosNaming;
 using garvito.ngp.BusinessLayer.Impl;
 using garvito.ngp.Common.Logging;
 using MMSTORAGE_CONFIGURATOR;
-using omg.org.util;
 using garvito.ngp.BusinessLayer;
 
 namespace garvito.ngp.BusinessLayer.Impl

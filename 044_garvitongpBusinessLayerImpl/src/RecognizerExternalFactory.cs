@@ -9,7 +9,6 @@
 using Drarerex.Ngp.BusinessLayer.Configuration;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
-using garvito.ngp.BusinessLayer.Configuration;
 using System;
 using garvito.ngp.BusinessLayer;
 

@@ -3,7 +3,6 @@
  * RecognizerExternalFactory bound to the host, and deletion is passed on to the entity itself.
  */
 using Drarerex.Ngp.BusinessLayer.Configuration;
-using garvito.ngp.BusinessLayer.Configuration;
 using garvito.ngp.BusinessLayer;
 
 namespace garvito.ngp.BusinessLayer.Impl

@@ -1,4 +1,3 @@
-using garvito.ngp.BusinessLayer.Detector;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

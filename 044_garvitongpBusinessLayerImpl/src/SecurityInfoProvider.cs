@@ -10,7 +10,6 @@ using garvito.ngp.Common.Logging;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer.SecurityManager;
 using garvito.ru.InfraServer.SecurityManager.SearchTypes;
-using SecurityInfo;
 
 using garvito.ru.InfraServer.SecurityManager.SearchTypes.generic;
 using garvito.ru.InfraServer._New;

@@ -16,7 +16,6 @@ using garvito.ngp.Common.Logging;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.mmss.Monitor;
 using garvito.ru.MMSS.MonitorR;
-using garvito.ru.MMSS.MonitorR.CoreR;
 using garvito.ru.MMSS.MonitorR.PortParams;
 using System.Linq;
 

@@ -9,7 +9,6 @@
 using System;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
-using omg.org.CosNotification;
 using garvito.ngp.BusinessLayer.Impl;
 
 namespace garvito.ngp.BusinessLayer.Impl

@@ -7,7 +7,6 @@ using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.DeviceConfiguration;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
 using Drarerex.Ngp.BusinessLayer.Impl.Generic;
 using omg.org.CosTrading;
-using garvito.ngp.ath;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
 using garvito.ngp.BusinessLayer.Impl.Generic;

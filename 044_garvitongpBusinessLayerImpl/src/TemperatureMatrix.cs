@@ -2,10 +2,8 @@ using System.ComponentModel;
 using Drarerex.Ngp.BusinessLayer.Configuration;
 using Drarerex.Ngp.BusinessLayer.Configuration.ObjectModel;
 using garvito.ngp.Common;
-using garvito.ngp.Common.IO;
 using garvito.ngp.Common.Logging;
 using garvito.ru.Equipment;
-using garvito.ru.Equipment.interfaces;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -1,7 +1,6 @@
 using Drarerex.Ngp.BusinessLayer.Configuration;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.Common;
-using garvito.ngp.Common.CloudCommon.Interfaces;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -5,7 +5,6 @@ using omg.org.CORBA;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using garvito.ngp.mmss.Monitor;
-using garvito.ngp.BusinessLayer.Config;
 using garvito.ngp.BusinessLayer.Archive;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl;
 using garvito.ru.MMSS;

@@ -1,5 +1,4 @@
 using garvito.ngp.BusinessLayer;
-using garvito.ngp.BusinessLayer.Archive.Bindings;
 using garvito.ngp.BusinessLayer.Global;
 using garvito.ngp.BusinessLayer.Impl.Global;
 using garvito.ngp.Common;

@@ -5,8 +5,6 @@
  */
 using System;
 using garvito.ru;
-using garvito.ru.CosTrading;
-using omg.org.CosNotification;
 using garvito.ngp.Common;
 
 using HostConfigModel = garvito.ngp.Common.ConfigurationModel.HostConfigModel;

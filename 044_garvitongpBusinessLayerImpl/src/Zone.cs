@@ -11,7 +11,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Notification_cs;
 using garvito.ngp.BusinessLayer.Impl.Global;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;

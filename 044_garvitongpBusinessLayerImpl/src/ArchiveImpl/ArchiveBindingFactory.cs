@@ -10,7 +10,6 @@ using garvito.ngp.Common;
 using garvito.ngp.Component;
 using garvito.ngp.Common.Logging;
 using garvito.ngp.BusinessLayer.Archive;
-using garvito.ngp.BusinessLayer.Utils;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Bindings;
 
 

@@ -8,7 +8,6 @@
 using ConfiguratorInterface;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Bindings;
 using garvito.ngp.Common;
-using garvito.ngp.BusinessLayer.Component;
 using garvito.ru.InfraServer;
 
 using MMSBC = MMSTORAGE_CONFIGURATOR;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using garvito.ngp.BusinessLayer.Archive;
-using garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Bindings.Channels;
 using Drarerex.Logging;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Bindings;
 using garvito.ru.InfraServer._New;

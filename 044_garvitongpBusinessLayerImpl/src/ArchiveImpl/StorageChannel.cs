@@ -3,7 +3,6 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
     using global::garvito.ru.InfraServer._New;
     using global::garvito.ngp.BusinessLayer.Archive;
     using global::garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Bindings;
-    using global::garvito.ngp.BusinessLayer.Impl.Offers;
     using global::garvito.ngp.Common;
     using global::garvito.ngp.Component;
     using global::omg.org.CosTrading;

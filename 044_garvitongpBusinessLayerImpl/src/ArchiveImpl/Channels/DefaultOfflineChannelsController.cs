@@ -7,7 +7,6 @@ using garvito.ngp.BusinessLayer.Archive;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using garvito.ngp.Component;
-using garvito.ngp.Component.Parser;
 
 namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Channels
 {

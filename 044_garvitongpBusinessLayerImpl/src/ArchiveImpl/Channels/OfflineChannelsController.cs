@@ -9,8 +9,6 @@ using Castle.Components.DictionaryAdapter;
 using omg.org;
 using omg.org.CosTrading;
 using garvito.ngp.BusinessLayer.Archive;
-using garvito.ngp.BusinessLayer.Archive.Structs;
-using garvito.ngp.BusinessLayer.MMSS.Monitors;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using garvito.ngp.Common.OffersPropertyNames;
