@@ -13,6 +13,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
     class ApplicationConfig : TypedServiceProvider<IUIObjectConfig>, IApplicationConfig
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         public IApplications ParentApplicationSet { get { return _role; } }
         public IContainerTrans Container { get { return _role.Container; } }
         public GuiManager GuiManager { get { return _role.GuiManager; } }

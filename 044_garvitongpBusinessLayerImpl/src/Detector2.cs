@@ -624,6 +624,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
     internal class Detector2BaseEvent : INamedComponent
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
+        public void Dispose() { if (Disposed != null) Disposed(this, EventArgs.Empty); }
         private string _name;
         public Detector2BaseEvent(string name)
         {

@@ -14,6 +14,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
     internal abstract class DeviceComponent<T> : IDeviceComponent where T : BaseUnit
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         readonly garvito.ngp.Common.Lazy<T> _unit;
         readonly Host _host;
         readonly string _accessPoint;

@@ -29,6 +29,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
     public class Domain : IDomain
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         internal Domain(IAdminClientHelper adminHelper, Robust<garvito.ru.InfraServer.Domain> domain, Root root)
         {
             try

@@ -8,6 +8,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
 	internal class EquipmentHolderCamera : IEquipmentHolder
 	{
+		public System.ComponentModel.ISite Site { get; set; }
+		public event EventHandler Disposed;
+		public void Dispose() { if (Disposed != null) Disposed(this, EventArgs.Empty); }
 		#region Constructor
 
 		public EquipmentHolderCamera()

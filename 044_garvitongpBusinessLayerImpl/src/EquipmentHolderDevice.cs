@@ -12,6 +12,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
 	class EquipmentHolderDevice : IEquipmentHolder
 	{
+		public System.ComponentModel.ISite Site { get; set; }
+		public event EventHandler Disposed;
+		public void Dispose() { if (Disposed != null) Disposed(this, EventArgs.Empty); }
 		readonly string _deviceName;
 		readonly LazyEquipmentHolder _equipmentHolderRaw;
 		readonly Host _node;

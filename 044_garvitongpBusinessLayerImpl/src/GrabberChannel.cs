@@ -29,6 +29,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
     internal class GrabberChannel : MediaSourceImpl, IGrabberChannel, ICameraBackReferenceSetter, IDisposable
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         #region Fields
 
         private object _lockThis = new object();

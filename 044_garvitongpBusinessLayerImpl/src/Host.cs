@@ -46,6 +46,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
     public class Host : IHost, IFriendlyNamedComponent, INamedComponent, IComponent, garvito.ngp.BusinessLayer.IFriendlyNamedComponentSetter, IDisposable
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         private readonly int NODE_IS_CHECHKING = 1;
         private int _nodeIsChecking;
         private readonly int NODE_IS_NOT_CHECHKING = 0;

@@ -16,6 +16,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
 	internal class LazyEquipmentHolder : IEquipmentHolder
 	{
+		public System.ComponentModel.ISite Site { get; set; }
+		public event EventHandler Disposed;
 		private readonly object _lockThis = new object();
 		private readonly Host _host;
 		private readonly IpDevice _ipDevice;

@@ -10,6 +10,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
     class UIObjectConfig : IUIObjectConfig
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         public IApplicationConfig ParentApplication { get { return _layout; } }
         public Application.IContainerTrans Container { get { return _layout.Container; } }
         public ConfigRepository ConfigRepo { get { return _layout.ConfigRepo; } }

@@ -17,6 +17,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
 	internal class VmdaSource : MediaSourceImpl, IVmdaSource
 	{
+		public System.ComponentModel.ISite Site { get; set; }
+		public event EventHandler Disposed;
+		public void Dispose() { if (Disposed != null) Disposed(this, EventArgs.Empty); }
 		private VmdaSourceType _type;
 		private readonly string _parentDetector;
 

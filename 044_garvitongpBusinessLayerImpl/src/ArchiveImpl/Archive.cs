@@ -23,6 +23,8 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 {
     internal class Archive : IArchiveImpl
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         private class ChangedBindingComparer : IEqualityComparer<IArchiveBinding>
         {
             public bool Equals(IArchiveBinding x, IArchiveBinding y)
