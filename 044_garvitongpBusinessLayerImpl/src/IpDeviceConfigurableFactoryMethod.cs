@@ -6,6 +6,7 @@ using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
 using Drarerex.Ngp.BusinessLayer.Configuration.Parser;
 using Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo;
+using DeviceInfo = Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo;
 
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;

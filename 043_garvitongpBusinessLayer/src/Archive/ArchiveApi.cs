@@ -47,7 +47,7 @@ namespace garvito.ngp.BusinessLayer.Archive
         IVolumeCollection VolumeFiles { get; }
         ArchiveState CurrentRecordState { get; }
         bool IsModified { get; }
-        Color DisplayColor { get; set; }
+        Color DisplayColor { get; }
         ulong DepthRestriction { get; set; }
         ulong FlushTimeout { get; set; }
         bool Enabled { get; }
@@ -129,8 +129,8 @@ namespace garvito.ngp.BusinessLayer.Archive
 
     public interface IArchiveBindingFactory
     {
-        IStorageArchiveBinding CreateStorageBinding(string bindingName);
-        IReplicationArchiveBinding CreateReplicationBinding(string bindingName, string sourceArchiveName);
+        IStorageArchiveBinding CreateStorageArchiveBinding(string bindingName, IEnumerable<string> accessPoints, ArchiveWriteMode writeMode);
+        IReplicationArchiveBinding CreateReplicationArchiveBinding(string bindingName, string sourceStorage, IEnumerable<string> accessPoints, ArchiveWriteMode writeMode);
     }
 
     public interface IReplicationProgressTracker : IDisposable

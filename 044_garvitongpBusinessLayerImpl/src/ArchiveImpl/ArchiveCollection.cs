@@ -54,6 +54,11 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 			((LicenseRestrictionChecker)_host.Domain.LicenseRestrictionChecker).CheckFeatureRestriction(_host.Name, restrictions);
 		}
 		
+		public void Create(ComponentCreationParameters callback)
+		{
+			Create();
+		}
+
 		public void Create()
 		{
 			checkLicenseRestriction();
