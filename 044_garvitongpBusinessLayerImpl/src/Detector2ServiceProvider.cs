@@ -10,7 +10,6 @@ using Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using ConfiguratorInterface;
-using EventReceiver = CommonNotification.EventReceiver;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

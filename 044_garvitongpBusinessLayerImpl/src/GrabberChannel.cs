@@ -15,8 +15,7 @@ using garvito.ngp.Component;
 using garvito.ngp.mmss.Monitor;
 using omg.org.CosTrading;
 
-using ConfigModel = garvito.ngp.Common.ConfigurationModel;
-using ConfiguratorIface = garvito.ngp.Common.ConfiguratorInterface;
+using ConfiguratorIface = ConfiguratorInterface;
 using garvito.ngp.Common.Logging;
 using garvito.ru.MMSS;
 using garvito.ru.InfraServer;

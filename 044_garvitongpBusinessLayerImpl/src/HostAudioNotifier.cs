@@ -22,8 +22,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         private bool _isActivated = false;
 
-        private garvito.ngp.Common.EventReceiver.Subscription _monitorEventsSubsc;
-        private IDictionary<string,garvito.ngp.Common.EventReceiver.Subscription> _playerSubcriptions = new Dictionary<string, garvito.ngp.Common.EventReceiver.Subscription>();
+        private EventReceiver.Subscription _monitorEventsSubsc;
+        private IDictionary<string,EventReceiver.Subscription> _playerSubcriptions = new Dictionary<string, EventReceiver.Subscription>();
         public HostAudioNotifier(Host host, string accessPointAudioMonitor, string friendlyNameLong)
             : this(host, accessPointAudioMonitor, friendlyNameLong, new AudioMonitorUnit(host.AdminHelper, accessPointAudioMonitor))
         {

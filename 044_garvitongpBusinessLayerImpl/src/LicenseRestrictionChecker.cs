@@ -14,7 +14,6 @@ using Drarerex.Localization;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
-using Restriction=garvito.ngp.BusinessLayer.License.Restriction;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -4,7 +4,6 @@ using garvito.ngp.BusinessLayer.Archive;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using garvito.ru.MMSS.MonitorR;
-using TimeRange = garvito.ngp.BusinessLayer.Archive.TimeRange;
 using IMonitorContainer = garvito.ngp.mmss.Monitor.IMonitorContainer;
 using System.Collections.Generic;
 

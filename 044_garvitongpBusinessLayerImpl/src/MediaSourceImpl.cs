@@ -16,7 +16,6 @@ using garvito.ngp.Common.Logging;
 using omg.org.CosTrading;
 using garvito.ngp.Common;
 
-using ConfigModel = garvito.ngp.Common.ConfigurationModel;
 using garvito.ru.MMSS;
 using garvito.ru.MMSS.StorageSource_package;
 using garvito.ngp.mmss.Monitor;

@@ -8,7 +8,6 @@ using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using garvito.ru.heatMap;
 using garvito.ru.vmda;
-using TimeRange = Drarerex.Ngp.BusinessLayer.Configuration.TimeRange;
 using System.Threading;
 
 namespace garvito.ngp.BusinessLayer.Impl

@@ -7,7 +7,6 @@ using System;
 using garvito.ru;
 using garvito.ngp.Common;
 
-using HostConfigModel = garvito.ngp.Common.ConfigurationModel.HostConfigModel;
 
 using garvito.ngp.Component;
 using garvito.ngp.Common.Logging;

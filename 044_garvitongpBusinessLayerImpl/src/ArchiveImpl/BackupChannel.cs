@@ -23,7 +23,6 @@ using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using garvito.ngp.Component;
 using garvito.ru.MMSS;
-using LayerContainer = garvito.ngp.BusinessLayer.Component.LayerContainer;
 using SettingsProperty = Drarerex.Ngp.BusinessLayer.Configuration.ISettingsProperty;
 using SettingsPropertyValue = Drarerex.Ngp.BusinessLayer.Configuration.ISettingsPropertyValue;
 using ThOfferType = ConfiguratorInterface.ThOfferType;

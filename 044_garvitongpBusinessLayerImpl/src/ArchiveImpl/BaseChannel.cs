@@ -15,7 +15,6 @@ using garvito.ngp.Common.Logging;
 using garvito.ngp.Component;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer._New;
-using LayerContainer = garvito.ngp.BusinessLayer.Component.LayerContainer;
 using MMSBC = MMSTORAGE_CONFIGURATOR;
 using omg.org.CosTrading;
 using omg.org.CosNaming;
