@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Drarerex.Ngp.BusinessLayer.Configuration;
+using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
 using Drarerex.Ngp.BusinessLayer.Configuration.Parser;
 using Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo;

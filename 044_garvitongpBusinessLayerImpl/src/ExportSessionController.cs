@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using garvito.ru.MMSS.Export;
+using Session_package = garvito.ru.MMSS.Export.Session_package;
 
 
 namespace garvito.ngp.BusinessLayer.Impl

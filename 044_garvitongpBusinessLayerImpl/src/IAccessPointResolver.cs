@@ -3,7 +3,6 @@ using Drarerex.Logging;
 using garvito.ru.InfraServer;
 using Drarerex.BaseTypes;
 using omg.org.CosTrading;
-using TimeSpr = omg.org.CosTrading.TimeSpr;
 using garvito.ru.vmda;
 using garvito.ru.MMSS;
 using garvito.ngp.BusinessLayer.Archive;

@@ -20,7 +20,6 @@ using garvito.ngp.BusinessLayer.Impl.Generic;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using IRemoteSettingsRequester = garvito.ngp.BusinessLayer.IRemoteSettingsRequester;
-using NameValuePair = omg.org.util.NameValuePair;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {
