@@ -9,6 +9,7 @@ using garvito.ngp.BusinessLayer.Archive;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl;
 using garvito.ru.MMSS;
 using garvito.ru.MMSS.MonitorR;
+using PortParams = garvito.ru.MMSS.MonitorR.PortParams;
 
 
 namespace garvito.ngp.BusinessLayer.Impl

@@ -7,7 +7,6 @@ using System.Threading;
 using Castle.Core.Internal;
 using ConfiguratorInterface;
 using Drarerex.Ngp.BusinessLayer.Configuration;
-using MMSS_CONF_GUI;
 using omg.org.CosNaming;
 using omg.org.CosTrading;
 using garvito.ngp.BusinessLayer.Archive;

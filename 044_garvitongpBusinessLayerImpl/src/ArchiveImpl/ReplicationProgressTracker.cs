@@ -18,6 +18,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
     using garvito.ngp.Common;
     using garvito.ngp.Common.Logging;
     using garvito.ru.MMSS;
+    using StorageSource_package = garvito.ru.MMSS.StorageSource_package;
 
     class ReplicationProgressTracker : IReplicationProgressTracker
     {
