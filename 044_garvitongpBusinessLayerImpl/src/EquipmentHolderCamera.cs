@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
 using garvito.ngp.Common;
 using System.Linq;
@@ -7,6 +8,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
 	internal class EquipmentHolderCamera : IEquipmentHolder
 	{
+		public System.ComponentModel.ISite Site { get; set; }
+		public event EventHandler Disposed;
+		public void Dispose() { if (Disposed != null) Disposed(this, EventArgs.Empty); }
 		#region Constructor
 
 		public EquipmentHolderCamera()

@@ -18,7 +18,6 @@ using omg.org.CosTrading;
 using garvito.ngp.BusinessLayer.Archive;
 using garvito.ngp.BusinessLayer.Impl.Global;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl;
-using garvito.ngp.BusinessLayer.Impl.Detector2Impl;
 using garvito.ngp.Common;
 using garvito.ngp.Component;
 using garvito.ngp.Common.Logging;
@@ -33,6 +32,7 @@ using garvito.ru.InfraServer._New;
 using garvito.ru.ORM;
 using garvito.ru.Stream;
 using garvito.ru.Notification;
+using TimeSpan = System.TimeSpan;
 using garvito.ru.Notification.StateControl_package;
 using garvito.ru.NVRBL;
 using garvito.ru.Videowall;
@@ -46,6 +46,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
     public class Host : IHost, IFriendlyNamedComponent, INamedComponent, IComponent, garvito.ngp.BusinessLayer.IFriendlyNamedComponentSetter, IDisposable
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         private readonly int NODE_IS_CHECHKING = 1;
         private int _nodeIsChecking;
         private readonly int NODE_IS_NOT_CHECHKING = 0;

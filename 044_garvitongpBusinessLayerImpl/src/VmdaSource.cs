@@ -5,11 +5,8 @@
  */
 using System;
 using garvito.ru;
-using garvito.ru.CosTrading;
-using omg.org.CosNotification;
 using garvito.ngp.Common;
 
-using HostConfigModel = garvito.ngp.Common.ConfigurationModel.HostConfigModel;
 
 using garvito.ngp.Component;
 using garvito.ngp.Common.Logging;
@@ -19,6 +16,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
 	internal class VmdaSource : MediaSourceImpl, IVmdaSource
 	{
+		public System.ComponentModel.ISite Site { get; set; }
+		public event EventHandler Disposed;
+		public void Dispose() { if (Disposed != null) Disposed(this, EventArgs.Empty); }
 		private VmdaSourceType _type;
 		private readonly string _parentDetector;
 
