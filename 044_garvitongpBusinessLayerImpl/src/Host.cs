@@ -30,7 +30,6 @@ using garvito.ru.InfraServer;
 using garvito.ru.InfraServer.Global;
 using garvito.ru.InfraServer._New;
 using garvito.ru.ORM;
-using garvito.ru.Stream;
 using garvito.ru.Notification;
 using TimeSpan = System.TimeSpan;
 using garvito.ru.Notification.StateControl_package;
