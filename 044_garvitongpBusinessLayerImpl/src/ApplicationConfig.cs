@@ -13,6 +13,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
     class ApplicationConfig : TypedServiceProvider<IUIObjectConfig>, IApplicationConfig
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         public IApplications ParentApplicationSet { get { return _role; } }
         public IContainerTrans Container { get { return _role.Container; } }
         public GuiManager GuiManager { get { return _role.GuiManager; } }
@@ -150,7 +152,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             return new BlobIteratorImpl(Container, stream.ToArray(), "text/xml", "utf-8");
         }
 
-        public override IUIObjectConfig Create(string name, params object[] list)
+        public override void Create(string name, params object[] list)
         {
             ObjectName objName = _layoutName.ReplaceObjectTypeDotId(name);
 
@@ -170,7 +172,6 @@ namespace garvito.ngp.BusinessLayer.Impl
                     Add(uiConfig);
                     _config.configDictionary.Add(name, "");
                     Save();
-                    return uiConfig;
                 }
                 catch (TRANSIENT)
                 {

@@ -1,15 +1,16 @@
 using System;
+using System.ComponentModel;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Drarerex.Ngp.BusinessLayer.Configuration;
+using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
 using Drarerex.Ngp.BusinessLayer.Configuration.Parser;
 using Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
 using ConfiguratorInterface;
-using EventReceiver = CommonNotification.EventReceiver;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -22,11 +22,15 @@ using garvito.ngp.mmss.Monitor;
 
 using garvito.ru.MMSS.Export;
 using garvito.ru.Notification;
+using Guid = System.Guid;
+using DateTime = System.DateTime;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {
     public class Domain : IDomain
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         internal Domain(IAdminClientHelper adminHelper, Robust<garvito.ru.InfraServer.Domain> domain, Root root)
         {
             try

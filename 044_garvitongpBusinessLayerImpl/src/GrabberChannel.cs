@@ -14,24 +14,22 @@ using garvito.ngp.Common;
 using garvito.ngp.Component;
 using garvito.ngp.mmss.Monitor;
 using omg.org.CosTrading;
-using omg.org.CosNotification;
 
-using ConfigModel = garvito.ngp.Common.ConfigurationModel;
-using ConfiguratorIface = garvito.ngp.Common.ConfiguratorInterface;
+using ConfiguratorIface = ConfiguratorInterface;
 using garvito.ngp.Common.Logging;
-using garvito.ngp.mmss.MonitorContainer;
 using garvito.ru.MMSS;
 using garvito.ru.InfraServer;
 using garvito.ru.MMSS.Export;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl;
 
 using garvito.ngp.BusinessLayer.Archive;
-using garvito.ngp.real.MMVideo;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {
     internal class GrabberChannel : MediaSourceImpl, IGrabberChannel, ICameraBackReferenceSetter, IDisposable
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         #region Fields
 
         private object _lockThis = new object();

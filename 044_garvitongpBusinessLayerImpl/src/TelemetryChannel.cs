@@ -7,7 +7,6 @@ using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.DeviceConfiguration;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
 using Drarerex.Ngp.BusinessLayer.Impl.Generic;
 using omg.org.CosTrading;
-using garvito.ngp.ath;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
 using garvito.ngp.BusinessLayer.Impl.Generic;
@@ -39,7 +38,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         private Dictionary<string, ETourState> _tourStates = new Dictionary<string, ETourState>();
         private object _trackerLock = new object();
 
-        public TelemetryChannel(IpDevice ipDevice, string accessPoint, string friendlyName, string accessPointPtz, Lazy<TelemetryUnit> unit)
+        public TelemetryChannel(IpDevice ipDevice, string accessPoint, string friendlyName, string accessPointPtz, Common.Lazy<TelemetryUnit> unit)
             : base(ipDevice, accessPoint, Utils.SimpleAccessPoint2Id(accessPoint), friendlyName, unit)
         {
             _ipDevice = ipDevice;
