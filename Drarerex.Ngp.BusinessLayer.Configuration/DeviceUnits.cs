@@ -14,7 +14,7 @@ using Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo;
 namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
 {
     /// <summary>A part of a device: a child unit known by its key inside the device's values.</summary>
-    public class DevicePartUnit : BaseUnit
+    public partial class DevicePartUnit : BaseUnit
     {
         public DevicePartUnit(string id) : base(id) { }
         public string Uid { get { return Id; } }
@@ -24,7 +24,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
 
     public class SpeakerUnit : DevicePartUnit { public SpeakerUnit(string id) : base(id) { } }
     public class MicrophoneUnit : DevicePartUnit { public MicrophoneUnit(string id) : base(id) { } }
-    public class TelemetryUnit : DevicePartUnit { public TelemetryUnit(string id) : base(id) { } }
+    public partial class TelemetryUnit : DevicePartUnit { public TelemetryUnit(string id) : base(id) { } }
     public class TextEventSourceUnit : DevicePartUnit { public TextEventSourceUnit(string id) : base(id) { } }
     public class EmbeddedStorageUnit : DevicePartUnit { public EmbeddedStorageUnit(string id) : base(id) { } }
     public class RayUnit : DevicePartUnit { public RayUnit(string id) : base(id) { } }
@@ -75,6 +75,18 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         public DeviceNodeUnit(DeviceUnit device, BaseUnit parent, DeviceNodeType type) : this(System.Guid.NewGuid().ToString())
         {
             TypeId = type.Id;
+            Icon = type.Icon;
+            _type = type;
+        }
+
+        private DeviceNodeType _type;
+
+        public string Icon { get { return GetValue("Icon", string.Empty); } set { SetValue("Icon", value); } }
+
+        /// <summary>The visualisations of the node's type (none for a node loaded without it).</summary>
+        public IDictionary<VisualisationType, string> Visualisations
+        {
+            get { return _type != null ? _type.Visualisations : new Dictionary<VisualisationType, string>(); }
         }
 
         public string TypeId { get { return GetValue("TypeId", string.Empty); } set { SetValue("TypeId", value); } }
@@ -93,7 +105,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     }
 
     /// <summary>An IP device: its driver, address and credentials, and its parts.</summary>
-    public class DeviceUnit : NgpApplicationUnit
+    public partial class DeviceUnit : NgpApplicationUnit
     {
         public DeviceUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew)
         {
@@ -164,7 +176,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     }
 
     /// <summary>A device served over gRPC (the ACFA driver).</summary>
-    public class GrpcDeviceUnit : DeviceUnit
+    public partial class GrpcDeviceUnit : DeviceUnit
     {
         public GrpcDeviceUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
         public GrpcDeviceUnit(string id, IAdminHelper adminHelper, TradingHelper tradingHelper, ILicenseRestrictionCheckerInternal checker)

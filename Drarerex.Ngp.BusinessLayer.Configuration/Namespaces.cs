@@ -16,7 +16,6 @@ namespace Drarerex.Ngp.BusinessLayer.Common.Helpers { }
 namespace Drarerex.Ngp.BusinessLayer.Configuration.ConfigurationElements { }
 namespace Drarerex.Ngp.BusinessLayer.Configuration.Domain { }
 namespace Drarerex.Ngp.BusinessLayer.Configuration.EventArgument { }
-namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.DeviceConfiguration { }
 namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.Generic { }
 namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel.SettingsComparer { }
 namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel { }

@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using ConfiguratorInterface;
 using Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo;
 
@@ -120,6 +121,11 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         }
         public string AudioSource { get { return GetValue("AudioSource", string.Empty); } set { SetValue("AudioSource", value); } }
         public string DefaultAudio { get { return GetValue("DefaultAudio", string.Empty); } set { SetValue("DefaultAudio", value); } }
+        public int Volume { get { return GetValue("Volume", 100); } set { SetValue("Volume", value); } }
+        [Browsable(false)]
+        public HostAudioActivatorUnit.SpeakModeEnum SpeakMode { get { return GetValue("SpeakMode", HostAudioActivatorUnit.SpeakModeEnum.Core); } set { SetValue("SpeakMode", value); } }
+        /// <summary>How the monitor plays, as its activator had it when the notifier was made.</summary>
+        public HostAudioActivatorUnit.SpeakModeEnum playMode;
     }
 
     public class VmdaDatabaseUnit : ServiceUnit

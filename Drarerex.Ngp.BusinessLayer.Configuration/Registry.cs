@@ -149,7 +149,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo
     }
 
     /// <summary>A kind of device node (a sub-device of a device) and the kinds of nodes beneath it.</summary>
-    public class DeviceNodeType : UnitType
+    public partial class DeviceNodeType : UnitType
     {
         public DeviceNodeType(string id) : base(id) { Children = new List<DeviceNodeType>(); }
         public IList<DeviceNodeType> Children { get; private set; }

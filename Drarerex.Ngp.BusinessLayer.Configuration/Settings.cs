@@ -155,7 +155,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
                 Add(unit, readOnly);
         }
 
-        public Settings(IUnit[] units) : this(units, null) { }
+        public Settings(params IUnit[] units) : this(units, null) { }
 
         /// <summary>Settings over an object that is kept nowhere.</summary>
         public Settings(object obj)

@@ -179,6 +179,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         /// <summary>The values, then each child unit as &lt;item collection="..." key="..."&gt;&lt;unit&gt;...&lt;/item&gt;.</summary>
         internal XElement ToXml()
         {
+            BeforeSave();
             return new XElement("unit", _values.Select(p => new XElement("value", new XAttribute("name", p.Key), p.Value)),
                 _collections.SelectMany(c => c.Items.Select(i => new XElement("item", new XAttribute("collection", c.Name),
                     new XAttribute("key", i.Key), new XAttribute("name", i.Value.DisplayName), i.Value.ToXml()))));
@@ -191,7 +192,14 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             _items = unit.Elements("item").ToList();
             foreach (var c in _collections)
                 LoadItems(c);
+            AfterLoad();
         }
+
+        /// <summary>Puts what a subclass keeps outside the values into them, before they are written.</summary>
+        internal virtual void BeforeSave() { }
+
+        /// <summary>Drops what a subclass read from the values, after they are read again.</summary>
+        internal virtual void AfterLoad() { }
 
         /// <summary>Takes the values and the friendly name from a packet; the unit is then clean.</summary>
         public void LoadFrom(SConfigPacket packet)
