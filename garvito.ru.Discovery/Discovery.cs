@@ -1,7 +1,8 @@
 /*
  * The garvito.ru.Discovery IDL module, which no part declares: the device discovery service that
  * 006's SerialPortConfigurator starts, and what 044's DiscoveryBase polls and probes: the progress of a search,
- * the probe of one device, and the service's error.
+ * the probe of one device, and the service's error; and the serial port discovery (PortDiscovery.0/Discovery)
+ * that 044's Host asks for the node's serial ports and GSM modems, each list a JSON object {"data": [...]}.
  */
 using System;
 
@@ -25,6 +26,19 @@ namespace garvito.ru.Discovery
         [return: IdlSequence(0)]
         omg.org.CosTrading.Offer[] Probe([StringValue, WideChar(false)] string offerType,
             [StringValue, WideChar(false)] string connectInfo);
+    }
+
+    [RepositoryID("IDL:garvito.ru/Discovery/SerialPortDiscovery:1.0")]
+    [InterfaceType(IdlTypeInterface.ConcreteInterface)]
+    public interface SerialPortDiscovery : IIdlEntity
+    {
+        [FromIdlName("GetPorts")]
+        [return: StringValue, WideChar(false)]
+        string GetPorts();
+
+        [FromIdlName("GetGSMPorts")]
+        [return: StringValue, WideChar(false)]
+        string GetGSMPorts();
     }
 
     [Serializable, IdlEnum, RepositoryID("IDL:garvito.ru/Discovery/ProgressState:1.0")]

@@ -2,7 +2,7 @@
  * The garvito.ru.vmda IDL module, which no part declares: the query iterator and exceptions that the
  * heat-map interfaces (012) name, with the operations and result types 044's TimeRangeEnumerator uses (the
  * next batch of intervals with their objects, the progress, destroy). The rest of the module comes in with
- * the parts that use it.
+ * the parts that use it; with it the VMDA database (044's VmdaDatabase: its schemes, the clean-up of a source).
  */
 using System;
 using System.Runtime.Serialization;
@@ -29,6 +29,20 @@ namespace garvito.ru.vmda
 
         [FromIdlName("Destroy")]
         void Destroy();
+    }
+
+    [RepositoryID("IDL:garvito.ru/vmda/Database:1.0")]
+    [InterfaceType(IdlTypeInterface.ConcreteInterface)]
+    public interface Database : IIdlEntity
+    {
+        /// <summary>The schemes of the database with their names in the given language.</summary>
+        [FromIdlName("EnumerateSchemes")]
+        void EnumerateSchemes([StringValue, WideChar(false)] string language,
+            [IdlSequence(0)] out string[] schemaIds, [IdlSequence(0)] out string[] schemaNames);
+
+        /// <summary>Drops the data of a source in a scheme; false while the data is in use.</summary>
+        [FromIdlName("Cleanup")]
+        bool Cleanup([StringValue, WideChar(false)] string source, [StringValue, WideChar(false)] string schemaId);
     }
 
     [Serializable, RepositoryID("IDL:garvito.ru/vmda/InvalidTime:1.0")]

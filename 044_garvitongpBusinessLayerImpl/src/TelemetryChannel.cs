@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Drarerex.Ngp.BusinessLayer.Configuration;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
-using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.DeviceConfiguration;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
 using Drarerex.Ngp.BusinessLayer.Impl.Generic;
 using omg.org.CosTrading;
