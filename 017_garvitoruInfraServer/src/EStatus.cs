@@ -27,6 +27,8 @@ namespace garvito.ru.InfraServer {
         
         S_LicenseFailed,
 
+        // Names 044's Global/Groups uses: an object added, an object changed.
+        New = S_Added, Modified = S_Changed,
         // Names the admin client (025) uses for the same values.
         eObjectStatus_Normal = S_Added,
         ST_STARTED = S_Started,

@@ -109,6 +109,14 @@ namespace garvito.ngp.Component {
 			return Trading.GetPropertyValue(offer, name, throwIfMissing);
 		}
 
+		public static T GetPropertyValueAs<T>(this Offer offer, string name, bool throwIfMissing = false) {
+			return Trading.GetPropertyValueAs<T>(offer, name, throwIfMissing);
+		}
+
+		public static bool ContainsProperty(this Offer offer, string name) {
+			return Trading.ContainsProperty(offer, name);
+		}
+
 		public static string GetAccessPoint(this Offer offer) {
 			return Trading.GetPropertyValueAs<string>(offer, PropertyName.ACCESS_POINT);
 		}

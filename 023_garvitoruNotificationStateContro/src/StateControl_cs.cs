@@ -97,6 +97,8 @@ namespace garvito.ru.Notification.StateControl_package {
         NEUTRAL,
         OFF,
         ON,
+        // Names 044's Disposables uses: allow (on) and no directive (neutral)
+        DIRECTIVE_NONE = NEUTRAL, DIRECTIVE_ALLOW = ON,
     }
     #endregion
 

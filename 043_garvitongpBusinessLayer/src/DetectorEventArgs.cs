@@ -32,7 +32,9 @@ namespace garvito.ngp.BusinessLayer
             asOccurred = Happened,
             asStart = Began,
             asStop = Ended,
-            asDuring = 3
+            asDuring = 3,
+            // Names 044 uses: a raw (instant) event, the start of a state, the state on and off
+            Raw = Happened, Start = Began, Active = Began, Inactive = Ended
         }
         public readonly AlertState State;
         public IEnumerable<DetectorEventDetails.Detail> Details;

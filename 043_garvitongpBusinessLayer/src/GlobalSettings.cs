@@ -53,7 +53,10 @@ namespace garvito.ngp.BusinessLayer
 			UserLocked = 4,
 			IPBlocked = 5,
 			AlreadyLogged = 6,
-			PasswordExpired = 7
+			PasswordExpired = 7,
+			// Names 044's SecurityInfoProvider uses
+			ESecurityViolation = GeneralError, EWrongUserOrPassword = WrongCredentials, EUserOutOfAllowedTimeZone = TimezoneDenied,
+			EUserLocked = UserLocked, EIPBlocked = IPBlocked, EUserAlreadyLogged = AlreadyLogged, EPasswordExpired = PasswordExpired
 		}
 
 		public ErrorCode Code { get; private set; }

@@ -21,14 +21,17 @@ namespace garvito.ngp.BusinessLayer
 		Ok,						// Домен успешно привязан
 		Already,				// Домен уже привязан
 		ConfigurationError,		// Сервер не был сконфигурирован должным образом
-		ServerError				// Не удалось подключиться к облаку
+		ServerError,			// Не удалось подключиться к облаку
+		// Names 044's CloudClient uses (the cloud's domain operation results)
+		Success = Ok, AlreadyDone = Already, InvalidToken = ConfigurationError, Failed = ServerError
 	}
 
 	public enum EDomainStatus			// Состояние привязки домена к облаку
 	{
 		Unbound,				// Домен отвязан
 		Bound,					// Домену разрешен доступ через облако
-		Unknown
+		Unknown,
+		NotBound = Unbound		// the name 044's CloudClient uses
 	}
 
 	public enum ECloudProxyType			// Proxy
@@ -36,6 +39,8 @@ namespace garvito.ngp.BusinessLayer
 		None,
 		Http,
 		Https,
-		Socks5
+		Socks5,
+		// Names 044's CloudClient uses, as the cloud client's IDL has them (an undefined type goes as none)
+		Static = Http, Web = Https, Undefined = None
 	}
 }

@@ -20,7 +20,9 @@ namespace garvito.ngp.BusinessLayer
 	{
 		Failed,		// Установка прошивки прервана из-за ошибки
 		Busy,		// Идёт процесс установки прошивки
-		Succeeded	// Готово к перезагрузке
+		Succeeded,	// Готово к перезагрузке
+		Success = Succeeded,	// the name 044's IpDevice uses
+		None					// no firmware operation result (044's IpDevice)
 	}
 
 	public enum ERequestRemoteSettingsResult

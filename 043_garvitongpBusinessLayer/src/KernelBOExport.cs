@@ -11,7 +11,10 @@ namespace garvito.ngp.BusinessLayer
 		Corrupted,	// Произошла ошибка при обработке данных
 		NoSpace,	// Для обработки данных нет место на диске
 		Exists,		// Файл с таким именем уже есть
-		NoData		// нет данных
+		NoData,		// нет данных
+		// The export session's states as 044 names them
+		NOT_STARTED = None, STARTED = Started, CANCELED = Stopped, FAILED = Corrupted,
+		COMPLETED, RUNNING, FINISHED
 	}
 
 	public struct ExportContext

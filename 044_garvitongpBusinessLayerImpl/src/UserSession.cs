@@ -449,7 +449,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public AuthAccessCode CheckMacroAccess(Guid operationId, Guid macroId)
         {
-            return AuthAccessCode.accessDenied;
+            return AuthAccessCode.Forbidden;
         }
 
         public AuthAccessCode CheckGlobalAccess(Guid operationId)
@@ -475,7 +475,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     Log.Error(e, "CheckManyAccess failed!");
                 }
             }
-            var defaultResult = request.Select(r => Tuple.Create(r.Key, r.Value, AuthAccessCode.serviceUnavailable));
+            var defaultResult = request.Select(r => Tuple.Create(r.Key, r.Value, AuthAccessCode.UnknownError));
             return defaultResult.ToArray();
         }
 

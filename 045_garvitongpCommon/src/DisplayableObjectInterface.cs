@@ -18,7 +18,8 @@ namespace garvito.ngp.Common
     {
         ET_Celsius,
         ET_Fahrenheit,
-        ET_Kelvin
+        ET_Kelvin,
+        ETU_Celsius = ET_Celsius, ETU_Fahrenheit = ET_Fahrenheit, ETU_Kelvin = ET_Kelvin // the names 044's EventTypes uses
     }
 
     public interface ICorbaRoot

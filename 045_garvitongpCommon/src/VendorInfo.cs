@@ -1,6 +1,6 @@
 namespace garvito.ngp.Common
 {
-    public enum InvalidSponsorHostReason { InfrastructureFaled, EventDatabaseFailed }
+    public enum InvalidSponsorHostReason { InfrastructureFaled, EventDatabaseFailed, HostDisconnected, channelClosed }
     public delegate void InvalidSponsorHostDelegate(InvalidSponsorHostReason reason);
     public static class VendorInfo
     {
