@@ -7,7 +7,6 @@ using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
 using Drarerex.Ngp.CommonInterface;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Logging;
-using StateControl;
 using Log = garvito.ngp.Common.Logging.Log;
 using CommonNotification;
 
@@ -15,6 +14,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
     internal abstract class DeviceComponent<T> : IDeviceComponent where T : BaseUnit
     {
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
         readonly garvito.ngp.Common.Lazy<T> _unit;
         readonly Host _host;
         readonly string _accessPoint;

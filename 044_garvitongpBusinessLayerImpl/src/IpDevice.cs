@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
 using ConfiguratorInterface;
@@ -10,7 +11,6 @@ using garvito.ngp.Common.Logging;
 using garvito.ngp.Common.OffersPropertyNames;
 using garvito.ngp.Component;
 using garvito.ngp.BusinessLayer.Impl.Generic;
-using garvito.ngp.BusinessLayer.Impl.MMEventHandlers;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

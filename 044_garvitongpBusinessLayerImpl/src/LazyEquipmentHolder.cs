@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -15,6 +16,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
 	internal class LazyEquipmentHolder : IEquipmentHolder
 	{
+		public System.ComponentModel.ISite Site { get; set; }
+		public event EventHandler Disposed;
 		private readonly object _lockThis = new object();
 		private readonly Host _host;
 		private readonly IpDevice _ipDevice;
