@@ -416,24 +416,24 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                 }
             }
 
-            protected void SetState(CommonNotification.StateControlClient control, CommonNotification.StateControlClientSwitch state)
+            protected void SetState(CommonNotification.StateControlClient control, CommonNotification.StateControlSwitch state)
             {
                 control.DesiredState = state;
             }
 
             protected void SetNeutral(CommonNotification.StateControlClient control)
             {
-                SetState(control, CommonNotification.StateControlClientSwitch.csNeutral);
+                SetState(control, CommonNotification.StateControlSwitch.Neutral);
             }
 
             protected void TurnOn(CommonNotification.StateControlClient control)
             {
-                SetState(control, CommonNotification.StateControlClientSwitch.csOn);
+                SetState(control, CommonNotification.StateControlSwitch.On);
             }
 
             protected void TurnOff(CommonNotification.StateControlClient control)
             {
-                SetState(control, CommonNotification.StateControlClientSwitch.csOff);
+                SetState(control, CommonNotification.StateControlSwitch.Off);
             }
         }
 
@@ -649,13 +649,13 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                 get { return garvito.ru.NVRBL.RuleActionType.RAT_RELAY; }
             }
 
-            private static CommonNotification.StateControlClientSwitch Invert(CommonNotification.StateControlClientSwitch state)
+            private static CommonNotification.StateControlSwitch Invert(CommonNotification.StateControlSwitch state)
             {
                 switch (state)
                 {
-                    case CommonNotification.StateControlClientSwitch.csOn: return CommonNotification.StateControlClientSwitch.csOff;
-                    case CommonNotification.StateControlClientSwitch.csOff: return CommonNotification.StateControlClientSwitch.csOn;
-                    default: return CommonNotification.StateControlClientSwitch.csNeutral;
+                    case CommonNotification.StateControlSwitch.On: return CommonNotification.StateControlSwitch.Off;
+                    case CommonNotification.StateControlSwitch.Off: return CommonNotification.StateControlSwitch.On;
+                    default: return CommonNotification.StateControlSwitch.Neutral;
                 }
             }
         }

@@ -6,6 +6,7 @@ using garvito.ngp.Common;
 using garvito.ru.NVRBL;
 using garvito.ru.Notification;
 using DateTime = System.DateTime;
+using TimeSpan = System.TimeSpan;
 using ConfiguratorInterface;
 
 namespace garvito.ngp.BusinessLayer.Impl.ServerSide

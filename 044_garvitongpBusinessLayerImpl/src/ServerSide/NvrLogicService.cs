@@ -5,7 +5,7 @@ using System.Text;
 using System.Threading;
 using Ch.Elca.Iiop;
 using garvito.ngp.Common;
-using garvito.ngp.BusinessLayer.Configuration;
+using garvito.ngp.Application;
 using MMSS = garvito.ru.MMSS;
 using NVRBL = garvito.ru.NVRBL;
 using ORM = garvito.ru.ORM;

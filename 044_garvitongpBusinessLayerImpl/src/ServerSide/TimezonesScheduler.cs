@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Threading;
 
 using garvito.ngp.Common;
-using Diag = garvito.ngp.Common.Diag;
 
 using garvito.ngp.BusinessLayer.Global;
 using garvito.ngp.BusinessLayer.Impl.Global;
 
 using garvito.ru.InfraServer;
-using garvito.ru.Administration;
 using garvito.ru.NVRBL;
 
 using Drarerex.Ngp.BusinessLayer.Configuration.Locale;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using garvito.ngp.Application;
 using Ch.Elca.Iiop.Idl;
 using garvito.ru.MMSS;
-using MMVideo_cs;
 using omg.org.CORBA;
 using garvito.ru.NVRBL;
 using garvito.ru.NVRBL.Zone_package;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 
 using garvito.ngp.Common;
-using Diag = garvito.ngp.Common.Diag;
 using garvito.ngp.BusinessLayer.Global;
 using garvito.ngp.BusinessLayer.Impl.Global;
 
