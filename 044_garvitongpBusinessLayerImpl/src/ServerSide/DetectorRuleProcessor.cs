@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using garvito.ngp.Common;
+using garvito.ngp.BusinessLayer.Archive;
 namespace garvito.ngp.BusinessLayer.Impl.ServerSide
 {
     internal class DetectorRuleProcessor<TRuleCondition> : IRuleProcessor, IDisposable where TRuleCondition : RuleCondition

@@ -481,6 +481,32 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
             }
         }
 
+        public NVRBL.ZoneInfo[] GetAllZones()
+        {
+            var zones = new List<NVRBL.ZoneInfo>();
+            lock (_lock)
+                foreach (KeyValuePair<string, Zone> pair in _zoneMap)
+                    zones.Add(new NVRBL.ZoneInfo(pair.Key, pair.Value));
+            return zones.ToArray();
+        }
+
+        public ORM.AlertFull[] GetActiveAlerts()
+        {
+            var alerts = new List<ORM.AlertFull>();
+            lock (_lock)
+                foreach (Zone zone in _zoneMap.Values)
+                    alerts.AddRange(zone.GetActiveAlerts());
+            return alerts.ToArray();
+        }
+
+        // Operations of the repo's IDL that this service's generation does not hold (README: gaps).
+        public void LaunchMacro(Notification.Guid macro, ORM.RemoteInitiator initiator) { throw new omg.org.CORBA.BAD_OPERATION(0, omg.org.CORBA.CompletionStatus.Completed_No); }
+        public NVRBL.MacroInfo[] GetMacroInfos() { throw new omg.org.CORBA.BAD_OPERATION(0, omg.org.CORBA.CompletionStatus.Completed_No); }
+        public string[] GetUserScripts() { throw new omg.org.CORBA.BAD_OPERATION(0, omg.org.CORBA.CompletionStatus.Completed_No); }
+        public void LaunchScript(string name, string args) { throw new omg.org.CORBA.BAD_OPERATION(0, omg.org.CORBA.CompletionStatus.Completed_No); }
+        public NVRBL.Counter GetCounter(Notification.Guid counterId) { throw new omg.org.CORBA.BAD_OPERATION(0, omg.org.CORBA.CompletionStatus.Completed_No); }
+        public NVRBL.ArchiveStatistics[] GetArchivesStates(NVRBL.ArchiveStatisticsRequest[] request) { throw new omg.org.CORBA.BAD_OPERATION(0, omg.org.CORBA.CompletionStatus.Completed_No); }
+
         #endregion
     }
 }

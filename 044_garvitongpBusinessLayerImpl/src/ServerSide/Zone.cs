@@ -10,7 +10,6 @@ using garvito.ngp.Common;
 using garvito.ru.ORM;
 
 using Notification = garvito.ru.Notification;
-using AlertSeverity = garvito.ru.NVRBL.AlertSeverity;
 using MmvsFailure = garvito.ru.MMVideo.Failure;
 using Failure = garvito.ru.NVRBL.Failure;
 using ZStates = garvito.ru.NVRBL.ZoneState;
@@ -18,6 +17,14 @@ using TimeSpan = System.TimeSpan;
 
 namespace garvito.ngp.BusinessLayer.Impl.ServerSide
 {
+    using Alert = garvito.ru.NVRBL.Alert;
+    using AlertState = garvito.ru.NVRBL.AlertState;
+    using AlertSeverity = garvito.ru.NVRBL.AlertSeverity;
+    using UserComment = garvito.ru.NVRBL.UserComment;
+    using ZoneState = garvito.ru.NVRBL.ZoneState;
+    using DetectorEventDetails = garvito.ru.MMSS.DetectorEventDetails;
+    using IArchiveBinding = garvito.ngp.BusinessLayer.Archive.IArchiveBinding;
+
     public class Zone: BaseCorbaService, garvito.ru.NVRBL.Zone
     {
         private readonly NvrLogicService _nvrLogic;
@@ -337,8 +344,11 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
             }
         }
 
-        public void ChangeArmState(bool armState, AlertInitiator inititatorType, string initiator)
+        public void ChangeArmState(garvito.ru.NVRBL.EZoneState zoneState_, garvito.ru.ORM.RemoteInitiator remoteInitiator)
         {
+            bool armState = zoneState_ != garvito.ru.NVRBL.EZoneState.EZS_Disarm;
+            InitiatorType inititatorType = remoteInitiator.Discriminator;
+            string initiator = inititatorType == InitiatorType.RI_User ? remoteInitiator.GetUserName() : string.Empty;
             lock(_armedLock)
             {
                 if (_armed.HasValue && _armed.Value == armState)
@@ -721,6 +731,76 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                     }
             }
         }
+
+        #region Zone: the IDL's operations, over the lock-and-react review above
+
+        public AlertFull[] GetActiveAlerts()
+        {
+            var alerts = new List<AlertFull>();
+            lock (_lockThis)
+                foreach (var info in _alerts.Values)
+                    alerts.Add(ToFull(info.Alert));
+            return alerts.ToArray();
+        }
+
+        public bool RaiseUserAlert(string user, out AlertFull alert)
+        {
+            alert = ToFull((Alert)RaiseAlert(user)[0]);
+            return true;
+        }
+
+        public bool BeginAlertReview(Notification.Guid alertId, string user, out AlertFull alert)
+        {
+            Notification.TimeSpan timeout;
+            alert = ToFull((Alert)LockAlert(alertId, user, true, out timeout)[0]);
+            return true;
+        }
+
+        public bool ContinueAlertRewiew(Notification.Guid alertId, string user)
+        {
+            RenewLock(alertId, user);
+            return true;
+        }
+
+        public bool CancelAlertReview(Notification.Guid alertId, string user, out AlertFull alert)
+        {
+            Notification.TimeSpan timeout;
+            alert = ToFull((Alert)LockAlert(alertId, user, false, out timeout)[0]);
+            return true;
+        }
+
+        public bool ReviewAlert(Notification.Guid aid, string user, garvito.ru.ORM.AlertSeverity severity, JsonEvent comment, out AlertFull alert)
+        {
+            var values = string.IsNullOrEmpty(comment.AnyValues) ? new Dictionary<string, object>() : EventTypes.GetAnyValues(comment);
+            object text;
+            values.TryGetValue("comment", out text);
+            var now = new Notification.DateTime(Utils.ToPosixString(DateTime.UtcNow));
+            var userComment = new UserComment(new Notification.Guid(comment.Id.value ?? Guid.NewGuid().ToByteArray()), comment.ObjectId ?? string.Empty,
+                string.Empty, user, text == null ? string.Empty : text.ToString(), now, now, now, new CommentRectangle(), string.Empty,
+                new Notification.Guid(Guid.Empty.ToByteArray()));
+            alert = ToFull((Alert)ReactAlert(aid, user, (AlertSeverity)(int)severity, userComment)[0]);
+            return true;
+        }
+
+        // Operations no client of the repo calls.
+        public void RaiseSystemAlert(RaiseAlertData data) { throw new BAD_OPERATION(0, CompletionStatus.Completed_No); }
+        public void CloseSystemAlert(CloseAlertData data) { throw new BAD_OPERATION(0, CompletionStatus.Completed_No); }
+        public void PingAlert(string archive, string client) { throw new BAD_OPERATION(0, CompletionStatus.Completed_No); }
+
+        // An alert and its state as the JSON events the clients read (044 Alert).
+        internal static AlertFull ToFull(Alert a)
+        {
+            var alert = new JsonEvent { Id = a.Id, Type = JsonEventType.JE_Alert, Timestamp = a.RaisedAt, ObjectId = a.Zone,
+                AnyValues = Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, object> { { "reason_mask", a.ReasonMask },
+                    { "initiator", a.UserInfo.UserId }, { "initiator_type", 0 }, { "writing_archive_source", a.WritingArchiveSource } }) };
+            var state = new JsonEvent { Id = a.Id, Type = JsonEventType.JE_AlertState, Timestamp = a.State.ChangedAt, ObjectId = a.Zone,
+                AnyValues = Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, object> { { "alert_id", new Guid(a.Id.value).ToString() },
+                    { "state", (int)a.State.State }, { "severity", (int)a.State.Severity }, { "changed_by", a.State.ChangedBy } }) };
+            var none = new JsonEvent { Id = new Notification.Guid(Guid.Empty.ToByteArray()), ObjectId = string.Empty, AnyValues = "{}", BlobData = new byte[0] };
+            return new AlertFull(alert, state, none, none, none);
+        }
+
+        #endregion
 
         private List<Guid> GetActiveAlertsBy(IEventsAdapter ev)
         {
