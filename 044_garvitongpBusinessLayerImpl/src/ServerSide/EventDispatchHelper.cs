@@ -5,14 +5,14 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
 {
     class EventDispatchHelper : IDisposable
     {
-        private Application.IContainer _container;
+        private Common.IContainer _container;
 
         private object _lock = new object();
 
         private Dictionary<string, CommonNotification.SinkConnection> _sinkConnections =
             new Dictionary<string, CommonNotification.SinkConnection>();
 
-        public EventDispatchHelper(Application.IContainer container)
+        public EventDispatchHelper(Common.IContainer container)
         {
             _container = container.CreateContainer();
         }

@@ -8,7 +8,9 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
     {
         protected override NvrLogicService CreateInstance(IContainerNamed container, string objectId, NvrLogicConfiguration configuration)
         {
-            GuiClient.AdminClientHelper adminClient = new GuiClient.AdminClientHelper(container, System.Environment.MachineName, Common.Utils.TaoMainPort, new GuiClient.ClientEnvironment("NvrLogic"));
+            var root = (Common.IContainer)container;
+            GuiClient.AdminClientHelper adminClient = new GuiClient.AdminClientHelper(root, new GuiClient.SingleCommitTransaction(root), null,
+                new Common.Robust<garvito.ru.InfraServer.HostAgent>(() => root.FindExternalObject("HostAgent/HostAgent") as garvito.ru.InfraServer.HostAgent));
 
             NvrLogicService service = new NvrLogicService(adminClient, objectId, configuration);
             container.Add("NvrLogicService", service);
