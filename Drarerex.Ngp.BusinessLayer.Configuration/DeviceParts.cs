@@ -94,7 +94,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
                     p.Value.SavedOnDevice, p.Value.absolutePan, p.Value.absoluteTilt, p.Value.absoluteZoom))));
         }
 
-        internal override void AfterLoad() { _presets = null; }
+        internal override void AfterLoad() { _presets = null; base.AfterLoad(); }
     }
 
     public partial class GrpcDeviceUnit

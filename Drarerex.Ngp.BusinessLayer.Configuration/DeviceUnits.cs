@@ -42,14 +42,14 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     }
 
     /// <summary>A detector that runs inside the device (on a video channel).</summary>
-    public class DeviceDetectorUnit : DevicePartUnit
+    public partial class DeviceDetectorUnit : DevicePartUnit
     {
         public DeviceDetectorUnit(string id, string detectorTypeName) : base(id) { if (detectorTypeName != null) DetectorTypeName = detectorTypeName; }
         public string Guid { get { return Id; } }
         public string DetectorTypeName { get { return GetValue("DetectorTypeName", string.Empty); } set { SetValue("DetectorTypeName", value); } }
     }
 
-    public class VideoChannelUnit : DevicePartUnit
+    public partial class VideoChannelUnit : DevicePartUnit
     {
         public VideoChannelUnit(string id, DeviceUnit device) : base(id)
         {
@@ -188,7 +188,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     }
 
     /// <summary>A detector application of a camera.</summary>
-    public abstract class Detector2BaseUnit : NgpApplicationUnit
+    public abstract partial class Detector2BaseUnit : NgpApplicationUnit
     {
         protected Detector2BaseUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
         public string Camera { get { return GetValue("Camera", string.Empty); } set { SetValue("Camera", value); } }
@@ -231,7 +231,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         }
     }
 
-    public class AVIFilePlayerUnit : NgpApplicationUnit
+    public partial class AVIFilePlayerUnit : NgpApplicationUnit
     {
         public AVIFilePlayerUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
         public AVIFilePlayerUnit(IAdminHelper adminHelper, string id, string sink, string eventChannel, bool isNew) : this(id, adminHelper, isNew)

@@ -99,13 +99,13 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         public ObjectSearcherUnit(string id, IAdminHelper adminHelper) : this(id, adminHelper, false) { }
     }
 
-    public class RealtimeRecognizerUnit : ServiceUnit
+    public partial class RealtimeRecognizerUnit : ServiceUnit
     {
         public RealtimeRecognizerUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
         public RealtimeRecognizerUnit(string id, IAdminHelper adminHelper) : this(id, adminHelper, false) { }
     }
 
-    public class RealtimeRecognizerExternalUnit : ServiceUnit
+    public partial class RealtimeRecognizerExternalUnit : ServiceUnit
     {
         public RealtimeRecognizerExternalUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
     }
@@ -128,7 +128,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         public HostAudioActivatorUnit.SpeakModeEnum playMode;
     }
 
-    public class VmdaDatabaseUnit : ServiceUnit
+    public partial class VmdaDatabaseUnit : ServiceUnit
     {
         public VmdaDatabaseUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
         public VmdaDatabaseUnit(string id, TradingHelper tradingHelper, IAdminHelper adminHelper, bool isNew) : this(id, adminHelper, isNew) { }

@@ -89,7 +89,28 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         [Browsable(false)] public ConfiguratorInterface.IAdminHelper AdminHelper { get; private set; }
         /// <summary>Not yet in the repository: Save creates it.</summary>
         [Browsable(false)] public bool IsNew { get; private set; }
-        [Browsable(false)] public bool IsDirty { get; private set; }
+        [Browsable(false)]
+        public bool IsDirty
+        {
+            get { return _isDirty; }
+            private set
+            {
+                if (_isDirty == value) return;
+                _isDirty = value;
+                var handler = IsModifiedChanged;
+                if (handler != null) handler(this, EventArgs.Empty);
+            }
+        }
+        private bool _isDirty;
+
+        [Browsable(false)] public bool IsModified { get { return IsDirty; } }
+        public event EventHandler IsModifiedChanged;
+
+        private int _initializing;
+
+        /// <summary>Values set until FinishInit are the unit's starting state: they neither dirty it nor notify.</summary>
+        public void BeginInit() { _initializing++; }
+        public void FinishInit() { if (_initializing > 0) _initializing--; }
 
         public virtual string DisplayName
         {
@@ -140,6 +161,8 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
 
         private void Changed(string name)
         {
+            if (_initializing > 0)
+                return;
             IsDirty = true;
             var handler = PropertyChanged;
             if (handler != null)
@@ -199,7 +222,39 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         internal virtual void BeforeSave() { }
 
         /// <summary>Drops what a subclass read from the values, after they are read again.</summary>
-        internal virtual void AfterLoad() { }
+        internal virtual void AfterLoad()
+        {
+            foreach (var list in _lists)
+                list.Value.Reload(GetValue(list.Key, string.Empty));
+        }
+
+        private readonly Dictionary<string, ValueList> _lists = new Dictionary<string, ValueList>();
+
+        /// <summary>A list of strings kept in one value, one a line; a change to the list changes the value.</summary>
+        protected System.Collections.ObjectModel.ObservableCollection<string> GetList(string name)
+        {
+            ValueList list;
+            if (!_lists.TryGetValue(name, out list))
+            {
+                _lists[name] = list = new ValueList();
+                list.Reload(GetValue(name, string.Empty));
+                list.CollectionChanged += (s, e) => { if (!list.Reloading) SetValue(name, string.Join("\n", list)); };
+            }
+            return list;
+        }
+
+        private class ValueList : System.Collections.ObjectModel.ObservableCollection<string>
+        {
+            public bool Reloading;
+            public void Reload(string text)
+            {
+                Reloading = true;
+                Clear();
+                foreach (var item in text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                    Add(item);
+                Reloading = false;
+            }
+        }
 
         /// <summary>Takes the values and the friendly name from a packet; the unit is then clean.</summary>
         public void LoadFrom(SConfigPacket packet)
@@ -215,6 +270,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             }
             if ((packet.Mask & MaskMeta) != 0)
                 _displayName = packet.Meta.FriendlyName.LongForm ?? string.Empty;
+            AfterLoad();
             IsDirty = false;
         }
 

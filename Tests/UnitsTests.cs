@@ -1,5 +1,5 @@
 // The typed configuration units: the registry makes a unit by its type name, the unit (with its child units)
-// goes into a configuration packet and comes back; an unknown type name is an invalid configuration.
+// goes into a configuration packet and comes back (with the lists and presets kept in its values); an unknown type name is an invalid configuration.
 using System.Linq;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
@@ -29,6 +29,25 @@ namespace Tests
             Assert.AreEqual(2, read.VideoChannels.Find("0").ChannelId);
             Assert.AreEqual("MotionDetection", read.VideoChannels.Single().Detectors.Find("d1").DetectorTypeName);
             Assert.AreSame(read, read.VideoChannels.Single().NgpApplication);
+        }
+
+        [Test]
+        public void LinksMembershipsAndPresetsComeBackFromThePacket()
+        {
+            var unit = new DeviceUnit("hosts/NODE/DeviceIpint.4/EventSupplier", null, true);
+            Assert.IsTrue(unit.AddLink("cam", "ray"));
+            Assert.IsFalse(unit.AddLink("cam", "ray"));
+            unit.AddMembership(System.Guid.Empty, "cam");
+            var telemetry = new TelemetryUnit("t0");
+            unit.Telemetries.Add("t0", telemetry);
+            telemetry.Presets.Add(3, new DeviceConfiguration.PresetInfo { label = "gate", absolutePan = 10 });
+
+            var read = new DeviceUnit(unit.Id, null, true);
+            read.LoadFrom(unit.SaveTo(default(garvito.ru.InfraServer._New.SConfigPacket)));
+            Assert.IsTrue(read.DeleteLink("cam", "ray"));
+            Assert.AreEqual(new[] { System.Guid.Empty.ToString() }, read.RemoveAllMemberships("cam"));
+            Assert.AreEqual(10, read.Telemetries.Find("t0").Presets[3].absolutePan);
+            Assert.IsTrue(read.IsDirty);
         }
 
         [Test]
