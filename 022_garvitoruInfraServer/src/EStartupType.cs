@@ -12,6 +12,8 @@ namespace garvito.ru.InfraServer
         [IdlEnum()]
         public enum EStartupType {START_UNKNOWN,START_AUTO,START_MANUAL,START_DISABLED,
             // Names the admin client (025) uses for the same values.
-            StLocal = START_UNKNOWN, SuTAuto = START_AUTO, SuTManual = START_MANUAL, SuTUnused = START_DISABLED};
+            StLocal = START_UNKNOWN, SuTAuto = START_AUTO, SuTManual = START_MANUAL, SuTUnused = START_DISABLED,
+            // Names 044 uses for the same values.
+            ST_LOCAL = START_UNKNOWN, AutoStart = START_AUTO, SUT_AUTO = START_AUTO, SUT_MANUAL = START_MANUAL};
     }
 }

@@ -56,4 +56,29 @@ namespace garvito.ngp.BusinessLayer
 	{
 		public LicenseExpired() : base() { }
 	}
+	// Written from 044's and 030's callers: a licence operation refused, with its reason
+	public class LicenseFailedException : ApplicationException
+	{
+		public LicenseFailedReason Reason { get; private set; }
+		public LicenseFailedException(LicenseFailedReason reason) : this(reason, reason.ToString()) { }
+		public LicenseFailedException(LicenseFailedReason reason, string message) : base(message) { Reason = reason; }
+	}
+
+	// A storage configuration operation (create, change, delete) that the server refused
+	public class StorageOperationException : ApplicationException
+	{
+		public StorageOperationException(string message, Exception inner) : base(message, inner) { }
+	}
+
+	// What was asked for is not there (a generic device's description)
+	public class NotFoundException : ApplicationException
+	{
+		public NotFoundException(string message) : base(message) { }
+	}
+
+	// A remote file or folder could not be reached
+	public class ConnectionFailedException : ApplicationException
+	{
+		public ConnectionFailedException(string message) : base(message) { }
+	}
 }

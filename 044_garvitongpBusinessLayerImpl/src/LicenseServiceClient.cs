@@ -18,6 +18,7 @@ using garvito.ru.InfraServer;
 using garvito.ru.InfraServer.LicenseService_package;
 
 using garvito.ngp.Common.Config;
+using File = System.IO.File;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

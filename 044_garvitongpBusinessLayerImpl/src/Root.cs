@@ -11,6 +11,7 @@ using garvito.ngp.Common.Backup;
 using garvito.ngp.Common.Logging;
 using garvito.ngp.mmss.Monitor;
 using garvito.ru.InfraServer;
+using File = System.IO.File;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

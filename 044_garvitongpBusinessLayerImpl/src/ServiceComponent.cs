@@ -10,6 +10,8 @@ using garvito.ngp.Common.Logging;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer._New;
 using ConfiguratorInterface;
+using EStartupType = garvito.ru.InfraServer._New.EStartupType;
+using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

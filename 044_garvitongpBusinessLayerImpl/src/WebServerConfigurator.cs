@@ -13,6 +13,7 @@ using ConfiguratorInterface;
 using garvito.ngp.Common.Config;
 using System.Xml.Serialization;
 using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
+using EStartupType = garvito.ru.InfraServer._New.EStartupType;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

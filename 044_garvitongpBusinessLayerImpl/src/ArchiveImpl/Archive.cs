@@ -17,6 +17,8 @@ using garvito.ngp.Component;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer._New;
 using garvito.ru.MMSS;
+using EStartupType = garvito.ru.InfraServer._New.EStartupType;
+using SLicensedFeature = garvito.ru.InfraServer._New.SLicensedFeature;
 
 namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 {
