@@ -17,6 +17,14 @@ namespace garvito.ru.InfraServer
         CPM_OFFERS = 4
     }
 
+    // The same bits as 044's ArchiveImpl names them.
+    public enum PacketMaskFlag
+    {
+        Main = 1,
+        Meta = 2,
+        Offers = 4
+    }
+
     // The same bits as 044 SecurityInfoProvider names them (the security manager's config and meta).
     public enum RequiredFields
     {

@@ -81,4 +81,9 @@ namespace garvito.ngp.BusinessLayer
 	{
 		public ConnectionFailedException(string message) : base(message) { }
 	}
+	// The server refused changes to the shared key-value storage (another change came first)
+	public class XConflict : ApplicationException
+	{
+		public XConflict(string message, Exception inner) : base(message, inner) { }
+	}
 }

@@ -12,6 +12,7 @@ using GuiClient;
 using ConfiguratorInterface;
 using DateTime = System.DateTime;
 using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
+using ConfigRepository_package = garvito.ru.InfraServer._New.ConfigRepository_package;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -7,6 +7,7 @@ using garvito.ngp.Common;
 using garvito.ru.NVRBL;
 using garvito.ru.Notification;
 using Guid = garvito.ru.Notification.Guid;
+using ConfiguratorInterface;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

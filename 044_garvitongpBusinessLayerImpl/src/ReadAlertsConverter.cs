@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 using garvito.ngp.BusinessLayer.DetectorEventDetails;
 using garvito.ngp.Common;
 using Rectangle = garvito.ngp.BusinessLayer.DetectorEventDetails.Rectangle;
+using Logging = garvito.ngp.Common.Logging;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

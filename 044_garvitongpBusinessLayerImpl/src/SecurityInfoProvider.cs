@@ -16,6 +16,7 @@ using garvito.ru.InfraServer._New;
 using SConfigPacket = garvito.ru.InfraServer._New.SConfigPacket;
 using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
 using garvito.ru.InfraServer.SecurityManager.SearchTypes.user;
+using ConfigRepository_package = garvito.ru.InfraServer._New.ConfigRepository_package;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

@@ -11,6 +11,7 @@ using garvito.ru.InfraServer._New;
 using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
 using garvito.ru.Notification;
 using Guid = System.Guid;
+using ConfigRepository_package = garvito.ru.InfraServer._New.ConfigRepository_package;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {

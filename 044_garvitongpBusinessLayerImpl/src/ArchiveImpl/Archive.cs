@@ -19,6 +19,9 @@ using garvito.ru.InfraServer._New;
 using garvito.ru.MMSS;
 using EStartupType = garvito.ru.InfraServer._New.EStartupType;
 using SLicensedFeature = garvito.ru.InfraServer._New.SLicensedFeature;
+using ConfigRepository_package = garvito.ru.InfraServer._New.ConfigRepository_package;
+using Volume_package = garvito.ru.MMSS.Volume_package;
+using NamingContext_package = omg.org.CosNaming.NamingContext_package;
 
 namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 {

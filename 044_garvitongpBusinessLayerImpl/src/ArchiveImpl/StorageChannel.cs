@@ -11,6 +11,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
     using System;
     using garvito.ngp.Common.Logging;
     using System.Collections.Generic;
+    using StorageSource = Offers.StorageSource;
 
     internal sealed class StorageChannel : BaseChannel
     {
