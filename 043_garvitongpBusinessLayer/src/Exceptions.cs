@@ -6,6 +6,8 @@ namespace garvito.ngp.BusinessLayer
 	{
 		public InvalidSponsorHostException()
 		{ }
+		public InvalidSponsorHostException(string message) : base(message) { }
+		public InvalidSponsorHostException(string message, Exception inner) : base(message, inner) { }
 	}
 
 	public class FriendlyNameNotSetException : Exception

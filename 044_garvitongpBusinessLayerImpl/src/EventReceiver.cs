@@ -142,9 +142,9 @@ namespace garvito.ngp.BusinessLayer.Impl {
         }
 
         public class Subscription : IDisposable {
-            private Action _disposeAction;
+            private System.Action _disposeAction;
 
-            internal Subscription(Action disposeAction) {
+            internal Subscription(System.Action disposeAction) {
                 _disposeAction = disposeAction;
             }
 

@@ -257,7 +257,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         }
 
-        public void TryCustomConnect(Action action, bool force = false)
+        public void TryCustomConnect(System.Action action, bool force = false)
         {
             CheckDisposed();
             object _look;

@@ -5,12 +5,12 @@ namespace garvito.ngp.Common
 {
     public static class EventCallHelper
     {
-        public static void Call(EventHandler handler, object sender)
+        public static void Call(this EventHandler handler, object sender)
         {
             Call(handler, sender, EventArgs.Empty);
         }
 
-        public static void Call(EventHandler handler, object sender, EventArgs argument)
+        public static void Call(this EventHandler handler, object sender, EventArgs argument)
         {
             if (handler != null)
             {
@@ -26,7 +26,7 @@ namespace garvito.ngp.Common
             }
         }
 
-        public static void Call<TEventArgs>(EventHandler<TEventArgs> handler, object sender, TEventArgs args) where TEventArgs : EventArgs
+        public static void Call<TEventArgs>(this EventHandler<TEventArgs> handler, object sender, TEventArgs args) where TEventArgs : EventArgs
         {
             if (handler != null)
             {

@@ -1124,7 +1124,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
             IEnumerable<ThOfferType> offersType = ArchiveBinding.GetRegistredOfferTypes();
             List<IArchiveBindingImpl> updatedBindings = new List<IArchiveBindingImpl>();
             List<IArchiveBinding> removedBindings = new List<IArchiveBinding>();
-            List<Action> eventsEmitters = new List<Action>();
+            List<System.Action> eventsEmitters = new List<System.Action>();
 
             lock (_lock)
             {
