@@ -274,27 +274,26 @@ namespace garvito.ngp.BusinessLayer.Impl {
                 var ev = eventss[i].Body;
 
                 if (ev is SItemStatus) {
-                    var ss = ev as SItemStatus;
+                    var ss = (SItemStatus)ev;
                     visitor.InfraItemStatusEvent(ss.ItemName, new InfraItemStatusArgs(ss));
                     continue;
                 }
 
                 if (ev is AlertFull) {
-                    var alert = ev as AlertFull;
+                    var alert = (AlertFull)ev;
                     Log.Debug("AlertFull has been catched for alert: {0}", new Guid(alert.Alert.Id.value).ToString());
                     visitor.AlertEvent(ObjectName.Parse(alert.Alert.ObjectId).ObjectParent, new AlertFullEventArgs(alert));
                     continue;
                 }
                 if (ev is WrappedGRPCEvents)
                 {
-                    var wrappedEvnt = ev as WrappedGRPCEvents;
+                    var wrappedEvnt = (WrappedGRPCEvents)ev;
 
                     visitor.GrpcRetranstaledEvent(wrappedEvnt.EventDatabaseName, new GrpcEventReceivedEventArgs(wrappedEvnt.events));
                     continue;
                 }
 
-                JsonEvent evt = ev as JsonEvent;
-                if (evt != null) {
+                if (ev is JsonEvent evt) {
                     if (evt.Type == JsonEventType.ESTESystemEndpointStatistics) {
                         var args = EventTypes.ConvertJsonEventToEndpointStatisticsEvent(evt);
                         visitor.EndpointsStatisticsEvent(args);
@@ -474,13 +473,13 @@ namespace garvito.ngp.BusinessLayer.Impl {
                 }
 
                 if (ev is TrackChangedEvent) {
-                    TrackChangedEvent tce = ev as TrackChangedEvent;
+                    TrackChangedEvent tce = (TrackChangedEvent)ev;
                     visitor.TrackChangedEvent(tce.telemetryName, new TrackChangedEventArgs(tce.trackerName, tce.trackId));
                     continue;
                 }
 
                 if (ev is DiscardedSamplesEvent) {
-                    DiscardedSamplesEvent dse = ev as DiscardedSamplesEvent; 
+                    DiscardedSamplesEvent dse = (DiscardedSamplesEvent)ev; 
                     visitor.DiscardedSamplesEvent(dse.ArchiveName, new Archive.DiscardedSamplesEventArgs(dse.percents));
                     continue;
                 }

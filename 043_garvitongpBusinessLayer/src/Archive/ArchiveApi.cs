@@ -165,13 +165,18 @@ namespace garvito.ngp.BusinessLayer.Archive
 
     public class VolumeHealthEventArgs : EventArgs
     {
-        public VolumeHealthEventArgs(RemoteFile volume, VolumeInformation.VolumeHealthCase health)
+        /// <summary>The health of a volume (its path) of an archive, as the archive's event tells it.</summary>
+        public VolumeHealthEventArgs(string timestamp, string archiveName, string volume, VolumeInformation.VolumeHealthCase health)
         {
+            Timestamp = timestamp;
+            ArchiveName = archiveName;
             Volume = volume;
             Health = health;
         }
 
-        public RemoteFile Volume { get; private set; }
+        public string Timestamp { get; private set; }
+        public string ArchiveName { get; private set; }
+        public string Volume { get; private set; }
         public VolumeInformation.VolumeHealthCase Health { get; private set; }
     }
 
