@@ -57,6 +57,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
             Detectors = new UnitCollection<DeviceDetectorUnit>(this, "Detectors", k => new DeviceDetectorUnit(k, null),
                 device == null ? null : device.SupportedDetectorTypes.Select(t => (IUnitCollectionItemFactory)new UnitCollectionItemFactory(t,
                     () => new DeviceDetectorUnit(System.Guid.NewGuid().ToString(), t))).ToList());
+            VideoStreamings = new UnitCollection<VideoStreaming>(this, "VideoStreamings", k => new VideoStreaming(k));
         }
         /// <summary>The device application the channel belongs to.</summary>
         public DeviceUnit NgpApplication { get; private set; }
