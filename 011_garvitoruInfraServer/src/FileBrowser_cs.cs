@@ -133,6 +133,9 @@ namespace garvito.ru.InfraServer {
     [Ch.Elca.Iiop.Idl.FromIdlNameAttribute("Remove")]
     [Ch.Elca.Iiop.Idl.ThrowsIdlExceptionAttribute(typeof(garvito.ru.InfraServer.PermissionError))]
     void Remove();
+    // 044 Impl: whether a path lies where this object lies.
+    [Ch.Elca.Iiop.Idl.FromIdlNameAttribute("isSameLocation")]
+    bool isSameLocation([Ch.Elca.Iiop.Idl.WideCharAttribute(true)][Ch.Elca.Iiop.Idl.StringValueAttribute()] string path);
   }
 
   [Ch.Elca.Iiop.Idl.RepositoryIDAttribute("IDL:garvito.ru/InfraServer/Folder:1.0")]

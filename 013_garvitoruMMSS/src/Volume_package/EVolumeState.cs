@@ -22,6 +22,10 @@ namespace garvito.ru.MMSS.Volume_package
 		EVolFileError,
 		
 		EVolInMaintenance,
+
+		// The names 044's ArchiveImpl reads, by nearest meaning (a volume kept in maintenance records permanently)
+		INITIALIZATION = EVolOpening, FORMATTING = EVolFormatting, INACTIVE = EVolUnmounted, CYCLIC = EVolMounted,
+		UNKNOWN = EVolError, FORMATTING_INTERRUPTED = EVolFileError, PERMANENT = EVolInMaintenance
 	}
 	#endregion
 }

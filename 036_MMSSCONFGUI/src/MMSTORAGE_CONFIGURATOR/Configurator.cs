@@ -41,6 +41,11 @@ namespace MMSTORAGE_CONFIGURATOR {
 		public ulong FlushTimeout = 10;
 		[XmlElement("event_channel")]
 		public string OutputEventChannel = "-";
+		// 044's Archive: 1 is a writeless (flash) storage, whose object volumes it carries over as they are
+		[XmlElement("storage_type")]
+		public int StorageType;
+		[XmlElement("object_volumes")]
+		public garvito.ngp.Common.Config.BoostVector<VolumeSettings> ObjectVolumes = new garvito.ngp.Common.Config.BoostVector<VolumeSettings>();
 		public StorageSettings() {
 			Volumes.version = new string[] { "0" };
 			Contexts.version = new string[] { "0" };

@@ -91,6 +91,9 @@ namespace MMSTORAGE_CONFIGURATOR
         public BoostVector<SourceSettings> Sources = new BoostVector<SourceSettings>();
         [XmlElement("backups")]
         public BoostVector<BackupSourceSettings> Backups = new BoostVector<BackupSourceSettings>();
+        // 044's Archive carries a context's meta parameters over from the online configuration
+        [XmlElement("meta_parameters")]
+        public BoostMap<string, string> MetaParameters = new BoostMap<string, string>();
 
         public ContextSettings()
         {

@@ -74,7 +74,7 @@ namespace garvito.ngp.BusinessLayer.Archive
     }
 
     /// <summary>A camera's channels written to an archive.</summary>
-    public interface IArchiveBinding
+    public interface IArchiveBinding : IDisposable
     {
         event EventHandler<ArchiveStateEventArgs> StateChanged;
         event EventHandler IsModifiedChanged;
@@ -115,6 +115,7 @@ namespace garvito.ngp.BusinessLayer.Archive
     public interface IReplicationArchiveBinding : IArchiveBinding
     {
         event EventHandler<OfflineAnalyticsStateChangeEventArgs> OfflineAnalyticsStateChange;
+        string SourceArchiveName { get; }
         IEnumerable<IVmdaSource> OfflineAnaliticsVmdaSources { get; }
         ReplicationState OfflineAnalyticsState { get; }
         bool IsReplicationInProgress { get; }
@@ -193,16 +194,20 @@ namespace garvito.ngp.BusinessLayer.Archive
         /// <summary>How much an archive holds and over what time.</summary>
         public class RecordingInformation
         {
-            public RecordingInformation(long recordingSize, DateTime begin, DateTime end)
+            public RecordingInformation(long recordingSize, long recordingRate, long systemSize, long capacity, long lastUpdate)
             {
                 RecordingSize = recordingSize;
-                Begin = begin;
-                End = end;
+                RecordingRate = recordingRate;
+                SystemSize = systemSize;
+                Capacity = capacity;
+                LastUpdate = lastUpdate;
             }
 
             public long RecordingSize { get; private set; }
-            public DateTime Begin { get; private set; }
-            public DateTime End { get; private set; }
+            public long RecordingRate { get; private set; }
+            public long SystemSize { get; private set; }
+            public long Capacity { get; private set; }
+            public long LastUpdate { get; private set; }
         }
     }
 }

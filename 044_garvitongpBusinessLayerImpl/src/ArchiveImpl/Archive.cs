@@ -1023,7 +1023,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                                                             .Select(kvp => kvp.Key) : Enumerable.Empty<RemoteFile>();
 
             var packet = GuiClient.ConfigPacket.Empty();
-            packet.ServiceName = cosName.GetServiceName();
+            packet.ServiceName = CorbaHelpers.GetServiceName(cosName);
             packet.Main = makeMainConfig(configuration);
             packet.Meta.StartupType = EStartupType.ST_LOCAL;
             packet.Meta.FriendlyName = new SFriendlyName(this.DisplayName, this.DisplayName);
