@@ -13,6 +13,7 @@ namespace garvito.ngp.BusinessLayer.Impl
     using System.Diagnostics;
     using System.Reflection;
     using System.Globalization;
+    using Notification = garvito.ru.Notification;
 
     internal static partial class ExportSettingsHelper
     {
@@ -25,7 +26,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     pair.Key.DisplayName,
                     pair.Key.DisplayId,
                     MakeExportSources(pair.Key, pair.Value != null ? pair.Value.Name : "", null),
-                    ExtractContextSettings(options, (pair.Key as Domain.Device.Camera).Host.Domain)
+                    ExtractContextSettings(options, (pair.Key as Camera).Host.Domain)
                     ));
             }
             return result.ToArray();
@@ -49,7 +50,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     context.Camera.DisplayName,
                     context.Camera.DisplayId,
                     sources,
-                    ExtractContextSettings(context.Tunes, (context.Camera as Domain.Device.Camera).Host.Domain)
+                    ExtractContextSettings(context.Tunes, (context.Camera as Camera).Host.Domain)
                     ));
             }
             return result.ToArray();
@@ -58,14 +59,14 @@ namespace garvito.ngp.BusinessLayer.Impl
         public static MMContext[] MakeContexts(IVideoComponent camera, string archive, IDictionary<string, Object> options)
         {
             List<MMContext> result = new List<MMContext>();
-            result.Add(new MMContext(camera.DisplayName, camera.DisplayId, MakeExportSources(camera, archive, null), ExtractContextSettings(options, (camera as Domain.Device.Camera).Host.Domain)));
+            result.Add(new MMContext(camera.DisplayName, camera.DisplayId, MakeExportSources(camera, archive, null), ExtractContextSettings(options, (camera as Camera).Host.Domain)));
             return result.ToArray();
         }
 
         public static MMContext[] MakeContexts(IVideoComponent camera, string[] archives, IDictionary<string, Object> options)
         {
             List<MMContext> result = new List<MMContext>();
-            result.Add(new MMContext(camera.DisplayName, camera.DisplayId, MakeExportSources(camera, archives, null), ExtractContextSettings(options, (camera as Domain.Device.Camera).Host.Domain)));
+            result.Add(new MMContext(camera.DisplayName, camera.DisplayId, MakeExportSources(camera, archives, null), ExtractContextSettings(options, (camera as Camera).Host.Domain)));
             return result.ToArray();
         }
 
@@ -184,7 +185,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         public static Setting[] MakeDomainSettings(IDomain domain)
         {
             List<Setting> result = new List<Setting>();
-            Domain.Domain low = domain as Domain.Domain;
+            Domain low = domain as Domain;
             if (low == null)
             {
                 throw new ApplicationException("wrong domain ojbect");

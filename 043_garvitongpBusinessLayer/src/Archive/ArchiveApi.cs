@@ -146,16 +146,25 @@ namespace garvito.ngp.BusinessLayer.Archive
 
     public class ReplicationProgressEventArgs : EventArgs
     {
-        public ReplicationProgressEventArgs(ReplicationState state, double progress, DateTime position)
+        public ReplicationProgressEventArgs(int percent, EImportProgressStatus status, DateTime startTime,
+            DateTime replicationPosition, DateTime analyticsPosition, TimeSpan? timeLeft = null, TimeSpan? total = null)
         {
-            State = state;
-            Progress = progress;
-            Position = position;
+            Percent = percent;
+            Status = status;
+            StartTime = startTime;
+            ReplicationPosition = replicationPosition;
+            AnalyticsPosition = analyticsPosition;
+            TimeLeft = timeLeft;
+            Total = total;
         }
 
-        public ReplicationState State { get; private set; }
-        public double Progress { get; private set; }
-        public DateTime Position { get; private set; }
+        public int Percent { get; private set; }
+        public EImportProgressStatus Status { get; private set; }
+        public DateTime StartTime { get; private set; }
+        public DateTime ReplicationPosition { get; private set; }
+        public DateTime AnalyticsPosition { get; private set; }
+        public TimeSpan? TimeLeft { get; private set; }
+        public TimeSpan? Total { get; private set; }
     }
 
     public class ReplicationExceptionEventArgs : EventArgs

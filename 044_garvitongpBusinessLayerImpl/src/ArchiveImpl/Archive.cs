@@ -10,6 +10,7 @@ using Drarerex.Ngp.BusinessLayer.Configuration;
 using omg.org.CosNaming;
 using omg.org.CosTrading;
 using garvito.ngp.BusinessLayer.Archive;
+using garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Bindings;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Config;
 using garvito.ngp.Common.Logging;

@@ -216,7 +216,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                 FirstOrDefault(ms => ms.access_point.Contains(accessPoint));
             if( mediaSource != null)
             {
-                var offerInfo = mediaSource.ConvertToOffer(ObjectName.Parse(accessPoint));
+                var offerInfo = OfferBase.ConvertToOffer(mediaSource, ObjectName.Parse(accessPoint));
                 if( offerInfo.Properties.Any(prop => prop.name == propertyName) )
                 {
                     var anyObject = offerInfo.Properties.First(prop => prop.name == propertyName).value;
@@ -258,7 +258,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 
         protected SOffer ConvertToOfferInfo(ServiceOffer off)
         {
-            return off.ConvertToOffer(ObjectName.Parse(ArchiveServiceName));
+            return OfferBase.ConvertToOffer(off, ObjectName.Parse(ArchiveServiceName));
         }
 
         protected abstract bool CreateConfigOffer(string sourceName, Guid sourceId, bool defaultState,

@@ -25,7 +25,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                                                                                    EMBEDDED_STORAGE_ACCESS_POINT_PATTERN);
             var deviceSourceOffers = hostImpl.TradingHelper.GetApplicationOffersByAccessPoint(ThOfferType.Make("IpComponentConnectionInfo"),
                                                                                               CorbaHelpers.GetLocalName(esSourceName));
-            if (deviceSourceOffers.Any(offer => offer.GetPropertyValueAs<string>(OffersPropertyNames.PropertyName.VENDOR).IsOfflineAnalyticsSupported(offer.GetPropertyValueAs<string>(OffersPropertyNames.PropertyName.DRIVER))))
+            if (deviceSourceOffers.Any(offer => Utils.IsOfflineAnalyticsSupported(offer.GetPropertyValueAs<string>(OffersPropertyNames.PropertyName.VENDOR), offer.GetPropertyValueAs<string>(OffersPropertyNames.PropertyName.DRIVER))))
             {
                 Log.Debug("Found <{0}> offers", storageOffers.Length);
                 if (storageOffers.Any(offer => offer.GetPropertyValueAs<string>(OffersPropertyNames.PropertyName.ACCESS_POINT) == esSourceName))

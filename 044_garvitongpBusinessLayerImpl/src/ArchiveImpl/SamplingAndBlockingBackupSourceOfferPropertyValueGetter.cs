@@ -5,6 +5,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 	using global::garvito.ngp.Component;
 	using global::omg.org.CosTrading;
 	using global::garvito.ru.InfraServer._New;
+	using ConfigurationItems = global::garvito.ru.InfraServer.SConfigPart;
 	using ConfiguratorInterface;
     using System;
     using System.Linq;

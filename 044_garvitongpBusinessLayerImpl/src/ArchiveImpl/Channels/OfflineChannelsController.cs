@@ -618,7 +618,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Channels
 
         private void archiveStateChangedHandler(object sender, InfraItemStatusArgs s)
         {
-            DateTime tsStatus = s.ItemStatus.Timestamp.ParsePosixTime();
+            DateTime tsStatus = Utils.ParsePosixTime(s.ItemStatus.Timestamp);
             if (tsStatus < _lastArchiveStateEventTime)
                 return;
 

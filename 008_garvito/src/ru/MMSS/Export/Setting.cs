@@ -156,6 +156,8 @@ namespace garvito.ru.MMSS.Export
 
         public int GetTimezoneValue() { return get<int>(ESettingKey.TIMEZONE_OFFSET); }
         public void SetTimezone(int val) { set(ESettingKey.TIMEZONE_OFFSET, val); }
+        public void SetCropArea(ViewArea val) { set(ESettingKey.CROP_AREA, val); }
+        public void SetMaskSpace([IdlSequence(0L)] Vertex[][] val) { set(ESettingKey.MASK_SPACE, val); }
 
         [return: StringValue, WideChar(false)]
         public string GetMaskDetectorValue() { return get<string>(ESettingKey.MASK_DETECTOR); }
