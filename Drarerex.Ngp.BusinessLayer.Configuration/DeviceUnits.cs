@@ -25,12 +25,12 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     public class SpeakerUnit : DevicePartUnit { public SpeakerUnit(string id) : base(id) { } }
     public class MicrophoneUnit : DevicePartUnit { public MicrophoneUnit(string id) : base(id) { } }
     public partial class TelemetryUnit : DevicePartUnit { public TelemetryUnit(string id) : base(id) { } }
-    public class TextEventSourceUnit : DevicePartUnit { public TextEventSourceUnit(string id) : base(id) { } }
+    public partial class TextEventSourceUnit : DevicePartUnit { public TextEventSourceUnit(string id) : base(id) { } }
     public class EmbeddedStorageUnit : DevicePartUnit { public EmbeddedStorageUnit(string id) : base(id) { } }
-    public class RayUnit : DevicePartUnit { public RayUnit(string id) : base(id) { } }
-    public class RelayUnit : DevicePartUnit { public RelayUnit(string id) : base(id) { } }
+    public partial class RayUnit : DevicePartUnit { public RayUnit(string id) : base(id) { } }
+    public partial class RelayUnit : DevicePartUnit { public RelayUnit(string id) : base(id) { } }
 
-    public class IoDeviceUnit : DevicePartUnit
+    public partial class IoDeviceUnit : RelatedBaseUnit
     {
         public IoDeviceUnit(string id) : base(id)
         {
@@ -54,9 +54,9 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         public VideoChannelUnit(string id, DeviceUnit device) : base(id)
         {
             NgpApplication = device;
-            Detectors = new UnitCollection<DeviceDetectorUnit>(this, "Detectors", k => new DeviceDetectorUnit(k, null),
-                device == null ? null : device.SupportedDetectorTypes.Select(t => (IUnitCollectionItemFactory)new UnitCollectionItemFactory(t,
-                    () => new DeviceDetectorUnit(System.Guid.NewGuid().ToString(), t))).ToList());
+            Detectors = new UnitCollection<DeviceDetectorUnit>(this, "Detectors", k => new DeviceDetectorUnit(k, null) { NgpApplication = device },
+                device == null ? null : device.SupportedDetectorTypes.Select(t => (IUnitCollectionItemFactory)new DeviceDetectorFactory(new DetectorType(t, 1),
+                    () => new DeviceDetectorUnit(System.Guid.NewGuid().ToString(), t) { NgpApplication = device })).ToList());
             VideoStreamings = new UnitCollection<VideoStreaming>(this, "VideoStreamings", k => new VideoStreaming(k));
         }
         /// <summary>The device application the channel belongs to.</summary>
@@ -66,7 +66,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         public IUnitCollection<DeviceDetectorUnit> Detectors { get; private set; }
     }
 
-    public class DeviceNodeUnit : DevicePartUnit
+    public partial class DeviceNodeUnit : DevicePartUnit
     {
         public DeviceNodeUnit(string id) : base(id)
         {
@@ -200,7 +200,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         public string EventChannel { get { return GetValue("EventChannel", string.Empty); } set { SetValue("EventChannel", value); } }
     }
 
-    public class AVDetectorUnit : Detector2BaseUnit
+    public partial class AVDetectorUnit : Detector2BaseUnit
     {
         public AVDetectorUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
 
@@ -210,10 +210,11 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         {
             Camera = camera; Source = source; AddonModuleName = addonModuleName; AddonModuleVersion = addonModuleVersion;
             DetectorTypeName = detectorType; EventChannel = eventChannel;
+            ShowCameraStreamProperty = isAvMultiChannel;
         }
 
-        public bool IsFaceRecognitionDetector { get { return DetectorTypeName.StartsWith("Face", StringComparison.Ordinal); } }
-        public bool IsLprDetector { get { return DetectorTypeName.StartsWith("Lpr", StringComparison.OrdinalIgnoreCase); } }
+        public bool IsFaceRecognitionDetector { get { return DetectorKinds.IsFace(DetectorTypeName); } }
+        public bool IsLprDetector { get { return DetectorKinds.IsLpr(DetectorTypeName); } }
     }
 
     public class AppDataDetectorUnit : Detector2BaseUnit
@@ -258,12 +259,6 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
 
 namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
 {
-    /// <summary>What the creation page of a device offers (the names the new device gets).</summary>
-    public class DeviceFactoryParams
-    {
-        public string DisplayName { get; set; }
-        public string DisplayId { get; set; }
-    }
 
     /// <summary>The creation of a device node under a device or under another node.</summary>
     public class DeviceNodeFactoryParams
@@ -275,14 +270,10 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         public DeviceUnit Device { get; private set; }
         public BaseUnit Parent { get; private set; }
         public DeviceNodeType DeviceNodeType { get; set; }
+        public string DisplayName { get; set; }
+        public string DisplayId { get; set; }
     }
 
-    /// <summary>The creation of devices among those found on the network.</summary>
-    public class DiscoveredDeviceFactoryParams
-    {
-        public DiscoveredDeviceFactoryParams(IEnumerable<IDeviceInfo> devices) { Devices = devices.ToArray(); }
-        public IDeviceInfo[] Devices { get; private set; }
-    }
 
     /// <summary>The creation of a detector on a camera: the types it may have.</summary>
     public class Detector2FactoryParams

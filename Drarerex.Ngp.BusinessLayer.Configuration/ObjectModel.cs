@@ -14,7 +14,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
     /// <summary>What the configuration model asks of the licence checker (044's LicenseRestrictionChecker).</summary>
     public interface ILicenseRestrictionCheckerInternal { }
 
-    public class NTPServiceUnit : NgpApplicationUnit
+    public partial class NTPServiceUnit : NgpApplicationUnit
     {
         public NTPServiceUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
         /// <summary>The time synchronizer of the host the helper serves.</summary>
@@ -23,7 +23,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
     }
 
     /// <summary>A unit of an application object (a service the server runs), known to the registry by type name.</summary>
-    public abstract class NgpApplicationUnit : BaseUnit
+    public abstract partial class NgpApplicationUnit : BaseUnit
     {
         protected NgpApplicationUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
 
@@ -57,13 +57,13 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         protected ServiceUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
     }
 
-    public class VideoDecoderUnit : ServiceUnit
+    public partial class VideoDecoderUnit : ServiceUnit
     {
         public VideoDecoderUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
         public VideoDecoderUnit(IAdminHelper adminHelper, string id, bool isNew) : this(id, adminHelper, isNew) { }
     }
 
-    public class AudioDecoderUnit : ServiceUnit
+    public partial class AudioDecoderUnit : ServiceUnit
     {
         public AudioDecoderUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
         public AudioDecoderUnit(IAdminHelper adminHelper, string id, bool isNew) : this(id, adminHelper, isNew) { }
@@ -74,20 +74,20 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         public MMExportAgentUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
     }
 
-    public class MailNotifierUnit : ServiceUnit
+    public partial class MailNotifierUnit : ServiceUnit
     {
         public MailNotifierUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
         public MailNotifierUnit(IAdminHelper adminHelper, string id, bool isNew) : this(id, adminHelper, isNew) { }
     }
 
-    public class GsmNotifierUnit : ServiceUnit
+    public partial class GsmNotifierUnit : ServiceUnit
     {
         public GsmNotifierUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
-        public GsmNotifierUnit(IEnumerable<string> gsmModemPorts, IEnumerable<string> serialPorts, IAdminHelper adminHelper, string id, bool isNew)
-            : this(id, adminHelper, isNew) { }
+        public GsmNotifierUnit(IDictionary<string, string> gsmModemPorts, IEnumerable<string> serialPorts, IAdminHelper adminHelper, string id, bool isNew)
+            : this(id, adminHelper, isNew) { UpdateGsmPorts(gsmModemPorts, serialPorts); }
     }
 
-    public class OfflineAnalyticsUnit : ServiceUnit
+    public partial class OfflineAnalyticsUnit : ServiceUnit
     {
         public OfflineAnalyticsUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
         public OfflineAnalyticsUnit(IAdminHelper adminHelper, string id, bool isNew) : this(id, adminHelper, isNew) { }

@@ -46,6 +46,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             Register("RealtimeRecognizer", typeof(RealtimeRecognizerUnit));
             Register("RealtimeRecognizerExternal", typeof(RealtimeRecognizerExternalUnit));
             Register("ObjectSearcher", typeof(ObjectSearcherUnit));
+            Register("MultimediaStorage", typeof(MultimediaStorageUnit));
         }
 
         /// <summary>Maps a type name to its unit class; a name stands for one class only.</summary>

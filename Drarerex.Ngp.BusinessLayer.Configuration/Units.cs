@@ -64,7 +64,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
     /// GetValue/SetValue. In the packet the values are the Main blob, an XML document
     /// &lt;unit&gt;&lt;value name="..."&gt;text&lt;/value&gt;...&lt;/unit&gt;, each value in its invariant text form.
     /// </summary>
-    public abstract class BaseUnit : IUnit
+    public abstract partial class BaseUnit : IUnit
     {
         /// <summary>Packet parts: the Main blob and the Meta data.</summary>
         public const int MaskMain = 1, MaskMeta = 2;
@@ -164,9 +164,26 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             if (_initializing > 0)
                 return;
             IsDirty = true;
+            Notify(name);
+        }
+
+        /// <summary>Tells the unit's listeners that a property changed (without dirtying the unit).</summary>
+        protected void Notify(string name)
+        {
             var handler = PropertyChanged;
             if (handler != null)
                 handler(this, new PropertyChangedEventArgs(name));
+        }
+
+        /// <summary>Drops every value but the named ones: the other settings read their defaults again.</summary>
+        protected void ResetValues(ICollection<string> keep)
+        {
+            foreach (var name in _values.Keys.Where(k => !keep.Contains(k)).ToList())
+            {
+                _values.Remove(name);
+                Changed(name);
+            }
+            AfterLoad();
         }
 
         /// <summary>The settings the repository declares read-only for this object (the packet's "readonly" value).</summary>
@@ -339,13 +356,9 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
     }
 
     /// <summary>A device found on the network or listed by a driver.</summary>
-    public interface IDeviceInfo
+    public interface IDeviceInfo : IConnectionInfo
     {
         string Name { get; }
-        string Vendor { get; }
-        string Model { get; }
-        string DriverName { get; }
-        string DriverVersion { get; }
         string DeviceDescription { get; }
         IConnectionInfo ConnectionInfo { get; }
     }
@@ -366,16 +379,27 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo
     /// <summary>A kind of unit a driver describes (a device model, a detector ...), known by its id.</summary>
     public class UnitType
     {
-        public UnitType(string id) { Id = id; Properties = new Dictionary<string, object>(); }
+        public UnitType(string id) { Id = id; Properties = new Dictionary<string, UnitProperty>(); }
         public string Id { get; private set; }
-        public IDictionary<string, object> Properties { get; private set; }
+        /// <summary>The settings the driver declares for the kind, by "type id/setting name".</summary>
+        public IDictionary<string, UnitProperty> Properties { get; private set; }
         public override string ToString() { return Id; }
+    }
+
+    /// <summary>A setting a driver declares for a kind of unit, with its default value.</summary>
+    public class UnitProperty
+    {
+        public UnitProperty(string name, object defaultValue) { Name = name; DefaultValue = defaultValue; }
+        public string Name { get; private set; }
+        public object DefaultValue { get; private set; }
     }
 
     public class DetectorType : UnitType
     {
-        public DetectorType(string id, uint maxCount) : base(id) { MaxCount = maxCount; Events = new List<string>(); }
+        public DetectorType(string id, uint maxCount) : base(id) { MaxCount = maxCount; Events = new List<EventConfig>(); Input = "video"; }
         public uint MaxCount { get; private set; }
-        public IList<string> Events { get; private set; }
+        public IList<EventConfig> Events { get; private set; }
+        /// <summary>What the detector takes: "video", "audio", or the kind of application data (an AppDataType name).</summary>
+        public string Input { get; set; }
     }
 }
