@@ -16,12 +16,6 @@ using ConfiguratorInterface;
 using garvito.ngp.BusinessLayer;
 using Tracker = garvito.ru.Equipment.Observer_package.Tracker;
 
-namespace Drarerex.Ngp.BusinessLayer.Configuration.NGPConfiguration
-{
-    /// <summary>What an external recognizer recognizes.</summary>
-    public enum RecognizerExternalType { FacesOnly, PlatesOnly, FacesAndPlates }
-}
-
 namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
 {
     public abstract partial class BaseUnit
@@ -235,6 +229,13 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     {
         public string Source { get { return GetValue("Source", string.Empty); } set { SetValue("Source", value); } }
         public string Origin { get { return GetValue("Origin", string.Empty); } set { SetValue("Origin", value); } }
+    }
+
+    /// <summary>The NGP configuration's kinds, as 044 names them (NGPConfiguration.RecognizerExternalType).</summary>
+    public static class NGPConfiguration
+    {
+        /// <summary>What an external recognizer recognizes.</summary>
+        public enum RecognizerExternalType { FacesOnly }
     }
 
     public partial class RealtimeRecognizerExternalUnit

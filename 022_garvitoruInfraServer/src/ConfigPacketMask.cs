@@ -24,3 +24,23 @@ namespace garvito.ru.InfraServer
         MetaConfig = 2
     }
 }
+
+namespace garvito.ru.InfraServer._New
+{
+    // The same bits as 044's archive names them (ArchiveImpl: the packets it builds and the local change sets it reads).
+    public enum PacketMaskFlag
+    {
+        Main = 1,
+        Meta = 2,
+        Offers = 4,
+        MetaOffers = 8
+    }
+
+    public enum ConfigurationItems
+    {
+        Main = 1,
+        Meta = 2,
+        Offers = 4,
+        MetaOffers = 8
+    }
+}
