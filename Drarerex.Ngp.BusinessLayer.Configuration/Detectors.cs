@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using ConfiguratorInterface;
 using Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo;
 
 namespace Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo
@@ -86,6 +87,29 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
 
     public partial class AVDetectorUnit
     {
+        /// <summary>A detector found running on a camera: its unit as the repository holds it, with the state the host
+        /// sees (the stream it takes, recognition and the data kept of it) as its starting state.</summary>
+        public AVDetectorUnit(IAdminHelper adminHelper, string id, CameraStreamEnum stream, bool streamReadOnly, bool isMultiStream,
+            ILicenseRestrictionCheckerInternal checker, TradingHelper tradingHelper, bool isVmdaMetadataEnabled, bool isRealtimeRecognitionEnabled,
+            bool isRealtimeExternalRecognitionEnabled, bool isCommonEventsEnabled, RealtimeRecognizerUnit realtimeRecognizer, string camera)
+            : this(id, adminHelper, false)
+        {
+            BeginInit();
+            CameraStream = stream;
+            CameraStreamReadonly = streamReadOnly;
+            ShowCameraStreamProperty = isMultiStream;
+            ShouldWriteVmdaData = isVmdaMetadataEnabled;
+            EnableRealtimeRecognition = isRealtimeRecognitionEnabled;
+            EnableExternalRealtimeRecognition = isRealtimeExternalRecognitionEnabled;
+            ShouldWriteMaskData = isCommonEventsEnabled;
+            FinishInit();
+        }
+
+        /// <summary>A VMDA database keeps this detector's data.</summary>
+        [Browsable(false)] public bool ShouldWriteVmdaData { get { return GetValue("ShouldWriteVmdaData", false); } set { SetValue("ShouldWriteVmdaData", value); } }
+        /// <summary>An archive keeps this detector's mask.</summary>
+        [Browsable(false)] public bool ShouldWriteMaskData { get { return GetValue("ShouldWriteMaskData", false); } set { SetValue("ShouldWriteMaskData", value); } }
+
         public CameraStreamEnum CameraStream { get { return GetValue("CameraStream", CameraStreamEnum.High); } set { SetValue("CameraStream", value); } }
         /// <summary>The stream may not be chosen (the camera offers no second stream to live view and the detectors).</summary>
         public bool CameraStreamReadonly { get { return GetValue("CameraStreamReadonly", false); } set { SetValue("CameraStreamReadonly", value); } }

@@ -43,7 +43,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     }
 
     /// <summary>A source of data of one kind a detector takes.</summary>
-    public struct TypedEndpoint
+    public class TypedEndpoint
     {
         public AppDataType type;
         public string endpoint;

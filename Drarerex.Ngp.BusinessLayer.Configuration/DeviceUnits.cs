@@ -18,7 +18,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     {
         public DevicePartUnit(string id) : base(id) { }
         public string Uid { get { return Id; } }
-        public int OrderNum { get { return GetValue("OrderNum", 0); } set { SetValue("OrderNum", value); } }
+        public string OrderNum { get { return GetValue("OrderNum", "0"); } set { SetValue("OrderNum", value); } }
         public string DisplayNameShort { get { return GetValue("DisplayNameShort", string.Empty); } set { SetValue("DisplayNameShort", value); } }
     }
 
