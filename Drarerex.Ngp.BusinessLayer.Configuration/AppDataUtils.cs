@@ -11,11 +11,10 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration
 {
     public static class AppDataUtils
     {
-        /// <summary>The kind whose name the text holds (the longest name first: "depthmask" is DepthMask, not Mask).</summary>
+        /// <summary>The kind whose name the text holds, in any case.</summary>
         public static AppDataType ConvertMimeType(string mimeType)
         {
-            var name = Enum.GetNames(typeof(AppDataType)).OrderByDescending(n => n.Length)
-                .FirstOrDefault(n => mimeType.ToLowerInvariant().Contains(n.ToLowerInvariant()));
+            var name = Enum.GetNames(typeof(AppDataType)).FirstOrDefault(n => mimeType.ToLowerInvariant().Contains(n.ToLowerInvariant()));
             if (name == null)
                 throw new ArgumentException("No application data type in '" + mimeType + "'", "mimeType");
             return (AppDataType)Enum.Parse(typeof(AppDataType), name);

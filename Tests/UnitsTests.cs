@@ -51,6 +51,44 @@ namespace Tests
         }
 
         [Test]
+        public void ChannelUsesNameItsStreamingsAndEnumerationStopsOnBreak()
+        {
+            var unit = new DeviceUnit("hosts/NODE/DeviceIpint.5/EventSupplier", null, true);
+            var channel = new VideoChannelUnit("0", unit);
+            unit.VideoChannels.Add("0", channel);
+            channel.VideoStreamings.Add("main", new VideoStreaming("main") { StreamId = 7 });
+            channel.VideoStreamings.Add("sub", new VideoStreaming("sub") { StreamId = 8 });
+            channel.RegistrationStreamingName = "main";
+            channel.RepresentationStreamingName = "sub";
+            channel.RepresentationStreamingEnabled = false;
+
+            var read = new DeviceUnit(unit.Id, null, true);
+            read.LoadFrom(unit.SaveTo(default(garvito.ru.InfraServer._New.SConfigPacket)));
+            var readChannel = read.VideoChannels.Single();
+            Assert.IsTrue(readChannel.IsMultyStreamAvailable);
+            Assert.AreEqual(8, readChannel.GetVideoStreaming(readChannel.RepresentationStreamingName).StreamId);
+            Assert.IsNull(readChannel.HighResAuxRawStreamingExpanded);
+            var seen = new System.Collections.Generic.List<string>();
+            readChannel.EnumerateVideoStreamings((type, info) =>
+            {
+                seen.Add(type + ":" + info.Stream.StreamId + ":" + info.Enabled);
+                return VideoChannelUnit.VideoStreamingEnumerationResult.Break;
+            });
+            Assert.AreEqual(new[] { "Registration:7:True" }, seen);
+        }
+
+        [Test]
+        public void ResetToDefaultPropertiesKeepsWhatReachesTheDevice()
+        {
+            var unit = new DeviceUnit("hosts/NODE/DeviceIpint.6/EventSupplier", null, true) { Vendor = "V", IPAddress = "127.0.0.1" };
+            unit.BlockingConfiguration = true;
+            unit.ResetToDefaultProperties();
+            Assert.IsFalse(unit.BlockingConfiguration);
+            Assert.AreEqual("V", unit.Vendor);
+            Assert.AreEqual("127.0.0.1", unit.IPAddress);
+        }
+
+        [Test]
         public void UnknownTypeNameIsAnInvalidConfiguration()
         {
             var registry = RepositoryManager.Get().UnitTypeRegistry;
