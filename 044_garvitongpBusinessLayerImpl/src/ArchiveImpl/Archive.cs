@@ -17,6 +17,11 @@ using garvito.ngp.Component;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer._New;
 using garvito.ru.MMSS;
+using EStartupType = garvito.ru.InfraServer._New.EStartupType;
+using SLicensedFeature = garvito.ru.InfraServer._New.SLicensedFeature;
+using ConfigRepository_package = garvito.ru.InfraServer._New.ConfigRepository_package;
+using Volume_package = garvito.ru.MMSS.Volume_package;
+using NamingContext_package = omg.org.CosNaming.NamingContext_package;
 
 namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 {
@@ -1119,7 +1124,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
             IEnumerable<ThOfferType> offersType = ArchiveBinding.GetRegistredOfferTypes();
             List<IArchiveBindingImpl> updatedBindings = new List<IArchiveBindingImpl>();
             List<IArchiveBinding> removedBindings = new List<IArchiveBinding>();
-            List<Action> eventsEmitters = new List<Action>();
+            List<System.Action> eventsEmitters = new List<System.Action>();
 
             lock (_lock)
             {
