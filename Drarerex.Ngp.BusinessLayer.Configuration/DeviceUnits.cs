@@ -19,7 +19,6 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         public DevicePartUnit(string id) : base(id) { }
         public string Uid { get { return Id; } }
         public string OrderNum { get { return GetValue("OrderNum", "0"); } set { SetValue("OrderNum", value); } }
-        public string DisplayNameShort { get { return GetValue("DisplayNameShort", string.Empty); } set { SetValue("DisplayNameShort", value); } }
     }
 
     public class SpeakerUnit : DevicePartUnit { public SpeakerUnit(string id) : base(id) { } }
@@ -253,7 +252,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         }
         public MultiPlayerUnit(IAdminHelper adminHelper, string sink, string eventChannel) : this(sink, adminHelper, false) { }
         public IList<garvito.ngp.Common.Lazy<AVIFilePlayerUnit>> Players { get; private set; }
-        public void Dispose() { Players.Clear(); }
+        public override void Dispose() { Players.Clear(); base.Dispose(); }
     }
 }
 

@@ -43,6 +43,3 @@ namespace Drarerex.Ngp.CommonInterface { }
 namespace Drarerex.Ngp.Configurator { }
 namespace Drarerex.Ngp.TimeManagement { }
 namespace Drarerex.Security.BLL { }
-// 049's SettingsWrapper names these two beside the configuration model; it uses no type of them.
-namespace garvito.ngp.Common.Configuration { }
-namespace garvito.ngp.BusinessLayer.Common.Configuration { }

@@ -33,12 +33,6 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             return RepositoryManager.Get().UnitTypeRegistry.GetTypeName(typeof(T));
         }
 
-        public string DisplayNameShort
-        {
-            get { return GetValue("DisplayNameShort", string.Empty); }
-            set { SetValue("DisplayNameShort", value); }
-        }
-
         /// <summary>A device served by the generic driver (its settings are the driver's own, read remotely).</summary>
         public virtual bool IsGenericDevice() { return false; }
 

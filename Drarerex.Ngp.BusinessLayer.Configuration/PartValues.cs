@@ -28,8 +28,61 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             displayName = dot < 0 ? friendlyNameLong : friendlyNameLong.Substring(dot + 1);
         }
 
+        public string DisplayNameShort { get { return GetValue("DisplayNameShort", string.Empty); } set { SetValue("DisplayNameShort", value); } }
+
+        /// <summary>What each role may do with the object, kept in the value "Permissions".</summary>
+        [Browsable(false)] public UnitPermissions Permissions { get { return new UnitPermissions(this); } }
+
+        /// <summary>The unit is no longer used: its listeners are dropped.</summary>
+        public virtual void Dispose()
+        {
+            PropertyChanged = null;
+            Loaded = null;
+            Saved = null;
+            IsModifiedChanged = null;
+        }
+
         /// <summary>Lines "a|b|..." of a list value, split.</summary>
         internal IEnumerable<string[]> Rows(string name) { return GetList(name).Select(l => l.Split('|')); }
+
+        internal System.Collections.ObjectModel.ObservableCollection<string> List(string name) { return GetList(name); }
+    }
+
+    /// <summary>A unit's permissions: "role|operation|restrictions" lines, the object (facility) being the unit.</summary>
+    public class UnitPermissions
+    {
+        private readonly BaseUnit _unit;
+
+        internal UnitPermissions(BaseUnit unit) { _unit = unit; }
+
+        private IEnumerable<string[]> Rows { get { return _unit.Rows("Permissions"); } }
+
+        /// <summary>The operations the role may perform and the restrictions of each.</summary>
+        public Tuple<Guid[], string[]> GetForRole(Guid roleId)
+        {
+            var rows = Rows.Where(f => new Guid(f[0]) == roleId).ToList();
+            return Tuple.Create(rows.Select(f => new Guid(f[1])).ToArray(), rows.Select(f => f.Length > 2 ? f[2] : string.Empty).ToArray());
+        }
+
+        /// <summary>Gives the role these operations (and only these); false when it had them already.</summary>
+        public bool SetForRole(Guid roleId, Guid[] operations, string[] restrictions)
+        {
+            var old = GetForRole(roleId);
+            if (old.Item1.SequenceEqual(operations) && old.Item2.SequenceEqual(restrictions))
+                return false;
+            var list = _unit.List("Permissions");
+            foreach (var line in list.Where(l => new Guid(l.Split('|')[0]) == roleId).ToList())
+                list.Remove(line);
+            for (int i = 0; i < operations.Length; i++)
+                list.Add(roleId + "|" + operations[i] + "|" + restrictions[i]);
+            return true;
+        }
+
+        /// <summary>The entries of the configuration's access control list.</summary>
+        public IEnumerable<garvito.ru.InfraServer._New.SPermission> Dump()
+        {
+            return Rows.Select(f => new garvito.ru.InfraServer._New.SPermission(f[0], f[1], _unit.Id, f.Length > 2 ? f[2] : string.Empty)).ToList();
+        }
     }
 
     public abstract partial class NgpApplicationUnit
