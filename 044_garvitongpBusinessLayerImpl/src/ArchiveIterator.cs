@@ -59,10 +59,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             get
             {
-                var res = TimeRange.VoidRange;
-                res.Begin = CurrentPosition;
-                res.End = res.Begin;
-                return res;
+                return new TimeRange(CurrentPosition, CurrentPosition);
             }
         }
 

@@ -17,7 +17,7 @@ using garvito.ngp.Component;
 using garvito.ru.InfraServer;
 
 namespace garvito.ngp.BusinessLayer.Impl {
-    internal class Camera : EquipmentEventComponent<VideoChannelUnit>, ICamera {
+    internal class Camera : EquipmentEventComponent<VideoChannelUnit>, ICamera, IVideoComponentInternal {
         internal delegate IEquipmentHolder BindComponents();
         private readonly IpDevice _ipDevice;
         private readonly CameraImpl _cameraImpl;

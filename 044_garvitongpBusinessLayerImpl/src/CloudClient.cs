@@ -123,7 +123,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 			return EBindDomainResult.Failed;
 		}
 
-		private static ProxySettings convertConnectionInfo(ConnectionInfo connectionInfo)
+		private static ProxySettings convertConnectionInfo(garvito.ru.CloudClient.ConnectionInfo connectionInfo)
 		{
 			var result = new ProxySettings();
 			switch (connectionInfo.ProxyInfo.Type)

@@ -11,6 +11,7 @@ using garvito.ngp.Common.Logging;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {
+    using TimeRange = garvito.ru.Notification.TimeRange;
     internal struct SearchTextFilter
     {
         public IEnumerable<string> subjects;

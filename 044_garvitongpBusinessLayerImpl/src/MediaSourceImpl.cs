@@ -231,8 +231,8 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 srcSource.ExecuteMethod(src => {
                     Interval[] storageSegments;
-                    queryResult = ConvertHistoryResult(src.GetHistory2(ConvertScanMode(scanMode), range.Begin.ToUTC(),
-                        range.End.ToUTC(), limit, (long)minimalGap.TotalMilliseconds, out storageSegments));
+                    queryResult = ConvertHistoryResult(src.GetHistory2(ConvertScanMode(scanMode), range.Begin.ToPosixString(),
+                        range.End.ToPosixString(), limit, (long)minimalGap.TotalMilliseconds, out storageSegments));
                     history = CorbaToTimeRangeList(storageSegments);
                     });
             }

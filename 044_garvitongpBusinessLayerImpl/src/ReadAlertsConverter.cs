@@ -11,6 +11,8 @@ using Logging = garvito.ngp.Common.Logging;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {
+    using garvito.ru.AlertContract;
+    using AlertState = garvito.ru.AlertContract.AlertState;
     internal class ReadAlertsConverter
     {
         public AlertFull[] ConvertReadAlertsResult(string[] fullAlertsStr)

@@ -90,7 +90,7 @@ namespace garvito.ngp.Common
         /// </summary>
         /// <param name="accessPoint"></param>
         /// <returns></returns>
-        public static string SimpleAccessPoint2Id(string accessPoint)
+        public static string SimpleAccessPoint2Id(this string accessPoint)
         {
             return accessPointToId(accessPoint, '.');
         }
@@ -120,7 +120,7 @@ namespace garvito.ngp.Common
         /// </summary>
         /// <param name="accessPoint"></param>
         /// <returns></returns>
-        public static string RayAccessPoint2IODeviceId(string accessPoint)
+        public static string RayAccessPoint2IODeviceId(this string accessPoint)
         {
             var objAccessPoint = ObjectName.Parse(accessPoint);
             if (objAccessPoint.AccessPoint.StartsWith("EventSupplier.ray"))
@@ -138,7 +138,7 @@ namespace garvito.ngp.Common
         /// </summary>
         /// <param name="accessPoint"></param>
         /// <returns></returns>
-        public static string RelayAccessPoint2IODeviceId(string accessPoint)
+        public static string RelayAccessPoint2IODeviceId(this string accessPoint)
         {
             var objAccessPoint = ObjectName.Parse(accessPoint);
             if (objAccessPoint.AccessPoint.StartsWith("StateControl.relay"))
@@ -156,7 +156,7 @@ namespace garvito.ngp.Common
         /// </summary>
         /// <param name="accessPoint"></param>
         /// <returns></returns>
-        public static string GenerateApplicationName(string accessPoint)
+        public static string GenerateApplicationName(this string accessPoint)
         {
             var objAccessPoint = ObjectName.Parse(accessPoint);
             return objAccessPoint.FederalApplicationName;
@@ -256,7 +256,7 @@ namespace garvito.ngp.Common
         /// </summary>
         /// <param name="srcDateTime"></param>
         /// <returns></returns>
-        public static DateTime ParsePosixTime(string srcDateTime)
+        public static DateTime ParsePosixTime(this string srcDateTime)
         {
             if (string.IsNullOrEmpty(srcDateTime))
                 return new DateTime(0);
