@@ -173,6 +173,38 @@ namespace garvito.ru.InfraServer.Global
         protected XNothingToCommit(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
     }
 
+    // what the groups manager raises (044 Global/Groups.cs turns them into the business layer's exceptions)
+    [Serializable]
+    public class XInsufficientId : Ch.Elca.Iiop.AbstractUserException
+    {
+        public XInsufficientId() { }
+        protected XInsufficientId(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+    }
+    [Serializable]
+    public class XRepoError : Ch.Elca.Iiop.AbstractUserException
+    {
+        public XRepoError() { }
+        protected XRepoError(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+    }
+    [Serializable]
+    public class XTraderError : Ch.Elca.Iiop.AbstractUserException
+    {
+        public XTraderError() { }
+        protected XTraderError(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+    }
+
+    /// <summary>The domain event of an object put into or taken out of a group (044 Host.SendGroupChangedEvent).</summary>
+    [IdlEnum]
+    public enum EGroupMemberState { GMS_INCLUDED, GMS_EXCLUDED }
+
+    [Serializable, IdlStruct, RepositoryID("IDL:garvito.ru/InfraServer/Global/SGroupMemberEvent:1.0")]
+    public struct SGroupMemberEvent : IIdlEntity
+    {
+        public NGuid GroupId;
+        public string ObjectId;
+        public EGroupMemberState State;
+    }
+
     [Serializable]
     public class XDoesNotExist : Ch.Elca.Iiop.AbstractUserException
     {

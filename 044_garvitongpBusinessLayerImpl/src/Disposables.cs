@@ -17,14 +17,14 @@ namespace garvito.ngp.BusinessLayer.Impl
 	{
 		private readonly Host _host;
 		private readonly string _accessPoint;
-		private readonly Robust<StateControl> _stateControl;
+		private readonly Robust<garvito.ru.Notification.StateControl> _stateControl;
 
 		public StateControlDisposable(Host host, string accessPoint)
 		{
 			_host = host;
 			_accessPoint = accessPoint;
-			_stateControl = new Robust<StateControl>(
-				delegate() { return _host.AdminHelper.ResolveObject(_accessPoint) as StateControl; });
+			_stateControl = new Robust<garvito.ru.Notification.StateControl>(
+				delegate() { return _host.AdminHelper.ResolveObject(_accessPoint) as garvito.ru.Notification.StateControl; });
 		}
 
 		public bool Allow()
@@ -41,7 +41,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 		{
 			bool res = false;
 			_stateControl.ExecuteMethod(
-				delegate(StateControl ctrl) { res = ctrl.SetState(_accessPoint, _host.Priority, desired); });
+				delegate(garvito.ru.Notification.StateControl ctrl) { res = ctrl.SetState(_accessPoint, _host.Priority, desired); });
 			return res;
 		}
 	}

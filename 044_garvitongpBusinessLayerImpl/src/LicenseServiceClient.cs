@@ -22,6 +22,7 @@ using File = System.IO.File;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {
+    using LicenseFailed = garvito.ru.InfraServer.LicenseService_package.LicenseFailed;
     internal class LicenseServiceClient : ILicenseServiceClient, IDisposable
     {
         private object _lock = new object();
@@ -31,7 +32,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         private Host _node;
         private Robust<LicenseService> _licenseService = null;
         private LicenseServiceStatus _licenseServiceStatus = LicenseServiceStatus.Unknown;
-	    private System.Lazy<string> _leadLicenseServiceNodeName;
+	    private Common.Lazy<string> _leadLicenseServiceNodeName;
 
         private List<IRestriction> _restrictionsLicense;
         private List<HardwarePiece> _hid = new List<HardwarePiece>();

@@ -194,6 +194,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 		{
 			return (_supportsFocusFlags & telemetryModeToMask(mode)) > 0;
 		}
+		// in any mode (TelemetryChannel asks so)
+		public Boolean IsMoveSupported() { return _supportsMoveFlags != 0; }
+		public Boolean IsZoomSupported() { return _supportsZoomFlags != 0; }
 		public Boolean IsZoomSupported(TelemetryParamMode mode)
 		{
 			return (_supportsZoomFlags & telemetryModeToMask(mode)) > 0;

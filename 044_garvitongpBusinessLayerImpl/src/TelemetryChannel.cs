@@ -277,7 +277,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             var result = new Dictionary<string, ETourState>();
             _telemetry.ExecuteMethod(telemetry =>
                                         {
-                                            result = telemetry.GetTours().ToDictionary(t => t.name, t => t.state);
+                                            result = telemetry.GetTours().ToDictionary(t => t.name, t => (ETourState)t.state);
                                         },
                                         ex =>
                                             {

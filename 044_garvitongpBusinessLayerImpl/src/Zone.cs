@@ -273,7 +273,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                                               AlertFull alert = makeEmptyAlertFull();
                                               r = zone.RaiseUserAlert(_host.Domain.CurrentUser, out alert);
                                               if (r)
-                                                  _host.AlertsManager.OnAlertFullEvent(alert);
+                                                  ((AlertsManager)_host.AlertsManager).OnAlertFullEvent(alert);
                                           },
                                       e=>Log.Error(e, "Can't raise user alert on host {1} by user {0}", _host.Domain.CurrentUser, _host.Name));
 
@@ -344,7 +344,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                                               r = zone.BeginAlertReview(new garvito.ru.Notification.Guid(alertId.ToByteArray()), _host.Domain.CurrentUser, out alert);
                                               if (r)
                                               {
-                                                  _host.AlertsManager.OnAlertFullEvent(alert);
+                                                  ((AlertsManager)_host.AlertsManager).OnAlertFullEvent(alert);
                                                   startTimer(alertId);
                                               }
                                           },
@@ -402,7 +402,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                                               r = zone.ReviewAlert(new garvito.ru.Notification.Guid(alertId.ToByteArray()), _host.Domain.CurrentUser, severity, comment, out alert);
                                               if (r)
                                               {
-                                                  _host.AlertsManager.OnAlertFullEvent(alert);
+                                                  ((AlertsManager)_host.AlertsManager).OnAlertFullEvent(alert);
                                                   stopTimer();
                                               }
                                           },
@@ -425,7 +425,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                                               
                                               if (r)
                                               {
-                                                  _host.AlertsManager.OnAlertFullEvent(alert);
+                                                  ((AlertsManager)_host.AlertsManager).OnAlertFullEvent(alert);
                                                   stopTimer();
                                               }
                                           },
