@@ -312,6 +312,9 @@ namespace garvito.ru.MMSS {
         [global::Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(3)]
         
         public bool allowScaling;
+        // 044's TimeCompressorController: the stream rendered into the texture
+        [global::Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(4)]
+        public EStream stream;
         
         public VideoRenderToTexture(int width
                   , int height
@@ -321,7 +324,20 @@ namespace garvito.ru.MMSS {
           this.height = height;
           this.texture = texture;
           this.allowScaling = allowScaling;
+          this.stream = EStream.esMain;
         }
+
+        public VideoRenderToTexture(int width, int height, int texture, bool allowScaling, EStream stream)
+          : this(width, height, texture, allowScaling) {
+          this.stream = stream;
+        }
+      }
+
+      [global::Ch.Elca.Iiop.Idl.RepositoryID("IDL:garvito.ru/MMSS/MonitorR/PortParams/EStream:1.0")]
+      [global::System.Serializable()]
+      [global::Ch.Elca.Iiop.Idl.IdlEnum()]
+      public enum EStream {
+        esMain
       }
       
       

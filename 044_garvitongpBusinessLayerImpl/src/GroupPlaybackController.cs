@@ -36,7 +36,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
 
         public void Disconnect() {
             foreach (MediaSourceGroupBinding item in _sourceGroup.Sources) {
-                item.DoDisconnect(true);
+                item.Disconnect(true);
             }
         }
         #endregion

@@ -339,7 +339,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         }
 
-        protected void DoConnectLive(JitterGroup jitterGroup)
+        protected internal void DoConnectLive(JitterGroup jitterGroup)
         {
             object _look;
             if (ViewPortLock.TryGetValue(viewPortKey, out _look))

@@ -134,8 +134,8 @@ namespace garvito.ngp.BusinessLayer.Impl
                     _group.ExecuteMethod(
                         delegate(ArchiveGroup g)
                         {
-                            _monitor.Controller.SetPortParams(_portVideo, MakeCompositeParams(width, height, texture));
-                            _monitor.Controller.SetPortParams(_portVmda, MakeVmdaParams());
+                            _monitor.Controller.SetPortParams(_portVideo, MakeCompositeParams(width, height, texture), ENetworkTransport.IPTP_NONE);
+                            _monitor.Controller.SetPortParams(_portVmda, MakeVmdaParams(), ENetworkTransport.IPTP_NONE);
 
                             if (!_addedToMonitor)
                             {
@@ -269,8 +269,8 @@ namespace garvito.ngp.BusinessLayer.Impl
         PortParams.Params MakeVmdaParams()
         {
             PortParams.AppData data = new PortParams.AppData();
-            data.TYPE = Utils.MakeFourcc('T', 'C', 'O', 'M');
-            data.InstanceId = _portVideo;
+            data.magic = Utils.MakeFourcc('T', 'C', 'O', 'M');
+            data.mainPortIndex = _portVideo;
 
             PortParams.Params _params = new PortParams.Params();
             _params.SetAppData(data);
