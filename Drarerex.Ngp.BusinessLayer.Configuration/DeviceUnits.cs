@@ -54,7 +54,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         {
             NgpApplication = device;
             Detectors = new UnitCollection<DeviceDetectorUnit>(this, "Detectors", k => new DeviceDetectorUnit(k, null) { NgpApplication = device },
-                device == null ? null : device.SupportedDetectorTypes.Select(t => (IUnitCollectionItemFactory)new DeviceDetectorFactory(new DetectorType(t, 1),
+                device == null ? null : device.SupportedDetectorTypes.Select(t => (IUnitCollectionItemFactory)new DeviceDetectorFactory(new DetectorType(t, 1) { Driver = device.Driver },
                     () => new DeviceDetectorUnit(System.Guid.NewGuid().ToString(), t) { NgpApplication = device })).ToList());
             VideoStreamings = new UnitCollection<VideoStreaming>(this, "VideoStreamings", k => new VideoStreaming(k));
         }
@@ -163,6 +163,9 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         }
 
         public override bool IsGenericDevice() { return DriverName == "Generic"; }
+
+        /// <summary>The device's driver, as a detector type of the device names it.</summary>
+        internal Driver Driver { get { Version v; return new Driver(DriverName, Version.TryParse(DriverVersion, out v) ? v : null); } }
         public bool IsDeviceNodesSupported { get { return DeviceNodes.Count != 0; } }
 
         public IUnitCollection<VideoChannelUnit> VideoChannels { get; private set; }
@@ -262,9 +265,10 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
     /// <summary>The creation of a device node under a device or under another node.</summary>
     public class DeviceNodeFactoryParams
     {
-        public DeviceNodeFactoryParams(RepositoryManager repository, DeviceUnit device, BaseUnit parent, string nodeTypeName)
+        /// <summary>A node under a parent that holds nodes of the named types already; the type is chosen afterwards.</summary>
+        public DeviceNodeFactoryParams(RepositoryManager repository, DeviceUnit device, BaseUnit parent, IEnumerable<string> existingNodeTypes)
         {
-            Device = device; Parent = parent; DeviceNodeType = new DeviceNodeType(nodeTypeName);
+            Device = device; Parent = parent;
         }
         public DeviceUnit Device { get; private set; }
         public BaseUnit Parent { get; private set; }
@@ -281,9 +285,14 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         {
             EmbeddedTypes = embeddedTypes.ToList();
             TypeNameEnum = EmbeddedTypes.Select(t => t.TypeName).ToList();
+            DetectorTypes = EmbeddedTypes.Select(t => new UnitTypeWrapper(t is DeviceDetectorFactory ? ((DeviceDetectorFactory)t).DetectorUnitType
+                : new DetectorType(t.TypeName, 1))).ToList();
         }
         public IList<IUnitCollectionItemFactory> EmbeddedTypes { get; private set; }
         public IList<string> TypeNameEnum { get; private set; }
+        /// <summary>The types the detector may have (the choices of DetectorType).</summary>
+        public IList<UnitTypeWrapper> DetectorTypes { get; private set; }
+        [VariableValueEnum("DetectorTypes")]
         public DetectorType DetectorType { get; set; }
         public string AddonModuleName { get; set; }
         public string AddonModuleVersion { get; set; }

@@ -138,14 +138,12 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo
     public class DeviceType : UnitType
     {
         public DeviceType(string id, Driver driver) : base(id) { Driver = driver; Models = new List<Model>(); }
-        public Driver Driver { get; private set; }
         public IList<Model> Models { get; private set; }
     }
 
     public class DetectorEngineType : UnitType
     {
         public DetectorEngineType(string id, Driver driver) : base(id) { Driver = driver; DetectorTypes = new List<UnitType>(); }
-        public Driver Driver { get; private set; }
         public IList<UnitType> DetectorTypes { get; private set; }
     }
 

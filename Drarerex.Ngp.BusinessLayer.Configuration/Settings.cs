@@ -71,6 +71,14 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration
         void ResetToDefault();
     }
 
+    /// <summary>A kind of unit as a setting lists it among the choices; set into a setting of the kind, it gives the kind.</summary>
+    public class UnitTypeWrapper
+    {
+        public UnitTypeWrapper(Parser.DeviceInfo.UnitType value) { Value = value; }
+        public Parser.DeviceInfo.UnitType Value { get; private set; }
+        public override string ToString() { return Value.Id; }
+    }
+
     /// <summary>The setting's value is one of the values the named setting lists.</summary>
     [AttributeUsage(AttributeTargets.Property)]
     public class VariableValueEnumAttribute : Attribute
@@ -129,6 +137,8 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             {
                 if (_property.IsReadOnly)
                     throw new InvalidOperationException(string.Format("The setting '{0}' is read-only", _property.Name));
+                if (value is UnitTypeWrapper && !_property.PropertyType.IsInstanceOfType(value))
+                    value = ((UnitTypeWrapper)value).Value;
                 _property.Descriptor.SetValue(_property.Owner, value);
                 var unit = _property.Owner as IUnit;
                 if (unit != null)

@@ -383,6 +383,8 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo
         public string Id { get; private set; }
         /// <summary>The settings the driver declares for the kind, by "type id/setting name".</summary>
         public IDictionary<string, UnitProperty> Properties { get; private set; }
+        /// <summary>The driver (add-on module) that serves the kind, where one does.</summary>
+        public Driver Driver { get; set; }
         public override string ToString() { return Id; }
     }
 

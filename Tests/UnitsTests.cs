@@ -89,6 +89,21 @@ namespace Tests
         }
 
         [Test]
+        public void ATypeChosenAmongASettingsChoicesSetsTheKind()
+        {
+            var type = new Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo.DetectorType("Tamper", 1)
+            {
+                Driver = new Drarerex.Ngp.BusinessLayer.Configuration.Parser.DeviceInfo.Driver("Drv", null)
+            };
+            var parameters = new Detector2FactoryParams(new[] { new DeviceDetectorFactory(type, null) }, 0);
+            var settings = new Settings(parameters);
+            var choices = (System.Collections.Generic.IList<Drarerex.Ngp.BusinessLayer.Configuration.UnitTypeWrapper>)settings.PropertiesValue[settings.Properties["DetectorTypes"]].Value;
+            settings.PropertiesValue[settings.Properties["DetectorType"]].Value = choices.Single(c => c.Value.Id == "Tamper");
+            Assert.AreEqual("Tamper", parameters.DetectorType.Id);
+            Assert.AreEqual("Drv", parameters.DetectorType.Driver.Name);
+        }
+
+        [Test]
         public void UnknownTypeNameIsAnInvalidConfiguration()
         {
             var registry = RepositoryManager.Get().UnitTypeRegistry;
