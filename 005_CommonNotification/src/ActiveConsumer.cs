@@ -62,6 +62,7 @@ namespace CommonNotification
 		private volatile bool _stopped;
 		private readonly ManualResetEvent _wake = new ManualResetEvent(false);
 		private readonly Dictionary<string, _Event> _cache = new Dictionary<string, _Event>();
+		private readonly Queue<object> _service = new Queue<object>();
 
 		public event ReceiveDelegate Receive;
 		public event Action<Dictionary<string, _Event>> ReceiveCacheUpdate;
@@ -106,12 +107,21 @@ namespace CommonNotification
 				handler(items);
 		}
 
+		/// <summary>Delivers an event of that body alone through Receive, on the consumer's thread in turn with the supplier's events.</summary>
+		public void ScheduleServiceEvent(object body)
+		{
+			lock (_service)
+				_service.Enqueue(body);
+			_wake.Set();
+		}
+
 		private void Poll()
 		{
 			EventPoller poller = null;
 			bool lost = false;
 			while (!_stopped)
 			{
+				DeliverService();
 				_Event[] events;
 				try
 				{
@@ -169,6 +179,27 @@ namespace CommonNotification
 			catch (Exception ex)
 			{
 				Log.Error(ex, "Events from <{0}> were not handled", _supplierName);
+			}
+		}
+
+		private void DeliverService()
+		{
+			while (true)
+			{
+				object body;
+				lock (_service)
+				{
+					if (_service.Count == 0)
+					{
+						if (!_stopped)
+							_wake.Reset();
+						return;
+					}
+					body = _service.Dequeue();
+				}
+				var receive = Receive;
+				if (receive != null)
+					receive(this, new[] { new _Event { Body = body } });
 			}
 		}
 

@@ -17,4 +17,11 @@ namespace garvito.ru.MMSS
         ESDURING = 2, EAlertState_Aggregated = ESDURING,
         ESTOP = 3, EAlertState_Finish = ESTOP, AlertOff = ESTOP
     }
+
+    /// <summary>The same phase as 044's EventReceiver reads it of a static object detector: between its start and
+    /// its end the object waits out its time (those events it passes over).</summary>
+    public enum EDetectionPhase
+    {
+        Waiting = EAlertState.ESDURING
+    }
 }

@@ -128,5 +128,9 @@ namespace garvito.ngp.Component {
 		public static string GetOrigin(this Offer offer) {
 			return Trading.GetPropertyValueAs<string>(offer, PropertyName.ORIGIN);
 		}
+
+		public static string GetDataSupplier(this Offer offer) {
+			return Trading.GetPropertyValueAs<string>(offer, PropertyName.DATA_SUPPLIER);
+		}
 	}
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Drarerex.Ngp.BusinessLayer.Configuration;
+using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;
 using Drarerex.Ngp.BusinessLayer.Configuration.NGPConfiguration;
 using Drarerex.Ngp.BusinessLayer.Configuration.Parser;
@@ -179,7 +180,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 try
                 {
                     if (Unit.Value.DetectorType == null) return string.Empty;
-                    return ((DeviceInfo.UnitType)Unit.Value.DetectorType).Id;
+                    return ((UnitType)Unit.Value.DetectorType).Id;
                 }
                 catch (Exception ex)
                 {

@@ -318,4 +318,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             }
         }
     }
+
+    /// <summary>The viewports of the monitor the audio test plays on, which holds nothing else.</summary>
+    internal static class Channels { public const int eAudio1 = 0; }
 }

@@ -128,7 +128,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             handler?.Invoke(this, new SourceListChangedArgs(binding, ChangeAction.Удален));
         }
 
-        public void Exec(Action action)
+        public void Exec(System.Action action)
         {
             lock (_lock)
             {

@@ -215,7 +215,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 			HostImpl.HeatMapBuilderImpl.Builder.ExecuteMethod(builder =>
 			{
-				iter = builder.ExecuteQuery(source: sourceName, timeBegin: timeBegin ?? string.Empty, timeEnd: timeEnd ?? string.Empty, query: condition);
+				iter = builder.ExecuteQuery(sourceName, timeBegin ?? string.Empty, timeEnd ?? string.Empty, condition);
 			},
 			e =>
 			{
@@ -236,7 +236,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 			HostImpl.HeatMapBuilderImpl.Builder.ExecuteMethod(builder =>
 			{
-				result = builder.BuildFilteredHeatmap(source: sourceName, timeBegin: timeBegin ?? string.Empty, timeEnd: timeEnd ?? string.Empty, maskSize: maskSize, query: condition, heatmap: out mask);
+				result = builder.BuildFilteredHeatmap(sourceName, timeBegin ?? string.Empty, timeEnd ?? string.Empty, maskSize, condition, out mask);
 			},
 			e =>
 			{
