@@ -35,15 +35,7 @@ namespace garvito.ru.InfraServer
 
 namespace garvito.ru.InfraServer._New
 {
-    // The same bits as 044's archive names them (ArchiveImpl: the packets it builds and the local change sets it reads).
-    public enum PacketMaskFlag
-    {
-        Main = 1,
-        Meta = 2,
-        Offers = 4,
-        MetaOffers = 8
-    }
-
+    // The same bits as 044's archive names them where it reads local change sets.
     public enum ConfigurationItems
     {
         Main = 1,
