@@ -12,6 +12,7 @@ namespace ConfiguratorInterface
         void Stop(string serviceName, bool withDependencies = false);
         void Stop(NameComponent[] serviceName, bool withDependencies = false);
         void RestartService(NameComponent[] serviceName);
+        garvito.ru.InfraServer.ServiceStatus GetStatus(NameComponent[] serviceName);
         void StartApplications();
         void StopApplications();
     }

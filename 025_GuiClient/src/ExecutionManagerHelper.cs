@@ -38,6 +38,15 @@ namespace GuiClient
                 });
         }
 
+        public garvito.ru.InfraServer.ServiceStatus GetStatus(NameComponent[] name)
+        {
+            var status = garvito.ru.InfraServer.ServiceStatus.SS_UNKNOWN;
+            _executionManager.ExecuteMethod(
+                executionManager => status = executionManager.GetStatus(CorbaHelpers.GetServiceName(name)),
+                e => Log.Error("Can't get the status of service: {0}", CorbaHelpers.CosNameToString(name)));
+            return status;
+        }
+
         public void Stop(string serviceName, bool withDependencies = false)
         {
             Stop(CorbaHelpers.StringToCosName(serviceName), withDependencies);

@@ -33,6 +33,12 @@ namespace garvito.ngp.BusinessLayer.Impl
 			_consumerHelper = new ConsumerHelper(consumerFactory, sponsorNode, OnChanged);
 		}
 
+		// without change notifications (WebServerConfigurator)
+		internal ConfigHelper(IAdminClientHelper adminHelper, Robust<ConfigRepository> repo)
+		{
+			_repo = repo;
+		}
+
 		internal ConfigHelper(IAdminClientHelper adminHelper, Robust<ConfigRepository> repo, ConsumerTester tester)
 		{
 			_repo = repo;

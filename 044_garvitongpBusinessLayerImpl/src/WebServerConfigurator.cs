@@ -45,7 +45,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 GetConfig(out rawConfig);
                 WebServerCfg cfg = Convert(rawConfig);
 
-                cfg.Started = _adminHelper.GetObjectStatus(ConfigCosName) == ServiceStatus.AdminState_online;
+                cfg.Started = _adminHelper.ExecutionManager.GetStatus(ConfigCosName) == ServiceStatus.AdminState_online;
                 return cfg;
             }
             set
@@ -54,11 +54,11 @@ namespace garvito.ngp.BusinessLayer.Impl
                 
                 if (value.Started)
                 {
-                    _adminHelper.StartObject(ConfigCosName, false);
+                    _adminHelper.ExecutionManager.Start(ConfigCosName, false);
                 }
                 else
                 {
-                    _adminHelper.StopObject(ConfigCosName, false);
+                    _adminHelper.ExecutionManager.Stop(ConfigCosName, false);
                 }
             }
         }
@@ -84,8 +84,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             using (MemoryStream meStream = new MemoryStream())
             {
                 src.Serialize(meStream);
-                dst.Main =
-                    new BlobIteratorImpl(_adminHelper.ConfigContainer, meStream.ToArray(), "text/xml", "utf-8");
+                dst.Main = new SMainConfig("text/xml", "utf-8", meStream.ToArray());
             }
 
             lock (_lockThis)
@@ -116,7 +115,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 string managerName = string.Format("hosts/{0}/ConfigManagement/Manager", hostName);
                 var manager = adminHelper.ResolveObject(managerName) as ConfigManager;
-                return manager.ConfigRepository;
+                return manager.ConfigRepository();
             });
         }
 
