@@ -23,7 +23,7 @@ using SLicensedFeature = garvito.ru.InfraServer._New.SLicensedFeature;
 using ConfigRepository_package = garvito.ru.InfraServer._New.ConfigRepository_package;
 using Volume_package = garvito.ru.MMSS.Volume_package;
 using NamingContext_package = omg.org.CosNaming.NamingContext_package;
-using PacketMaskFlag = garvito.ru.InfraServer._New.PacketMaskFlag;
+using PacketMaskFlag = garvito.ru.InfraServer.PacketMaskFlag;
 
 namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 {
