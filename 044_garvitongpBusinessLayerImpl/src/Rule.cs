@@ -29,6 +29,25 @@ namespace garvito.ngp.BusinessLayer.Impl
 		}
 
 		public RelayAction() { }
+
+		public override garvito.ru.ORM.RuleActionType ActionType()
+		{
+			return garvito.ru.ORM.RuleActionType.SwitchRelay;
+		}
+
+		public override bool Equals(object other)
+		{
+			RelayAction a = other as RelayAction;
+			return a != null && _relay == a._relay && _timeout == a._timeout;
+		}
+
+		public override object Clone()
+		{
+			RelayAction a = new RelayAction();
+			a._relay = _relay;
+			a._timeout = _timeout;
+			return a;
+		}
 	}
 
 	[XmlInclude(typeof(DetectorSimpleRuleCondition))]
