@@ -13,7 +13,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
         private Dictionary<Type, BaseActionProcessor> _processorsMap;
         public DetectorRuleProcessor(Zone zone, Camera camera, NvrLogicService nvrLogic)
         {
-            _host = camera.HostImpl;
+            _host = (Host)camera.Host;
             _zone = zone;
             _nvrLogic = nvrLogic;
             var container = ((ConfiguratorInterface.IClientHelper)_nvrLogic.AdminHelper).RootContainer;
@@ -164,8 +164,8 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
         private void RaiseAlert(GenerateAlertAction action, IEventsAdapter ev)
         {
             var zone = LookupZone(ObjectName.QualifyHost(action.Zone, _host.Name));
-            if (action.Mode == garvito.ngp.BusinessLayer.RuleAction.RaiseAlert.ERaiseMode.OnlyIfNotActive && !zone.ContainsActiveAlert(ev)
-                || action.Mode == garvito.ngp.BusinessLayer.RuleAction.RaiseAlert.ERaiseMode.Always)
+            if (action.Mode == garvito.ngp.BusinessLayer.RuleAction.ERaiseAlertMode.RAM_AlwaysIfNoActiveAlert && !zone.ContainsActiveAlert(ev)
+                || action.Mode == garvito.ngp.BusinessLayer.RuleAction.ERaiseAlertMode.RAM_Always)
             {
                 if (ev.HasBegun || ev.HasHappened)
                 {

@@ -75,7 +75,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
 
                 try
                 {
-                    _database.CleanUp(DTConverter.Undescribe(now - Config.MaxEventAge));
+                    _database.CleanUp(new ru.Notification.DateTime(Utils.ToPosixString(now - Config.MaxEventAge)));
                 }
                 catch (Exception ex)
                 {

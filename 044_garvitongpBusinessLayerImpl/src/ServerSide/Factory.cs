@@ -8,11 +8,9 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
     {
         protected override NvrLogicService CreateInstance(IContainerNamed container, string objectId, NvrLogicConfiguration configuration)
         {
-            var root = (Common.IContainer)container;
-            GuiClient.AdminClientHelper adminClient = new GuiClient.AdminClientHelper(root, new GuiClient.SingleCommitTransaction(root), null,
-                new Common.Robust<garvito.ru.InfraServer.HostAgent>(() => root.FindExternalObject("HostAgent/HostAgent") as garvito.ru.InfraServer.HostAgent));
-
-            NvrLogicService service = new NvrLogicService(adminClient, objectId, configuration);
+            // the node's host of the business layer, reached as its clients reach it (Root -> Domain -> Host)
+            var root = (Root)Root.CreateRoot(Common.Utils.NgpSponsorEndpoints, "Info", null);
+            NvrLogicService service = new NvrLogicService((Host)root.Domain.SponsorNode, objectId, configuration);
             container.Add("NvrLogicService", service);
 
             return service;

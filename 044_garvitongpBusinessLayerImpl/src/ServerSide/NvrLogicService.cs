@@ -133,14 +133,14 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
 
         private TimezonesScheduler _tzScheduler;
 
-        public NvrLogicService(ConfiguratorInterface.IAdminClientHelper adminHelper, string objectId,
+        public NvrLogicService(Host host, string objectId,
             NvrLogicConfiguration configuration)
         {
             /// Initialize ///////////////////////////////////////////////////////////////
-            _adminHelper = adminHelper;
+            _host = host;
+            _adminHelper = host.AdminHelper;
             _objectId = objectId;
             _configuration = configuration;
-            _host = new Host(_adminHelper);
             _zoneContainer = _adminHelper.ConfigContainer.CreateContainer();
 
             /// Check configuration //////////////////////////////////////////////////////
@@ -161,20 +161,20 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
             /// Subscribe to _host cameras collection change /////////////////////////////
             _cameraCollectionChangedDelegate = new CollectionChangeEventHandler(Cameras_CollectionChanged);
             _host.Cameras.CollectionChanged += _cameraCollectionChangedDelegate;
-            _host.Subscribe("NvrLogic.0", delegate(InfraServer.SItemStatus status)
+            _host.SubscribeServiceByName("NvrLogic.0", delegate(InfraServer.SItemStatus status)
             {
-                if (status.Status == InfraServer.EStatus.S_OPERATIONAL)
+                if (status.Status == InfraServer.EStatus.S_Started)
                     UpdateRules();
             });
             /// Create SharedConfig and subscribe to changes /////////////////////////////
-            _sharedConfigHelper = new SharedConfigHelper(adminHelper);
+            _sharedConfigHelper = new SharedConfigHelper(new CommonNotification.ActiveConsumerFactory(_adminHelper.ConfigContainer), _adminHelper);
             _sharedConfigHelper.GetConfig(out _sharedConfig);
             _sharedConfigHelper.ConfigEvent += new ConfigHelper<SharedConfig>.ConfigEventDelegate(SharedConfigChanged);
             _robustOrm = new Robust<ORM.AsipDatabase>(delegate()
             {
                 return _adminHelper.RootContainer.FindExternalObject(_configuration.EventDatabase) as ORM.AsipDatabase;
             });
-            _eventsCleaner = new EventsCleaner(_robustOrm.Ref, adminHelper, _host.Name, _sharedConfigHelper);
+            _eventsCleaner = new EventsCleaner(_robustOrm.Ref, _adminHelper, _host.Name, _sharedConfigHelper);
 
             _tzScheduler = new TimezonesScheduler(_host);
 
@@ -274,7 +274,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                 return;
             }
             Zone zone = null;
-            switch (EventTypes.Convert(de.Type))
+            switch (EventTypes.Transform(de.Type))
             {
                 case DetectorType.SG_VOICE:
                 case DetectorType.SG_MIN_VOLUME:
@@ -292,12 +292,13 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                 zone.HandleEvent(de);
         }
 
-        private void OnEventsReceive(object sender, object[] events)
+        private void OnEventsReceive(object sender, Notification._Event[] events)
         {
             lock (_lock)
             {
-                foreach (object ev in events)
+                foreach (Notification._Event e in events)
                 {
+                    object ev = e.Body;
                     if (ev is MMSS.DetectorEvent)
                     {
                         MMSS.DetectorEvent detectorEvent = (MMSS.DetectorEvent)ev;

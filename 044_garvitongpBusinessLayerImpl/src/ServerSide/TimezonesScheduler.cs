@@ -33,13 +33,13 @@ internal class TimezonesScheduler : IDisposable
 	{
 		_host = host;
 		_rulesHelper = _host.RulesPersistenceHelper;
-		_mgr = new TzManager(_host.AdminHelper.RootContainer);
+		_mgr = new TzManager(_host.Name, new CommonNotification.ActiveConsumerFactory(_host.AdminHelper.ConfigContainer), _host.AdminHelper.RootContainer, _host.BatchLoader);
 		_schels = new Dictionary<Timezone, ZonesScheduler>();
 		_disposed = false;
 		_eventsSink = null;
 		_lockThis = new object();
 
-		_host.Subscribe("NvrLogic.0",
+		_host.SubscribeServiceByName("NvrLogic.0",
 			delegate(SItemStatus item)
 			{
 				DateTime timestamp;
@@ -50,7 +50,7 @@ internal class TimezonesScheduler : IDisposable
 						return;
 					_eventTimestamp = timestamp;
 				}
-				if(EStatus.NVR_STATUS_TIMEZONES_CHANGED == item.Status)
+				if(EStatus.S_Changed == item.Status)
 					Update();
 			});
 
