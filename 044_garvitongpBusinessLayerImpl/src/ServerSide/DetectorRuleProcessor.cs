@@ -476,7 +476,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
             {
                 if (_disableRecordCounter)
                 {
-                    binding.ForceWrite(write);
+                    zone.ForceWrite(binding, write);
                 }
                 else
                 {
@@ -498,7 +498,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                     return;
                 }
 
-                var ab = camera.GetArchiveBinding(archive);
+                var ab = Zone.GetArchiveBinding(camera, archive);
                 var zone = _nvrLogic.GetZoneByName(camera.Name) as Zone;
                 if (ev.HasHappened || ev.HasBegun)
                 {

@@ -489,9 +489,33 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
             return alert;
         }
 
-        public void WriteArchive(IArchiveBinding iab, bool write)
+        // The camera's binding on the named archive (its first one for an empty name).
+        internal static IArchiveBinding GetArchiveBinding(Camera camera, string archive)
         {
-            var ab = iab as ArchiveBinding;
+            foreach (var a in camera.Archives)
+                if (string.IsNullOrEmpty(archive) || a.Name == archive)
+                    return a.GetBinding<IArchiveBinding>(camera.Name);
+            return null;
+        }
+
+        private readonly Dictionary<string, CommonNotification.StateControlClient> _writeControls = new Dictionary<string, CommonNotification.StateControlClient>();
+
+        // Writing forced on or off: the storage sources of the binding switched through their state controls.
+        internal void ForceWrite(IArchiveBinding ab, bool isOn)
+        {
+            foreach (var ap in ab.StorageAccessPoints)
+            {
+                if (string.IsNullOrEmpty(ap.Value)) continue;
+                CommonNotification.StateControlClient sc;
+                lock (_writeControls)
+                    if (!_writeControls.TryGetValue(ap.Value, out sc))
+                        _writeControls[ap.Value] = sc = new CommonNotification.StateControlClient(_nvrLogic.AdminHelper.RootContainer, ap.Value, null, Root.ClientID, ((Host)_camera.Host).Priority);
+                sc.DesiredState = isOn ? CommonNotification.StateControlSwitch.On : CommonNotification.StateControlSwitch.Off;
+            }
+        }
+
+        public void WriteArchive(IArchiveBinding ab, bool write)
+        {
             if (ab == null)
                 return;
 
@@ -516,13 +540,12 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
             if (trueForWriteFalseForNot != null)
             {
                 Utils.Log("Write for archive {0} is switched {1}", ab.Archive.Name, trueForWriteFalseForNot.Value ? "on" : "off");
-                ab.ForceWrite(trueForWriteFalseForNot.Value);
+                ForceWrite(ab, trueForWriteFalseForNot.Value);
             }
         }
 
-        public bool IsArchiveAvailable(IArchiveBinding iab)
+        public bool IsArchiveAvailable(IArchiveBinding ab)
         {
-            var ab = iab as ArchiveBinding;
             if (ab == null) return false;
             return ab.IsOnline;
         }
@@ -539,7 +562,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
             ai.Alert.Zone = _zoneName;
             ai.Alert.State.AlertZone = _zoneName;
 
-            var ab = _camera.GetArchiveBinding(string.Empty);
+            var ab = GetArchiveBinding(_camera, string.Empty);
             if (ab != null)
             {
                 WriteArchive(ab, true);
@@ -573,7 +596,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
             ai.Alert.ReasonMask = (int) AlertReason.EVENT_ALARM_BY_RULE | ev.Type;
             SaveEvent(ai.Alert);
 
-            var ab = _camera.GetArchiveBinding(archive) as ArchiveBinding;
+            var ab = GetArchiveBinding(_camera, archive);
             if (ab != null)
             {
                 WriteArchive(ab, true);
