@@ -538,7 +538,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                 {
                     var evId = new Guid(ev.Id.value);
                     var switcherId = evId.ToString() + ruleId.ToString();
-                    ResetSwitcher(switcherId, action.PostRecordInterval, true, () =>
+                    ResetSwitcher(switcherId, action.PostEventTimeout, true, () =>
                     {
                         CancelOne(ev.When, ruleId);
                         RemoveSwitcher(switcherId);
@@ -707,11 +707,15 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                 {
                     return;
                 }
-                GetTelemetry(QualifyHost(action.PtzControl)).ExecuteMethod(
+                GetTelemetry(QualifyHost(action.Telemetry)).ExecuteMethod(
                     delegate(garvito.ru.Equipment.Telemetry telemetry)
                     {
                         ActionStarted(ev, ruleId);
-                        telemetry.GoPreset(action.PresetNumber);
+                        int sessionId;
+                        garvito.ru.Equipment.Telemetry_package.UserSessionInformation blocking;
+                        telemetry.AcquireSessionId(new garvito.ru.Equipment.Telemetry_package.UserSessionInformation("NvrLogic", _host.Name), (int)_host.Priority, out sessionId, out blocking);
+                        telemetry.GoPreset(sessionId, action.PresetNumber, action.Speed);
+                        telemetry.ReleaseSessionId(sessionId);
                         ActionCompleted(ev, ruleId);
                     },
                     delegate(Exception e)
@@ -770,7 +774,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                     var msg = new garvito.ru.NotificationService.EMail();
                     msg.Message = action.MessageText;
                     msg.MessageTime = de.When;
-                    msg.Recipients = action.Recipients.Count == 0 ? new string[0] : action.Recipients.ToArray();
+                    msg.Recipients = action.Recipients.Length == 0 ? new string[0] : action.Recipients.ToArray();
                     msg.Subject = action.Subject;
                     var sink = _zone.EventDispatchHelper.GetSinkConnection(QualifyHost(action.Notifier));
                     var evt = new object[] { msg };

@@ -212,7 +212,6 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
         {
             lock (_lock)
             {
-                _host.RulesPersistenceHelper.Update();
                 foreach (Zone zone in _zoneMap.Values)
                     zone.UpdateRules();
             }
@@ -220,7 +219,6 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
 
         private void RefreshZoneMap()
         {
-            _host.RulesPersistenceHelper.Update();
             lock (_lock)
             {
                 Utils.Log("Refreshing zone map...");

@@ -88,14 +88,13 @@ internal class TimezonesScheduler : IDisposable
 
 	private IEnumerable<Timezone> GetTimezones()
 	{
-		_rulesHelper.Update();
 		List<Timezone> zones = new List<Timezone>();
 		while(true)
 		{
 			using(ISnapshot<Timezone> snap = _mgr.MakeSnapshot())
 				try
 				{
-					foreach(Guid zid in _rulesHelper.GetTimezones())
+					foreach(Guid zid in _rulesHelper.FindTimezonesRules(null).Keys)
 					{
 						Timezone z = snap.Lookup(zid);
 						if(null != z)
