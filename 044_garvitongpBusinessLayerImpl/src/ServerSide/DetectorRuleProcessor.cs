@@ -13,7 +13,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
         private Dictionary<Type, BaseActionProcessor> _processorsMap;
         public DetectorRuleProcessor(Zone zone, Camera camera, NvrLogicService nvrLogic)
         {
-            _host = camera.HostImpl;
+            _host = (Host)camera.Host;
             _zone = zone;
             _nvrLogic = nvrLogic;
             var container = ((ConfiguratorInterface.IClientHelper)_nvrLogic.AdminHelper).RootContainer;
@@ -164,8 +164,8 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
         private void RaiseAlert(GenerateAlertAction action, IEventsAdapter ev)
         {
             var zone = LookupZone(ObjectName.QualifyHost(action.Zone, _host.Name));
-            if (action.Mode == garvito.ngp.BusinessLayer.RuleAction.RaiseAlert.ERaiseMode.OnlyIfNotActive && !zone.ContainsActiveAlert(ev)
-                || action.Mode == garvito.ngp.BusinessLayer.RuleAction.RaiseAlert.ERaiseMode.Always)
+            if (action.Mode == garvito.ngp.BusinessLayer.RuleAction.ERaiseAlertMode.RAM_AlwaysIfNoActiveAlert && !zone.ContainsActiveAlert(ev)
+                || action.Mode == garvito.ngp.BusinessLayer.RuleAction.ERaiseAlertMode.RAM_Always)
             {
                 if (ev.HasBegun || ev.HasHappened)
                 {
@@ -476,7 +476,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
             {
                 if (_disableRecordCounter)
                 {
-                    binding.ForceWrite(write);
+                    zone.ForceWrite(binding, write);
                 }
                 else
                 {
@@ -498,7 +498,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                     return;
                 }
 
-                var ab = camera.GetArchiveBinding(archive);
+                var ab = Zone.GetArchiveBinding(camera, archive);
                 var zone = _nvrLogic.GetZoneByName(camera.Name) as Zone;
                 if (ev.HasHappened || ev.HasBegun)
                 {
@@ -538,7 +538,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                 {
                     var evId = new Guid(ev.Id.value);
                     var switcherId = evId.ToString() + ruleId.ToString();
-                    ResetSwitcher(switcherId, action.PostRecordInterval, true, () =>
+                    ResetSwitcher(switcherId, action.PostEventTimeout, true, () =>
                     {
                         CancelOne(ev.When, ruleId);
                         RemoveSwitcher(switcherId);
@@ -707,11 +707,15 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                 {
                     return;
                 }
-                GetTelemetry(QualifyHost(action.PtzControl)).ExecuteMethod(
+                GetTelemetry(QualifyHost(action.Telemetry)).ExecuteMethod(
                     delegate(garvito.ru.Equipment.Telemetry telemetry)
                     {
                         ActionStarted(ev, ruleId);
-                        telemetry.GoPreset(action.PresetNumber);
+                        int sessionId;
+                        garvito.ru.Equipment.Telemetry_package.UserSessionInformation blocking;
+                        telemetry.AcquireSessionId(new garvito.ru.Equipment.Telemetry_package.UserSessionInformation("NvrLogic", _host.Name), (int)_host.Priority, out sessionId, out blocking);
+                        telemetry.GoPreset(sessionId, action.PresetNumber, action.Speed);
+                        telemetry.ReleaseSessionId(sessionId);
                         ActionCompleted(ev, ruleId);
                     },
                     delegate(Exception e)
@@ -770,7 +774,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                     var msg = new garvito.ru.NotificationService.EMail();
                     msg.Message = action.MessageText;
                     msg.MessageTime = de.When;
-                    msg.Recipients = action.Recipients.Count == 0 ? new string[0] : action.Recipients.ToArray();
+                    msg.Recipients = action.Recipients.Length == 0 ? new string[0] : action.Recipients.ToArray();
                     msg.Subject = action.Subject;
                     var sink = _zone.EventDispatchHelper.GetSinkConnection(QualifyHost(action.Notifier));
                     var evt = new object[] { msg };
