@@ -63,7 +63,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                     }
                 }
                 _groups.Clear();
-                foreach (var pair in _host.RulesPersistenceHelper.Groups)
+                foreach (var pair in _nvrLogic.Configuration.Groups)
                 {
                     var cond = pair.Condition as TRuleCondition;
                     if (cond != null)

@@ -110,6 +110,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
         private readonly string _objectId;
 
         private readonly NvrLogicConfiguration _configuration;
+        internal NvrLogicConfiguration Configuration { get { return _configuration; } }
 
         private ConfiguratorInterface.IAdminClientHelper _adminHelper;
 
