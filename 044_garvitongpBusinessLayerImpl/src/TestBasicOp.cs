@@ -68,7 +68,7 @@ public class TestBasicOp
         TestUtils.Cleanup();
 
         DateTime begin = new DateTime(2011, 1, 1, 1, 0, 0);
-        Start start = new Start(year: 2011, month: 1, monthday: 1, weekday: null, hour: 1, minute: 0, second: 0, yearday: 0);
+        Start start = new Start(year: 2011, month: 1, monthday: 1, weekday: null, hour: 1, minute: 0, second: 0);
         TimezoneBasic tz = new TimezoneBasic(start, TimeSpan.FromMinutes(1), TimeSpan.Zero);
 
         int n = 0;

@@ -14,9 +14,11 @@ using garvito.ngp.Component;
 using CommonNotification;
 using garvito.ngp.BusinessLayer.Archive;
 using garvito.ngp.BusinessLayer.RuleAction;
+using GuiAction = garvito.ngp.BusinessLayer.Impl.GuiAction;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer._New;
 using garvito.ru.NVRBL;
+using Zone = garvito.ngp.BusinessLayer.Impl.Zone;
 
 
 [TestFixture]

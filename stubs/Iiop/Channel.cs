@@ -85,7 +85,8 @@ namespace Ch.Elca.Iiop
     }
 
     /// <summary>
-    /// Client sinks: the binary formatter, then a guard before the TCP transport that turns a failure to
+    /// Client sinks: the binary formatter (behind a filter that keeps this process's object references in the
+    /// call context, e.g. a test runner's, off the wire: an IIOP request carries no .NET call context), then a guard before the TCP transport that turns a failure to
     /// reach the other process into the TRANSIENT exception callers catch (the formatter hands it back).
     /// </summary>
     internal class CorbaExceptionSinkProvider : IClientChannelSinkProvider
@@ -103,7 +104,71 @@ namespace Ch.Elca.Iiop
 
         public IClientChannelSink CreateSink(IChannelSender channel, string url, object remoteChannelData)
         {
-            return _formatter.CreateSink(channel, url, remoteChannelData);
+            return new ContextFilter((IClientFormatterSink)_formatter.CreateSink(channel, url, remoteChannelData));
+        }
+
+        private class ContextFilter : IClientFormatterSink
+        {
+            private readonly IClientFormatterSink _next;
+
+            public ContextFilter(IClientFormatterSink next) { _next = next; }
+
+            public IMessageSink NextSink { get { return _next.NextSink; } }
+            public IClientChannelSink NextChannelSink { get { return _next.NextChannelSink; } }
+            public IDictionary Properties { get { return _next.Properties; } }
+
+            public IMessage SyncProcessMessage(IMessage msg)
+            {
+                var removed = Remove(msg);
+                try { return _next.SyncProcessMessage(msg); }
+                finally { Restore(msg, removed); }
+            }
+
+            public IMessageCtrl AsyncProcessMessage(IMessage msg, IMessageSink replySink)
+            {
+                var removed = Remove(msg);
+                try { return _next.AsyncProcessMessage(msg, replySink); }
+                finally { Restore(msg, removed); }
+            }
+
+            /// <summary>Takes the entries that are references to objects of this process out of the call's context.</summary>
+            private static SerializationInfo Remove(IMessage msg)
+            {
+                var ctx = ((IMethodMessage)msg).LogicalCallContext;
+                var info = new SerializationInfo(typeof(LogicalCallContext), new FormatterConverter());
+                if (ctx == null)
+                    return info;
+                ((ISerializable)ctx).GetObjectData(info, new StreamingContext(StreamingContextStates.Remoting));
+                foreach (SerializationEntry e in info)
+                    if (e.Value is MarshalByRefObject)
+                        ctx.FreeNamedDataSlot(e.Name);
+                return info;
+            }
+
+            private static void Restore(IMessage msg, SerializationInfo removed)
+            {
+                foreach (SerializationEntry e in removed)
+                    if (e.Value is MarshalByRefObject)
+                        ((IMethodMessage)msg).LogicalCallContext.SetData(e.Name, e.Value);
+            }
+
+            public void ProcessMessage(IMessage msg, ITransportHeaders requestHeaders, Stream requestStream,
+                out ITransportHeaders responseHeaders, out Stream responseStream)
+            {
+                _next.ProcessMessage(msg, requestHeaders, requestStream, out responseHeaders, out responseStream);
+            }
+
+            public void AsyncProcessRequest(IClientChannelSinkStack sinkStack, IMessage msg, ITransportHeaders headers, Stream stream)
+            {
+                _next.AsyncProcessRequest(sinkStack, msg, headers, stream);
+            }
+
+            public void AsyncProcessResponse(IClientResponseChannelSinkStack sinkStack, object state, ITransportHeaders headers, Stream stream)
+            {
+                _next.AsyncProcessResponse(sinkStack, state, headers, stream);
+            }
+
+            public Stream GetRequestStream(IMessage msg, ITransportHeaders headers) { return _next.GetRequestStream(msg, headers); }
         }
 
         private class GuardProvider : IClientChannelSinkProvider

@@ -232,13 +232,13 @@ namespace NgpServerStub
                     throw new Slice_package.XStale();
             }
 
-            /// <summary>The objects (a page of them; amount 0: all), then every relation among them.</summary>
+            /// <summary>The objects (a page of them; amount 0: all), then every relation of them (as parent or child).</summary>
             private SPacket[] Answer(IEnumerable<Guid> ids, int offset, int amount)
             {
                 Stale();
                 var page = ids.Skip(offset).Take(amount > 0 ? amount : int.MaxValue).ToList();
                 return page.Select(id => _objects[id]).Concat(_relations
-                    .Where(r => page.Contains(Id(r.Parent)) && page.Contains(Id(r.Child)))
+                    .Where(r => page.Contains(Id(r.Parent)) || page.Contains(Id(r.Child)))
                     .Select(r => { var p = new SPacket(); p.SetRelation(r, EPackContent.Relation); return p; })).ToArray();
             }
         }

@@ -9,6 +9,9 @@ using ConfiguratorInterface;
 using DBM = garvito.ru.InfraServer._New;
 using GuiClient;
 using garvito.ru.InfraServer._New;
+using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
+using Domain = garvito.ru.InfraServer.Domain;
+using ETicketType = garvito.ru.InfraServer.ETicketType;
 
 namespace Testing
 {
@@ -175,12 +178,12 @@ namespace Testing
 
         public static Ticket CreateRemovingTicket(string domain)
         {
-            return CreateTicket(domain, System.Environment.MachineName.ToUpper(), ETicketType.TT_Removal);
+            return CreateTicket(domain, System.Environment.MachineName.ToUpper(), ETicketType.ETT_Forget);
         }
 
         public static Ticket CreateRemovingTicket(string domain, string host)
         {
-            return CreateTicket(domain, host, ETicketType.TT_Removal);
+            return CreateTicket(domain, host, ETicketType.ETT_Forget);
         }
     }
 }

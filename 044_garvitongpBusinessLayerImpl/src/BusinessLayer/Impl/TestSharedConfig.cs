@@ -15,6 +15,8 @@ using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
 
 using CommonNotification;
+using DateTime = System.DateTime;
+using TimeSpan = System.TimeSpan;
 
 namespace BusinessLayer.Impl
 {

@@ -4,6 +4,7 @@ using garvito.ngp.Common;
 using garvito.ru.InfraServer;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
+using Domain = garvito.ru.InfraServer.Domain;
 
 namespace api.Tests
 {
