@@ -16,7 +16,7 @@ using garvito.ngp.Common.Logging;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {
-    internal class TypedContainer<T> : ITypedContainer<T>
+    internal class TypedContainer<T> : ITypedContainer<T>, IDisposable
         where T : class, IComponent
     {
         #region Members

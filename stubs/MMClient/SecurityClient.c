@@ -22,6 +22,7 @@ const char *root_endpoints(void *root);    /* MMClient.c */
 
 typedef void *(*get_root_domain_fn)(void);
 typedef void *(*thread_attach_fn)(void *domain);
+typedef void *(*domain_get_fn)(void);
 typedef void *(*domain_assembly_open_fn)(void *domain, const char *path);
 typedef void *(*assembly_get_image_fn)(void *assembly);
 typedef void *(*class_from_name_fn)(void *image, const char *ns, const char *name);
@@ -36,6 +37,7 @@ typedef void (*free_fn)(void *p);
 static struct {
     get_root_domain_fn get_root_domain;
     thread_attach_fn thread_attach;
+    domain_get_fn domain_get;
     domain_assembly_open_fn domain_assembly_open;
     assembly_get_image_fn assembly_get_image;
     class_from_name_fn class_from_name;
@@ -56,6 +58,7 @@ static pthread_once_t mono_once = PTHREAD_ONCE_INIT;
 static void load_bridge(void)
 {
     if (!RESOLVE(get_root_domain, "mono_get_root_domain") || !RESOLVE(thread_attach, "mono_thread_attach")
+        || !RESOLVE(domain_get, "mono_domain_get")
         || !RESOLVE(domain_assembly_open, "mono_domain_assembly_open") || !RESOLVE(assembly_get_image, "mono_assembly_get_image")
         || !RESOLVE(class_from_name, "mono_class_from_name") || !RESOLVE(class_get_method_from_name, "mono_class_get_method_from_name")
         || !RESOLVE(runtime_invoke, "mono_runtime_invoke") || !RESOLVE(string_new, "mono_string_new")
@@ -83,7 +86,10 @@ static void *call(const char *name, int argc, void **args)
     pthread_once(&mono_once, load_bridge);
     if (!mono.bridge)
         return NULL;
-    mono.thread_attach(mono.get_root_domain());
+    /* A thread called through P/Invoke is attached already, and attaching it again takes a runtime lock
+     * that such a thread may not take (Mono aborts); only a thread the runtime has not seen is attached. */
+    if (!mono.domain_get())
+        mono.thread_attach(mono.get_root_domain());
     void *method = mono.class_get_method_from_name(mono.bridge, name, argc);
     void *exc = NULL;
     void *result = method ? mono.runtime_invoke(method, NULL, args, &exc) : NULL;
