@@ -48,7 +48,7 @@ static struct {
     string_to_utf8_fn string_to_utf8;
     object_unbox_fn object_unbox;
     free_fn free;
-    void *bridge;    /* the class MMClientBridge.Bridge */
+    const char *bridge;    /* the path of MMClientBridge.dll */
 } mono;
 
 static pthread_once_t mono_once = PTHREAD_ONCE_INIT;
@@ -67,17 +67,24 @@ static void load_bridge(void)
         return;
     /* The bridge lies beside this library. */
     Dl_info info;
-    char path[PATH_MAX];
+    static char path[PATH_MAX];
     if (!dladdr((void *)load_bridge, &info) || strlen(info.dli_fname) + 32 > sizeof path)
         return;
     strcpy(path, info.dli_fname);
     char *slash = strrchr(path, '/');
     strcpy(slash ? slash + 1 : path, "MMClientBridge.dll");
-    void *domain = mono.get_root_domain();
-    mono.thread_attach(domain);
-    void *assembly = mono.domain_assembly_open(domain, path);
-    if (assembly)
-        mono.bridge = mono.class_from_name(mono.assembly_get_image(assembly), "MMClientBridge", "Bridge");
+    mono.bridge = path;
+}
+
+/* The calling thread's application domain (a test runner's, or the root one), in which the bridge runs: a
+ * thread called through P/Invoke is attached already (attaching it again takes a runtime lock such a
+ * thread may not take: Mono aborts); one the runtime has not seen is attached to the root domain. */
+static void *domain(void)
+{
+    void *d = mono.domain_get();
+    if (!d)
+        mono.thread_attach(d = mono.get_root_domain());
+    return d;
 }
 
 /* Calls Bridge.name(args); the boxed result, or NULL when the bridge is missing or the call threw. */
@@ -86,24 +93,22 @@ static void *call(const char *name, int argc, void **args)
     pthread_once(&mono_once, load_bridge);
     if (!mono.bridge)
         return NULL;
-    /* A thread called through P/Invoke is attached already, and attaching it again takes a runtime lock
-     * that such a thread may not take (Mono aborts); only a thread the runtime has not seen is attached. */
-    if (!mono.domain_get())
-        mono.thread_attach(mono.get_root_domain());
-    void *method = mono.class_get_method_from_name(mono.bridge, name, argc);
+    void *assembly = mono.domain_assembly_open(domain(), mono.bridge);
+    void *bridge = assembly ? mono.class_from_name(mono.assembly_get_image(assembly), "MMClientBridge", "Bridge") : NULL;
+    void *method = bridge ? mono.class_get_method_from_name(bridge, name, argc) : NULL;
     void *exc = NULL;
     void *result = method ? mono.runtime_invoke(method, NULL, args, &exc) : NULL;
     return exc ? NULL : result;
 }
 
-static void *str(const char *s) { return mono.string_new(mono.get_root_domain(), s ? s : ""); }
+static void *str(const char *s) { return mono.string_new(domain(), s ? s : ""); }
 
 static void *str16(const uint16_t *s)
 {
     int32_t n = 0;
     while (s && s[n])
         n++;
-    return mono.string_new_utf16(mono.get_root_domain(), s, n);
+    return mono.string_new_utf16(domain(), s, n);
 }
 
 static int call_int(const char *name, int argc, void **args, int failed)
