@@ -108,6 +108,7 @@ namespace NgpServerStub
                 { "EventChannel.0/EventConsumer", MainEvents },
                 { "EventChannel.1/EventSupplier", MainEvents },
                 { "EventChannel.1/EventConsumer", MainEvents },
+                { "PortDiscovery.0/Discovery", new SerialPortDiscoveryServant() },
             };
             foreach (DictionaryEntry e in local)
             {
