@@ -1,0 +1,95 @@
+// 044's jobs from their real entry, Root.CreateRoot, against the server stand-in that ServerSetUp starts
+// (its port in NGP_PORT_BASE): sign-in, a device created, listed, changed and deleted with the events of it,
+// and a licence key pushed and refused.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading;
+using garvito.ngp.BusinessLayer;
+using garvito.ngp.BusinessLayer.Impl;
+using NUnit.Framework;
+
+[TestFixture]
+public class BusinessLayerJobsTests
+{
+    private IRoot _root;
+    private IHost _host;
+
+    [TestFixtureSetUp]
+    public void Connect()
+    {
+        _root = Root.CreateRoot("127.0.0.1", int.Parse(Environment.GetEnvironmentVariable("NGP_PORT_BASE")), "INFO", null);
+        _host = _root.Domain.SponsorNode;
+        Assert.That(_root.Domain.Hosts.Select(h => h.Name), Contains.Item(_host.Name));
+    }
+
+    [TestFixtureTearDown]
+    public void Disconnect()
+    {
+        _root.Dispose();
+    }
+
+    private static void WaitFor(Func<bool> condition)
+    {
+        for (int i = 0; i < 100 && !condition(); i++)
+            Thread.Sleep(100);
+        Assert.IsTrue(condition());
+    }
+
+    [Test]
+    public void SignInTakesTheAdministratorAndRefusesAWrongPassword()
+    {
+        using (var session = _root.SecurityInfoProvider.Authenticate("admin", "admin"))
+            Assert.IsTrue(session.IsUnrestricted);
+        Assert.Throws<AuthenticationException>(() => _root.SecurityInfoProvider.Authenticate("admin", "wrong"));
+    }
+
+    [Test]
+    public void DeviceIsCreatedListedChangedAndDeletedWithItsEvents()
+    {
+        var events = new List<string>();
+        CollectionChangeEventHandler onChange = (s, e) => { lock (events) events.Add(e.Action + " " + ((INamedComponent)e.Element).Name); };
+        _host.IpDevices.CollectionChanged += onChange;
+        try
+        {
+            var factory = _host.IpDevices.CreateFactoryMethod();
+            var values = new Dictionary<string, object> { { "DisplayName", "Jobs device" }, { "CurrentDriverName", "Virtual" },
+                { "DriverVersion", "1.0.0" }, { "Vendor", "Virtual" }, { "Model", "Virtual" }, { "Firmware", "1" }, { "LANAddress", "127.0.0.1" } };
+            foreach (var kv in factory.CreateParameters.PropertiesValue.Where(kv => values.ContainsKey(kv.Key.Name)))
+                kv.Value.Value = values[kv.Key.Name];
+            factory.Create();
+            IIpDevice device = null;
+            WaitFor(() => (device = _host.IpDevices.FirstOrDefault(d => d.DisplayName == "Jobs device")) != null);
+            WaitFor(() => { lock (events) return events.Contains("Add " + device.Name); });
+
+            bool renamed = false;
+            device.DisplayNameChanged += (s, e) => renamed = true;
+            var settings = device.GetSettings();
+            settings.PropertiesValue.First(kv => kv.Key.Name == "DisplayName").Value.Value = "Jobs device renamed";
+            settings.Save();
+            WaitFor(() => renamed && _host.IpDevices.Lookup(device.Name).DisplayName == "Jobs device renamed");
+
+            _host.IpDevices.Delete(device);
+            WaitFor(() => _host.IpDevices.Lookup(device.Name) == null);
+            WaitFor(() => { lock (events) return events.Contains("Remove " + device.Name); });
+        }
+        finally
+        {
+            _host.IpDevices.CollectionChanged -= onChange;
+        }
+    }
+
+    [Test]
+    public void PushedLicenceKeyIsRefusedAndNothingIsLicensed()
+    {
+        var client = _host.LicenseServiceClient;
+        Assert.Throws<LicenseFailedException>(() => client.DistributeLicenseKey("a key"));
+        Assert.AreEqual(LicenseServiceStatus.NoLicensePresent, client.LicenseServiceStatus);
+        var checker = _root.Domain.LicenseRestrictionChecker;
+        checker.Start();
+        WaitFor(() => checker.IsStarted);
+        Assert.IsFalse(checker.LicensedFeatures().Values.SelectMany(r => r).Any(r => r.Count > 0));
+        Assert.AreEqual(0, checker.LicensedFeatureNode(_host.Name, LicensedFeatureType.DeviceIpint).Count);
+    }
+}
