@@ -110,7 +110,18 @@ namespace NgpServerStub
                 _Stop(p.ServiceName, false);
         }
 
-        public ServiceStatus GetStatus(NameComponent[] theName) { throw Unserved(); }
+        /// <summary>Started, stopped (or refused its licence), or unknown for an object the node does not hold.</summary>
+        public ServiceStatus GetStatus(NameComponent[] theName)
+        {
+            string item = ItemName(theName);
+            if (Packet(item).ServiceName == null)
+                return ServiceStatus.SS_UNKNOWN;
+            lock (_states)
+            {
+                EStatus status;
+                return _states.TryGetValue(item, out status) && status == EStatus.S_Started ? ServiceStatus.SS_STARTED : ServiceStatus.SS_STOPPED;
+            }
+        }
         public void RestartApplications() { throw Unserved(); }
         public void RestartLicensedApplications() { throw Unserved(); }
         public void LogRotate() { throw Unserved(); }

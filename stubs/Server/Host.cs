@@ -121,7 +121,7 @@ namespace NgpServerStub
         {
             foreach (Ticket t in newTickets)
             {
-                if (t.Node != _node.Name)
+                if (!string.Equals(t.Node, _node.Name, StringComparison.OrdinalIgnoreCase))
                     throw new garvito.ru.InfraServer.Domain_package.Failed();
                 if (t.Type == ETicketType.E_REMOVING || t.Type == ETicketType.E_REMOVED)
                 {
