@@ -1,7 +1,8 @@
 /*
  * Stands in for the vendor's application host process (not in the repo). It finds the factory that
  * carries [NgpApplication(ApplicationName = <name>)], reads the application's configuration (XML),
- * creates the service through the factory, and serves the objects the factory names under
+ * checks the licence of a licensed application (IsLicensed) with the node's licence service and
+ * creates the service through the factory only where it is granted, and serves the objects the factory names under
  * hosts/<node>/<name>.0/ in the server's naming service, until its input ends.
  *   NvrLogicHost.exe <naming service endpoint> <configuration.xml> [<node>] [<application>]
  */
@@ -38,9 +39,24 @@ namespace NvrLogicHost
             Type configType = factoryType.BaseType.GetGenericArguments()[1];
             object configuration;
             using (var reader = File.OpenText(args[1]))
-                configuration = new XmlSerializer(configType).Deserialize(reader);
+                configuration = new XmlSerializer(configType, typeof(garvito.ngp.BusinessLayer.Impl.Action).Assembly.GetTypes()
+                    .Where(t => t.IsSubclassOf(typeof(garvito.ngp.BusinessLayer.Impl.Action)) && !t.IsAbstract).ToArray()).Deserialize(reader);
 
             var root = garvito.ngp.Common.CorbaUtils.InitializeNamingServiceContainer(args[0]);
+            // a licensed application starts only where the node's licence service grants it
+            var attribute = (NgpApplicationAttribute)factoryType.GetCustomAttributes(typeof(NgpApplicationAttribute), false)[0];
+            if (attribute.IsLicensed)
+            {
+                try
+                {
+                    ((garvito.ru.InfraServer.LicenseService)root.FindExternalObject("hosts/" + node + "/LicenseService/Server")).Probe(application, 1);
+                }
+                catch (garvito.ru.InfraServer.LicenseService_package.LicenseFailed e)
+                {
+                    Console.Error.WriteLine("{0} is not licensed on {1}: {2}", application, node, e.comment);
+                    return 3;
+                }
+            }
             var naming = (NamingContextExt)Ch.Elca.Iiop.CorbaInit.GetInit().GetNameService(args[0]);
             string objectId = "hosts/" + node + "/" + application + ".0";
             var container = new ApplicationContainer(root, naming, objectId);
