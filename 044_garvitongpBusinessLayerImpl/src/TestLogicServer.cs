@@ -9,6 +9,7 @@ using garvito.ru.Notification;
 using garvito.ru.NVRBL;
 using ConfiguratorInterface;
 using garvito.ngp.BusinessLayer;
+using TimeSpan = System.TimeSpan;
 
 [TestFixture]
 public class TestLogicServer
@@ -108,11 +109,11 @@ public class TestLogicServer
             return;
 
 
-        Host host = new Host(Utils.AdminHelper);
+        Host host = (Host)((Root)Root.CreateRoot(garvito.ngp.Common.Utils.NgpSponsorEndpoints, "Info", null)).Domain.SponsorNode;
         host.EventsCleanup += OnEventCleanup;
 
         SharedConfigHelper configHelper =
-            new SharedConfigHelper(Utils.AdminHelper);
+            new SharedConfigHelper(new CommonNotification.ActiveConsumerFactory(Utils.AdminHelper.ConfigContainer), Utils.AdminHelper);
         ChangePeriod(configHelper, TimeSpan.FromMilliseconds(2));
 
         garvito.ru.ORM.AsipDatabase database

@@ -102,6 +102,7 @@ namespace NgpServerStub
             {
                 { "ConfigManagement/Manager", new ConfigManagerServant(LocalConfig) },
                 { "LicenseService/Server", new LicenseServant() },
+                { "AsipDatabase", new EventDatabaseServant() },
                 { "ExecutionManager/ExecutionManager", Execution },
                 { "ExecutionManager/EventSupplier", InfraEvents },
                 { "EventChannel.0/EventSupplier", MainEvents },
