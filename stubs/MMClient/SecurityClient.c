@@ -22,6 +22,7 @@ const char *root_endpoints(void *root);    /* MMClient.c */
 
 typedef void *(*get_root_domain_fn)(void);
 typedef void *(*thread_attach_fn)(void *domain);
+typedef void *(*domain_get_fn)(void);
 typedef void *(*domain_assembly_open_fn)(void *domain, const char *path);
 typedef void *(*assembly_get_image_fn)(void *assembly);
 typedef void *(*class_from_name_fn)(void *image, const char *ns, const char *name);
@@ -36,6 +37,7 @@ typedef void (*free_fn)(void *p);
 static struct {
     get_root_domain_fn get_root_domain;
     thread_attach_fn thread_attach;
+    domain_get_fn domain_get;
     domain_assembly_open_fn domain_assembly_open;
     assembly_get_image_fn assembly_get_image;
     class_from_name_fn class_from_name;
@@ -46,7 +48,7 @@ static struct {
     string_to_utf8_fn string_to_utf8;
     object_unbox_fn object_unbox;
     free_fn free;
-    void *bridge;    /* the class MMClientBridge.Bridge */
+    const char *bridge;    /* the path of MMClientBridge.dll */
 } mono;
 
 static pthread_once_t mono_once = PTHREAD_ONCE_INIT;
@@ -56,6 +58,7 @@ static pthread_once_t mono_once = PTHREAD_ONCE_INIT;
 static void load_bridge(void)
 {
     if (!RESOLVE(get_root_domain, "mono_get_root_domain") || !RESOLVE(thread_attach, "mono_thread_attach")
+        || !RESOLVE(domain_get, "mono_domain_get")
         || !RESOLVE(domain_assembly_open, "mono_domain_assembly_open") || !RESOLVE(assembly_get_image, "mono_assembly_get_image")
         || !RESOLVE(class_from_name, "mono_class_from_name") || !RESOLVE(class_get_method_from_name, "mono_class_get_method_from_name")
         || !RESOLVE(runtime_invoke, "mono_runtime_invoke") || !RESOLVE(string_new, "mono_string_new")
@@ -64,17 +67,24 @@ static void load_bridge(void)
         return;
     /* The bridge lies beside this library. */
     Dl_info info;
-    char path[PATH_MAX];
+    static char path[PATH_MAX];
     if (!dladdr((void *)load_bridge, &info) || strlen(info.dli_fname) + 32 > sizeof path)
         return;
     strcpy(path, info.dli_fname);
     char *slash = strrchr(path, '/');
     strcpy(slash ? slash + 1 : path, "MMClientBridge.dll");
-    void *domain = mono.get_root_domain();
-    mono.thread_attach(domain);
-    void *assembly = mono.domain_assembly_open(domain, path);
-    if (assembly)
-        mono.bridge = mono.class_from_name(mono.assembly_get_image(assembly), "MMClientBridge", "Bridge");
+    mono.bridge = path;
+}
+
+/* The calling thread's application domain (a test runner's, or the root one), in which the bridge runs: a
+ * thread called through P/Invoke is attached already (attaching it again takes a runtime lock such a
+ * thread may not take: Mono aborts); one the runtime has not seen is attached to the root domain. */
+static void *domain(void)
+{
+    void *d = mono.domain_get();
+    if (!d)
+        mono.thread_attach(d = mono.get_root_domain());
+    return d;
 }
 
 /* Calls Bridge.name(args); the boxed result, or NULL when the bridge is missing or the call threw. */
@@ -83,21 +93,22 @@ static void *call(const char *name, int argc, void **args)
     pthread_once(&mono_once, load_bridge);
     if (!mono.bridge)
         return NULL;
-    mono.thread_attach(mono.get_root_domain());
-    void *method = mono.class_get_method_from_name(mono.bridge, name, argc);
+    void *assembly = mono.domain_assembly_open(domain(), mono.bridge);
+    void *bridge = assembly ? mono.class_from_name(mono.assembly_get_image(assembly), "MMClientBridge", "Bridge") : NULL;
+    void *method = bridge ? mono.class_get_method_from_name(bridge, name, argc) : NULL;
     void *exc = NULL;
     void *result = method ? mono.runtime_invoke(method, NULL, args, &exc) : NULL;
     return exc ? NULL : result;
 }
 
-static void *str(const char *s) { return mono.string_new(mono.get_root_domain(), s ? s : ""); }
+static void *str(const char *s) { return mono.string_new(domain(), s ? s : ""); }
 
 static void *str16(const uint16_t *s)
 {
     int32_t n = 0;
     while (s && s[n])
         n++;
-    return mono.string_new_utf16(mono.get_root_domain(), s, n);
+    return mono.string_new_utf16(domain(), s, n);
 }
 
 static int call_int(const char *name, int argc, void **args, int failed)
