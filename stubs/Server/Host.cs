@@ -22,7 +22,7 @@ namespace NgpServerStub
         }
 
         public string NodeName { get { return _node.Name; } }
-        public string HostName { get { return Environment.MachineName; } }
+        public string HostName { get { return _node.Name; } }
         public int TimeZone { get { return (int)TimeZoneInfo.Local.GetUtcOffset(System.DateTime.Now).TotalMinutes; } }
 
         public int GetTimeZoneOffset(long unixTime)
