@@ -215,7 +215,8 @@ namespace garvito.ngp.BusinessLayer.Impl
                     AlertProcessingMode == nvrLogic.AlertProcessingMode &&
                     Macros.Equals(nvrLogic.Macros) &&
                     Counters.Equals(nvrLogic.Counters) &&
-                    MacroACL.Equals(nvrLogic.MacroACL)
+                    MacroACL.Count == nvrLogic.MacroACL.Count &&
+                    MacroACL.All(p => nvrLogic.MacroACL.TryGetValue(p.Key, out var acl) && acl.SequenceEqual(p.Value))
                    );
         }
 
