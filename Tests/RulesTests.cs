@@ -56,5 +56,14 @@ namespace Tests
             ((SwitchRelayAction)((MacroActionRule)((MacroWaitRule)other.EventRules[0]).EventRules[0]).Action).Effect = StateControlSwitch.Off;
             Assert.IsFalse(Macro.AreEqual(macro, other));
         }
+
+        [Test]
+        public void LogicConfigsWithTheSameMacroAccessListsAreEqual()
+        {
+            NvrLogicConfig a = new NvrLogicConfig(), b = new NvrLogicConfig();
+            Assert.IsTrue(a.Equals(b));
+            a.MacroACL[Guid.Empty] = new System.Collections.Generic.List<Tuple<Guid, Guid>> { Tuple.Create(Guid.Empty, Guid.Empty) };
+            Assert.IsFalse(a.Equals(b));
+        }
     }
 }
