@@ -366,7 +366,6 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
         private void OnReceive(object sender, _Event[] events)
         {
-            bool fireChanged = false;
             string changeset = string.Empty;
             foreach (var e in events)
             {
@@ -381,16 +380,13 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
                         var name = ObjectName.Parse(item.ItemName);
                         if (ENameType.GlobalObject == name.NameType)
                         {
-                            if (IsProperObject(name))
-                                fireChanged |= IsProperEvent(name, time);
+                            if (IsProperObject(name) && IsProperEvent(name, time))
+                                CallHandler(changeset);
                         }
                     }
                     catch { }
                 }
             }
-
-            if (fireChanged)
-                CallHandler(changeset);
         }
 
         private void CallHandler(string changeset)

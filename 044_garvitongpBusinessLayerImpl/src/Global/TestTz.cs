@@ -93,7 +93,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 			if(mgr == null)
 				return;
 			TestUtils.Cleanup();
-			Timezone tz = new TimezoneBasic(new Start(), TimeSpan.FromHours(8), TimeSpan.FromHours(9));
+			TimezoneBasic tz = new TimezoneBasic(new Start(), TimeSpan.FromHours(8), TimeSpan.FromHours(9));
 			using(ITransaction<Timezone> tr = mgr.Begin())
 			{
 				tr.Add(tz).Commit();
@@ -186,7 +186,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 			TzManager mgr = TestUtils.Mgr();
 			if(mgr == null)
 				return;
-			Timezone union = new TimezoneBasic(this.union.Id, aStart, default(TimeSpan), default(TimeSpan));
+			Timezone union = new TimezoneBasic(this.union.Id, aStart, default(TimeSpan), default(TimeSpan), "", "", "");
 			MakeChanges(mgr);
 			mgr.Begin().Modify(union).Commit();
 		}
@@ -199,7 +199,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 			if(mgr == null)
 				return;
 			TestUtils.Cleanup();
-			Timezone tz = new TimezoneBasic();
+			TimezoneBasic tz = new TimezoneBasic();
 			tz.Start.Hour   = 24;
 			tz.Start.Minute = 30;
 			mgr.Begin().Add(tz).Commit();
@@ -312,7 +312,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 				return;
 			TestUtils.Cleanup();
 			Guid guid = Guid.NewGuid();
-			Timezone tz = new TimezoneBasic(guid, new Start(), TimeSpan.FromHours(0), TimeSpan.FromHours(0));
+			Timezone tz = new TimezoneBasic(guid, new Start(), TimeSpan.FromHours(0), TimeSpan.FromHours(0), "", "", "");
 			mgr.Begin().Add(tz).Commit();
 			using(ISnapshot<Timezone> sh = mgr.MakeSnapshot(false))
 			{

@@ -9,6 +9,7 @@ using garvito.ru.InfraServer._New;
 using garvito.ru.NVRBL;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
+using Zone = garvito.ngp.BusinessLayer.Impl.Zone;
 using garvito.ngp.BusinessLayer.Global;
 using garvito.ngp.BusinessLayer.Impl.Global;
 using garvito.ngp.Common;
@@ -56,8 +57,7 @@ namespace BusinessLayer.Impl
 				foreach (var e in events)
 				{
 					var body = e.Body;
-					var tzEvent = body as TimezonesEvent;
-					if (tzEvent != null)
+					if (body is TimezonesEvent tzEvent)
 					{
 						if (eventsReceived >= MAX_EVENTS)
 						{
