@@ -3,7 +3,7 @@
 // sinks, and every batch goes to each connected consumer's sink in order, on one thread, so a client
 // that is inside a call to the server still gets its events. An empty batch every half heartbeat period
 // keeps consumers' connections alive and drops the consumers that are gone.
-// A poller (GetEventPoller) collects the events for a client that polls them.
+// A poller (GetEventPoller) keeps the batches for a client that polls them, one batch a poll.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -119,30 +119,32 @@ namespace NgpServerStub
             return poller;
         }
 
-        /// <summary>Holds events until PollEvents; one its client stopped polling a minute ago is dropped.</summary>
+        /// <summary>
+        /// Holds the batches pushed to it until PollEvents, which hands back one batch a call, as it was pushed;
+        /// one its client stopped polling a minute ago is dropped.
+        /// </summary>
         private class Poller : Servant, EventPoller, EventSink
         {
-            private readonly List<_Event> _events = new List<_Event>();
+            private readonly Queue<_Event[]> _batches = new Queue<_Event[]>();
             private System.DateTime _lastPoll = System.DateTime.UtcNow;
 
             public void PutEvents(_Event[] theEvents)
             {
-                lock (_events)
+                lock (_batches)
                 {
                     if (System.DateTime.UtcNow - _lastPoll > System.TimeSpan.FromMinutes(1))
                         throw new InvalidOperationException("poller not polled for a minute");
-                    _events.AddRange(theEvents);
+                    if (theEvents.Length > 0)
+                        _batches.Enqueue(theEvents);
                 }
             }
 
             public _Event[] PollEvents()
             {
-                lock (_events)
+                lock (_batches)
                 {
                     _lastPoll = System.DateTime.UtcNow;
-                    _Event[] result = _events.ToArray();
-                    _events.Clear();
-                    return result;
+                    return _batches.Count > 0 ? _batches.Dequeue() : new _Event[0];
                 }
             }
         }

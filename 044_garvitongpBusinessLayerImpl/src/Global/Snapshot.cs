@@ -366,6 +366,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
         private void OnReceive(object sender, _Event[] events)
         {
+            bool fireChanged = false;
             string changeset = string.Empty;
             foreach (var e in events)
             {
@@ -380,13 +381,16 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
                         var name = ObjectName.Parse(item.ItemName);
                         if (ENameType.GlobalObject == name.NameType)
                         {
-                            if (IsProperObject(name) && IsProperEvent(name, time))
-                                CallHandler(changeset);
+                            if (IsProperObject(name))
+                                fireChanged |= IsProperEvent(name, time);
                         }
                     }
                     catch { }
                 }
             }
+
+            if (fireChanged)
+                CallHandler(changeset);
         }
 
         private void CallHandler(string changeset)
