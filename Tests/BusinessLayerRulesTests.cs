@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
+using garvito.ru.MMSS.Export;
 using NUnit.Framework;
 
 [TestFixture]
@@ -18,5 +19,14 @@ public class BusinessLayerRulesTests
         Assert.AreEqual(LicensedFeatureType.MultimediaStorage_Space, License.ParseLicensedFeatureType("MultimediaStorage_Space"));
         Assert.AreEqual("", License.ParseLicensedFeatureVendor("MultimediaStorage_Space"));
         Assert.AreEqual(LicensedFeatureType.CarLicenseDetector, License.ParseLicensedFeatureType("LPRDetector"));
+    }
+
+    [Test]
+    public void ExportQualityBecomesCompressionAndANullOptionIsSkipped()
+    {
+        var settings = ExportSettingsHelper.MakeCommonSettings(new Dictionary<string, object> { { "VIDEO_QUALITY", 2 }, { "COMMENT", null } });
+        Assert.AreEqual(1, settings.Count);
+        Assert.AreEqual(ESettingKey.VIDEO_QUALITY, settings[0].Discriminator);
+        Assert.AreEqual(4, settings[0].GetVideoCompressionValue());
     }
 }
