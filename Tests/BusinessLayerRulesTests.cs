@@ -5,7 +5,9 @@ using System;
 using System.Collections.Generic;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
+using garvito.ngp.Common;
 using garvito.ru.MMSS.Export;
+using garvito.ru.vmda.QueryResultsIterator_package;
 using NUnit.Framework;
 
 [TestFixture]
@@ -28,5 +30,34 @@ public class BusinessLayerRulesTests
         Assert.AreEqual(1, settings.Count);
         Assert.AreEqual(ESettingKey.VIDEO_QUALITY, settings[0].Discriminator);
         Assert.AreEqual(4, settings[0].GetVideoCompressionValue());
+    }
+
+    // A remote query that first has no batch ready, then one interval, then an empty last batch.
+    class Batches : garvito.ru.vmda.QueryResultsIterator
+    {
+        public int Calls;
+        public Interval[] One;
+        public bool NextEvents(int maxCount, int timeout, out Interval[] intervals, out bool more)
+        {
+            Calls++;
+            intervals = Calls == 2 ? One : new Interval[0];
+            more = Calls < 3;
+            return Calls > 1;
+        }
+        public string Progress { get { return null; } }
+        public void Destroy() { }
+    }
+
+    [Test]
+    public void TimeRangeEnumeratorWaitsForABatchAndStopsOnAnEmptyLastOne()
+    {
+        var begin = new DateTime(2026, 1, 2, 3, 4, 5);
+        var remote = new Batches { One = new[] { new Interval(begin.ToPosixString(), begin.AddMinutes(1).ToPosixString(), new garvito.ru.vmda.QueryResultsIterator_package.Object[0]) } };
+        var ranges = new TimeRangeEnumerator(remote, new TimeRange(begin));
+        Assert.IsTrue(ranges.MoveNext());
+        Assert.AreEqual(begin, ranges.Current.Begin);
+        Assert.AreEqual(begin.AddMinutes(1), ranges.Current.End);
+        Assert.IsFalse(ranges.MoveNext());
+        Assert.AreEqual(3, remote.Calls);
     }
 }
