@@ -1,0 +1,63 @@
+// Rules 044's jobs rest on, through 044's own code with no server: how a licensed feature's name is read
+// for the restriction count, how export options become the Setting union list, how the archive's
+// time-range enumerator walks the batches of a remote query.
+using System;
+using System.Collections.Generic;
+using garvito.ngp.BusinessLayer;
+using garvito.ngp.BusinessLayer.Impl;
+using garvito.ngp.Common;
+using garvito.ru.MMSS.Export;
+using garvito.ru.vmda.QueryResultsIterator_package;
+using NUnit.Framework;
+
+[TestFixture]
+public class BusinessLayerRulesTests
+{
+    [Test]
+    public void LicensedFeatureNameSplitsItsVendorButNotASpaceFeature()
+    {
+        Assert.AreEqual(LicensedFeatureType.IPCamera, License.ParseLicensedFeatureType("IPCamera_Acme"));
+        Assert.AreEqual("Acme", License.ParseLicensedFeatureVendor("IPCamera_Acme"));
+        Assert.AreEqual(LicensedFeatureType.MultimediaStorage_Space, License.ParseLicensedFeatureType("MultimediaStorage_Space"));
+        Assert.AreEqual("", License.ParseLicensedFeatureVendor("MultimediaStorage_Space"));
+        Assert.AreEqual(LicensedFeatureType.CarLicenseDetector, License.ParseLicensedFeatureType("LPRDetector"));
+    }
+
+    [Test]
+    public void ExportQualityBecomesCompressionAndANullOptionIsSkipped()
+    {
+        var settings = ExportSettingsHelper.MakeCommonSettings(new Dictionary<string, object> { { "VIDEO_QUALITY", 2 }, { "COMMENT", null } });
+        Assert.AreEqual(1, settings.Count);
+        Assert.AreEqual(ESettingKey.VIDEO_QUALITY, settings[0].Discriminator);
+        Assert.AreEqual(4, settings[0].GetVideoCompressionValue());
+    }
+
+    // A remote query that first has no batch ready, then one interval, then an empty last batch.
+    class Batches : garvito.ru.vmda.QueryResultsIterator
+    {
+        public int Calls;
+        public Interval[] One;
+        public bool NextEvents(int maxCount, int timeout, out Interval[] intervals, out bool more)
+        {
+            Calls++;
+            intervals = Calls == 2 ? One : new Interval[0];
+            more = Calls < 3;
+            return Calls > 1;
+        }
+        public string Progress { get { return null; } }
+        public void Destroy() { }
+    }
+
+    [Test]
+    public void TimeRangeEnumeratorWaitsForABatchAndStopsOnAnEmptyLastOne()
+    {
+        var begin = new DateTime(2026, 1, 2, 3, 4, 5);
+        var remote = new Batches { One = new[] { new Interval(begin.ToPosixString(), begin.AddMinutes(1).ToPosixString(), new garvito.ru.vmda.QueryResultsIterator_package.Object[0]) } };
+        var ranges = new TimeRangeEnumerator(remote, new TimeRange(begin));
+        Assert.IsTrue(ranges.MoveNext());
+        Assert.AreEqual(begin, ranges.Current.Begin);
+        Assert.AreEqual(begin.AddMinutes(1), ranges.Current.End);
+        Assert.IsFalse(ranges.MoveNext());
+        Assert.AreEqual(3, remote.Calls);
+    }
+}
