@@ -1,6 +1,6 @@
 /*
- * Pulls events from an EventSupplier found by name in a container: a thread of its own takes the
- * supplier's EventPoller and polls it, and hands every batch to the Receive handlers. Cached
+ * Pulls events from an EventSupplier found by name in a container: Run takes the supplier's
+ * EventPoller (or, where it fails, the thread does), a thread of its own polls it, and hands every batch to the Receive handlers. Cached
  * events (RenewCachedEvent, WithdrawCachedEvent) keep a tag-to-event cache instead; its changes go
  * to ReceiveCacheUpdate. When the supplier is lost the thread looks it up again after a pause and,
  * once it has it back, raises Reconnected.
@@ -93,7 +93,17 @@ namespace CommonNotification
 				_supplierName = supplierName;
 				_thread = new Thread(Poll) { IsBackground = true, Name = "ActiveConsumer " + supplierName };
 			}
-			_thread.Start();
+			EventPoller poller = null;
+			try
+			{
+				// taken here, so that the events of what the caller does next reach the consumer
+				poller = ((EventSupplier)container.FindExternalObject(supplierName)).GetEventPoller();
+			}
+			catch (Exception)
+			{
+				// the thread looks the supplier up again
+			}
+			_thread.Start(poller);
 		}
 
 		/// <summary>Hands the whole cache to ReceiveCacheUpdate.</summary>
@@ -115,9 +125,9 @@ namespace CommonNotification
 			_wake.Set();
 		}
 
-		private void Poll()
+		private void Poll(object first)
 		{
-			EventPoller poller = null;
+			var poller = (EventPoller)first;
 			bool lost = false;
 			while (!_stopped)
 			{

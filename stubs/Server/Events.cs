@@ -4,6 +4,8 @@
 // that is inside a call to the server still gets its events. An empty batch every half heartbeat period
 // keeps consumers' connections alive and drops the consumers that are gone.
 // A poller (GetEventPoller) keeps the batches for a client that polls them, one batch a poll.
+// A push returns once each consumer took the batch in (a sink's PutEvents returned; a poller that its client polls
+// was polled again after handing it back, so its client handled it), or after WAIT_MS.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -24,25 +26,39 @@ namespace NgpServerStub
         }
 
         private readonly List<Subscriber> _subscribers = new List<Subscriber>();
-        private readonly BlockingCollection<_Event[]> _queue = new BlockingCollection<_Event[]>();
+        private class Batch
+        {
+            public _Event[] Events;
+            public readonly ManualResetEventSlim Dispatched = new ManualResetEventSlim();
+            public readonly List<KeyValuePair<Poller, long>> Polled = new List<KeyValuePair<Poller, long>>();
+        }
+
+        private const int WAIT_MS = 3000;
+        private readonly BlockingCollection<Batch> _queue = new BlockingCollection<Batch>();
         private readonly Timer _heartbeat;
 
         public EventChannel()
         {
             new Thread(Dispatch) { IsBackground = true, Name = "events" }.Start();
             int period = HEARTBEAT_TIMEOUT_MS.ConstVal / 2;
-            _heartbeat = new Timer(_ => Push(), null, period, period);
+            _heartbeat = new Timer(_ => _queue.Add(new Batch { Events = new _Event[0] }), null, period, period);
         }
 
         public void Push(params _Event[] events)
         {
-            _queue.Add(events);
+            var batch = new Batch { Events = events };
+            _queue.Add(batch);
+            var deadline = System.DateTime.UtcNow.AddMilliseconds(WAIT_MS);
+            if (batch.Dispatched.Wait(WAIT_MS))
+                foreach (var polled in batch.Polled)
+                    polled.Key.WaitHandled(polled.Value, deadline);
         }
 
         private void Dispatch()
         {
-            foreach (_Event[] batch in _queue.GetConsumingEnumerable())
+            foreach (Batch b in _queue.GetConsumingEnumerable())
             {
+                _Event[] batch = b.Events;
                 Subscriber[] subscribers;
                 lock (_subscribers)
                     subscribers = _subscribers.ToArray();
@@ -55,7 +71,11 @@ namespace NgpServerStub
                     {
                         if (s.Sink == null)
                             s.Sink = s.Consumer.CreateSink();
-                        s.Sink.PutEvents(selected);
+                        var poller = s.Sink as Poller;
+                        if (poller != null)
+                            b.Polled.Add(new KeyValuePair<Poller, long>(poller, poller.Put(selected)));
+                        else
+                            s.Sink.PutEvents(selected);
                     }
                     catch (Exception e)
                     {
@@ -64,6 +84,7 @@ namespace NgpServerStub
                             _subscribers.Remove(s);
                     }
                 }
+                b.Dispatched.Set();
             }
         }
 
@@ -121,22 +142,47 @@ namespace NgpServerStub
 
         /// <summary>
         /// Holds the batches pushed to it until PollEvents, which hands back one batch a call, as it was pushed;
-        /// one its client stopped polling a minute ago is dropped.
+        /// one its client stopped polling a minute ago is dropped. Batches are counted: a poll tells that the
+        /// client handled the batches handed back before it.
         /// </summary>
         private class Poller : Servant, EventPoller, EventSink
         {
             private readonly Queue<_Event[]> _batches = new Queue<_Event[]>();
             private System.DateTime _lastPoll = System.DateTime.UtcNow;
+            private long _put, _handedBack, _handled;
 
             public void PutEvents(_Event[] theEvents)
+            {
+                Put(theEvents);
+            }
+
+            /// <summary>Keeps a batch; returns the count the poller must have handled to have handled it.</summary>
+            public long Put(_Event[] theEvents)
             {
                 lock (_batches)
                 {
                     if (System.DateTime.UtcNow - _lastPoll > System.TimeSpan.FromMinutes(1))
                         throw new InvalidOperationException("poller not polled for a minute");
                     if (theEvents.Length > 0)
+                    {
                         _batches.Enqueue(theEvents);
+                        _put++;
+                    }
+                    return _put;
                 }
+            }
+
+            /// <summary>Waits until the client handled that many batches, while it polls (a second's pause: gone).</summary>
+            public void WaitHandled(long count, System.DateTime deadline)
+            {
+                lock (_batches)
+                    while (_handled < count && System.DateTime.UtcNow - _lastPoll < System.TimeSpan.FromSeconds(1))
+                    {
+                        var left = deadline - System.DateTime.UtcNow;
+                        if (left <= System.TimeSpan.Zero)
+                            return;
+                        Monitor.Wait(_batches, left < System.TimeSpan.FromMilliseconds(200) ? left : System.TimeSpan.FromMilliseconds(200));
+                    }
             }
 
             public _Event[] PollEvents()
@@ -144,7 +190,12 @@ namespace NgpServerStub
                 lock (_batches)
                 {
                     _lastPoll = System.DateTime.UtcNow;
-                    return _batches.Count > 0 ? _batches.Dequeue() : new _Event[0];
+                    _handled = _handedBack;
+                    Monitor.PulseAll(_batches);
+                    if (_batches.Count == 0)
+                        return new _Event[0];
+                    _handedBack++;
+                    return _batches.Dequeue();
                 }
             }
         }

@@ -1,5 +1,5 @@
 // Stand-in for the vendor server's host agent and domain (garvito.ru.InfraServer HostAgent, Domain): one
-// live node, this machine, member of at most one domain. Proclaiming a domain on a free node makes it the
+// live node, this machine, member of at most one domain. Proclaiming a named domain on a free node makes it the
 // domain's one node; a ticket that removes the node makes it free again; other nodes cannot join (there
 // are none). Each membership change is a host status event; a new friendly name is an ObjName event.
 using System;
@@ -38,7 +38,7 @@ namespace NgpServerStub
         {
             lock (_node)
             {
-                if (_node.Domain != null)
+                if (_node.Domain != null || string.IsNullOrEmpty(newDomainName))
                     return null;
                 _node.SetDomain(new DomainServant(_node, newDomainName));
                 return _node.Domain;
