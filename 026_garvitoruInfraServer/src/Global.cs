@@ -8,7 +8,8 @@
  *   object, Modified/PackContentModifyTimezone replace it, Removed/PackContentRemoveTimezone delete it with its
  *   relations, RelationAdd/RelationRemove link or unlink parent and child. A taken id raises XTheIdIsNotUnique,
  *   an unknown one XDoesNotExist, a cycle XRecursion, an empty list XNothingToCommit; a complement timezone
- *   with a second operand raises TimezonesManager_package.XTooManyOperands.
+ *   with a second operand raises TimezonesManager_package.XTooManyOperands, a basic timezone with a start field
+ *   out of its calendar range XOutOfRange(field), a zone made basic while zones are under it XContainsNestedZones.
  * - MakeSlice gives a read view; its queries answer with object packets (discriminator Modified or
  *   PackContentModifyTimezone) followed by every relation among the objects (discriminator Relation).
  *   _Get(All) gives every object, _Get(Actual) those that are no object's child, _Get(Dead) those without

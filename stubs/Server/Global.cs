@@ -77,12 +77,14 @@ namespace NgpServerStub
                         case EPackContent.PackContentCreateTimezone:
                             if (objects.ContainsKey(Id(p)))
                                 throw new XTheIdIsNotUnique();
+                            Check(p, relations);
                             objects[Id(p)] = Stored(p);
                             changed.Add(_type + "." + Id(p));
                             break;
                         case EPackContent.Modified:
                         case EPackContent.PackContentModifyTimezone:
                             Exist(objects, Id(p));
+                            Check(p, relations);
                             objects[Id(p)] = Stored(p);
                             changed.Add(_type + "." + Id(p));
                             break;
@@ -115,6 +117,23 @@ namespace NgpServerStub
             else
                 stored.SetGroup(p.GetGroup(), EPackContent.Modified);
             return stored;
+        }
+
+        /// <summary>A basic timezone: each start field free (-1) or in its calendar range (DayOfWeek Monday 1 to
+        /// Sunday 7, as 044's TzIterator reads it), and no zone under it.</summary>
+        private void Check(SPacket p, List<SRelation> relations)
+        {
+            if (!_timezones || p.GetTimezone().Discriminator != ESetOperation.SetNone)
+                return;
+            SStart s = p.GetTimezone().GetBasic().Start;
+            short[] value = { s.Year, s.Month, s.DayOfMonth, s.DayOfWeek, s.Hour, s.Minute, s.Second, s.Millisecond };
+            int[] low = { 1, 1, 1, 1, 0, 0, 0, 0 }, high = { 9999, 12, 31, 7, 23, 59, 59, 999 };
+            string[] field = { "Year", "Month", "DayOfMonth", "DayOfWeek", "Hour", "Minute", "Second", "Millisecond" };
+            for (int i = 0; i < value.Length; i++)
+                if (value[i] != -1 && (value[i] < low[i] || value[i] > high[i]))
+                    throw new TimezonesManager_package.XOutOfRange(field[i]);
+            if (relations.Any(r => Id(r.Parent) == Id(p)))
+                throw new TimezonesManager_package.XContainsNestedZones(Id(p).ToString());
         }
 
         private static void Exist(Dictionary<Guid, SPacket> objects, Guid id)
