@@ -144,7 +144,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 											{
 												packet
 											}, new SConfigPacket[] { });
-						repo.Commit(changeSet, "config helper");
+						config.Revision = repo.Commit(changeSet, "config helper").ChangedPackets[0].Version.Id;
 					},
 					e =>
 					{

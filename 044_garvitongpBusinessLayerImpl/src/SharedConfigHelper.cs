@@ -29,6 +29,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         internal SharedConfigHelper(IAdminClientHelper adminHelper, ConsumerTester tester) :
             base(adminHelper, GetRepo(adminHelper), tester)
         { 
+            _adminHelper = adminHelper;
         }        
 
         public override void GetConfig(out SharedConfig config)
