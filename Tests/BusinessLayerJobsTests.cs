@@ -1,6 +1,6 @@
 // 044's jobs from their real entry, Root.CreateRoot, against the server stand-in that ServerSetUp starts
 // (its port in NGP_PORT_BASE): sign-in, a device created, listed, changed and deleted with the events of it,
-// and a licence key pushed and refused.
+// the camera of a new device listed, renamed and gone with its device, and a licence key pushed and refused.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -30,6 +30,20 @@ public class BusinessLayerJobsTests
         _root.Dispose();
     }
 
+    /// <summary>Creates a device of the virtual driver (one video channel) through the host's factory and waits for it.</summary>
+    internal static IIpDevice CreateVirtualDevice(IHost host, string name)
+    {
+        var factory = host.IpDevices.CreateFactoryMethod();
+        var values = new Dictionary<string, object> { { "DisplayName", name }, { "CurrentDriverName", "Virtual" },
+            { "DriverVersion", "1.0.0" }, { "Vendor", "Virtual" }, { "Model", "Virtual" }, { "Firmware", "1" }, { "LANAddress", "127.0.0.1" } };
+        foreach (var kv in factory.CreateParameters.PropertiesValue.Where(kv => values.ContainsKey(kv.Key.Name)))
+            kv.Value.Value = values[kv.Key.Name];
+        factory.Create();
+        IIpDevice device = null;
+        WaitFor(() => (device = host.IpDevices.FirstOrDefault(d => d.DisplayName == name)) != null);
+        return device;
+    }
+
     private static void WaitFor(Func<bool> condition)
     {
         for (int i = 0; i < 100 && !condition(); i++)
@@ -53,14 +67,7 @@ public class BusinessLayerJobsTests
         _host.IpDevices.CollectionChanged += onChange;
         try
         {
-            var factory = _host.IpDevices.CreateFactoryMethod();
-            var values = new Dictionary<string, object> { { "DisplayName", "Jobs device" }, { "CurrentDriverName", "Virtual" },
-                { "DriverVersion", "1.0.0" }, { "Vendor", "Virtual" }, { "Model", "Virtual" }, { "Firmware", "1" }, { "LANAddress", "127.0.0.1" } };
-            foreach (var kv in factory.CreateParameters.PropertiesValue.Where(kv => values.ContainsKey(kv.Key.Name)))
-                kv.Value.Value = values[kv.Key.Name];
-            factory.Create();
-            IIpDevice device = null;
-            WaitFor(() => (device = _host.IpDevices.FirstOrDefault(d => d.DisplayName == "Jobs device")) != null);
+            IIpDevice device = CreateVirtualDevice(_host, "Jobs device");
             WaitFor(() => { lock (events) return events.Contains("Add " + device.Name); });
 
             bool renamed = false;
@@ -78,6 +85,27 @@ public class BusinessLayerJobsTests
         {
             _host.IpDevices.CollectionChanged -= onChange;
         }
+    }
+
+    [Test]
+    public void CameraOfANewDeviceIsListedRenamedAndGoneWithItsDevice()
+    {
+        IIpDevice device = CreateVirtualDevice(_host, "Camera device");
+        ICamera camera = null;
+        WaitFor(() => (camera = _host.Cameras.FirstOrDefault(c => c.IpDevice == device)) != null);
+        Assert.AreEqual(device.Name + "/SourceEndpoint.video:0:0", camera.Name);
+        Assert.That(_root.Domain.Cameras, Contains.Item(camera));
+
+        var settings = camera.GetSettings();
+        settings.PropertiesValue.First(kv => kv.Key.Name == "DisplayName").Value.Value = "Camera renamed";
+        settings.Save();
+        WaitFor(() => device.DisplayName == "Camera renamed");
+        settings = camera.GetSettings();
+        settings.Update();
+        Assert.AreEqual("Camera renamed", settings.PropertiesValue.First(kv => kv.Key.Name == "DisplayName").Value.Value);
+
+        _host.IpDevices.Delete(device);
+        WaitFor(() => _host.Cameras.Lookup(camera.Name) == null && !_root.Domain.Cameras.Contains(camera));
     }
 
     [Test]

@@ -3,6 +3,7 @@
 // shared (domain) database, each a dictionary of configuration packets by name with a revision counter.
 // A commit checks the packets' versions, applies created, modified (only the parts in the mask) and
 // removed packets at once, and raises an item status event for each (S_Added, S_Changed, S_Removed).
+// A device object created on the node gets the parts its driver adds (Driver.cs).
 // Local names are stored without their "hosts/<node>/" prefix, and events name them with it.
 // The shared database's Global managers (timezones, groups) are in Global.cs.
 using System;
@@ -151,6 +152,8 @@ namespace NgpServerStub
                     stored.ServiceName = Local(p.ServiceName);
                     string key = Idl.Key(stored.ServiceName);
                     bool exists = _packets.ContainsKey(key);
+                    if (!exists && _prefix.Length > 0)
+                        stored = VirtualDriver.AddParts(stored, _prefix + key);
                     if (exists)
                     {
                         stored = _packets[key];
