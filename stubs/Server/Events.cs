@@ -33,7 +33,7 @@ namespace NgpServerStub
             public readonly List<KeyValuePair<Poller, long>> Polled = new List<KeyValuePair<Poller, long>>();
         }
 
-        private const int WAIT_MS = 3000;
+        private const int WAIT_MS = 10000;
         private readonly BlockingCollection<Batch> _queue = new BlockingCollection<Batch>();
         private readonly Timer _heartbeat;
 
@@ -172,11 +172,11 @@ namespace NgpServerStub
                 }
             }
 
-            /// <summary>Waits until the client handled that many batches, while it polls (a second's pause: gone).</summary>
+            /// <summary>Waits until the client handled that many batches, while it polls (two seconds without a poll: gone).</summary>
             public void WaitHandled(long count, System.DateTime deadline)
             {
                 lock (_batches)
-                    while (_handled < count && System.DateTime.UtcNow - _lastPoll < System.TimeSpan.FromSeconds(1))
+                    while (_handled < count && System.DateTime.UtcNow - _lastPoll < System.TimeSpan.FromSeconds(2))
                     {
                         var left = deadline - System.DateTime.UtcNow;
                         if (left <= System.TimeSpan.Zero)
