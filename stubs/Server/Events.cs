@@ -5,7 +5,7 @@
 // keeps consumers' connections alive and drops the consumers that are gone.
 // A poller (GetEventPoller) keeps the batches for a client that polls them, one batch a poll.
 // A push returns once each consumer took the batch in (a sink's PutEvents returned; a poller that its client polls
-// was polled again after handing it back, so its client handled it), or after WAIT_MS.
+// was polled again after handing it back, so its client handled it), or after WAIT_MS; a post returns at once.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -41,7 +41,12 @@ namespace NgpServerStub
         {
             new Thread(Dispatch) { IsBackground = true, Name = "events" }.Start();
             int period = HEARTBEAT_TIMEOUT_MS.ConstVal / 2;
-            _heartbeat = new Timer(_ => _queue.Add(new Batch { Events = new _Event[0] }), null, period, period);
+            _heartbeat = new Timer(_ => Post(), null, period, period);
+        }
+
+        public void Post(params _Event[] events)
+        {
+            _queue.Add(new Batch { Events = events });
         }
 
         public void Push(params _Event[] events)
@@ -205,7 +210,7 @@ namespace NgpServerStub
 
         public void PutEvents(_Event[] theEvents)
         {
-            Push(theEvents ?? new _Event[0]);
+            Post(theEvents ?? new _Event[0]);
         }
     }
 }

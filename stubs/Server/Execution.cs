@@ -62,7 +62,7 @@ namespace NgpServerStub
                 : packet.Meta.LicensedFeatures.Any(f => f.Count > 0) ? EStatus.S_LicenseFailed : EStatus.S_Started;
             lock (_states)
                 _states[itemName] = status;
-            _node.InfraEvents.Push(Idl.Event(EEventScope.SCOPE_NODE, itemName,
+            _node.InfraEvents.Post(Idl.Event(EEventScope.SCOPE_NODE, itemName,
                 new SItemStatus(itemName, status, Idl.Now(), packet.Version.Id)));
             if (status == EStatus.S_LicenseFailed)
                 throw new OperationFailed { instance = packet.ServiceName, reason = "no licence key for " + itemName };

@@ -138,12 +138,15 @@ namespace NgpServerStub
             InfraEvents.Push(Idl.Event(EEventScope.SCOPE_DOMAIN, "hosts/" + Name, Status()));
         }
 
-        /// <summary>A commit's item statuses: the execution manager follows the node's own objects.</summary>
+        /// <summary>
+        /// A commit's item statuses, posted: the client takes the commit's answer (the new revisions) in before it
+        /// hears them. The execution manager follows the node's own objects.
+        /// </summary>
         public void Committed(ConfigRepo repo, SItemStatus[] changes)
         {
             foreach (var change in changes)
             {
-                InfraEvents.Push(Idl.Event(EEventScope.SCOPE_NODE, change.ItemName, change));
+                InfraEvents.Post(Idl.Event(EEventScope.SCOPE_NODE, change.ItemName, change));
                 if (repo == LocalConfig)
                     Execution.ConfigChanged(change);
             }
