@@ -1,7 +1,8 @@
 // Stand-in for the vendor server's host agent and domain (garvito.ru.InfraServer HostAgent, Domain): one
 // live node, this machine, member of at most one domain. Proclaiming a named domain on a free node makes it the
 // domain's one node; a ticket that removes the node makes it free again; other nodes cannot join (there
-// are none). Each membership change is a host status event; a new friendly name is an ObjName event.
+// are none). Each membership change is a host status event; a new friendly name is an ObjName event, posted
+// (the clients apply it under the lock their setter holds during the call).
 using System;
 using garvito.ru.InfraServer;
 using SHostData = garvito.ru.InfraServer.Domain_package.SHostData;
@@ -71,7 +72,7 @@ namespace NgpServerStub
         public void SetFriendlyName(string friendlyName)
         {
             _friendlyName = friendlyName;
-            _node.InfraEvents.Push(Idl.Event(EEventScope.SCOPE_DOMAIN, "hosts/" + _node.Name, new ObjName(_node.Name, friendlyName)));
+            _node.InfraEvents.Post(Idl.Event(EEventScope.SCOPE_DOMAIN, "hosts/" + _node.Name, new ObjName(_node.Name, friendlyName)));
         }
 
         /// <summary>The stand-in checks no manifests, so the integrity is unknown.</summary>
@@ -113,7 +114,7 @@ namespace NgpServerStub
         public void SetFriendlyName(string name)
         {
             _friendlyName = name;
-            _node.InfraEvents.Push(Idl.Event(EEventScope.SCOPE_DOMAIN, Name, new ObjName(Name, name)));
+            _node.InfraEvents.Post(Idl.Event(EEventScope.SCOPE_DOMAIN, Name, new ObjName(Name, name)));
         }
 
         /// <summary>A removing ticket for this node leaves the domain; tickets for other nodes fail.</summary>
