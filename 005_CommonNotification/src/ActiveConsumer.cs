@@ -1,6 +1,7 @@
 /*
  * Pulls events from an EventSupplier found by name in a container: Run takes the supplier's
- * EventPoller (or, where it fails, the thread does), a thread of its own polls it, and hands every batch to the Receive handlers. Cached
+ * EventPoller (or, where it fails, the thread does), a thread of its own polls it, and hands
+ * every batch to the Receive handlers. Cached
  * events (RenewCachedEvent, WithdrawCachedEvent) keep a tag-to-event cache instead; its changes go
  * to ReceiveCacheUpdate. When the supplier is lost the thread looks it up again after a pause and,
  * once it has it back, raises Reconnected.
@@ -97,7 +98,7 @@ namespace CommonNotification
 			try
 			{
 				// taken here, so that the events of what the caller does next reach the consumer
-				poller = ((EventSupplier)container.FindExternalObject(supplierName)).GetEventPoller();
+				poller = TakePoller();
 			}
 			catch (Exception)
 			{
@@ -125,6 +126,11 @@ namespace CommonNotification
 			_wake.Set();
 		}
 
+		private EventPoller TakePoller()
+		{
+			return ((EventSupplier)_container.FindExternalObject(_supplierName)).GetEventPoller();
+		}
+
 		private void Poll(object first)
 		{
 			var poller = (EventPoller)first;
@@ -137,7 +143,7 @@ namespace CommonNotification
 				{
 					if (poller == null)
 					{
-						poller = ((EventSupplier)_container.FindExternalObject(_supplierName)).GetEventPoller();
+						poller = TakePoller();
 						if (lost)
 							EventCallHelper.Call(Reconnected, this);
 						lost = false;
