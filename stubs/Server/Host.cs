@@ -82,7 +82,8 @@ namespace NgpServerStub
         }
 
         public PlatformStat GetPlatformStat() { throw Unserved(); }
-        public Lookup GetTraderLookup() { throw Unserved(); }
+        private TraderServant _trader;
+        public Lookup GetTraderLookup() { return _trader ?? (_trader = new TraderServant(_node)); }
         public void Ping(string uniqueClientSession) { throw Unserved(); }
         public HostStatus GetSelfState() { throw Unserved(); }
         public BlobIterator GetInstallPackage(InstallPackageInfo req) { throw Unserved(); }

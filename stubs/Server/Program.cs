@@ -65,6 +65,7 @@ namespace NgpServerStub
         public ConfigRepo LocalConfig, SharedConfig;
         public ExecutionManagerServant Execution;
         public DomainServant Domain;
+        public StorageHost Storages;
 
         /// <summary>Listens on loopback (IIOP_HOSTNAME, IPv4) at the port (0: a free one) and binds the names.</summary>
         public static Node Start(int port, string domain)
@@ -77,6 +78,7 @@ namespace NgpServerStub
             var ns = new NamingContextImpl();
             RemotingServices.Marshal(ns, "NameService");
             node.Bind(ns);
+            node.Storages = new StorageHost(node, ns);
             return node;
         }
 
@@ -149,6 +151,8 @@ namespace NgpServerStub
                 InfraEvents.Post(Idl.Event(EEventScope.SCOPE_NODE, change.ItemName, change));
                 if (repo == LocalConfig)
                     Execution.ConfigChanged(change);
+                if (repo == LocalConfig)
+                    Storages.ConfigChanged(change);
             }
         }
     }

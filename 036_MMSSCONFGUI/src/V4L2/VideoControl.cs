@@ -1,0 +1,32 @@
+/*
+ * The video part of a V4L2 grabber's panel (Grabber_GUI), which is not in the repo: it holds the
+ * grabber's TV ADC settings (TVADCGrabberConfig, kept under <video>). The repo names none of their
+ * members, so the control shows none and hands the settings back as loaded.
+ */
+using System;
+using System.Windows.Forms;
+using garvito.ngp.Common.Config;
+
+namespace Grabber_GUI
+{
+	public class TVADCGrabberConfig
+	{
+	}
+
+	public class VideoControl : UserControl
+	{
+		private TVADCGrabberConfig _config = new TVADCGrabberConfig();
+
+		/// <summary>Raised when an edit changes the settings.</summary>
+		public event EventHandler ConfigChanged;
+
+		public void LoadTvadc(TVADCGrabberConfig config)
+		{
+			_config = config;
+		}
+
+		public void SaveTvadc(TVADCGrabberConfig config)
+		{
+		}
+	}
+}
