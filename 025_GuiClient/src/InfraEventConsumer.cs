@@ -145,8 +145,7 @@ namespace GuiClient
     }
 
     /// <summary>
-    /// Besides removing one host's consumer, this also disposes the shared consumer factory that
-    /// every other consumer was created from.
+    /// Removes one host's consumer; the shared consumer factory and the other consumers stay.
     /// </summary>
     private void Dispose(string node)
     {
@@ -166,11 +165,6 @@ namespace GuiClient
       {
         consumer.Dispose();
       }
-
-      if (_consumerFactory != null)
-        {
-          _consumerFactory.Dispose();
-        }
     }
 
     /// <summary>

@@ -1220,6 +1220,14 @@ namespace GuiClient
 
         public void SetObjectStartupType(string uid, string startupType)
         {
+            // "Automatic", "Manual" or "Disabled" (the console's menu items) into the object's meta configuration.
+            Configuration config = GetConfig(uid);
+            SMainConfig mainConf;
+            RevisionInfo revision;
+            config.GetConfigDocument(out mainConf, out revision);
+            MetaConfig metaConf = config.GetMetaConfigByRevision(revision);
+            metaConf.eStartupType = (StartupType)Enum.Parse(typeof(StartupType), startupType.ToUpperInvariant());
+            config.PutConfigDocument(mainConf, metaConf, null, ref revision);
         }
 
         public IContainer ConfigContainer

@@ -514,9 +514,9 @@ namespace ManagementConsole {
 					if (hostName == _nodeName) domainNode.Nodes.Clear ();
 				}
 			}
-			// TreeNodeCollection.Remove detaches the node from its own parent, so this works for a
-			// host node even though the call is made on the root collection.
-			theTreeView.Nodes.Remove(node);
+			// TreeNode.Remove detaches the host node from its domain branch (Mono's
+			// TreeNodeCollection.Remove only removes a node of that collection).
+			node.Remove();
 			// A branch left without hosts is dropped, and GetDomain recreates it when needed.
 			if (domainNode.Nodes.Count == 0) {
 				theTreeView.Nodes.Remove(domainNode);
@@ -869,7 +869,7 @@ namespace ManagementConsole {
 		/// Detaches the node from its own parent, not only from the root list.
 		/// </summary>
 		private void RemoveObject (System.Windows.Forms.TreeNode node) {
-			this.theTreeView.Nodes.Remove (node);
+			node.Remove ();
 		}
 
 		/// <summary>
@@ -934,12 +934,11 @@ namespace ManagementConsole {
 		}
 
 		/// <summary>
-		/// The node is detached from its role parent even though the call is made on the root
-		/// collection.
+		/// The node is detached from its role parent.
 		/// </summary>
 		private void RemoveUserObjectNode (System.Windows.Forms.TreeNode node) {
 			lock (rolesDomainNode) {
-				rolesDomainNode.Nodes.Remove (node);
+				node.Remove ();
 			}
 		}
 
@@ -1586,7 +1585,7 @@ namespace ManagementConsole {
 					lock (rolesDomainNode) {
 						System.Windows.Forms.TreeNode [] nodes = rolesDomainNode.Nodes.Find (uid, true);
 						if (nodes.Length > 0) {
-							rolesDomainNode.Nodes.Remove (nodes [0]);
+							nodes [0].Remove ();
 						}
 					}
 					break;

@@ -232,16 +232,22 @@ namespace NgpServerStub
         public void Restore(BlobIterator it) { throw Unserved(); }
     }
 
-    /// <summary>The shared database: one repository, which is also every role's repository (names carry the role).</summary>
+    /// <summary>
+    /// The shared database: one repository (the role "" names it too), and a repository of its own for each role,
+    /// whose objects are named "roles/&lt;role&gt;/...". A role created or deleted is an item status event.
+    /// </summary>
     public class SharedDatabaseServant : Servant, SharedDatabaseManager, GuiManager
     {
         private readonly ConfigRepo _shared;
         private readonly SortedSet<string> _roles = new SortedSet<string>();
+        private readonly Dictionary<string, ConfigRepo> _roleRepos = new Dictionary<string, ConfigRepo>();
+        private readonly Node _node;
         private readonly GlobalServant _groups, _timezones;
 
         public SharedDatabaseServant(ConfigRepo shared, Node node)
         {
             _shared = shared;
+            _node = node;
             _groups = new GlobalServant(node, false);
             _timezones = new GlobalServant(node, true);
         }
@@ -255,7 +261,15 @@ namespace NgpServerStub
             {
                 if (string.IsNullOrEmpty(name) || !_roles.Add(name))
                     throw new InvalidRoleName();
+                _roleRepos[name] = new ConfigRepo(_node, "roles/" + name + "/");
             }
+            RoleChanged(name, EStatus.S_Added);
+        }
+
+        private void RoleChanged(string name, EStatus status)
+        {
+            _node.InfraEvents.Post(Idl.Event(garvito.ru.Notification.EEventScope.SCOPE_DOMAIN, "roles/" + name,
+                new SItemStatus("roles/" + name, status, Idl.Now(), "")));
         }
 
         public void DeleteRole(string name)
@@ -264,7 +278,9 @@ namespace NgpServerStub
             {
                 if (!_roles.Remove(name))
                     throw new InvalidRoleName();
+                _roleRepos.Remove(name);
             }
+            RoleChanged(name, EStatus.S_Removed);
         }
 
         public string[] EnumerateRoles()
@@ -273,7 +289,18 @@ namespace NgpServerStub
                 return _roles.ToArray();
         }
 
-        public ConfigRepository GetConfigRepository(string roleName, int fake) { return _shared; }
+        public ConfigRepository GetConfigRepository(string roleName, int fake)
+        {
+            if (string.IsNullOrEmpty(roleName))
+                return _shared;
+            ConfigRepo repo;
+            lock (_roles)
+            {
+                if (_roleRepos.TryGetValue(roleName, out repo))
+                    return repo;
+            }
+            throw new InvalidRoleName();
+        }
 
         public garvito.ru.InfraServer.GroupOperation GetOperation(string name) { throw Unserved(); }
         public void Replicate() { throw Unserved(); }

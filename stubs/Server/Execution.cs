@@ -15,7 +15,7 @@ using omg.org.CosNaming;
 
 namespace NgpServerStub
 {
-    public class ExecutionManagerServant : Servant, ExecutionManager
+    public partial class ExecutionManagerServant : Servant, ExecutionManager
     {
         private readonly Node _node;
         private readonly Dictionary<string, EStatus> _states = new Dictionary<string, EStatus>();
@@ -82,8 +82,6 @@ namespace NgpServerStub
             }
         }
 
-        public void Start(NameComponent[] theName, bool withDependencies) { Set(ItemName(theName), true); }
-        public void _Stop(NameComponent[] theName, bool withDependants) { Set(ItemName(theName), false); }
 
         public void RestartService(NameComponent[] theName)
         {
@@ -143,14 +141,15 @@ namespace NgpServerStub
                 .Distinct().Select(t => new STradingTypeInfo(t, new string[0])).ToArray();
         }
 
-        /// <summary>One package: the types of the objects configured on the node.</summary>
+        /// <summary>The installed packages, and one more with the types of the objects configured on the node that no package offers.</summary>
         public PackageInfo[] GetPackagesForHost(string sRemoteHostName, string sLangId)
         {
             if (sRemoteHostName != _node.Name)
                 throw new InvalidHost();
             ServiceInfo[] types = _node.LocalConfig.Packets().Select(p => p.ServiceName.Last().id).Distinct()
-                .Select(t => new ServiceInfo(t, t, new byte[0])).ToArray();
-            return new[] { new PackageInfo(_node.Name, _node.Name, types, new byte[0]) };
+                .Where(t => !InstalledPackages.Offers(t)).Select(t => new ServiceInfo(t, t, new byte[0])).ToArray();
+            return types.Length == 0 ? InstalledPackages.All
+                : InstalledPackages.All.Concat(new[] { new PackageInfo(_node.Name, _node.Name, types, new byte[0]) }).ToArray();
         }
 
         /// <summary>No object is run by an executable here, so the activation info is empty.</summary>

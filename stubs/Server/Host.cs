@@ -1,9 +1,11 @@
 // Stand-in for the vendor server's host agent and domain (garvito.ru.InfraServer HostAgent, Domain): one
 // live node, this machine, member of at most one domain. Proclaiming a named domain on a free node makes it the
-// domain's one node; a ticket that removes the node makes it free again; other nodes cannot join (there
-// are none). Each membership change is a host status event; a new friendly name is an ObjName event, posted
+// domain's one node; a ticket that removes the node makes it free again; tickets add and remove other nodes,
+// which no agent serves here, so they are members that stay stopped. Each membership change is a host status event; a new friendly name is an ObjName event, posted
 // (the clients apply it under the lock their setter holds during the call).
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using garvito.ru.InfraServer;
 using SHostData = garvito.ru.InfraServer.Domain_package.SHostData;
 using garvito.ru.Notification;
@@ -104,9 +106,20 @@ namespace NgpServerStub
 
         public string GetName() { return Name; }
 
+        /// <summary>Other nodes that tickets made members: name, time of the ticket.</summary>
+        private readonly SortedDictionary<string, string> _members = new SortedDictionary<string, string>();
+
         public HostStatus[] EnumerateHostStatuses(bool onlyOwned, bool compact)
         {
-            return new[] { _node.Status() };
+            lock (_members)
+                return new[] { _node.Status() }.Concat(_members.Select(m => Member(m.Key, Name, m.Value))).ToArray();
+        }
+
+        /// <summary>A node this stand-in does not serve: no agent answers for it, so it is stopped.</summary>
+        private static HostStatus Member(string node, string domain, string timestamp)
+        {
+            return new HostStatus(node, node, domain, EHostState.HOST_STOPPED, EHostState.HOST_STOPPED, timestamp,
+                "", "", "", "", ESystemIntegrityState.SI_UNKNOWN);
         }
 
         public string GetFriendlyName() { return _friendlyName; }
@@ -117,14 +130,30 @@ namespace NgpServerStub
             _node.InfraEvents.Post(Idl.Event(EEventScope.SCOPE_DOMAIN, Name, new ObjName(Name, name)));
         }
 
-        /// <summary>A removing ticket for this node leaves the domain; tickets for other nodes fail.</summary>
+        /// <summary>
+        /// A removing ticket for this node leaves the domain. A ticket for another node adds it as a member or
+        /// removes it (it fails for a member added again, a node that is no member, or no name); each change is a
+        /// host status event.
+        /// </summary>
         public void DistributeTickets(Ticket[] newTickets)
         {
             foreach (Ticket t in newTickets)
             {
+                bool removing = t.Type == ETicketType.E_REMOVING || t.Type == ETicketType.E_REMOVED;
                 if (!string.Equals(t.Node, _node.Name, StringComparison.OrdinalIgnoreCase))
-                    throw new garvito.ru.InfraServer.Domain_package.Failed();
-                if (t.Type == ETicketType.E_REMOVING || t.Type == ETicketType.E_REMOVED)
+                {
+                    string timestamp = Idl.Now();
+                    lock (_members)
+                    {
+                        if (string.IsNullOrEmpty(t.Node) || (removing ? !_members.Remove(t.Node) : _members.ContainsKey(t.Node)))
+                            throw new garvito.ru.InfraServer.Domain_package.Failed();
+                        if (!removing)
+                            _members[t.Node] = timestamp;
+                    }
+                    _node.InfraEvents.Push(Idl.Event(EEventScope.SCOPE_DOMAIN, "hosts/" + t.Node, Member(t.Node, removing ? "" : Name, timestamp)));
+                    continue;
+                }
+                if (removing)
                 {
                     lock (_node)
                     {

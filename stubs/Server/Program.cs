@@ -116,7 +116,9 @@ namespace NgpServerStub
                 ns.rebind(ns.to_name((string)e.Key), (MarshalByRefObject)e.Value);
                 ns.rebind(ns.to_name("hosts/" + Name + "/" + e.Key), (MarshalByRefObject)e.Value);
             }
-            ns.rebind(ns.to_name("HostAgent/HostAgent"), new HostAgentServant(this));
+            var hostAgent = new HostAgentServant(this);
+            ns.rebind(ns.to_name("HostAgent/HostAgent"), hostAgent);
+            ns.rebind(ns.to_name("hosts/" + Name + "/HostAgent/HostAgent"), hostAgent);
             ns.rebind(ns.to_name("SharedDatabaseManagement/Manager"), new SharedDatabaseServant(SharedConfig, this));
             ns.rebind(ns.to_name("SecurityManager/Server"), new SecurityServant());
             ns.rebind(ns.to_name("ExecutionManager/Dictionary"), new DictionaryServant(this));
