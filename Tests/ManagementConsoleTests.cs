@@ -1,0 +1,357 @@
+// 033's console (issue 12) as its Main starts it, against the server stand-in that ServerSetUp starts: the
+// window runs on a UI thread of its own, its menus are clicked as the user would (PerformClick), and the dialogs
+// it opens are answered in turn by a timer on that thread. A configurator plug-in for the type "ConsoleProbe" is
+// compiled into a folder the console searches (--search-path=).
+using System;
+using System.CodeDom.Compiler;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Windows.Forms;
+using ConfiguratorInterface;
+using garvito.ngp.Common;
+using garvito.ru.InfraServer;
+using garvito.ru.InfraServer._New;
+using ManagementConsole;
+using NUnit.Framework;
+using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
+
+[TestFixture]
+public class ManagementConsoleTests
+{
+    private static readonly string Node = Environment.MachineName.ToUpperInvariant();
+    private MainForm _form;
+    private GuiClient.ManagerImpl _manager;
+    private readonly ConcurrentQueue<Action<Form>> _answers = new ConcurrentQueue<Action<Form>>();
+    private readonly List<string> _answered = new List<string>();
+    private static int _id = new Random().Next(100, 100000);
+
+    [TestFixtureSetUp]
+    public void Open()
+    {
+        string plugins = Path.Combine(Path.GetTempPath(), "console-plugins-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(plugins);
+        var options = new CompilerParameters(new[] { typeof(IConfigurator).Assembly.Location, "System.dll", "System.Windows.Forms.dll" },
+            Path.Combine(plugins, "ConsoleProbe.dll"));
+        var result = CodeDomProvider.CreateProvider("CSharp").CompileAssemblyFromSource(options,
+            "using ConfiguratorInterface;\n[ConfiguratorFactory(ObjectTypeName = \"ConsoleProbe\")]\n" +
+            "public class ProbeFactory : IConfiguratorFactory { public IConfigurator CreateConfigurator(IManager m, string uid) { return new ProbeConfigurator(m, uid); } }\n" +
+            "public class ProbeConfigurator : FallbackConfigurator { public ProbeConfigurator(IManager m, string uid) : base(m, uid) {} }\n");
+        Assert.That(result.Errors.HasErrors, Is.False, string.Join("\n", result.Errors.Cast<CompilerError>()));
+
+        Answer(f => Login(f, "wrong"));
+        Answer(f => f.DialogResult = DialogResult.OK);
+        Answer(f => Login(f, "admin"));
+        var shown = new ManualResetEvent(false);
+        var ui = new Thread(() =>
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate { AnswerOpenDialog(); };
+            timer.Start();
+            _form = new MainForm(new GuiClient.ClientEnvironment("ManagementConsole", new[] { "--search-path=" + plugins }));
+            _form.Shown += delegate { shown.Set(); };
+            Application.Run(_form);
+        });
+        ui.SetApartmentState(ApartmentState.STA);
+        ui.IsBackground = true;
+        ui.Start();
+        Assert.That(shown.WaitOne(60000), Is.True, "the console did not open");
+        _manager = Get<GuiClient.ManagerImpl>(_form, "manager");
+    }
+
+    [TestFixtureTearDown]
+    public void Close()
+    {
+        if (_form != null)
+            _form.BeginInvoke((Action)_form.Close);
+    }
+
+    private static T Get<T>(object owner, string field)
+    {
+        return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+    }
+
+    private static object Call(object owner, string method, params object[] args)
+    {
+        return owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+            .First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(owner, args);
+    }
+
+    private static void Login(Form dialog, string password)
+    {
+        Get<TextBox>(dialog, "endpoints").Text = "iiop:1.2@127.0.0.1:" + Environment.GetEnvironmentVariable("NGP_PORT_BASE");
+        Get<TextBox>(dialog, "userName").Text = "admin";
+        Get<TextBox>(dialog, "password").Text = password;
+        dialog.DialogResult = DialogResult.OK;
+    }
+
+    private void Answer(Action<Form> answer)
+    {
+        _answers.Enqueue(answer);
+    }
+
+    /// <summary>The next scripted answer goes to the modal dialog open on the console's thread.</summary>
+    private void AnswerOpenDialog()
+    {
+        Action<Form> answer;
+        foreach (Form dialog in new ArrayList(Application.OpenForms))
+        {
+            if (dialog.Modal && dialog.Visible && dialog.DialogResult == DialogResult.None && _answers.TryDequeue(out answer))
+            {
+                lock (_answered)
+                    _answered.Add(dialog.GetType().Name + ":" + dialog.Text);
+                answer(dialog);
+            }
+        }
+    }
+
+    private T OnUi<T>(Func<T> f)
+    {
+        return (T)_form.Invoke(f);
+    }
+
+    private void OnUi(Action a)
+    {
+        _form.Invoke(a);
+    }
+
+    private void WaitFor(Func<bool> condition, string what)
+    {
+        for (int i = 0; i < 200 && !OnUi(condition); i++)
+            Thread.Sleep(100);
+        Assert.That(OnUi(condition), Is.True, what);
+        Assert.That(_answers, Is.Empty, "a dialog was not opened");
+    }
+
+    private TreeView Tree
+    {
+        get { return Get<TreeView>(_form, "theTreeView"); }
+    }
+
+    private TreeNode HostNode
+    {
+        get { return _form.FindHostNode(Node); }
+    }
+
+    private TreeNode ObjectNode(string uid)
+    {
+        return Tree.Nodes.Find(uid, true).FirstOrDefault();
+    }
+
+    private EStatus Status(string uid)
+    {
+        return ((IObjectInfo)ObjectNode(uid).Tag).status;
+    }
+
+    private Control Panel
+    {
+        get { return Get<SplitContainer>(_form, "splitContainer").Panel2; }
+    }
+
+    private static IEnumerable<Control> Descendants(Control control)
+    {
+        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+    }
+
+    private ConfigRepository LocalRepository
+    {
+        get { return ((ConfigManager)_manager.ResolveObject("hosts/" + Node + "/ConfigManagement/Manager")).ConfigRepository(); }
+    }
+
+    private static void Click(ToolStripItemCollection items, string name)
+    {
+        items.Cast<ToolStripItem>().First(i => i.Name == name || i.Text == name).PerformClick();
+    }
+
+    /// <summary>Host menu, Create Object, Services, File browser; the dialog gets the id and Manual startup.</summary>
+    private string CreateFileBrowser()
+    {
+        string id = (++_id).ToString();
+        Answer(f => { Get<TextBox>(f, "id").Text = id; Get<ComboBox>(f, "startupType").SelectedIndex = 1; f.DialogResult = DialogResult.OK; });
+        OnUi(() =>
+        {
+            var create = (ToolStripMenuItem)HostNode.ContextMenuStrip.Items[Node];
+            Call(_form, "createObjectItem_DropDownOpening", create, EventArgs.Empty);
+            Click(((ToolStripMenuItem)create.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Services")).DropDownItems, "File browser");
+        });
+        string uid = "hosts/" + Node + "/FileBrowser." + id;
+        WaitFor(() => ObjectNode(uid) != null, "the new object in the tree");
+        return uid;
+    }
+
+    private void ClickObjectMenu(string uid, string item)
+    {
+        OnUi(() =>
+        {
+            Tree.SelectedNode = ObjectNode(uid);
+            Click(Tree.SelectedNode.ContextMenuStrip.Items, item);
+        });
+    }
+
+    [Test]
+    public void LoginRefusesAWrongPasswordWithTheMessageAndAsksAgain()
+    {
+        Assert.That(_answered.Take(3), Is.EqualTo(new[] { "ConnectionDialog:Connect to", "MessageBoxForm:Authentication Error!", "ConnectionDialog:Connect to" }));
+        Assert.That(_manager, Is.Not.Null);
+    }
+
+    [Test]
+    public void SystemTabShowsTheDomainItsNodeAndItsObjectsByFriendlyNameAndTheHostPanel()
+    {
+        string uid = "hosts/" + Node + "/FileBrowser." + (++_id);
+        SConfigPacket packet = GuiClient.ConfigPacket.Empty();
+        packet.ServiceName = CorbaHelpers.StringToCosName(uid);
+        packet.Meta.FriendlyName = new SFriendlyName("%r [%i]", "%p/%F");
+        packet.Mask = CONF_MAIN.ConstVal | CONF_META.ConstVal;
+        LocalRepository.Commit(new SChangeSet(new[] { packet }, new SConfigPacket[0], new SConfigPacket[0]), "");
+
+        WaitFor(() => ObjectNode(uid) != null, "the object in the tree");
+        Assert.That(OnUi(() => HostNode.Parent.Text), Is.EqualTo(_manager.GetDomain()));
+        Assert.That(OnUi(() => ObjectNode(uid).Text), Is.EqualTo("File browser [" + _id + "]"));
+        Assert.That(_manager.GetFriendlyName(uid, true), Is.EqualTo(Node + "/File browser [" + _id + "]"));
+        OnUi(() => Tree.SelectedNode = HostNode);
+        Assert.That(OnUi(() => Panel.Controls.OfType<HostViewPanel>().Any()), Is.True);
+    }
+
+    [Test]
+    public void AHostIsAddedByNameAndRemovedThroughTicketsAndTheTreeFollows()
+    {
+        string host = "CONSOLE-HOST-" + (++_id);
+        Answer(f => { Get<TextBox>(f, "hostName").Text = host; f.DialogResult = DialogResult.OK; });
+        OnUi(() =>
+        {
+            var menu = Get<ContextMenuStrip>(_form, "m_domainMenu");
+            Call(_form, "domainItem_Opening", menu, new CancelEventArgs());
+            Click(Get<ToolStripMenuItem>(_form, "m_addHostMenuItem").DropDownItems, "ByName");
+        });
+        WaitFor(() => _form.FindHostNode(host) != null && _form.FindHostNode(host).Parent == HostNode.Parent, "the host in the domain");
+
+        Answer(f => f.DialogResult = DialogResult.Yes);
+        OnUi(() =>
+        {
+            Tree.SelectedNode = _form.FindHostNode(host);
+            Click(Tree.SelectedNode.ContextMenuStrip.Items, "RemoveHost");
+        });
+        WaitFor(() => _form.FindHostNode(host) == null, "the host gone");
+    }
+
+    [Test]
+    public void AnObjectIsCreatedClonedStartedAndStoppedWithAndWithoutDependenciesAndDeleted()
+    {
+        string first = CreateFileBrowser();
+        Assert.That(OnUi(() => Tree.SelectedNode.Name), Is.EqualTo(first));
+        string id = (++_id).ToString();
+        Answer(f => { Get<TextBox>(f, "id").Text = id; Get<ComboBox>(f, "startupType").SelectedIndex = 1; f.DialogResult = DialogResult.OK; });
+        ClickObjectMenu(first, "cloneToolStripMenuItem");
+        string clone = "hosts/" + Node + "/FileBrowser." + id;
+        WaitFor(() => ObjectNode(clone) != null, "the clone in the tree");
+
+        // The clone depends on the first object (set in its meta configuration on the server).
+        SConfigPacket meta = LocalRepository.GetConfigPart(CorbaHelpers.StringToCosName(clone), CONF_META.ConstVal);
+        meta.Meta.Dependencies = new[] { CorbaHelpers.StringToCosName(first) };
+        meta.Mask = CONF_META.ConstVal;
+        LocalRepository.Commit(new SChangeSet(new SConfigPacket[0], new[] { meta }, new SConfigPacket[0]), "");
+
+        ClickObjectMenu(clone, "startWithDepItem");
+        WaitFor(() => Status(first) == EStatus.ES_RUNNING && Status(clone) == EStatus.ES_RUNNING, "both started");
+        ClickObjectMenu(first, "stopWithDepItem");
+        WaitFor(() => Status(first) == EStatus.ES_STOPPED && Status(clone) == EStatus.ES_STOPPED, "both stopped");
+        ClickObjectMenu(clone, "startMenuItem");
+        WaitFor(() => Status(clone) == EStatus.ES_RUNNING, "the clone started");
+        Assert.That(OnUi(() => Status(first)), Is.EqualTo(EStatus.ES_STOPPED));
+        ClickObjectMenu(clone, "stopMenuItem");
+        WaitFor(() => Status(clone) == EStatus.ES_STOPPED, "the clone stopped");
+
+        foreach (string uid in new[] { clone, first })
+        {
+            Answer(f => f.DialogResult = DialogResult.OK);
+            ClickObjectMenu(uid, "deleteMenuItem");
+            WaitFor(() => ObjectNode(uid) == null, "the object gone");
+        }
+        Assert.That(LocalRepository.GetAllNames().Select(n => n[0].kind), Has.None.EqualTo(id));
+    }
+
+    [Test]
+    public void ARoleIsCreatedShownWithItsControlAndDeleted()
+    {
+        string role = "Operators" + (++_id);
+        var roles = Get<TreeView>(_form, "treeRoles");
+        var tabs = Get<TabControl>(_form, "tabMain");
+        OnUi(() => tabs.SelectedIndex = 1);
+        Answer(f => { Get<TextBox>(f, "roleName").Text = role; f.DialogResult = DialogResult.OK; });
+        OnUi(() => Get<ToolStripMenuItem>(_form, "addRoleItem").PerformClick());
+        WaitFor(() => roles.SelectedNode != null && roles.SelectedNode.Name == role, "the role selected");
+        Assert.That(OnUi(() => Get<SplitContainer>(_form, "splitContainerUsers").Panel2.Controls.OfType<GuiClient.RoleControl>().Any()), Is.True);
+        Assert.That(_manager.GetRoles(), Contains.Item(role));
+
+        Answer(f => f.DialogResult = DialogResult.OK);
+        OnUi(() => Click(roles.SelectedNode.ContextMenuStrip.Items, "&Delete"));
+        WaitFor(() => roles.Nodes[0].Nodes.Find(role, false).Length == 0, "the role gone");
+        Assert.That(_manager.GetRoles(), Has.None.EqualTo(role));
+        OnUi(() => tabs.SelectedIndex = 0);
+    }
+
+    [Test]
+    public void AnObjectOpensItsTypesPluginOrTheFallbackWhoseSavedChangeIsReadBack()
+    {
+        string probe = "hosts/" + Node + "/ConsoleProbe." + (++_id);
+        Assert.That(OnUi(() => _manager.CreateNewConfiguration(probe, null, StartupType.ST_MANUAL, "Probe", "Probe")), Is.Not.Null);
+        WaitFor(() => ObjectNode(probe) != null, "the probe object in the tree");
+        OnUi(() => Tree.SelectedNode = ObjectNode(probe));
+        Assert.That(OnUi(() => Descendants(Panel).Select(c => c.GetType().Name).ToArray()), Contains.Item("ProbeConfigurator"));
+
+        string uid = CreateFileBrowser();
+        Assert.That(OnUi(() => Descendants(Panel).OfType<FallbackConfigurator>().Single().GetType()), Is.EqualTo(typeof(FallbackConfigurator)));
+        OnUi(() =>
+        {
+            Get<TextBox>(Descendants(Panel).OfType<FallbackConfigurator>().Single(), "_configText").Text = "<root>/srv</root>";
+            Descendants(Panel).OfType<Button>().First(b => b.Text == "Save").PerformClick();
+            Tree.SelectedNode = HostNode;
+            Tree.SelectedNode = ObjectNode(uid);
+        });
+        Assert.That(OnUi(() => Get<TextBox>(Descendants(Panel).OfType<FallbackConfigurator>().Single(), "_configText").Text), Is.EqualTo("<root>/srv</root>"));
+    }
+
+    [TestCase("hosts/N/T.1", "E_EVENT_SYSTEM_OBJECT")]
+    [TestCase("domains/D/N/T.1", "E_EVENT_SYSTEM_OBJECT")]
+    [TestCase("roles/R", "E_EVENT_ROLE")]
+    [TestCase("roles/R/T.1", "E_EVENT_USER_OBJECT")]
+    [TestCase("Owner/T.1", "E_EVENT_UNKNOWN_OBJECT")]
+    public void AnEventGoesToTheTreeItsNameBelongsTo(string name, string provider)
+    {
+        var form = FormatterServices.GetUninitializedObject(typeof(MainForm));
+        Assert.That(Call(form, "ResolveEventProvider", name).ToString(), Is.EqualTo(provider));
+    }
+
+    [Test]
+    public void ASingleCommitTransactionCommitsItsObjectsAtOnceAndStartsThemAfter()
+    {
+        string a = "hosts/" + Node + "/FileBrowser." + (++_id), b = "hosts/" + Node + "/FileBrowser." + (++_id);
+        _manager.Transaction.Begin();
+        try
+        {
+            foreach (string uid in new[] { a, b })
+                Assert.That(OnUi(() => _manager.CreateNewConfiguration(uid, null, StartupType.ST_MANUAL, "", "")), Is.Not.Null);
+            _manager.ExecutionManager.Start(CorbaHelpers.StringToCosName(a), false);
+            Assert.That(LocalRepository.GetAllNames().Select(CorbaHelpers.CosNameToString).ToArray(),
+                Has.None.EqualTo(a.Substring(a.LastIndexOf('/') + 1)).And.None.EqualTo(b.Substring(b.LastIndexOf('/') + 1)));
+        }
+        finally
+        {
+            _manager.Transaction.Commit();
+        }
+
+        var versions = LocalRepository.GetSeveralConfigParts(new[] { a, b }.Select(CorbaHelpers.StringToCosName).ToArray(), CONF_META.ConstVal)
+            .Select(p => p.Version.Id).ToArray();
+        Assert.That(versions.Length, Is.EqualTo(2));
+        Assert.That(versions[0], Is.EqualTo(versions[1]), "one commit");
+        Assert.That(_manager.ExecutionManager.GetStatus(CorbaHelpers.StringToCosName(a)), Is.EqualTo(ServiceStatus.SS_STARTED));
+        Assert.That(_manager.ExecutionManager.GetStatus(CorbaHelpers.StringToCosName(b)), Is.EqualTo(ServiceStatus.SS_STOPPED));
+    }
+}
