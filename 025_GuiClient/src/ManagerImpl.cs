@@ -1220,8 +1220,19 @@ namespace GuiClient
 
         public void SetObjectStartupType(string uid, string startupType)
         {
-            // "Automatic", "Manual" or "Disabled" (the console's menu items) into the object's meta configuration.
-            Configuration config = GetConfig(uid);
+            // "Automatic", "Manual" or "Disabled" (the console's menu items) into the object's meta configuration;
+            // a role's object is in its role's repository.
+            Configuration config = null;
+            if (ENameType.NT_OBJECT_TYPE == ObjectName.Parse(uid).NameType)
+            {
+                _guiManagerNew.ExecuteMethod(
+                    manager => config = manager.GetConfigRepository(CorbaHelpers.GetObjectOwnerFromUID(uid)).GetConfig(CorbaHelpers.StringToCosName(uid)),
+                    e => { throw e; });
+            }
+            else
+            {
+                config = GetConfig(uid);
+            }
             SMainConfig mainConf;
             RevisionInfo revision;
             config.GetConfigDocument(out mainConf, out revision);

@@ -261,7 +261,7 @@ namespace NgpServerStub
             {
                 if (string.IsNullOrEmpty(name) || !_roles.Add(name))
                     throw new InvalidRoleName();
-                _roleRepos[name] = new ConfigRepo(_node, "roles/" + name + "/");
+                _roleRepos[name] = new ConfigRepo(_node, ""); // its objects keep their whole names, which carry the role
             }
             RoleChanged(name, EStatus.S_Added);
         }
