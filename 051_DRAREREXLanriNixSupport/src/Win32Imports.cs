@@ -123,7 +123,7 @@ namespace DRAREREX.LanriNix.Support
                     // give \StringFileInfo\040904B0\ followed by the field name.
                     string block_info = @"\StringFileInfo\" + pBlock[0].ToString("X4") + pBlock[1].ToString("X4") + "\\" + param_name;
 
-                    if (!VerQueryValue(vInfo, block_info, out var pValue, out uLen)) {
+                    if (!VerQueryValue(vInfo, block_info, out string pValue, out uLen)) {
                         return ret;
                     }
                     var v = pValue;
@@ -157,7 +157,7 @@ namespace DRAREREX.LanriNix.Support
                 string param_name = "ProductVersion";
                 string block_info = @"\StringFileInfo\" + pBlock[0].ToString("X4") + pBlock[1].ToString("X4") + "\\" + param_name;
 
-                if (!VerQueryValue(vInfo, block_info, out var pValue, out uLen)) {
+                if (!VerQueryValue(vInfo, block_info, out string pValue, out uLen)) {
                     return ret;
                 }
                 var v = pValue;

@@ -343,7 +343,7 @@ namespace DRAREREX.LanriNix.Support.Const
         {
             get
             {
-                var path = Path.GetDirectoryName(Application.ExecutablePath);
+                var path = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
 
                 // Path.GetDirectoryName returns no trailing separator except at a drive root such
                 // as C:\, so one is added here when needed.

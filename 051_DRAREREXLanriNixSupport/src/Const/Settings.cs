@@ -6,7 +6,8 @@ namespace DRAREREX.LanriNix.Support.Const
 {
     internal class Settings
     {
-        internal static readonly string[] INSTALLED_FILE_MASK = new[] { "*.EXE", "*.DLL" };
+        // Windows matches masks in any case; Mono on Linux matches them case-sensitively.
+        internal static readonly string[] INSTALLED_FILE_MASK = new[] { "*.EXE", "*.DLL", "*.exe", "*.dll" };
 
         public const int PROCESS_EXECUTION_TIMEOUT = 60000;
         public const int PROCESS_EXECUTION_LONG_TIMEOUT = 600000;

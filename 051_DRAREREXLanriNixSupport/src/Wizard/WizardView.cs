@@ -47,7 +47,7 @@ namespace DRAREREX.LanriNix.Support.Wizard
         {
             // Pending window messages are handled before the old page's content is removed from
             // the container.
-            Application.DoEvents();
+            System.Windows.Forms.Application.DoEvents();
 
             if (_currentPage != null)
             {

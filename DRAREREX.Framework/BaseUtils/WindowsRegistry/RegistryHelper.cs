@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Win32;
 
 namespace DRAREREX.Framework.BaseUtils.WindowsRegistry
@@ -72,6 +73,65 @@ namespace DRAREREX.Framework.BaseUtils.WindowsRegistry
         public static bool GetRaftFeature()
         {
             return INSTALL_PROPERTY_INFO_REGKEY.GetStrValue("RaftFeature").GetDataOrStrEmpty() == "1";
+        }
+
+        // The support tool (051): the keys it exports, the product's version and folders.
+        /// <summary>The vendor's keys, machine-wide and the user's.</summary>
+        public static readonly RegKey NORVIVIO_REGKEY = new RegKey(RegistryHive.LocalMachine, VENDOR_SUBPATH);
+        public static readonly RegKey HKCU_NORVIVIO_REGKEY = new RegKey(RegistryHive.CurrentUser, VENDOR_SUBPATH);
+        public static readonly RegKey POSTGRESQL_REGKEY = new RegKey(RegistryHive.LocalMachine, @"SOFTWARE\PostgreSQL");
+        public static readonly RegKey SERVICES_REGKEY = new RegKey(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Services");
+        public static readonly RegKey TAO_REGKEY = new RegKey(RegistryHive.LocalMachine, @"SOFTWARE\ACE\TAO");
+        public static readonly RegKey VC_REDIS_REGKEY = new RegKey(RegistryHive.LocalMachine, @"SOFTWARE\Microsoft\DevDiv\VC\Servicing\8.0");
+        private static readonly RegKey WINDOWS_CURRENT_VERSION_REGKEY = new RegKey(RegistryHive.LocalMachine, @"SOFTWARE\Microsoft\Windows\CurrentVersion");
+
+        public static string GetProductVersion()
+        {
+            return LANRINIX_REGKEY.GetStrValue(VERSION).GetDataOrStrEmpty();
+        }
+
+        public static string GetInstallPathOfProduct()
+        {
+            return GetObvetixNextInstallDir();
+        }
+
+        /// <summary>The host service's configuration folder (Config.local, Config.shared, Tickets, RaFT).</summary>
+        public static string GetServerConfigPath()
+        {
+            return NGP_REGKEY.GetStrValue("ConfigPath").GetDataOrStrEmpty();
+        }
+
+        public static string GetNgpLogsPath()
+        {
+            return NGP_REGKEY.GetStrValue("LogsPath").GetDataOrStrEmpty();
+        }
+
+        /// <summary>The folder of the cluster supervisor's programs (consul), empty without RaFT.</summary>
+        public static string GetSupervisorBinaryPath()
+        {
+            return NGP_REGKEY.GetStrValue("SupervisorBinaryPath").GetDataOrStrEmpty();
+        }
+
+        public static string GetInstallPathOfDriverPack()
+        {
+            return DRIVERPACK_REGKEY.GetStrValue("InstallPath").GetDataOrStrEmpty();
+        }
+
+        /// <summary>The base folder of the first PostgreSQL installation registered, or an empty string.</summary>
+        public static string GetPostgreInstallationPath()
+        {
+            var installations = POSTGRESQL_REGKEY.ChildRegKey("Installations");
+            using (var key = installations.Open(false))
+            {
+                var first = key == null ? null : key.GetSubKeyNames().FirstOrDefault();
+                return first == null ? string.Empty : installations.ChildRegKey(first).GetStrValue("Base Directory").GetDataOrStrEmpty();
+            }
+        }
+
+        /// <summary>Windows' Common Files folder.</summary>
+        public static string GetPathOfCommonFiles()
+        {
+            return WINDOWS_CURRENT_VERSION_REGKEY.GetStrValue("CommonFilesDir").GetDataOrStrEmpty();
         }
     }
 

@@ -5,5 +5,8 @@ namespace DRAREREX.Framework.UI.OEM
     {
         /// <summary>The product name as it may stand in a file name (log files of the installer's actions).</summary>
         public static string FilepathSafeProductName => "Arkiv";
+
+        /// <summary>The product's short name, as the support tool's texts name it.</summary>
+        public static string ProductNameWithoutIPVideoSystem => "Arkiv";
     }
 }
