@@ -4,7 +4,7 @@
  * survives being closed.
  */
 using System.Windows.Forms;
-using DRAREREX.LanriNix.SupportTool;
+using Resources = DRAREREX.LanriNix.SupportTool.Resources;
 
 namespace DRAREREX.LanriNix.Support
 {
