@@ -40,6 +40,26 @@ namespace DRAREREX.Framework.UI.Utility
         /// <summary>The name of the calendar class the culture uses (e.g. "GregorianCalendar"); empty for its default.</summary>
         public string CalendarType { get { return get(); } set { set(value); } }
 
+        /// <summary>The server last connected to, as typed.</summary>
+        public DRAREREX.Framework.Utility.HostName HostName
+        {
+            get { return DRAREREX.Framework.Utility.HostName.FromString(get()); }
+            set { set(value == null ? string.Empty : value.Address); }
+        }
+
+        /// <summary>The user last connected as.</summary>
+        public string UserName { get { return get(); } set { set(value); } }
+
+        /// <summary>The cluster node last connected to; empty when the server was not a cluster's.</summary>
+        public string ClusterNodeName { get { return get(); } set { set(value); } }
+
+        /// <summary>Whether the programs raise their process's priority; off unless the settings say True.</summary>
+        public bool EnableHighProcessPriority
+        {
+            get { bool value; return bool.TryParse(get(), out value) && value; }
+            set { set(value.ToString()); }
+        }
+
         public void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(FileName));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace DRAREREX.Framework.Utility.DependencyInjector
 {
@@ -18,6 +19,30 @@ namespace DRAREREX.Framework.Utility.DependencyInjector
         {
             lock (_instances)
                 return (T)_instances[typeof(T)];
+        }
+
+        /// <summary>The instance registered for T, or T's default when none is.</summary>
+        public static T GetInstanceOrDefault<T>()
+        {
+            object instance;
+            lock (_instances)
+                return _instances.TryGetValue(typeof(T), out instance) ? (T)instance : default(T);
+        }
+
+        /// <summary>Removes the instance under whatever type it was registered.</summary>
+        public static void UnregisterInstance<T>(T instance)
+        {
+            lock (_instances)
+                foreach (var type in _instances.Where(o => ReferenceEquals(o.Value, instance)).Select(o => o.Key).ToList())
+                    _instances.Remove(type);
+        }
+
+        /// <summary>Removes the instance and disposes it.</summary>
+        public static void UnregisterAndDispose<T>(T instance) where T : IDisposable
+        {
+            UnregisterInstance(instance);
+            if (instance != null)
+                instance.Dispose();
         }
     }
 }

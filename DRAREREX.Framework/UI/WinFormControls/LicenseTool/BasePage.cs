@@ -1,0 +1,44 @@
+using DRAREREX.Framework.UI.Utility.Wizard;
+
+namespace DRAREREX.Framework.UI.WinFormControls.LicenseTool
+{
+    /// <summary>
+    /// A page of the licence and backup tools' wizards: a wizard page with a header and a description that the
+    /// view shows above it (a change raises PropertyChanged).
+    /// </summary>
+    public class BasePage : AbstractPage
+    {
+        private string _header = string.Empty;
+        private string _headerDescription = string.Empty;
+
+        public string Header
+        {
+            get { return _header; }
+            set
+            {
+                if (_header == value)
+                    return;
+                _header = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public string HeaderDescription
+        {
+            get { return _headerDescription; }
+            set
+            {
+                if (_headerDescription == value)
+                    return;
+                _headerDescription = value;
+                OnPropertyChanged();
+            }
+        }
+
+        /// <summary>Goes on to the next page, as the view's Next button does.</summary>
+        protected void ToNextPage()
+        {
+            OnNextPageRequested();
+        }
+    }
+}
