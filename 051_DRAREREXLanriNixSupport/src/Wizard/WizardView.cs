@@ -223,6 +223,15 @@ namespace DRAREREX.LanriNix.Support.Wizard
         }
 
         /// <summary>
+        /// The shared wizard contract's member (030's progress window hides the buttons while it works); nothing in
+        /// this tool calls it.
+        /// </summary>
+        public void ShowButtons(bool show)
+        {
+            _backButton.Visible = _nextButton.Visible = _cancelButton.Visible = show;
+        }
+
+        /// <summary>
         /// Close is implemented explicitly for the interface and passes the call on to Form.Close,
         /// which raises OnClosing.
         /// </summary>
