@@ -47,7 +47,7 @@ namespace DRAREREX.LanriNix.Support.Wizard
         {
             // Pending window messages are handled before the old page's content is removed from
             // the container.
-            Application.DoEvents();
+            System.Windows.Forms.Application.DoEvents();
 
             if (_currentPage != null)
             {
@@ -220,6 +220,15 @@ namespace DRAREREX.LanriNix.Support.Wizard
         private void onWorkAborted(bool clossing)
         {
             ProcessAborted.Call(this, clossing);
+        }
+
+        /// <summary>
+        /// The shared wizard contract's member (030's progress window hides the buttons while it works); nothing in
+        /// this tool calls it.
+        /// </summary>
+        public void ShowButtons(bool show)
+        {
+            _backButton.Visible = _nextButton.Visible = _cancelButton.Visible = show;
         }
 
         /// <summary>
