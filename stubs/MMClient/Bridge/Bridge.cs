@@ -40,6 +40,7 @@ namespace MMClientBridge
         private class Session
         {
             public string Endpoints, UserId, RoleId, Token, Permissions;
+            public bool TimezoneAllowed = true;
         }
 
         private static readonly Dictionary<int, Session> Sessions = new Dictionary<int, Session>();
@@ -202,12 +203,20 @@ namespace MMClientBridge
             }
         }
 
-        /// <summary>A role without a timezone may work at any time.</summary>
+        /// <summary>A role without a timezone may work at any time. While the server cannot be asked, the last answer stands.</summary>
         public static bool IsAllowedTimezone(int id)
         {
             Session s = Get(id);
-            string tz = Find<ISecurityManager>(s.Endpoints, "SecurityManager/Server").GetRoleById(s.RoleId).timezone;
-            return string.IsNullOrEmpty(tz) || new Guid(tz) == Guid.Empty || IsInTimezone(s.Endpoints, tz);
+            try
+            {
+                string tz = Find<ISecurityManager>(s.Endpoints, "SecurityManager/Server").GetRoleById(s.RoleId).timezone;
+                return s.TimezoneAllowed = string.IsNullOrEmpty(tz) || new Guid(tz) == Guid.Empty || IsInTimezone(s.Endpoints, tz);
+            }
+            catch (Exception e)
+            {
+                Log.Warn(e, "IsAllowedTimezone: the server cannot be asked; the last answer stands");
+                return s.TimezoneAllowed;
+            }
         }
 
         /// <summary>Whether now lies in the timezone; false for an unknown one.</summary>
