@@ -18,6 +18,7 @@ using DRAREREX.Framework.Utility.DependencyInjector;
 using DRAREREX.Framework.Utility.Logging;
 
 using Guard = DRAREREX.Framework.BaseUtils.Guard;
+using AppContext = DRAREREX.Application.Common.AppContext;
 
 namespace DRAREREX.Application.LanriNix
 {

@@ -41,6 +41,9 @@ namespace DRAREREX.Framework.BaseUtils
             return condition;
         }
 
+        /// <summary>Whether a failed check shows a window beside the log (the user's settings allow it).</summary>
+        public static bool ShowAssertWindow { get; set; }
+
         /// <summary>Logs an exception that the caller handles and goes on from.</summary>
         public static void RegisterException(Exception ex, string message)
         {

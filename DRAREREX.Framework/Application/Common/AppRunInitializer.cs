@@ -20,6 +20,7 @@ namespace DRAREREX.Application.Common
             where TEnv : IApplicationEnvironment
         {
             Log.Info("[{0}]: started", applicationName);
+            ServiceLocator.RegisterInstance<IApplicationEnvironment>(appEnvironment);
             try
             {
                 var configurationStorage = InitConfigurationStorage(false);

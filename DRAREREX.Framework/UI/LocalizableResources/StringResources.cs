@@ -53,6 +53,14 @@ namespace DRAREREX.Framework.UI.LocalizableResources
         public static string WatermarkChecker_PreviewError => get();
         public static string WatermarkChecker_CheckResult_OK => get();
         public static string WatermarkChecker_CheckResult_Wrong => get();
+        public static string ConnectionForm_HostLabel => get();
+        public static string ConnectionForm_UserNameLabel => get();
+        public static string ConnectionForm_PasswordLabel => get();
+        public static string ConnectionForm_ConnectButton => get();
+        public static string ConnectionForm_EmptyHostName => get();
+        public static string ConnectionForm_TimezoneDenied => get();
+        public static string ReconnectionForm_Message => get();
+        public static string LogoffForm_Message => get();
 
         public static string TrayTool_GUIFormat(object arg0)
         {

@@ -60,6 +60,13 @@ namespace DRAREREX.Framework.UI.Utility
             set { set(value.ToString()); }
         }
 
+        /// <summary>Whether a failed check may show a window (Guard.ShowAssertWindow); off unless the settings say True.</summary>
+        public bool IsAssertWindowAllowed
+        {
+            get { bool value; return bool.TryParse(get(), out value) && value; }
+            set { set(value.ToString()); }
+        }
+
         public void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(FileName));

@@ -23,5 +23,9 @@ namespace DRAREREX.Framework.Utility.Contracts
     /// <summary>The command-line options that say where and as whom to connect.</summary>
     public interface IConnectionCmdOptions
     {
+        string Login { get; }
+        string Password { get; }
+        /// <summary>The server: a host name or address, with ":port" where it is not the default.</summary>
+        string Server { get; }
     }
 }

@@ -20,5 +20,6 @@ namespace DRAREREX.Framework.UI.OEM.Properties
         public static Bitmap tray_launch => get<Bitmap>();
         public static Bitmap tray_stopped => get<Bitmap>();
         public static Bitmap tray_error => get<Bitmap>();
+        public static Icon AppIcon => get<Icon>();
     }
 }

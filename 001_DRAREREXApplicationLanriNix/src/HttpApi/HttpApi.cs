@@ -1,0 +1,7 @@
+namespace DRAREREX.Application.LanriNix
+{
+	/// <summary>The service of the client's local REST API (IHttpApi).</summary>
+	public class HttpApi : IHttpApi
+	{
+	}
+}
