@@ -282,5 +282,18 @@ namespace DRAREREX.Framework.UI.LocalizableResources
         {
             return string.Format(Culture, LicenseTool_ActivationRequestSavePage_BottomDescriptionNoKey, arg0);
         }
+    
+
+        // Issue 15 (030 LicenseTool): the wizard window's and the licence service's.
+        public static string LicenseTool_Title => get();
+        public static string Global_BackButton => get();
+        public static string Global_NextButton => get();
+        public static string Global_FinishButton => get();
+        public static string LicenseTool_LicenseServiceError => get();
+        public static string LicenseTool_LicenseDistributingFailedError => get();
+        public static string LicenseTool_LicenseServiceErrorFormat(object arg0)
+        {
+            return string.Format(Culture, LicenseTool_LicenseServiceError, arg0);
+        }
     }
 }

@@ -20,5 +20,11 @@ namespace DRAREREX.Framework.UI.OEM.Properties
         public static Bitmap tray_launch => get<Bitmap>();
         public static Bitmap tray_stopped => get<Bitmap>();
         public static Bitmap tray_error => get<Bitmap>();
+
+        // Issue 15 (030 LicenseTool; AppIcon also 001's): the product's icon, the key page's buttons and drag image.
+        public static Icon AppIcon => get<Icon>();
+        public static Bitmap Save => get<Bitmap>();
+        public static Bitmap Folder => get<Bitmap>();
+        public static Bitmap DragNdrop => get<Bitmap>();
     }
 }
