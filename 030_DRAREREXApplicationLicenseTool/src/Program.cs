@@ -22,6 +22,7 @@ using DRAREREX.Framework.Utility.Contracts;
 using DRAREREX.Framework.Utility.DependencyInjector;
 using DRAREREX.Framework.Utility.Logging;
 using garvito.ngp.BusinessLayer.Impl;
+using AppContext = DRAREREX.Application.Common.AppContext;
 
 namespace DRAREREX.Application.LicenseTool
 {
@@ -63,6 +64,7 @@ namespace DRAREREX.Application.LicenseTool
 			var view = new LicenseWizardView(themeManager, @"{EE2C24FB-104D-4bbf-8AD3-B14DE21ACBEA}", wizardAppearanceSetter);
 			ServiceLocator.RegisterInstance<IObjectNamingService>(new ObjectNamingService());
 			ServiceLocator.RegisterInstance<ISynchronizeInvoke>(view);
+			ServiceLocator.RegisterInstance<IWizardView>(view);
 			ServiceLocator.RegisterInstance(TaskScheduler.FromCurrentSynchronizationContext());
 			ServiceLocator.RegisterInstance<SerializationBinder>(new OldVersionDeserializationBinder());
 			using (IDisposable initializer = new HostNamesList())

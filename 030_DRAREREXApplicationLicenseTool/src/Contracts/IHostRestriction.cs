@@ -8,6 +8,8 @@ namespace DRAREREX.Application.LicenseTool.Contracts
 		Disabled,
 		UpgradeOnly,
 		Enabled,
+		HasRestrictions = UpgradeOnly,
+		BadHostState = Enabled,
 	}
 
 	public interface IHostRestriction

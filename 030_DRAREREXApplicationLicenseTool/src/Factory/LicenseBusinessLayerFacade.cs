@@ -20,6 +20,7 @@ namespace DRAREREX.Application.LicenseTool.Factory
 	using System.Linq;
 	using System.Text;
 	using System.Threading;
+	using DependencyInjector = DRAREREX.Framework.Utility.DependencyInjector;
 
 	public class LicenseBusinessLayerFacade : ILicenseBusinessLayerFacade
 	{

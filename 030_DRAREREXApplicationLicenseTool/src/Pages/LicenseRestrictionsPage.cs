@@ -321,13 +321,13 @@ namespace DRAREREX.Application.LicenseTool.Pages
 					{
 					    // Only Pro and Enterprise are kept; any other edition in the shared state
 					    // is replaced with Pro before a radio button is checked.
-					    if (ChooseLicenseUtilityModeState.SystemType != ProductType.ArchivPro
-					        && ChooseLicenseUtilityModeState.SystemType != ProductType.ArchivEnterprise)
+					    if ((ProductType)ChooseLicenseUtilityModeState.SystemType != ProductType.ArchivPro
+					        && (ProductType)ChooseLicenseUtilityModeState.SystemType != ProductType.ArchivEnterprise)
 					    {
-					        ChooseLicenseUtilityModeState.SystemType = ProductType.ArchivPro;
+					        ChooseLicenseUtilityModeState.SystemType = (int)ProductType.ArchivPro;
 					    }
 
-					    switch (ChooseLicenseUtilityModeState.SystemType)
+					    switch ((ProductType)ChooseLicenseUtilityModeState.SystemType)
 					    {
                             case ProductType.ArchivPro:
                                 _radioPro.Checked = true;
@@ -408,11 +408,11 @@ namespace DRAREREX.Application.LicenseTool.Pages
             // Enterprise wins if checked, then Standard; otherwise Pro. Switching editions raises
             // CheckedChanged on both the old and the new button, so this runs twice and ends with
             // the same result.
-            ChooseLicenseUtilityModeState.SystemType = _radioEnterprise.Checked
+            ChooseLicenseUtilityModeState.SystemType = (int)(_radioEnterprise.Checked
 				? ProductType.ArchivEnterprise
 				: _radioStart.Checked
 					? ProductType.ArchivRestricted
-					: ProductType.ArchivPro;
+					: ProductType.ArchivPro);
 			updateColumnsAvailability();
 		}
 
@@ -425,18 +425,18 @@ namespace DRAREREX.Application.LicenseTool.Pages
 		private void updateColumnsAvailability()
 		{
 			_maxAllowedNeuroTrackerColumn.Visible = _maxAllowedNeuroCounterColumn.Visible 
-                = ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivPro
-                    || ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivEnterprise;
+                = (ProductType)ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivPro
+                    || (ProductType)ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivEnterprise;
 			_maxAllowedTextColumn.Visible = _maxAllowedNVRColumn.Visible 
-                = ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivRestricted
-                    || ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivPro
-                    || ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivEnterprise;
-			_maxAllowedMomentQuestColumn.Visible = ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivPro; // hidden for enterprise
+                = (ProductType)ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivRestricted
+                    || (ProductType)ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivPro
+                    || (ProductType)ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivEnterprise;
+			_maxAllowedMomentQuestColumn.Visible = (ProductType)ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivPro; // hidden for enterprise
 			_maxAllowedOfflineAnalyticsColumn.Visible 
-                = ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivEnterprise;
+                = (ProductType)ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivEnterprise;
 			_maxAllowedFaceRealtimeColumn.Visible = _maxAllowedLPRRealtimeColumn.Visible
-                = ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivEnterprise
-				|| ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivPro;
+                = (ProductType)ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivEnterprise
+				|| (ProductType)ChooseLicenseUtilityModeState.SystemType == ProductType.ArchivPro;
 		}
 
         /// <summary>

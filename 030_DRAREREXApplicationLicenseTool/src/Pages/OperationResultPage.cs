@@ -42,7 +42,7 @@ namespace DRAREREX.Application.LicenseTool.Pages
         private string Path { get { return System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location); } }
         private void runObvetixNextButton_Click(object sender, EventArgs e)
         {
-            string command = System.IO.Path.Combine(Path, "Fennevia.exe");
+            string command = System.IO.Path.Combine(Path, "Arkiv.exe");
             runCommand(command, "");
             // The wizard advances whether or not the process started.
             ToNextPage();

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using DRAREREX.Application.LicenseTool.Contracts;
 using DRAREREX.Application.LicenseTool.Factory;
+using DRAREREX.Application.LicenseTool.Services;
 using DRAREREX.Framework.BaseUtils;
 using DRAREREX.Framework.UI.LocalizableResources;
 using DRAREREX.Framework.UI.Utility;

@@ -40,7 +40,7 @@ namespace DRAREREX.Application.LicenseTool.States
 				case TypeOfAction.StartUpgradeActivationMode:
 					return processSmartUpgradeActivation();
 				case TypeOfAction.SmartUpgradeActivationMode:
-					return StatesFactory.GetLicenseRestrictionsState(this, isSystemUpgrade: true, isActivation: true);
+					return StatesFactory.GetLicenseRestrictionsState(this, chooseSystemType: true, allowOnlineActiovation: true);
 			}
 			Guard.LogAndFail(@"[ActivationModeState]: Unknown value {0} for {1} type.", TypedPage.Action, typeof(TypeOfAction));
 			return this;
@@ -57,7 +57,7 @@ namespace DRAREREX.Application.LicenseTool.States
 			{
 				Log.Error(ex, @"[ChooseLicenseUtilityModeState] : processSmartUpgradeActivation - An error occurred in attempt to get current product id");
 			}
-			return StatesFactory.GetLicenseRestrictionsState(this, productId, isSystemUpgrade: false, isActivation: true);
+			return StatesFactory.GetLicenseRestrictionsState(this, productId, chooseSystemType: false, allowOnlineActiovation: true);
 		}
 
 		private IState processStartActivation(ActivationHelper activationHelper)

@@ -14,6 +14,7 @@ using DRAREREX.Framework.UI.Layouts.Springs;
 using DRAREREX.Framework.UI.LocalizableResources;
 using DRAREREX.Framework.Utility;
 using garvito.ngp.BusinessLayer;
+using IState = DRAREREX.Application.LicenseTool.Contracts.IState;
 
 namespace DRAREREX.Application.LicenseTool.States
 {
@@ -54,7 +55,7 @@ namespace DRAREREX.Application.LicenseTool.States
 		{
 			try
 			{
-				var enableRestriction = TypedPage.Restrictions.Where( restriction => restriction.State != RestrictionState.Disabled );
+				var enableRestriction = TypedPage.Restrictions.Where( restriction => restriction.State != HostRestrictionState.Disabled );
 				enableRestriction = correctModuleCount( enableRestriction );
 
 				var activationRequestForSpecificRestrictions = DoAsync( () =>

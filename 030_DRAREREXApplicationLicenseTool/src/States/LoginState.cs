@@ -18,6 +18,7 @@ using DRAREREX.Framework.Utility;
 using DRAREREX.Framework.Utility.DependencyInjector;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
+using IState = DRAREREX.Application.LicenseTool.Contracts.IState;
 
 namespace DRAREREX.Application.LicenseTool.States
 {
@@ -72,7 +73,7 @@ namespace DRAREREX.Application.LicenseTool.States
 				nodeId = cluster.NodeId;
 			}
 
-			var state = DoAsync(() =>
+			var state = DoAsync<IState>(() =>
 			{
 				LicenseBusinessLayerFacade businessLayerFacade;
 				if (tryCreateAndConnectToBlFacade(hostAddress, nodeId, out businessLayerFacade))
