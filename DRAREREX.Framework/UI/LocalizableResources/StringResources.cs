@@ -53,6 +53,14 @@ namespace DRAREREX.Framework.UI.LocalizableResources
         public static string WatermarkChecker_PreviewError => get();
         public static string WatermarkChecker_CheckResult_OK => get();
         public static string WatermarkChecker_CheckResult_Wrong => get();
+        public static string ConnectionForm_HostLabel => get();
+        public static string ConnectionForm_UserNameLabel => get();
+        public static string ConnectionForm_PasswordLabel => get();
+        public static string ConnectionForm_ConnectButton => get();
+        public static string ConnectionForm_EmptyHostName => get();
+        public static string ConnectionForm_TimezoneDenied => get();
+        public static string ReconnectionForm_Message => get();
+        public static string LogoffForm_Message => get();
 
         public static string TrayTool_GUIFormat(object arg0)
         {
@@ -281,6 +289,19 @@ namespace DRAREREX.Framework.UI.LocalizableResources
         public static string LicenseTool_ActivationRequestSavePage_BottomDescriptionNoKeyFormat(object arg0)
         {
             return string.Format(Culture, LicenseTool_ActivationRequestSavePage_BottomDescriptionNoKey, arg0);
+        }
+    
+
+        // Issue 15 (030 LicenseTool): the wizard window's and the licence service's.
+        public static string LicenseTool_Title => get();
+        public static string Global_BackButton => get();
+        public static string Global_NextButton => get();
+        public static string Global_FinishButton => get();
+        public static string LicenseTool_LicenseServiceError => get();
+        public static string LicenseTool_LicenseDistributingFailedError => get();
+        public static string LicenseTool_LicenseServiceErrorFormat(object arg0)
+        {
+            return string.Format(Culture, LicenseTool_LicenseServiceError, arg0);
         }
     }
 }
