@@ -1,13 +1,34 @@
+using System;
+using System.Threading;
 using garvito.ngp.BusinessLayer;
 
 namespace DRAREREX.BusinessLayer.Contracts
 {
     public static class DomainExtensions
     {
-        /// <summary>The domain's name as the users see it.</summary>
+        private static readonly TimeSpan NAME_WAIT = TimeSpan.FromSeconds(5);
+
+        /// <summary>
+        /// The domain's name as the users see it. The domain asks the server for it when first read (and answers
+        /// empty meanwhile); then this waits, at most NAME_WAIT, for the server's answer.
+        /// </summary>
         public static string GetDisplayName(this IDomain domain)
         {
-            return domain.DisplayName;
+            using (var changed = new ManualResetEventSlim())
+            {
+                EventHandler handler = (s, e) => changed.Set();
+                domain.DisplayNameChanged += handler;
+                try
+                {
+                    if (string.IsNullOrEmpty(domain.DisplayName))
+                        changed.Wait(NAME_WAIT);
+                    return domain.DisplayName;
+                }
+                finally
+                {
+                    domain.DisplayNameChanged -= handler;
+                }
+            }
         }
 
         /// <summary>Renames the domain on the server.</summary>

@@ -43,19 +43,6 @@ namespace DRAREREX.Framework.UI.WinFormControls.DataGridViewControls
             cell.MaximumAllowedValue = MaximumAllowedValue;
             return cell;
         }
-
-        public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
-        {
-            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
-            var control = (NumericUpDownEditingControl)DataGridView.EditingControl;
-            control.Minimum = MinimumAllowedValue;
-            control.Maximum = MaximumAllowedValue;
-            int value;
-            var current = Value ?? DefaultNewRowValue;
-            if (!int.TryParse(Convert.ToString(current), out value))
-                value = MinimumAllowedValue;
-            control.Value = Math.Max(MinimumAllowedValue, Math.Min(MaximumAllowedValue, value));
-        }
     }
 
     /// <summary>The spin box that edits a NumericUpDownCell.</summary>
@@ -115,8 +102,19 @@ namespace DRAREREX.Framework.UI.WinFormControls.DataGridViewControls
             }
         }
 
+        /// <summary>Takes the current cell's range and value (the grid has set itself and the row by now).</summary>
         public void PrepareEditingControlForEdit(bool selectAll)
         {
+            var cell = EditingControlDataGridView == null ? null : EditingControlDataGridView.CurrentCell as NumericUpDownCell;
+            if (cell != null)
+            {
+                Minimum = cell.MinimumAllowedValue;
+                Maximum = cell.MaximumAllowedValue;
+                int value;
+                if (!int.TryParse(Convert.ToString(cell.Value ?? cell.DefaultNewRowValue), out value))
+                    value = cell.MinimumAllowedValue;
+                Value = Math.Max(cell.MinimumAllowedValue, Math.Min(cell.MaximumAllowedValue, value));
+            }
             if (selectAll)
                 Select(0, Text.Length);
         }

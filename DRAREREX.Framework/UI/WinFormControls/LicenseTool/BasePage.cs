@@ -11,6 +11,12 @@ namespace DRAREREX.Framework.UI.WinFormControls.LicenseTool
         private string _header = string.Empty;
         private string _headerDescription = string.Empty;
 
+        /// <summary>A page allows Next until it says otherwise (pages that wait for input turn it off at their start).</summary>
+        public BasePage()
+        {
+            IsNextPageAvailable = true;
+        }
+
         public string Header
         {
             get { return _header; }
