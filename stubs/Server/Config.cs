@@ -5,7 +5,7 @@
 // removed packets at once, and raises an item status event for each (S_Added, S_Changed, S_Removed).
 // A device object created on the node gets the parts its driver adds (Driver.cs).
 // Local names are stored without their "hosts/<node>/" prefix, and events name them with it.
-// The shared database's Global managers (timezones, groups) are in Global.cs.
+// The shared database's Global managers (timezones, groups) are in Global.cs; revisions and backups in Backup.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,7 +18,7 @@ using ConfigRepository = garvito.ru.InfraServer._New.ConfigRepository;
 
 namespace NgpServerStub
 {
-    public class ConfigRepo : Servant, ConfigRepository
+    public partial class ConfigRepo : Servant, ConfigRepository
     {
         private readonly Node _node;
         private readonly string _prefix;
@@ -178,6 +178,7 @@ namespace NgpServerStub
                     }
                 }
                 revision = new SIdSet(version, _revision);
+                Record(revision, comment, timestamp);
             }
             _node.Committed(this, changes.ToArray());
             return new SCommitResult(false, revision, infos.ToArray());
@@ -207,18 +208,12 @@ namespace NgpServerStub
                 return _commits.TryGetValue(commitId, out state) ? state : ECommitAsyncState.ECAS_Unknown;
         }
 
-        public SIdSet Head { get { throw Unserved(); } }
-        public SIdSet Tail { get { throw Unserved(); } }
-        public SRevisionInfo[] GetRevisionInfo(SIdSet from, SIdSet _to) { throw Unserved(); }
-        public SConfigPacket[] GetAllConfig() { throw Unserved(); }
         public SConfigPacket[] GetTypedConfig(string objectType) { throw Unserved(); }
         public SConfigPacket[] GetSeveralConfigs(NameComponent[][] servicesNames) { throw Unserved(); }
         public STagRevisionPair[] GetTags() { throw Unserved(); }
         public void Tag(string name, SIdSet revision, bool replace) { throw Unserved(); }
         public void RemoveTag(string name) { throw Unserved(); }
         public void Update(SIdSet revision) { throw Unserved(); }
-        public void Revert(SIdSet revision, string comment) { throw Unserved(); }
-        public bool IsEmpty() { throw Unserved(); }
     }
 
     public class ConfigManagerServant : Servant, ConfigManager
@@ -228,8 +223,8 @@ namespace NgpServerStub
         public ConfigManagerServant(ConfigRepo repo) { _repo = repo; }
 
         public ConfigRepository ConfigRepository() { return _repo; }
-        public BlobIterator Backup() { throw Unserved(); }
-        public void Restore(BlobIterator it) { throw Unserved(); }
+        public BlobIterator Backup() { return new BlobServant(_repo.Save()); }
+        public void Restore(BlobIterator it) { _repo.Load(BlobServant.Read(it), "Restored from backup"); }
     }
 
     /// <summary>The shared database: one repository, which is also every role's repository (names carry the role).</summary>
@@ -278,8 +273,8 @@ namespace NgpServerStub
         public garvito.ru.InfraServer.GroupOperation GetOperation(string name) { throw Unserved(); }
         public void Replicate() { throw Unserved(); }
         public void Archive(string newDomainName) { throw Unserved(); }
-        public BlobIterator Backup() { throw Unserved(); }
-        public void Restore(BlobIterator it) { throw Unserved(); }
+        public BlobIterator Backup() { return new BlobServant(_shared.Save()); }
+        public void Restore(BlobIterator it) { _shared.Load(BlobServant.Read(it), "Restored from backup"); }
         public garvito.ru.InfraServer.Global.GroupsManager GetGroupsManager() { return _groups; }
         public garvito.ru.InfraServer.Global.TimezonesManager GetTimezonesManager() { return _timezones; }
     }

@@ -13,13 +13,14 @@ namespace NgpServerStub
 {
     public static class VirtualDriver
     {
-        /// <summary>A new device object of the driver with its channel added; any other packet as it is.</summary>
+        /// <summary>A new device object of the driver with its channel added; any other packet (or a device restored with its channel) as it is.</summary>
         public static SConfigPacket AddParts(SConfigPacket p, string name)
         {
             if (p.ServiceName.Last().id != "DeviceIpint" || p.Main.Data == null || p.Main.Data.Length == 0)
                 return p;
             XElement unit = XDocument.Load(new MemoryStream(p.Main.Data)).Root;
-            if ((string)unit.Elements("value").FirstOrDefault(v => (string)v.Attribute("name") == "DriverName") != "Virtual")
+            if ((string)unit.Elements("value").FirstOrDefault(v => (string)v.Attribute("name") == "DriverName") != "Virtual"
+                || unit.Elements("item").Any(i => (string)i.Attribute("collection") == "VideoChannels"))
                 return p;
             unit.Add(new XElement("item", new XAttribute("collection", "VideoChannels"), new XAttribute("key", "0"),
                 new XAttribute("name", p.Meta.FriendlyName.LongForm ?? ""),

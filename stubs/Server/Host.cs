@@ -1,7 +1,8 @@
 // Stand-in for the vendor server's host agent and domain (garvito.ru.InfraServer HostAgent, Domain): one
 // live node, this machine, member of at most one domain. Proclaiming a named domain on a free node makes it the
 // domain's one node; a ticket that removes the node makes it free again; other nodes cannot join (there
-// are none). Each membership change is a host status event; a new friendly name is an ObjName event, posted
+// are none); the domain's tickets are the one that added the node. Each membership change is a host status
+// event; a new friendly name is an ObjName event, posted
 // (the clients apply it under the lock their setter holds during the call).
 using System;
 using garvito.ru.InfraServer;
@@ -140,7 +141,12 @@ namespace NgpServerStub
 
         public Transaction BeginTransaction(string serviceName, string operation, int secTimeout) { throw Unserved(); }
         public void Execute(string serviceName, string operation, string lockedAt, object dataIn, out SHostData[] dataOut) { throw Unserved(); }
-        public Ticket[] GetTickets() { throw Unserved(); }
+        /// <summary>The domain's one ticket: the one that added this node.</summary>
+        public Ticket[] GetTickets()
+        {
+            return new[] { new Ticket(Name, _node.Name, _node.Endpoints, ETicketType.E_ADDED, _node.Status().Timestamp, "") };
+        }
+
         public Ticket[] GetNewTickets(Ticket[] clientTickets) { throw Unserved(); }
         public void PropagateDomainInfo() { throw Unserved(); }
         public void OnNodeActivated(string node, string endpoints) { throw Unserved(); }
