@@ -34,8 +34,8 @@ namespace DRAREREX.Application.BackupTool.States
 
         protected AbstractState(T page, IState previousState, StatesFactory statesFactory)
         {
-            _page = page.ArgumentNotNull("page");
-            StatesFactory = statesFactory.ArgumentNotNull("statesFactory");
+            _page = Guard.ArgumentNotNull(page, "page");
+            StatesFactory = Guard.ArgumentNotNull(statesFactory, "statesFactory");
             _previousState = previousState;
 
             SetPreviousStateAvailability(previousState != null);

@@ -28,6 +28,7 @@ using DRAREREX.Framework.Utility;
 using DRAREREX.Framework.Utility.DependencyInjector;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
+using IState = DRAREREX.Application.BackupTool.Contracts.IState;
 
 namespace DRAREREX.Application.BackupTool.States
 {
@@ -119,7 +120,7 @@ namespace DRAREREX.Application.BackupTool.States
             // The connection runs in a progress window; the lambda returns this on failure, which
             // keeps the wizard on the login page, and if DoAsync itself catches an exception it
             // returns null instead.
-            IState nextState = DoAsync(
+            IState nextState = DoAsync<IState>(
                 () =>
                 {
                     // create bl facade
@@ -550,7 +551,7 @@ namespace DRAREREX.Application.BackupTool.States
             if (_configurationStorage != null)
             {
                 // The typed host text is parsed with HostName.FromString before it is stored.
-                _configurationStorage.HostName = DRAREREX.Framework.UI.Utility.HostName.FromString(_loginPage.HostName);
+                _configurationStorage.HostName = DRAREREX.Framework.Utility.HostName.FromString(_loginPage.HostName);
                 _configurationStorage.UserName = _loginPage.UserName;
                 _configurationStorage.ClusterNodeName = _loginPage.ClusterNodeName;
                 _configurationStorage.Save();

@@ -14,6 +14,7 @@ using DRAREREX.Framework.Utility.DependencyInjector;
 using Newtonsoft.Json.Linq;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.Common.Backup;
+using IState = DRAREREX.Application.BackupTool.Contracts.IState;
 
 
 namespace DRAREREX.Application.BackupTool.States

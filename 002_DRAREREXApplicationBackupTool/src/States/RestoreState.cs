@@ -74,6 +74,7 @@ namespace DRAREREX.Application.BackupTool.States
             }
             else
             {
+                var url = _businessLayerFacade.Url;
                 if (_businessLayerFacade != null)
                 {
                     _businessLayerFacade.Dispose();
@@ -81,9 +82,9 @@ namespace DRAREREX.Application.BackupTool.States
 
                 var serversList = string.Empty;
                 servers.ForEach(o => serversList += serversList == string.Empty ? o : "," + o);
-                return RunCommand("ngpsh.exe", 
+                return RunCommand("ngpsh", 
                                   string.Format(@"-ORBInitRef NameService=corbaloc:{0}/NameService --command backup restore ""{1}"" {2}", 
-                                      _businessLayerFacade.Url, 
+                                      url, 
                                       path.Replace("\\","/"),
                                       serversList), true);
             }

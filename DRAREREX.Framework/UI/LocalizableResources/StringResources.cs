@@ -295,5 +295,44 @@ namespace DRAREREX.Framework.UI.LocalizableResources
         {
             return string.Format(Culture, LicenseTool_LicenseServiceError, arg0);
         }
+
+        // Issue 16 (002 BackupTool): the backup wizard's.
+        public static string BackupTool_Backup_ButtonCheckAll => get();
+        public static string BackupTool_Backup_ChooseFolder => get();
+        public static string BackupTool_Backup_ChooseServers => get();
+        public static string BackupTool_Backup_InProgress => get();
+        public static string BackupTool_Backup_OperationResult_Failed => get();
+        public static string BackupTool_Backup_OperationResult_Ok => get();
+        public static string BackupTool_Backup_PageDescription => get();
+        public static string BackupTool_Guide => get();
+        public static string BackupTool_GuideTooltip => get();
+        public static string BackupTool_Mode_Backup => get();
+        public static string BackupTool_Mode_DomainName => get();
+        public static string BackupTool_Mode_DomainUnavailable => get();
+        public static string BackupTool_Mode_NumberOfHosts => get();
+        public static string BackupTool_Mode_Rename => get();
+        public static string BackupTool_Mode_Restore => get();
+        public static string BackupTool_Mode_Revert => get();
+        public static string BackupTool_Mode_Select => get();
+        public static string BackupTool_RenameNotComplete => get();
+        public static string BackupTool_RenameServerLabel => get();
+        public static string BackupTool_RenameServerPage_Description => get();
+        public static string BackupTool_RenameServerPage_Header => get();
+        public static string BackupTool_RenameServerResultHeader => get();
+        public static string BackupTool_RenameServerStatusFailed => get();
+        public static string BackupTool_RenameServerStatusOk => get();
+        public static string BackupTool_Rename_InProgress => get();
+        public static string BackupTool_Restore_ChooseFile => get();
+        public static string BackupTool_Restore_InProgress => get();
+        public static string BackupTool_Restore_OperationResult_Failed => get();
+        public static string BackupTool_Restore_OperationResult_Ok => get();
+        public static string BackupTool_Restore_PageDescription => get();
+        public static string BackupTool_Revert_ChooseRevision => get();
+        public static string BackupTool_Revert_InProgress => get();
+        public static string BackupTool_Revert_OperationResult_Failed => get();
+        public static string BackupTool_Revert_OperationResult_Ok => get();
+        public static string BackupTool_Revert_PageDescription => get();
+        public static string BackupTool_RightsNotEnough => get();
+        public static string Global_WarningCaption => get();
     }
 }

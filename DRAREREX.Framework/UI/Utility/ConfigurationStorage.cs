@@ -53,6 +53,9 @@ namespace DRAREREX.Framework.UI.Utility
         /// <summary>The cluster node last connected to; empty when the server was not a cluster's.</summary>
         public string ClusterNodeName { get { return get(); } set { set(value); } }
 
+        /// <summary>The folder the backup tool last backed up to or restored from.</summary>
+        public string EntryPathToDirectoryOfBackupTool { get { return get(); } set { set(value); } }
+
         /// <summary>Whether the programs raise their process's priority; off unless the settings say True.</summary>
         public bool EnableHighProcessPriority
         {
