@@ -74,14 +74,9 @@ namespace DRAREREX.Application.BackupTool.Factory
 			get { return _root.Domain.SponsorNode.Name; }
 		}
 
-		/// <summary>The domain's display name; its name while the display name is not read yet (044 reads it on first use).</summary>
 		public string DomainName
 		{
-			get
-			{
-				var displayName = _root.Domain.GetDisplayName();
-				return string.IsNullOrEmpty(displayName) ? _root.Domain.Name : displayName;
-			}
+			get { return _root.Domain.GetDisplayName(); }
 		}
 
 		public IList<string> HostNames
