@@ -1,18 +1,10 @@
 using System;
-using System.Collections.Generic;
 
 namespace DRAREREX.Framework.Utility
 {
-    /// <summary>Small helpers the backup tool (002) calls on sequences, objects and times.</summary>
+    /// <summary>Small helpers the backup tool (002) calls on objects and times (ForEach is CollectionHelper's).</summary>
     public static class CommonExtensions
     {
-        /// <summary>Runs the action on each item, in order.</summary>
-        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
-        {
-            foreach (T item in items)
-                action(item);
-        }
-
         /// <summary>The object as a T (a cast: InvalidCastException when it is none).</summary>
         public static T As<T>(this object value)
         {
