@@ -1,8 +1,7 @@
 // 001, the client (issue 18): its run as Program.Main joins it (AppRunInitializer.DecorateRun over Program's
-// runApplication: ApplicationFormFactory, HostNamesList, AppContext.OpenConnectionWindow, Application.Run), on a UI
-// thread of its own, against the server stand-in; its command-line options; the connection window's rules.
+// runApplication: ApplicationFormFactory, HostNamesList, AppContext.OpenConnectionWindow, Application.Run), on the
+// test's own thread while a script drives it, against the server stand-in; its command-line options; the connection window's rules.
 using System;
-using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -53,7 +52,7 @@ namespace Tests
         [Test]
         public void ConnectionWindowOffersTheListsHostsAndTakesTheCommandLine()
         {
-            using (var client = new Client("--server", "some.host:20111", "--login", "operator"))
+            Client.Run(new[] { "--server", "some.host:20111", "--login", "operator" }, client =>
             {
                 var form = client.Wait<ConnectionForm>();
                 var hostList = ServiceLocator.GetInstance<HostNamesList>();
@@ -63,13 +62,13 @@ namespace Tests
                     items => items.SequenceEqual(hosts)), Is.EqualTo(hosts));
                 Assert.That(client.Ui(() => form.HostName + " " + form.UserName + " " + form.Password), Is.EqualTo("some.host:20111 operator "));
                 Assert.That(client.Find<TemplateForm>(), Is.Null);
-            }
+            });
         }
 
         [Test]
         public void WrongPasswordIsRefusedAndTheAdministratorOpensTheMainWindow()
         {
-            using (var client = new Client())
+            Client.Run(new string[0], client =>
             {
                 var form = client.Wait<ConnectionForm>();
                 client.Connect(form, SharedServer, "admin", "wrong");
@@ -81,20 +80,20 @@ namespace Tests
                 var main = client.Wait<TemplateForm>();
                 Assert.That(client.Ui(() => main.Text), Is.EqualTo("Fennevia "));
                 Assert.That(client.Find<ConnectionForm>(), Is.Null);
-            }
+            });
         }
 
         [Test]
         public void UnreachableServerAndEmptyServerAreRefusedWithTheirMessages()
         {
-            using (var client = new Client("--server", "127.0.0.1:1", "--login", "admin", "--password", "admin"))
+            Client.Run(new[] { "--server", "127.0.0.1:1", "--login", "admin", "--password", "admin" }, client =>
             {
                 Assert.That(client.MessageBoxText(), Is.EqualTo(
                     StringResources.ConnectionForm_ConnectionErrorMessageFormat(StringResources.ConnectionForm_ConnectionFailed)));
                 client.Connect(client.Wait<ConnectionForm>(), " ", "admin", "admin");
                 Assert.That(client.MessageBoxText(), Is.EqualTo(StringResources.ConnectionForm_EmptyHostName));
                 Assert.That(client.Find<TemplateForm>(), Is.Null);
-            }
+            });
         }
 
         [Test]
@@ -104,7 +103,7 @@ namespace Tests
             var server = new Server(0);
             try
             {
-                using (var client = new Client("--server", "127.0.0.1:" + server.Port, "--login", "admin", "--password", "admin"))
+                Client.Run(new[] { "--server", "127.0.0.1:" + server.Port, "--login", "admin", "--password", "admin" }, client =>
                 {
                     var main = client.Wait<TemplateForm>();
                     server.Stop();
@@ -112,7 +111,7 @@ namespace Tests
                     server = new Server(server.Port);
                     client.Wait(() => client.Find<ReconnectionForm>() == null, gone => gone);
                     Assert.That(client.Find<TemplateForm>(), Is.SameAs(main));
-                }
+                });
             }
             finally
             {
@@ -128,7 +127,7 @@ namespace Tests
             try
             {
                 var endpoints = "iiop:1.2@127.0.0.1:" + server.Port;
-                using (var client = new Client("--server", "127.0.0.1:" + server.Port, "--login", "admin", "--password", "admin"))
+                Client.Run(new[] { "--server", "127.0.0.1:" + server.Port, "--login", "admin", "--password", "admin" }, client =>
                 {
                     client.Wait<TemplateForm>();
                     var manager = (ISecurityManager)CorbaUtils.InitializeNamingServiceContainer(endpoints).FindExternalObject("SecurityManager/Server");
@@ -143,7 +142,7 @@ namespace Tests
                     client.Connect(form, "127.0.0.1:" + server.Port, "admin", "admin");
                     Assert.That(client.MessageBoxText(), Is.EqualTo(
                         StringResources.ConnectionForm_ConnectionErrorMessageFormat(StringResources.ConnectionForm_TimezoneDenied)));
-                }
+                });
             }
             finally
             {
@@ -168,42 +167,57 @@ namespace Tests
         }
 
         /// <summary>
-        /// The client's run with these command-line options, on the one UI thread that all runs of the test process take
-        /// in turn (under Mono, WinForms marshals to the first thread that ran a message loop).
+        /// The client's run with these command-line options on the test's own thread, which under Mono is the one that
+        /// WinForms marshals to (the first thread that ran a message loop, or made a window, in the test process), while
+        /// the script drives it from a thread of its own; the script's failure is the test's.
         /// </summary>
         private class Client : IDisposable
         {
             private const int TIMEOUT_MS = 40000;
-            private static readonly BlockingCollection<Action> Runs = new BlockingCollection<Action>();
-            private static Thread _uiThread;
             private readonly ManualResetEventSlim _ended = new ManualResetEventSlim();
             private Control _uiThreadControl;
 
-            public Client(params string[] args)
+            private Client()
             {
-                if (_uiThread == null)
+            }
+
+            public static void Run(string[] args, Action<Client> script)
+            {
+                var client = new Client();
+                Exception failure = null;
+                var driver = new Thread(() =>
                 {
-                    _uiThread = new Thread(() => { foreach (var run in Runs.GetConsumingEnumerable()) run(); }) { IsBackground = true };
-                    _uiThread.SetApartmentState(ApartmentState.STA);
-                    _uiThread.Start();
-                }
-                var runApplication = (Func<ApplicationEnvironment, ConfigurationStorage, int>)Delegate.CreateDelegate(
-                    typeof(Func<ApplicationEnvironment, ConfigurationStorage, int>),
-                    typeof(Program).GetMethod("runApplication", BindingFlags.NonPublic | BindingFlags.Static));
-                Runs.Add(() =>
-                {
-                    _uiThreadControl = new Control();
-                    _uiThreadControl.CreateControl();
                     try
                     {
-                        args.ParseArgsAndRun<UiCmdOptions>(opts => AppRunInitializer.DecorateRun(runApplication, new ApplicationEnvironment(opts), "Fennevia"));
+                        script(client);
+                    }
+                    catch (Exception e)
+                    {
+                        failure = e;
                     }
                     finally
                     {
-                        _uiThreadControl.Dispose();
-                        _ended.Set();
+                        client.Dispose();
                     }
-                });
+                }) { IsBackground = true };
+                var runApplication = (Func<ApplicationEnvironment, ConfigurationStorage, int>)Delegate.CreateDelegate(
+                    typeof(Func<ApplicationEnvironment, ConfigurationStorage, int>),
+                    typeof(Program).GetMethod("runApplication", BindingFlags.NonPublic | BindingFlags.Static));
+                client._uiThreadControl = new Control();
+                client._uiThreadControl.CreateControl();
+                driver.Start();
+                try
+                {
+                    args.ParseArgsAndRun<UiCmdOptions>(opts => AppRunInitializer.DecorateRun(runApplication, new ApplicationEnvironment(opts), "Fennevia"));
+                }
+                finally
+                {
+                    client._uiThreadControl.Dispose();
+                    client._ended.Set();
+                }
+                driver.Join();
+                if (failure != null)
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
             }
 
             public T Find<T>() where T : Form
