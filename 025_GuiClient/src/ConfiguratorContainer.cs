@@ -201,8 +201,8 @@ namespace GuiClient
 
         /// <summary>
         /// Picks how to get _configuration from the name type. Configuration names build a
-        /// ConfigurationNew directly. CORBA object names ask the configuration repository of the
-        /// object's parent through _guiManager. Any other type throws.
+        /// ConfigurationNew directly. CORBA object names and a role's objects ask the configuration
+        /// repository of the object's parent (the role) through _guiManager. Any other type throws.
         /// </summary>
         void ReconnectConfiguration()
         {
@@ -216,6 +216,7 @@ namespace GuiClient
                     return;
                 }
                 case ENameType.CORBA_OBJECT:
+                case ENameType.Role:
                 {
                     // The error callback only reads the message, so on failure _configuration
                     // keeps the value it had before this call.

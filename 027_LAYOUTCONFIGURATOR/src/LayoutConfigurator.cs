@@ -71,6 +71,23 @@ namespace LAYOUT_CONFIGURATOR
 
         public LayoutConfigurator(IManager manager, string uid)
         {
+            this.manager = manager;
+            layoutUid = uid;
+            InitializeComponent();
+            // One unticked row a user object of the layout's role, the layout itself aside (it would
+            // hold itself); the name cell's Tag is the object's name in the role, which LayoutUI
+            // prefixes with "roles/<role>/".
+            foreach (IObjectInfo info in manager.FindObjectsForRole(garvito.ngp.Common.CorbaHelpers.GetObjectOwnerFromUID(uid)))
+            {
+                if (info.uid == uid)
+                    continue;
+                int row = dataGridView.Rows.Add(false, info.name);
+                dataGridView[1, row].Tag = garvito.ngp.Common.CorbaHelpers.GetLocalName(info.uid);
+            }
+            comboUsers.Items.Add(defaultUser);
+            comboUsers.SelectedIndex = 0;
+            dataGridView.CellValueChanged += OnChanged;
+            ProcessSelection();
         }
 
         public event ConfigChangedEventHandler ConfigChanged;
@@ -112,8 +129,13 @@ namespace LAYOUT_CONFIGURATOR
         {
             // XmlSerializer throws InvalidOperationException on malformed XML, and the field is
             // assigned only after a successful read, so the old map survives a bad stream; the
-            // grid is not updated here.
+            // rows of the objects in the map are ticked, the others unticked.
             configuration = (LayoutConfig)xml.Deserialize(stream);
+            for (int i = 0; i < dataGridView.Rows.Count; ++i)
+            {
+                dataGridView[0, i].Value = configuration.configDictionary.ContainsKey((string)dataGridView[1, i].Tag);
+            }
+            ProcessSelection();
             if (ConfigChanged != null)
             {
                 ConfigChanged(this, new ConfigChangedEventArgs(true));

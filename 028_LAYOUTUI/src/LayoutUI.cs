@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 using ConfiguratorInterface;
-using ConfigManagement;
 
 using garvito.ngp.Common;
 
@@ -269,8 +268,9 @@ namespace LAYOUT_UI
 
 		private byte[] LoadUserConfiguration(string objectLocalName)
 		{
+			// No user configuration is kept (SaveUserConfiguration stores none): an empty one.
 			var mainconfig = new _infraManager._New.SMainConfig();
-			return mainconfig.Data;
+			return mainconfig.Data ?? new byte[0];
 		}
 
 		private void SaveUserConfiguration(string objectLocalName, byte[] config)

@@ -75,7 +75,9 @@ namespace RELAY_CONFIGURATOR
             this.captionColumnDataGridViewTextBoxColumn,
             this.tooltipColumnDataGridViewTextBoxColumn,
             this.connectorColumnDataGridViewTextBoxColumn});
-			this.buttonsGrid.DataSource = this.relayDataTableBindingSource1;
+			// Mono's BindingSource ignores a DataMember over another BindingSource (it lists the data set's tables):
+			// the grid takes the binding source that reads the table from the data set itself.
+			this.buttonsGrid.DataSource = this.relayDataTableBindingSource;
 			this.buttonsGrid.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.buttonsGrid.Location = new System.Drawing.Point(0, 0);
 			this.buttonsGrid.MultiSelect = false;

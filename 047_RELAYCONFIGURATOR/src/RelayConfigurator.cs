@@ -34,7 +34,7 @@ namespace RELAY_CONFIGURATOR
       // Must run before the loop, because it creates relayDataSet, which the rows below are added
       // to.
       InitializeComponent();
-      foreach(IObjectInfo info in manager.FindObjects("RelayStateControl"))
+      foreach(IObjectInfo info in manager.FindObjects("RelayStateControl", ""))
       {
         Offers.StateControl offer = info.offer<Offers.StateControl>();
         // Each row starts disabled with an empty caption and tooltip. The relay text joins the

@@ -82,8 +82,18 @@ namespace RELAY_UI
 				_consumer.Receive += onEvent;
 			}
 
+			// The state events of this button's relay (the access point they come from) go to the
+			// client, which shows the state on the button.
 			void onEvent(object sender, garvito.ru.Notification._Event[] events)
 			{
+				foreach (var ev in events)
+				{
+					if (!(ev.Body is StateEvent) || ((StateEvent)ev.Body).SourceId != _ap)
+						continue;
+					var state = (StateEvent)ev.Body;
+					_handler(state.Change == EStateControlChange.SC_ON ? StateControlSwitch.On : StateControlSwitch.Off,
+						System.Guid.Empty, state.TimeStamp.value.ParsePosixTime());
+				}
 			}
 
 			public void Dispose()

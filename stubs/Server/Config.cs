@@ -232,7 +232,7 @@ namespace NgpServerStub
         public void Restore(BlobIterator it) { throw Unserved(); }
     }
 
-    /// <summary>The shared database: one repository, which is also every role's repository (names carry the role).</summary>
+    /// <summary>The shared database: one repository, which also holds every role's objects (names carry the role; Roles.cs).</summary>
     public class SharedDatabaseServant : Servant, SharedDatabaseManager, GuiManager
     {
         private readonly ConfigRepo _shared;
@@ -273,7 +273,7 @@ namespace NgpServerStub
                 return _roles.ToArray();
         }
 
-        public ConfigRepository GetConfigRepository(string roleName, int fake) { return _shared; }
+        public ConfigRepository GetConfigRepository(string roleName, int fake) { return string.IsNullOrEmpty(roleName) ? (ConfigRepository)_shared : new RoleRepo(_shared, roleName); }
 
         public garvito.ru.InfraServer.GroupOperation GetOperation(string name) { throw Unserved(); }
         public void Replicate() { throw Unserved(); }

@@ -2,7 +2,7 @@
 // live node, this machine, member of at most one domain. Proclaiming a named domain on a free node makes it the
 // domain's one node; a ticket that removes the node makes it free again; other nodes cannot join (there
 // are none). Each membership change is a host status event; a new friendly name is an ObjName event, posted
-// (the clients apply it under the lock their setter holds during the call).
+// (the clients apply it under the lock their setter holds during the call). Its trader is in Trader.cs.
 using System;
 using garvito.ru.InfraServer;
 using SHostData = garvito.ru.InfraServer.Domain_package.SHostData;
@@ -15,11 +15,13 @@ namespace NgpServerStub
     {
         private readonly Node _node;
         private string _friendlyName;
+        private readonly TraderServant _trader;
 
         public HostAgentServant(Node node)
         {
             _node = node;
             _friendlyName = node.Name;
+            _trader = new TraderServant(node);
         }
 
         public string NodeName { get { return _node.Name; } }
@@ -82,7 +84,7 @@ namespace NgpServerStub
         }
 
         public PlatformStat GetPlatformStat() { throw Unserved(); }
-        public Lookup GetTraderLookup() { throw Unserved(); }
+        public Lookup GetTraderLookup() { return _trader; }
         public void Ping(string uniqueClientSession) { throw Unserved(); }
         public HostStatus GetSelfState() { throw Unserved(); }
         public BlobIterator GetInstallPackage(InstallPackageInfo req) { throw Unserved(); }

@@ -65,6 +65,7 @@ namespace NgpServerStub
         public ConfigRepo LocalConfig, SharedConfig;
         public ExecutionManagerServant Execution;
         public DomainServant Domain;
+        public StateControls StateControls;
 
         /// <summary>Listens on loopback (IIOP_HOSTNAME, IPv4) at the port (0: a free one) and binds the names.</summary>
         public static Node Start(int port, string domain)
@@ -121,6 +122,7 @@ namespace NgpServerStub
             ns.rebind(ns.to_name("SecurityManager/Server"), new SecurityServant());
             ns.rebind(ns.to_name("ExecutionManager/Dictionary"), new DictionaryServant(this));
             ns.rebind(ns.to_name("ExecutionManager/EventChannel"), InfraEvents);
+            StateControls = new StateControls(this, ns);
         }
 
         public HostStatus Status()
@@ -148,7 +150,10 @@ namespace NgpServerStub
             {
                 InfraEvents.Post(Idl.Event(EEventScope.SCOPE_NODE, change.ItemName, change));
                 if (repo == LocalConfig)
+                {
                     Execution.ConfigChanged(change);
+                    StateControls.Follow(change);
+                }
             }
         }
     }
