@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 using ConfiguratorInterface;
+using LAYOUT_CONFIGURATOR;
 
 using garvito.ngp.Common;
 
@@ -16,6 +17,8 @@ using _New = garvito.ru.InfraServer._New;
 
 namespace LAYOUT_UI
 {
+	// The layout's configuration classes stand in 027 too (LAYOUT_CONFIGURATOR, the same XML): the build uses 027's.
+#if false
 	public class ConfigDictionary : Dictionary<string, string>, System.Xml.Serialization.IXmlSerializable
 	{
 		#region IXmlSerializable Members
@@ -73,6 +76,7 @@ namespace LAYOUT_UI
 			configDictionary = new ConfigDictionary();
 		}
 	}
+#endif
 
 	public class LayoutUI : IUserObject, ILayout
 	{
