@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 using ConfiguratorInterface;
-using ConfigManagement;
+using LAYOUT_CONFIGURATOR;
 
 using garvito.ngp.Common;
 
@@ -17,6 +17,8 @@ using _New = garvito.ru.InfraServer._New;
 
 namespace LAYOUT_UI
 {
+	// The layout's configuration classes stand in 027 too (LAYOUT_CONFIGURATOR, the same XML): the build uses 027's.
+#if false
 	public class ConfigDictionary : Dictionary<string, string>, System.Xml.Serialization.IXmlSerializable
 	{
 		#region IXmlSerializable Members
@@ -74,6 +76,7 @@ namespace LAYOUT_UI
 			configDictionary = new ConfigDictionary();
 		}
 	}
+#endif
 
 	public class LayoutUI : IUserObject, ILayout
 	{
@@ -269,8 +272,9 @@ namespace LAYOUT_UI
 
 		private byte[] LoadUserConfiguration(string objectLocalName)
 		{
+			// No user configuration is kept (SaveUserConfiguration stores none): an empty one.
 			var mainconfig = new _infraManager._New.SMainConfig();
-			return mainconfig.Data;
+			return mainconfig.Data ?? new byte[0];
 		}
 
 		private void SaveUserConfiguration(string objectLocalName, byte[] config)

@@ -3,7 +3,7 @@
 // domain's one node; a ticket that removes the node makes it free again; tickets add and remove other nodes,
 // which no agent serves here, so they are members that stay stopped; the domain's tickets are the one that
 // added the node. Each membership change is a host status event; a new friendly name is an ObjName event, posted
-// (the clients apply it under the lock their setter holds during the call).
+// (the clients apply it under the lock their setter holds during the call). Its trader is in Trader.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,11 +18,13 @@ namespace NgpServerStub
     {
         private readonly Node _node;
         private string _friendlyName;
+        private readonly TraderServant _trader;
 
         public HostAgentServant(Node node)
         {
             _node = node;
             _friendlyName = node.Name;
+            _trader = new TraderServant(node);
         }
 
         public string NodeName { get { return _node.Name; } }
@@ -85,8 +87,7 @@ namespace NgpServerStub
         }
 
         public PlatformStat GetPlatformStat() { throw Unserved(); }
-        private TraderServant _trader;
-        public Lookup GetTraderLookup() { return _trader ?? (_trader = new TraderServant(_node)); }
+        public Lookup GetTraderLookup() { return _trader; }
         public void Ping(string uniqueClientSession) { throw Unserved(); }
         public HostStatus GetSelfState() { throw Unserved(); }
         public BlobIterator GetInstallPackage(InstallPackageInfo req) { throw Unserved(); }

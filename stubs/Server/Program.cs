@@ -66,6 +66,7 @@ namespace NgpServerStub
         public ExecutionManagerServant Execution;
         public DomainServant Domain;
         public StorageHost Storages;
+        public StateControls StateControls;
 
         /// <summary>Listens on loopback (IIOP_HOSTNAME, IPv4) at the port (0: a free one) and binds the names.</summary>
         public static Node Start(int port, string domain)
@@ -125,6 +126,7 @@ namespace NgpServerStub
             ns.rebind(ns.to_name("SecurityManager/Server"), new SecurityServant());
             ns.rebind(ns.to_name("ExecutionManager/Dictionary"), new DictionaryServant(this));
             ns.rebind(ns.to_name("ExecutionManager/EventChannel"), InfraEvents);
+            StateControls = new StateControls(this, ns);
         }
 
         public HostStatus Status()
@@ -152,9 +154,11 @@ namespace NgpServerStub
             {
                 InfraEvents.Post(Idl.Event(EEventScope.SCOPE_NODE, change.ItemName, change));
                 if (repo == LocalConfig)
+                {
                     Execution.ConfigChanged(change);
-                if (repo == LocalConfig)
+                    StateControls.Follow(change);
                     Storages.ConfigChanged(change);
+                }
             }
         }
     }

@@ -1,5 +1,6 @@
 // Stand-in for the vendor server's trader (omg.org.CosTrading Lookup, which HostAgent.GetTraderLookup hands out):
-// the offers that the node's configured objects carry in their packets (offers and meta offers) of the asked type,
+// the offers that the node's configured objects carry in their packets (offers and meta offers) of the asked type
+// or of a type derived from it (as the offer types the product declares, 006's [Offer] classes, derive),
 // their service references qualified with the object's name (the packets hold them relative to it), filtered by
 // the constraint: the trader constraint language's ==, !=, <, <=, >, >=, ~ (the left string within the right),
 // in (a value within a sequence), exist, not, and, or, parentheses, TRUE and FALSE, quoted strings and numbers.
@@ -23,7 +24,42 @@ namespace NgpServerStub
         private const string ServiceReferenceSeq = "IDL:garvito.ru/InfraServer/ServiceReferenceSeq:1.0";
         private readonly Node _node;
 
+        private static Dictionary<string, string[]> _superTypes;
+
         public TraderServant(Node node) { _node = node; }
+
+        /// <summary>Each declared offer type with the types it derives from.</summary>
+        private static Dictionary<string, string[]> SuperTypes()
+        {
+            if (_superTypes == null)
+            {
+                var types = new Dictionary<string, string[]>();
+                foreach (Type t in typeof(ConfiguratorInterface.OfferBase).Assembly.GetTypes())
+                {
+                    if (t.GetCustomAttributes(typeof(ConfiguratorInterface.OfferAttribute), false).Length == 0)
+                        continue;
+                    var supers = new List<string>();
+                    for (Type b = t.BaseType; b != null; b = b.BaseType)
+                        if (b.GetCustomAttributes(typeof(ConfiguratorInterface.OfferAttribute), false).Length > 0)
+                            supers.Add(TypeName(b));
+                    types[TypeName(t)] = supers.ToArray();
+                }
+                _superTypes = types;
+            }
+            return _superTypes;
+        }
+
+        private static string TypeName(Type t)
+        {
+            var attr = (ConfiguratorInterface.OfferAttribute)t.GetCustomAttributes(typeof(ConfiguratorInterface.OfferAttribute), false)[0];
+            return attr.Name != "" ? attr.Name : t.Name;
+        }
+
+        public static bool IsOfType(string offerType, string type)
+        {
+            string[] supers;
+            return offerType == type || (SuperTypes().TryGetValue(offerType, out supers) && supers.Contains(type));
+        }
 
         public void query(string type, string constr, string pref, Policy[] policies, SpecifiedProps desired_props,
             int how_many, out Offer[] offers, out OfferIterator offer_itr, out string[] limits_applied)
@@ -33,7 +69,7 @@ namespace NgpServerStub
             foreach (SConfigPacket p in _node.LocalConfig.Packets())
             {
                 var names = new RelativeNamesConverter("hosts/" + _node.Name + "/" + Idl.Key(p.ServiceName));
-                foreach (SOffer o in (p.Offers ?? new SOffer[0]).Concat(p.MetaOffers ?? new SOffer[0]).Where(o => o.Name == type))
+                foreach (SOffer o in (p.Offers ?? new SOffer[0]).Concat(p.MetaOffers ?? new SOffer[0]).Where(o => IsOfType(o.Name, type)))
                 {
                     _Property[] props = (o.Properties ?? new _Property[0]).Select(q => Qualified(q, names)).ToArray();
                     if (true.Equals(constraint(props.ToDictionary(q => q.name, q => q.value.Value))))
