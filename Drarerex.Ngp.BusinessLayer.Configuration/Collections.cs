@@ -14,6 +14,9 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration
     public interface IUnitCollectionItemFactory
     {
         string TypeName { get; }
+        /// <summary>The class of the units it makes, and how many of them one collection may hold (049).</summary>
+        Type DotNetType { get; }
+        int MaximumCount { get; }
         IpintImpl.BaseUnit CreateInstance();
     }
 
@@ -43,8 +46,16 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
     public class UnitCollectionItemFactory : IUnitCollectionItemFactory
     {
         private readonly Func<BaseUnit> _create;
-        public UnitCollectionItemFactory(string typeName, Func<BaseUnit> create) { TypeName = typeName; _create = create; }
+        public UnitCollectionItemFactory(string typeName, Func<BaseUnit> create, Type dotNetType = null, int maximumCount = int.MaxValue)
+        {
+            TypeName = typeName;
+            _create = create;
+            DotNetType = dotNetType ?? typeof(BaseUnit);
+            MaximumCount = maximumCount;
+        }
         public string TypeName { get; private set; }
+        public Type DotNetType { get; private set; }
+        public int MaximumCount { get; private set; }
         public BaseUnit CreateInstance() { return _create(); }
     }
 

@@ -117,7 +117,7 @@ namespace lorvivio
             var resultDescription = string.Format("Execution result: {0}, message '{1}'", eventArgs.Result.Result, eventArgs.Result.Message);
             // Successful results are logged at Trace and all others at Debug, so failures show up
             // at a less verbose level than successes.
-            if (eventArgs.Result.Result == ECommandResult.Ok)
+            if (eventArgs.Result.Result == ECommandResult.Success)
             {
                 Log.Trace(resultDescription);
             }

@@ -1,7 +1,8 @@
 // Stand-in for the vendor's IP device driver on the node, which on the creation of a device object adds the
 // parts its device description holds. One driver here, "Virtual", whose device has one video channel: the
 // channel as a child unit in the device's values (collection VideoChannels, key = channel id 0, the device's
-// name) and its video source offer (<device>/SourceEndpoint.video:0:0), from which 044 builds the camera.
+// name) and its video source offer (<device>/SourceEndpoint.video:0:0), from which 044 builds the camera; the
+// channel's one stream, which registration and live view take, and the detector type its channel runs (049).
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -23,13 +24,27 @@ namespace NgpServerStub
                 return p;
             unit.Add(new XElement("item", new XAttribute("collection", "VideoChannels"), new XAttribute("key", "0"),
                 new XAttribute("name", p.Meta.FriendlyName.LongForm ?? ""),
-                new XElement("unit", new XElement("value", new XAttribute("name", "ChannelId"), "0"))));
+                new XElement("unit", new XElement("value", new XAttribute("name", "ChannelId"), "0"), VirtualChannelParts())));
+            unit.Add(new XElement("value", new XAttribute("name", "SupportedDetectorTypes"), EmbeddedDetectorType));
             p.Main.Data = Encoding.UTF8.GetBytes(unit.ToString());
             string source = name + "/SourceEndpoint.video:0:0";
             p.Offers = (p.Offers ?? new SOffer[0]).Concat(new[] { new SOffer("VideoSource", "", new[] {
                 new _Property("access_point", new omg.org.CORBA.Any(source)), new _Property("origin", new omg.org.CORBA.Any(source)) }) }).ToArray();
             p.Mask |= CONF_OFFERS.ConstVal;
             return p;
+        }
+
+        /// <summary>The one detector type the device runs on its channel (049's create detector).</summary>
+        public const string EmbeddedDetectorType = "MotionDetection";
+
+        /// <summary>The channel's one stream "0", which both registration and live view take.</summary>
+        private static object[] VirtualChannelParts()
+        {
+            return new object[] {
+                new XElement("value", new XAttribute("name", "RegistrationStreamingName"), "0"),
+                new XElement("value", new XAttribute("name", "RepresentationStreamingName"), "0"),
+                new XElement("item", new XAttribute("collection", "VideoStreamings"), new XAttribute("key", "0"), new XAttribute("name", "0"),
+                    new XElement("unit", new XElement("value", new XAttribute("name", "StreamId"), "0"))) };
         }
     }
 }

@@ -18,6 +18,7 @@ using lorvivio.Domain.Bindings;
 using lorvivio.Interfaces;
 using lorvivio.Parsers;
 using lorvivio.Utility;
+using Group = garvito.ngp.BusinessLayer.Global.Group;
 
 namespace lorvivio.Commands
 {
@@ -276,7 +277,7 @@ namespace lorvivio.Commands
         {
             var veParameters = new VisualElementParameters(_parsedCommand.ToPlainDictionary());
             var wasCreated = false;
-            currentHost.EnumerateDetectors(_parsedCommand.ObjectId, _parsedCommand.ParentId, (detector, parent) =>
+            ObjectUtils.EnumerateDetectors(currentHost, _parsedCommand.ObjectId, _parsedCommand.ParentId, (detector, parent) =>
             {
                 createVisualElement(detector, veParameters);
                 wasCreated = true;
@@ -530,7 +531,7 @@ namespace lorvivio.Commands
             }
             var configPacket = new SecurityConfigPacket
                 {
-                    AddedRoles = new[] { new RoleInfo(roleParams.Id, roleParams.Name, roleParams.Timezone, "", "") }
+                    AddedRoles = new[] { new RoleInfo(roleParams.Id, roleParams.Name, roleParams.Timezone, "", "", new Restrictions()) }
                 };
             securityManager.UpdateConfig(configPacket);
 

@@ -14,6 +14,7 @@ using lorvivio.Domain.Crud;
 using lorvivio.Interfaces;
 using lorvivio.Parsers;
 using lorvivio.Utility;
+using Group = garvito.ngp.BusinessLayer.Global.Group;
 
 namespace lorvivio.Commands
 {

@@ -10,6 +10,7 @@ using lorvivio.Domain.Bindings;
 using lorvivio.Interfaces;
 using lorvivio.Parsers;
 using lorvivio.Utility;
+using Group = garvito.ngp.BusinessLayer.Global.Group;
 using Drarerex.Ngp.BusinessLayer.Configuration;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl;
 using Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel;

@@ -139,7 +139,7 @@ namespace lorvivio.Domain
         /// </summary>
         public void EndUpdateLocalConfig(CommandResult result)
         {
-            if (result.Result == CommandResult.Code.OK && _commandToPerform != null && CACHED_OPERATION_COMMANDS.Contains(_commandToPerform.CommandName))
+            if (result.Result == ECommandResult.Success && _commandToPerform != null && CACHED_OPERATION_COMMANDS.Contains(_commandToPerform.CommandName))
             {
                 _cachedOperationCount++;
             }

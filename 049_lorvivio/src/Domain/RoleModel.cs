@@ -44,7 +44,7 @@ namespace lorvivio.Domain
 
 		public RoleInfo ApplyChanges(RoleInfo role)
 		{
-			return new RoleInfo(role.Id, string.IsNullOrEmpty(Name) ? role.Name : Name, Timezone == Guid.Empty ? role.Timezone : Timezone, "", "");
+			return new RoleInfo(role.Id, string.IsNullOrEmpty(Name) ? role.Name : Name, Timezone == Guid.Empty ? role.Timezone : Timezone, "", "", role.Restrictions);
 		}
 
 		public RoleModel GetView()

@@ -57,7 +57,7 @@ namespace lorvivio.Parsers
         protected static Token GetNextToken(ITokenizer source)
         {
             var token = source.GetNextToken();
-            if (token.Status != ETokenizerProcessResult.Ok)
+            if (token.Status != ETokenStatus.Ok)
             {
                 throw new InvalidTokenException(ETokenizerProcessResult.BrokenToken, token);
             }

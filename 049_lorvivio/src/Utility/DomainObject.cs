@@ -14,7 +14,7 @@ namespace lorvivio.Utility
     using lorvivio.Interfaces;
     using System.Reflection;
     using Drarerex.Ngp.BusinessLayer.Configuration.Domain;
-    using garvito.ngp.BusinessLayer.Archive.VolumeInformation;
+    using static garvito.ngp.BusinessLayer.Archive.VolumeInformation;
     using garvito.ngp.Common;
 
     #region Visual elements model
@@ -246,7 +246,7 @@ namespace lorvivio.Utility
         {
             BindingName = binding.Name;
             AccessPoints = binding.AccessPoints;
-            MaximumFramerate = binding.MaximumFramerate;
+            MaximumFramerate = (uint)binding.MaximumFramerate;
             PermanentWrite = binding.WriteMode == ArchiveWriteMode.REAL_TIME;
             IsOnline = binding.IsOnline;
             BufferingTime = binding.BufferingTime;

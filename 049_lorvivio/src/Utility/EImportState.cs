@@ -5,6 +5,7 @@ namespace lorvivio.Utility
         Pending,
         Started,
         Finished,
+        FinishedEmpty,
         StoppedByUserRequest,
         StoppedWithError,
         StoppedWithErrorWrongTimeRange,

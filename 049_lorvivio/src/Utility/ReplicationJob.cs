@@ -3,7 +3,7 @@ using System;
 using garvito.ngp.BusinessLayer.Impl.ArchiveImpl;
 using garvito.ngp.BusinessLayer.Archive;
 using garvito.ngp.Common.Logging;
-using garvito.ngp.BusinessLayer.Archive.VolumeInformation;
+using static garvito.ngp.BusinessLayer.Archive.VolumeInformation;
 
 namespace lorvivio.Utility
 {
@@ -220,7 +220,7 @@ namespace lorvivio.Utility
             {
                 if (_progressInfo.State == EImportState.Started)
                 {
-                    Log.Error(replicationExceptionEventArgs.Exc, "Error while receiving replication progress for '{0}'", BindingName);
+                    Log.Error(replicationExceptionEventArgs.Error, "Error while receiving replication progress for '{0}'", BindingName);
                     _progressInfo.State = EImportState.StoppedWithError;
                     // обязательно надо закрыть tracker, иначе процесс улетит в бесконечный цикл
                     stop();

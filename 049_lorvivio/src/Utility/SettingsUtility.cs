@@ -10,7 +10,7 @@ namespace lorvivio.Utility
 {
 	static class SettingsUtility
 	{
-		public static bool IsVisible(ISettingsProperty param)
+		public static bool IsVisible(this ISettingsProperty param)
 		{
 			var browsableAttr = (BrowsableAttribute)param.Attributes.GetCustomAttribute(typeof(BrowsableAttribute));
 			if (browsableAttr != null && !browsableAttr.Browsable)

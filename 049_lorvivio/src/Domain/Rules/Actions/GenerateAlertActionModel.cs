@@ -23,7 +23,7 @@ namespace lorvivio.Domain.Rules.Actions
         public String Zone { get; set; }
         public String Archive { get; set; }
         public TimeSpan Offset { get; set; }
-        public RuleAction.ERaiseAlertMode Mode { get; set; }
+        public garvito.ngp.BusinessLayer.RuleAction.ERaiseAlertMode Mode { get; set; }
         
         public override object Build()
         {

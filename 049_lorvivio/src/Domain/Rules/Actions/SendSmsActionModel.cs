@@ -5,7 +5,7 @@ using lorvivio.Interfaces;
 
 namespace lorvivio.Domain.Rules.Actions
 {
-    [ModelObjectType(typeof(RecordMultimediaAction))]
+    [ModelObjectType(typeof(SendSMSAction))]
     class SendSMSActionModel : BaseModelObject
     {
         public SendSMSActionModel()

@@ -1,5 +1,5 @@
 using System;
-using garvito.ngp.BusinessLayer.Archive.VolumeInformation;
+using static garvito.ngp.BusinessLayer.Archive.VolumeInformation;
 using garvito.ngp.BusinessLayer.Impl;
 using lorvivio.Attributes;
 
