@@ -41,6 +41,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         IEnumerable<KeyValuePair<string, BaseUnit>> Items { get; }
         void Clear();
         BaseUnit Load(string key);
+        void Put(string key, BaseUnit unit);
     }
 
     public class UnitCollectionItemFactory : IUnitCollectionItemFactory
@@ -85,6 +86,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             if (Contains(key))
                 throw new ArgumentException(string.Format("'{0}' is already in {1}", key, Name));
             _items.Add(new KeyValuePair<string, T>(key, unit));
+            unit.Parent = _owner;
             _owner.SetDirty();
         }
 
@@ -109,9 +111,12 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
 
         void IUnitCollectionStore.Clear() { _items.Clear(); }
 
+        void IUnitCollectionStore.Put(string key, BaseUnit unit) { _items.Add(new KeyValuePair<string, T>(key, (T)unit)); }
+
         BaseUnit IUnitCollectionStore.Load(string key)
         {
             var unit = _create(key);
+            unit.Parent = _owner;
             _items.Add(new KeyValuePair<string, T>(key, unit));
             return unit;
         }

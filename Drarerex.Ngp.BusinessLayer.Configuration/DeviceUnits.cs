@@ -43,7 +43,11 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     /// <summary>A detector that runs inside the device (on a video channel).</summary>
     public partial class DeviceDetectorUnit : DevicePartUnit
     {
-        public DeviceDetectorUnit(string id, string detectorTypeName) : base(id) { if (detectorTypeName != null) DetectorTypeName = detectorTypeName; }
+        public DeviceDetectorUnit(string id, string detectorTypeName) : base(id)
+        {
+            if (detectorTypeName != null) DetectorTypeName = detectorTypeName;
+            VisualElements = new Domain.VisualElementCollection(this);
+        }
         public string Guid { get { return Id; } }
         public string DetectorTypeName { get { return GetValue("DetectorTypeName", string.Empty); } set { SetValue("DetectorTypeName", value); } }
     }
@@ -193,7 +197,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     /// <summary>A detector application of a camera.</summary>
     public abstract partial class Detector2BaseUnit : NgpApplicationUnit
     {
-        protected Detector2BaseUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        protected Detector2BaseUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { VisualElements = new Domain.VisualElementCollection(this); }
         public string Camera { get { return GetValue("Camera", string.Empty); } set { SetValue("Camera", value); } }
         public string Source { get { return GetValue("Source", string.Empty); } set { SetValue("Source", value); } }
         public string AddonModuleName { get { return GetValue("AddonModuleName", string.Empty); } set { SetValue("AddonModuleName", value); } }
@@ -253,7 +257,9 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         {
             Players = new List<garvito.ngp.Common.Lazy<AVIFilePlayerUnit>>();
         }
-        public MultiPlayerUnit(IAdminHelper adminHelper, string sink, string eventChannel) : this(sink, adminHelper, false) { }
+        /// <summary>The players of a sink (a new one's too): no object of its own; saving it saves its players, with its Enabled.</summary>
+        public MultiPlayerUnit(IAdminHelper adminHelper, string sink, string eventChannel) : this(sink, null, true) { }
+        public override void Save() { foreach (var player in Players) { player.Value.Enabled = Enabled; player.Value.Save(); } base.Save(); }
         public IList<garvito.ngp.Common.Lazy<AVIFilePlayerUnit>> Players { get; private set; }
         public override void Dispose() { Players.Clear(); base.Dispose(); }
     }

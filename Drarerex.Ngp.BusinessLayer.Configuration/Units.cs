@@ -130,6 +130,9 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
 
         public void SetDirty() { IsDirty = true; }
 
+        /// <summary>The unit whose collection holds this one (a child is kept in its values, and saved with it).</summary>
+        internal BaseUnit Parent { get; set; }
+
         public string GetUid() { return Id; }
 
         public virtual bool Enabled
@@ -206,10 +209,17 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
 
         private void LoadItems(IUnitCollectionStore c)
         {
+            // a child loaded again stays the same unit (the components that hold it keep reaching its owner)
+            var loaded = c.Items.ToDictionary(i => i.Key, i => i.Value);
             c.Clear();
             foreach (var e in _items.Where(i => (string)i.Attribute("collection") == c.Name))
             {
-                var child = c.Load((string)e.Attribute("key"));
+                BaseUnit child;
+                string key = (string)e.Attribute("key");
+                if (loaded.TryGetValue(key, out child))
+                    c.Put(key, child);
+                else
+                    child = c.Load(key);
                 child._displayName = (string)e.Attribute("name") ?? string.Empty;
                 child.FromXml(e.Element("unit"));
                 child.IsDirty = false;
@@ -295,7 +305,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         public SConfigPacket SaveTo(SConfigPacket packet)
         {
             var doc = ToXml();
-            packet.ServiceName = ObjectName.Parse(Id).ToCosName();
+            packet.ServiceName = ObjectCosName;
             packet.Main = new SMainConfig(ContentType, "utf-8", Encoding.UTF8.GetBytes(doc.ToString()));
             packet.Meta.FriendlyName.LongForm = _displayName;
             packet.Meta.FriendlyName.ShortForm = packet.Meta.FriendlyName.ShortForm ?? string.Empty;
@@ -303,6 +313,12 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             if (packet.Offers == null) packet.Offers = new SOffer[0];
             if (packet.MetaOffers == null) packet.MetaOffers = new SOffer[0];
             return packet;
+        }
+
+        /// <summary>The object the unit is kept in: its id without an access point (a service's unit is named by one).</summary>
+        private omg.org.CosNaming.NameComponent[] ObjectCosName
+        {
+            get { return ObjectName.Parse(ObjectName.Parse(Id).FederalApplicationName).ToCosName(); }
         }
 
         private static void Fail(Exception e)
@@ -316,7 +332,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             if (AdminHelper == null || IsNew)
                 return;
             SConfigPacket packet = default(SConfigPacket);
-            AdminHelper.ConfigRepository.ExecuteMethod(repo => { packet = repo.GetConfig(ObjectName.Parse(Id).ToCosName()); }, Fail);
+            AdminHelper.ConfigRepository.ExecuteMethod(repo => { packet = repo.GetConfig(ObjectCosName); }, Fail);
             LoadFrom(packet);
             var handler = Loaded;
             if (handler != null) handler(this, EventArgs.Empty);
@@ -327,7 +343,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         {
             if (AdminHelper != null)
             {
-                var cos = ObjectName.Parse(Id).ToCosName();
+                var cos = ObjectCosName;
                 AdminHelper.ConfigRepository.ExecuteMethod(repo =>
                 {
                     var packet = SaveTo(IsNew ? default(SConfigPacket) : repo.GetConfig(cos));
@@ -337,6 +353,8 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
                 }, Fail);
                 IsNew = false;
             }
+            else if (Parent != null)
+                Parent.Save();
             IsDirty = false;
             var handler = Saved;
             if (handler != null) handler(this, EventArgs.Empty);

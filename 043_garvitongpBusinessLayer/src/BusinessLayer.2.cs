@@ -22,8 +22,8 @@ namespace garvito.ngp.BusinessLayer
 		AudioHost,
 		AudioIpint,
 		Both,
-		EMail,
-		GSM,
+		EMail = Email,
+		GSM = Gsm,
 		Speaker
 	}
 

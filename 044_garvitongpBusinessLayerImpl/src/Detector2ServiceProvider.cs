@@ -241,8 +241,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 
                 newUnit = new AppDataDetectorUnit(_camera.Name, singleSource.endpoint, createDetectorId<AppDataDetectorUnit>(host), detectorMmss.AddonModuleName, detectorMmss.AddonModuleVersion, detectorMmss.DetectorType.Id, host.MainEventChannelAccessPoint, host.AdminHelper, host.TradingHelper, host.Domain.LicenseRestrictionChecker, mediaSource);
             }            
-            (newUnit as Detector2BaseUnit).DisplayName = detectorMmss.DisplayName;
-            (newUnit as Detector2BaseUnit).DisplayNameShort = detectorMmss.DisplayNameShort;
+            newUnit.DisplayName = detectorMmss.DisplayName;
+            newUnit.DisplayNameShort = detectorMmss.DisplayNameShort;
 
             callCallback(newUnit, createParams);
 

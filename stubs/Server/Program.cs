@@ -93,6 +93,7 @@ namespace NgpServerStub
                 Domain = new DomainServant(this, domain ?? Name);
             DomainName = Domain == null ? "" : Domain.Name;
             SecurityServant.SeedGlobalPermissions(SharedConfig);
+            NodeObjects.Seed(this);
         }
 
         private void Bind(NamingContextImpl ns)
@@ -110,6 +111,8 @@ namespace NgpServerStub
                 { "EventChannel.1/EventSupplier", MainEvents },
                 { "EventChannel.1/EventConsumer", MainEvents },
                 { "PortDiscovery.0/Discovery", new SerialPortDiscoveryServant() },
+                { "FileBrowser.0/Root", new FolderServant("") },
+                { NodeObjects.VmdaDatabaseName, new VmdaDatabaseServant() },
             };
             foreach (DictionaryEntry e in local)
             {

@@ -39,7 +39,7 @@ namespace NgpServerStub
             _config = Idl.Fill(new SConfig
             {
                 roles = new[] { Idl.Fill(new SRole(AdminRoleId, "Administrators", "", Guid.Empty.ToString(), "", "", "", new SRestrictions())) },
-                users = new[] { Idl.Fill(new SUser { index = AdminUserId, login = "admin", name = "Administrator", dateCreated = Idl.Now(), enabled = true }) },
+                users = new[] { Idl.Fill(new SUser { index = AdminUserId, login = "admin", name = "Administrator", dateCreated = Idl.Now(), enabled = true, ldapServerId = Guid.Empty.ToString() }) },
                 userAssignments = new[] { new SUserAssignment(AdminUserId, AdminRoleId) },
             });
             _passwords[AdminUserId] = AdminPasswordHash;

@@ -664,6 +664,7 @@ namespace lorvivio.Commands
 
         private static ISettingsProperty getSetting(ISettings createParameters, string settingName)
         {
+            if (SpecialParameters.Contains(settingName)) return null; // filled by attachVolumes, not from its text
             if (!createParameters.SettingsDescriptor.Properties.ContainsKey(settingName))
             {
                 if (SpecialParameters.Contains(settingName))
