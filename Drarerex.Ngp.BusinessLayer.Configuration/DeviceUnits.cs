@@ -160,6 +160,12 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         public double GeoLocationLongitude { get { return GetValue("GeoLocationLongitude", 0.0); } set { SetValue("GeoLocationLongitude", value); } }
         public double GeoLocationAzimuth { get { return GetValue("GeoLocationAzimuth", 0.0); } set { SetValue("GeoLocationAzimuth", value); } }
 
+        /// <summary>The kinds of device node the driver offers for the device (its list, comma-separated).</summary>
+        public IEnumerable<string> SupportedDeviceNodeTypes
+        {
+            get { return GetValue("SupportedDeviceNodeTypes", string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries); }
+        }
+
         /// <summary>The detector types the device's channels can run (the driver's list, comma-separated).</summary>
         public IEnumerable<string> SupportedDetectorTypes
         {
@@ -275,9 +281,13 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         public DeviceNodeFactoryParams(RepositoryManager repository, DeviceUnit device, BaseUnit parent, IEnumerable<string> existingNodeTypes)
         {
             Device = device; Parent = parent;
+            DeviceNodeTypes = device.SupportedDeviceNodeTypes.Select(t => new UnitTypeWrapper(new DeviceNodeType(t))).ToList();
         }
+        /// <summary>The kinds of node the device's driver offers (the choices of DeviceNodeType).</summary>
+        public IList<UnitTypeWrapper> DeviceNodeTypes { get; private set; }
         public DeviceUnit Device { get; private set; }
         public BaseUnit Parent { get; private set; }
+        [VariableValueEnum("DeviceNodeTypes")]
         public DeviceNodeType DeviceNodeType { get; set; }
         public string DisplayName { get; set; }
         public string DisplayId { get; set; }

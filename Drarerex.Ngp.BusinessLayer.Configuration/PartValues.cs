@@ -129,7 +129,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     public partial class DeviceUnit
     {
         private static readonly string[] Identity = { "DriverName", "DriverVersion", "Vendor", "Model", "Firmware", "ActualFirmware",
-            "DeviceDescription", "Login", "Password", "EventChannel", "IPAddress", "IPPort", "MACAddress", "SupportedDetectorTypes",
+            "DeviceDescription", "Login", "Password", "EventChannel", "IPAddress", "IPPort", "MACAddress", "SupportedDetectorTypes", "SupportedDeviceNodeTypes",
             "IsBlockingConfigurationSupported", "Links", "Memberships", "Enabled" };
 
         /// <summary>Sets the device's settings back to their defaults; what names and reaches the device, its links and its parts stay.</summary>

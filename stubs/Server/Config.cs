@@ -3,7 +3,7 @@
 // shared (domain) database, each a dictionary of configuration packets by name with a revision counter.
 // A commit checks the packets' versions, applies created, modified (only the parts in the mask) and
 // removed packets at once, and raises an item status event for each (S_Added, S_Changed, S_Removed).
-// A device object created on the node gets the parts its driver adds (Driver.cs).
+// A device object created on the node gets the parts its driver adds, and the offers of its nodes as it changes (Driver.cs).
 // Local names are stored without their "hosts/<node>/" prefix, and events name them with it.
 // The shared database's Global managers (timezones, groups) are in Global.cs.
 using System;
@@ -163,6 +163,8 @@ namespace NgpServerStub
                         if ((p.Mask & CONF_META_OFFERS.ConstVal) != 0) stored.MetaOffers = p.MetaOffers;
                         stored.Mask |= p.Mask;
                     }
+                    if (_prefix.Length > 0)
+                        stored = VirtualDriver.NodeOffers(stored, _prefix + key);
                     stored.Version = new SPacketVersion(version);
                     _packets[key] = stored;
                     changes.Add(new SItemStatus(_prefix + key, exists ? EStatus.S_Changed : EStatus.S_Added, timestamp, version));

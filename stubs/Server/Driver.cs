@@ -2,7 +2,8 @@
 // parts its device description holds. One driver here, "Virtual", whose device has one video channel: the
 // channel as a child unit in the device's values (collection VideoChannels, key = channel id 0, the device's
 // name) and its video source offer (<device>/SourceEndpoint.video:0:0), from which 044 builds the camera; the
-// channel's one stream, which registration and live view take, and the detector type its channel runs (049).
+// channel's one stream, which registration and live view take, the detector type its channel runs and the kind of
+// device node it offers (049).
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -26,6 +27,7 @@ namespace NgpServerStub
                 new XAttribute("name", p.Meta.FriendlyName.LongForm ?? ""),
                 new XElement("unit", new XElement("value", new XAttribute("name", "ChannelId"), "0"), VirtualChannelParts())));
             unit.Add(new XElement("value", new XAttribute("name", "SupportedDetectorTypes"), EmbeddedDetectorType));
+            unit.Add(new XElement("value", new XAttribute("name", "SupportedDeviceNodeTypes"), DeviceNodeType));
             p.Main.Data = Encoding.UTF8.GetBytes(unit.ToString());
             string source = name + "/SourceEndpoint.video:0:0";
             p.Offers = (p.Offers ?? new SOffer[0]).Concat(new[] { new SOffer("VideoSource", "", new[] {
@@ -34,8 +36,43 @@ namespace NgpServerStub
             return p;
         }
 
+        /// <summary>
+        /// A device of the driver, as its packet is committed: the offers of its device nodes ("DeviceNode",
+        /// &lt;device&gt;/deviceNode.&lt;node key&gt;, a child's with its parent's access point), made again from
+        /// the nodes its values hold.
+        /// </summary>
+        public static SConfigPacket NodeOffers(SConfigPacket p, string name)
+        {
+            if (p.ServiceName.Last().id != "DeviceIpint" || p.Main.Data == null || p.Main.Data.Length == 0)
+                return p;
+            XElement unit = XDocument.Load(new MemoryStream(p.Main.Data)).Root;
+            if ((string)unit.Elements("value").FirstOrDefault(v => (string)v.Attribute("name") == "DriverName") != "Virtual")
+                return p;
+            var offers = (p.Offers ?? new SOffer[0]).Where(o => o.Name != "DeviceNode").ToList();
+            AddNodeOffers(offers, unit, "DeviceNodes", name, "");
+            p.Offers = offers.ToArray();
+            p.Mask |= CONF_OFFERS.ConstVal;
+            return p;
+        }
+
+        private static void AddNodeOffers(System.Collections.Generic.List<SOffer> offers, XElement owner, string collection, string device, string parent)
+        {
+            foreach (var item in owner.Elements("item").Where(i => (string)i.Attribute("collection") == collection))
+            {
+                string accessPoint = device + "/deviceNode." + (string)item.Attribute("key");
+                offers.Add(new SOffer("DeviceNode", "", new[] {
+                    new _Property("access_point", new omg.org.CORBA.Any(accessPoint)),
+                    new _Property("friendly_name", new omg.org.CORBA.Any((string)item.Attribute("name") ?? "")),
+                    new _Property("parent_access_point", new omg.org.CORBA.Any(parent)) }));
+                AddNodeOffers(offers, item.Element("unit"), "ChildNodes", device, accessPoint);
+            }
+        }
+
         /// <summary>The one detector type the device runs on its channel (049's create detector).</summary>
         public const string EmbeddedDetectorType = "MotionDetection";
+
+        /// <summary>The one kind of sub-device the driver offers under the device (049's create devicenode).</summary>
+        public const string DeviceNodeType = "Door";
 
         /// <summary>The channel's one stream "0", which both registration and live view take.</summary>
         private static object[] VirtualChannelParts()
