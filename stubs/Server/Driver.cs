@@ -1,7 +1,8 @@
 // Stand-in for the vendor's IP device driver on the node, which on the creation of a device object adds the
 // parts its device description holds. One driver here, "Virtual", whose device has one video channel: the
 // channel as a child unit in the device's values (collection VideoChannels, key = channel id 0, the device's
-// name) and its video source offer (<device>/SourceEndpoint.video:0:0), from which 044 builds the camera; the
+// name) and its video source offer (<device>/SourceEndpoint.video:0:0), from which 044 builds the camera, and the
+// media source offer of its stream (which an archive binding records); the
 // channel's one stream, which registration and live view take, the detector type its channel runs and the kind of
 // device node it offers (049).
 using System.IO;
@@ -31,7 +32,9 @@ namespace NgpServerStub
             p.Main.Data = Encoding.UTF8.GetBytes(unit.ToString());
             string source = name + "/SourceEndpoint.video:0:0";
             p.Offers = (p.Offers ?? new SOffer[0]).Concat(new[] { new SOffer("VideoSource", "", new[] {
-                new _Property("access_point", new omg.org.CORBA.Any(source)), new _Property("origin", new omg.org.CORBA.Any(source)) }) }).ToArray();
+                new _Property("access_point", new omg.org.CORBA.Any(source)), new _Property("origin", new omg.org.CORBA.Any(source)) }),
+                new SOffer("MediaSource", "", new[] { new _Property("access_point", new omg.org.CORBA.Any(source)),
+                new _Property("origin", new omg.org.CORBA.Any(source)), new _Property("mimetype", new omg.org.CORBA.Any("video/h264")) }) }).ToArray();
             p.Mask |= CONF_OFFERS.ConstVal;
             return p;
         }
