@@ -128,9 +128,26 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         public VmdaDatabaseUnit(string id, TradingHelper tradingHelper, IAdminHelper adminHelper, bool isNew) : this(id, adminHelper, isNew) { }
     }
 
+    /// <summary>
+    /// The node's web server: its settings are the elements of the boost archive the server reads (as 044's
+    /// WebServerConfigurator writes it).
+    /// </summary>
     public class WebServerUnit : ServiceUnit
     {
         public WebServerUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
         public WebServerUnit(string id, TradingHelper tradingHelper, IAdminHelper adminHelper, bool isNew) : this(id, adminHelper, isNew) { }
+
+        public int Port { get { return GetValue("port", 0); } set { SetValue("port", value); } }
+        public string Prefix { get { return GetValue("prefix", string.Empty); } set { SetValue("prefix", value); } }
+        public int StreamsLimit { get { return GetValue("streams_limit", 0); } set { SetValue("streams_limit", value); } }
+        public int MaxDelayInSecond { get { return GetValue("max_seconds_delay", 0); } set { SetValue("max_seconds_delay", value); } }
+        public string User { get { return GetValue("user", string.Empty); } set { SetValue("user", value); } }
+        public string Password { get { return GetValue("password", string.Empty); } set { SetValue("password", value); } }
+
+        internal override System.Xml.Linq.XElement ToXml()
+        {
+            return new System.Xml.Linq.XElement("boost_serialization", new System.Xml.Linq.XAttribute("signature", "serialization::archive"),
+                new System.Xml.Linq.XAttribute("version", "14"), System.Linq.Enumerable.Select(Values, v => new System.Xml.Linq.XElement(v.Key, v.Value)));
+        }
     }
 }

@@ -227,7 +227,10 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         }
 
         /// <summary>The values, then each child unit as &lt;item collection="..." key="..."&gt;&lt;unit&gt;...&lt;/item&gt;.</summary>
-        internal XElement ToXml()
+        /// <summary>The values by name, for a unit that writes its own document.</summary>
+        internal IEnumerable<KeyValuePair<string, string>> Values { get { return _values; } }
+
+        internal virtual XElement ToXml()
         {
             BeforeSave();
             return new XElement("unit", _values.Select(p => new XElement("value", new XAttribute("name", p.Key), p.Value)),
@@ -239,6 +242,9 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         {
             foreach (var e in unit.Elements("value"))
                 _values[(string)e.Attribute("name")] = e.Value;
+            if (unit.Name != "unit")    // a server's own document (e.g. a boost archive): its elements are the values
+                foreach (var e in unit.Elements().Where(e => !e.HasElements))
+                    _values[e.Name.LocalName] = e.Value;
             _items = unit.Elements("item").ToList();
             foreach (var c in _collections)
                 LoadItems(c);

@@ -12,7 +12,7 @@ namespace garvito.ngp.BusinessLayer.Impl
     using garvito.ngp.Common.Logging;
     using garvito.ngp.mmss.Monitor;
 
-    internal class HostAudioNotifier : ServiceNotifierBase<AudioMonitorUnit>, ISinkEndpointAudioNotifier
+    internal class HostAudioNotifier : ServiceNotifierBase<AudioMonitorUnit>, ISinkEndpointAudioNotifier, IHostSpeaker
     {
         readonly MultiPlayerUnit _playerUnit;
         private readonly AudioMonitorUnit _audioMonitorUnit;

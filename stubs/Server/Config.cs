@@ -164,7 +164,7 @@ namespace NgpServerStub
                         stored.Mask |= p.Mask;
                     }
                     if (_prefix.Length > 0)
-                        stored = VirtualDriver.NodeOffers(stored, _prefix + key);
+                        stored = NodeObjects.PlayerOffers(VirtualDriver.NodeOffers(stored, _prefix + key), _prefix + key);
                     stored.Version = new SPacketVersion(version);
                     _packets[key] = stored;
                     changes.Add(new SItemStatus(_prefix + key, exists ? EStatus.S_Changed : EStatus.S_Added, timestamp, version));
