@@ -22,7 +22,8 @@ namespace NgpServerStub
             if (p.ServiceName.Last().id != "DeviceIpint" || p.Main.Data == null || p.Main.Data.Length == 0)
                 return p;
             XElement unit = XDocument.Load(new MemoryStream(p.Main.Data)).Root;
-            if ((string)unit.Elements("value").FirstOrDefault(v => (string)v.Attribute("name") == "DriverName") != "Virtual")
+            if ((string)unit.Elements("value").FirstOrDefault(v => (string)v.Attribute("name") == "DriverName") != "Virtual"
+                || unit.Elements("item").Any(i => (string)i.Attribute("collection") == "VideoChannels"))   // a device restored with its parts
                 return p;
             unit.Add(new XElement("item", new XAttribute("collection", "VideoChannels"), new XAttribute("key", "0"),
                 new XAttribute("name", p.Meta.FriendlyName.LongForm ?? ""),
