@@ -113,6 +113,7 @@ namespace NgpServerStub
                 { "PortDiscovery.0/Discovery", new SerialPortDiscoveryServant() },
                 { "FileBrowser.0/Root", new FolderServant("") },
                 { NodeObjects.VmdaDatabaseName, new VmdaDatabaseServant() },
+                { "CloudClient.0/RegHelper", new CloudClientServant() },
             };
             foreach (DictionaryEntry e in local)
             {
