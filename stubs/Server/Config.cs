@@ -167,6 +167,8 @@ namespace NgpServerStub
                         stored = NodeObjects.PlayerOffers(VirtualDriver.NodeOffers(stored, _prefix + key), _prefix + key);
                     stored.Version = new SPacketVersion(version);
                     _packets[key] = stored;
+                    if (_prefix.Length > 0)
+                        Memberships.Take(_node.Groups, _prefix + key, stored);
                     changes.Add(new SItemStatus(_prefix + key, exists ? EStatus.S_Changed : EStatus.S_Added, timestamp, version));
                     infos.Add(new SConfigPacketInfo(stored.Version, stored.ServiceName));
                 }
@@ -175,6 +177,8 @@ namespace NgpServerStub
                     string key = Idl.Key(Local(p.ServiceName));
                     if (_packets.Remove(key))
                     {
+                        if (_prefix.Length > 0)
+                            Memberships.Take(_node.Groups, _prefix + key, null);
                         changes.Add(new SItemStatus(_prefix + key, EStatus.S_Removed, timestamp, version));
                         infos.Add(new SConfigPacketInfo(new SPacketVersion(version), Local(p.ServiceName)));
                     }
@@ -245,6 +249,7 @@ namespace NgpServerStub
         {
             _shared = shared;
             _groups = new GlobalServant(node, false);
+            node.Groups = _groups;
             _timezones = new GlobalServant(node, true);
         }
 

@@ -65,6 +65,8 @@ namespace NgpServerStub
         public ConfigRepo LocalConfig, SharedConfig;
         public ExecutionManagerServant Execution;
         public DomainServant Domain;
+        /// <summary>The groups manager of the shared database (devices' memberships bind in it, Memberships.cs).</summary>
+        public GlobalServant Groups;
 
         /// <summary>Listens on loopback (IIOP_HOSTNAME, IPv4) at the port (0: a free one) and binds the names.</summary>
         public static Node Start(int port, string domain)

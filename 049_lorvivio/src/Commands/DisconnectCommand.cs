@@ -11,8 +11,7 @@ namespace lorvivio.Commands
             if (blProvider.Root != null)
             {
                 blProvider.FlushLocalConfig();
-                ((IDisposable)blProvider.Root).Dispose();
-                blProvider.Root = null;
+                blProvider.Root = null; // the provider unsubscribes from the root, then disposes it
 
             }
             return new CommandResult(ECommandResult.Success);

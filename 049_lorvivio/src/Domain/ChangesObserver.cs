@@ -11,39 +11,41 @@ using lorvivio.Interfaces;
 namespace lorvivio.Domain
 {
     /// <summary>
-    /// Counts the changes the commands of a batch wait for (an object added to or removed from a container,
-    /// a component's configuration changed) and hears them come back from the server, so that a flush
-    /// returns once the batch it committed is seen by the business layer.
+    /// Counts the changes the commands of a batch wait for (objects added to or removed from a container, a
+    /// component's configuration changed) and hears them come back, so that a flush returns once the batch it
+    /// committed is seen by the business layer. A container once named stays heard: a deletion that the business
+    /// layer applies to its container before it returns is heard before the command names it.
     /// </summary>
     [Export, PartCreationPolicy(CreationPolicy.Shared)]
     public class ChangesObserver : IChangesObserver
     {
         private readonly object _lock = new object();
-        private readonly Dictionary<IComponentContainer, int> _expectedAdds = new Dictionary<IComponentContainer, int>();
-        private readonly Dictionary<IComponentContainer, int> _expectedRemoves = new Dictionary<IComponentContainer, int>();
-        private readonly Dictionary<IServiceComponent, int> _expectedUpdates = new Dictionary<IServiceComponent, int>();
+        private readonly HashSet<IComponentContainer> _heard = new HashSet<IComponentContainer>();
+        private readonly Dictionary<IComponentContainer, int> _adds = new Dictionary<IComponentContainer, int>();
+        private readonly Dictionary<IComponentContainer, int> _removes = new Dictionary<IComponentContainer, int>();
+        private readonly Dictionary<IServiceComponent, int> _updates = new Dictionary<IServiceComponent, int>();
 
         public void ExpectUpdate(IServiceComponent component)
         {
             lock (_lock)
             {
-                if (!_expectedUpdates.ContainsKey(component))
+                if (!_updates.ContainsKey(component))
                 {
-                    _expectedUpdates[component] = 0;
+                    _updates[component] = 0;
                     component.ConfigurationChanged += onConfigurationChanged;
                 }
-                _expectedUpdates[component]++;
+                _updates[component]++;
             }
         }
 
         public void ExpectCreate(IComponentContainer provider)
         {
-            expect(_expectedAdds, provider, 1);
+            expect(_adds, provider, 1);
         }
 
         public void ExpectRemove(IComponentContainer provider, int count)
         {
-            expect(_expectedRemoves, provider, count);
+            expect(_removes, provider, count);
         }
 
         /// <summary>
@@ -70,17 +72,13 @@ namespace lorvivio.Domain
                 {
                     Log.Warn("{0} expected configuration changes did not come", pending());
                 }
-                foreach (var container in _expectedAdds.Keys.Union(_expectedRemoves.Keys))
-                {
-                    container.CollectionChanged -= onCollectionChanged;
-                }
-                foreach (var component in _expectedUpdates.Keys)
+                foreach (var component in _updates.Keys)
                 {
                     component.ConfigurationChanged -= onConfigurationChanged;
                 }
-                _expectedAdds.Clear();
-                _expectedRemoves.Clear();
-                _expectedUpdates.Clear();
+                _adds.Clear();
+                _removes.Clear();
+                _updates.Clear();
                 return done;
             }
         }
@@ -89,7 +87,7 @@ namespace lorvivio.Domain
         {
             lock (_lock)
             {
-                if (!_expectedAdds.ContainsKey(provider) && !_expectedRemoves.ContainsKey(provider))
+                if (_heard.Add(provider))
                 {
                     provider.CollectionChanged += onCollectionChanged;
                 }
@@ -99,9 +97,10 @@ namespace lorvivio.Domain
             }
         }
 
+        /// <summary>Changes expected and not heard yet (a change heard before it was expected counts too).</summary>
         private int pending()
         {
-            return _expectedAdds.Values.Concat(_expectedRemoves.Values).Concat(_expectedUpdates.Values).Sum(count => Math.Max(count, 0));
+            return _adds.Values.Concat(_removes.Values).Concat(_updates.Values).Sum(count => Math.Max(count, 0));
         }
 
         private void onCollectionChanged(object sender, CollectionChangeEventArgs e)
@@ -109,11 +108,12 @@ namespace lorvivio.Domain
             var container = sender as IComponentContainer;
             lock (_lock)
             {
-                var expected = e.Action == CollectionChangeAction.Add ? _expectedAdds
-                    : e.Action == CollectionChangeAction.Remove ? _expectedRemoves : null;
-                if (container != null && expected != null && expected.ContainsKey(container))
+                var heard = e.Action == CollectionChangeAction.Add ? _adds : e.Action == CollectionChangeAction.Remove ? _removes : null;
+                if (container != null && heard != null)
                 {
-                    expected[container]--;
+                    int current;
+                    heard.TryGetValue(container, out current);
+                    heard[container] = current - 1;
                     Monitor.PulseAll(_lock);
                 }
             }
@@ -124,9 +124,9 @@ namespace lorvivio.Domain
             var component = sender as IServiceComponent;
             lock (_lock)
             {
-                if (component != null && _expectedUpdates.ContainsKey(component))
+                if (component != null && _updates.ContainsKey(component))
                 {
-                    _expectedUpdates[component]--;
+                    _updates[component]--;
                     Monitor.PulseAll(_lock);
                 }
             }
