@@ -174,9 +174,10 @@ public class LorvivioTests
         string id = created[0].Message.Substring("Creating group ".Length);   // the console gives no group its id
         string camera = string.Format("hosts/{0}/DeviceIpint.904/SourceEndpoint.video:0:0", Node);
         AllSucceed(Run(string.Format("update group id=\"{0}\" Bind=\"{1}\";", id, camera)));
-        StringAssert.Contains(camera, Json(Run("list group;")[0]));
+        var groups = _provider.Root.Domain.GroupsManager;   // 'list group' shows the first root group's tree only
+        CollectionAssert.Contains(groups.Objects(groups.MakeSnapshot(false).Lookup(new Guid(id))), camera);
         AllSucceed(Run(string.Format("delete group id=\"{0}\"; delete ipint id=\"DeviceIpint.904$\"; flush;", id)));
-        Assert.IsFalse(Json(Run("list group;")[0]).Contains(id));
+        Assert.IsFalse(groups.MakeSnapshot(false).IncarnateExisting(new[] { new Guid(id) }).Any());
     }
 
     [Test]
