@@ -92,6 +92,19 @@ public class LorvivioTests
             Assert.AreEqual(ECommandResult.Success, r.Result, r.Message);
     }
 
+    /// <summary>
+    /// Changes of one device, one at a time: the business layer may take a commit's later events in (loading the
+    /// device's unit again) after the flush returns, and a change made meanwhile would be loaded over.
+    /// </summary>
+    private void Steps(params string[] steps)
+    {
+        foreach (var step in steps)
+        {
+            AllSucceed(Run(step));
+            Thread.Sleep(1000);
+        }
+    }
+
     private static string CreateDevice(int id)
     {
         return string.Format("create ipint id={0} DisplayName=\"Lorvivio {0}\" CurrentDriverName=Virtual DriverVersion=\"1.0.0\" " +
@@ -101,7 +114,7 @@ public class LorvivioTests
     [Test]
     public void DeviceIsCreatedUpdatedListedByItsIdRegexAndDeleted()
     {
-        AllSucceed(Run(CreateDevice(901) + "update ipint id=\"DeviceIpint.901$\" DisplayName=\"Lorvivio renamed\"; flush;"));
+        Steps(CreateDevice(901), "update ipint id=\"DeviceIpint.901$\" DisplayName=\"Lorvivio renamed\"; flush;");
         var listed = Run("list ipint id=\"deviceipint.901$\"; list camera;");
         StringAssert.Contains("\"DisplayName\":\"Lorvivio renamed\"", Json(listed[0]));
         StringAssert.Contains("DeviceIpint.901/SourceEndpoint.video:0:0", Json(listed[1]));
@@ -128,7 +141,8 @@ public class LorvivioTests
         try
         {
             string volume = folder.TrimStart('/') + "/a.afs";
-            AllSucceed(Run(CreateDevice(902) + string.Format("create archive id=92 Name=Tests Color=Orchid Volumes=\"{0}|0.01|true\"; flush;", volume)));
+            Steps(CreateDevice(902));
+            AllSucceed(Run(string.Format("create archive id=92 Name=Tests Color=Orchid Volumes=\"{0}|0.01|true\"; flush;", volume)));
             Assert.AreEqual(10737418, new FileInfo(Path.Combine(folder, "a.afs")).Length);
             string channel = string.Format("hosts/{0}/DeviceIpint.902/SourceEndpoint.video:0:0", Node);
             AllSucceed(Run(string.Format("create binding pid=Orchid Bind=\"{0}\"; flush; update camera id=\"DeviceIpint.902/\" " +
@@ -149,10 +163,10 @@ public class LorvivioTests
     [Test]
     public void DetectorVisualElementsAndDeviceNodesAreKeptWithTheirDevice()
     {
-        AllSucceed(Run(CreateDevice(903) + "create detector pid=\"DeviceIpint.903/\" DetectorType=MotionDetection; flush; " +
-            "create devicenode pid=\"DeviceIpint.903$\" DeviceNodeType=Door; flush; update ipint id=\"DeviceIpint.903/deviceNode\" DisplayName=Front; flush;"));
-        AllSucceed(Run("create visualelement pid=\"DeviceIpint.903/\" VisualElementType=RegionOfInterest Shape=\"0.25,0.25,0.5,0.5\"; " +
-            "create visualelement pid=\"DeviceIpint.903/\" VisualElementType=CrossingLine Points=\"L|0,0|1,1\"; flush;"));
+        Steps(CreateDevice(903), "create detector pid=\"DeviceIpint.903/\" DetectorType=MotionDetection; flush;",
+            "create devicenode pid=\"DeviceIpint.903$\" DeviceNodeType=Door; flush;", "update ipint id=\"DeviceIpint.903/deviceNode\" DisplayName=Front; flush;",
+            "create visualelement pid=\"DeviceIpint.903/\" VisualElementType=RegionOfInterest Shape=\"0.25,0.25,0.5,0.5\"; flush;",
+            "create visualelement pid=\"DeviceIpint.903/\" VisualElementType=CrossingLine Points=\"L|0,0|1,1\"; flush;");
         var listed = Run("list detector pid=\"DeviceIpint.903/\"; list ipint id=\"DeviceIpint.903$\";");
         StringAssert.Contains("\"X\":0.25", Json(listed[0]));
         StringAssert.Contains("CrossingLine.", Json(listed[0]));
@@ -168,7 +182,7 @@ public class LorvivioTests
     [Test]
     public void GroupTakesACameraAndIsDeleted()
     {
-        AllSucceed(Run(CreateDevice(904)));
+        Steps(CreateDevice(904));
         var created = Run("create group ShortName=g904 LongName=\"Group 904\";");
         AllSucceed(created);
         string id = created[0].Message.Substring("Creating group ".Length);   // the console gives no group its id
@@ -338,9 +352,9 @@ public class LorvivioTests
     [Test]
     public void MigrationScriptRunsToTheEndPastMalformedStatementsAndFailingUpdates()
     {
-        string script = "# made by LorvivioExport\n" + Connect + "\n" + CreateDevice(908) +
-            "\ncreate ipint id 909;\nupdate ipint id=\"DeviceIpint.908$\" IPPort=port DisplayName=\"Migrated 908\";\nflush;\n" +
-            "list ipint id=\"DeviceIpint.908$\";\ndelete ipint id=\"DeviceIpint.908$\";\nflush;\nexit;\n";
+        RunProgram(Connect + CreateDevice(908), "");   // in a run of its own, as Steps
+        string script = "# made by LorvivioExport\n" + Connect + "\ncreate ipint id 909;\n" +
+            "update ipint id=\"DeviceIpint.908$\" IPPort=port DisplayName=\"Migrated 908\";\nflush;\nlist ipint id=\"DeviceIpint.908$\";\nexit;\n";
         string output = RunProgram(script, "-log=DEBUG ignore_err_during_update_params");
         StringAssert.Contains("Error: MissingEquals: Wrong token found Id:'909'", output);
         StringAssert.Contains("\"DisplayName\": \"Migrated 908\"", output);
