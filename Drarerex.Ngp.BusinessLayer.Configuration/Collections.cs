@@ -14,6 +14,9 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration
     public interface IUnitCollectionItemFactory
     {
         string TypeName { get; }
+        /// <summary>The class of the units it makes, and how many of them one collection may hold (049).</summary>
+        Type DotNetType { get; }
+        int MaximumCount { get; }
         IpintImpl.BaseUnit CreateInstance();
     }
 
@@ -38,13 +41,22 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         IEnumerable<KeyValuePair<string, BaseUnit>> Items { get; }
         void Clear();
         BaseUnit Load(string key);
+        void Put(string key, BaseUnit unit);
     }
 
     public class UnitCollectionItemFactory : IUnitCollectionItemFactory
     {
         private readonly Func<BaseUnit> _create;
-        public UnitCollectionItemFactory(string typeName, Func<BaseUnit> create) { TypeName = typeName; _create = create; }
+        public UnitCollectionItemFactory(string typeName, Func<BaseUnit> create, Type dotNetType = null, int maximumCount = int.MaxValue)
+        {
+            TypeName = typeName;
+            _create = create;
+            DotNetType = dotNetType ?? typeof(BaseUnit);
+            MaximumCount = maximumCount;
+        }
         public string TypeName { get; private set; }
+        public Type DotNetType { get; private set; }
+        public int MaximumCount { get; private set; }
         public BaseUnit CreateInstance() { return _create(); }
     }
 
@@ -74,6 +86,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             if (Contains(key))
                 throw new ArgumentException(string.Format("'{0}' is already in {1}", key, Name));
             _items.Add(new KeyValuePair<string, T>(key, unit));
+            unit.Parent = _owner;
             _owner.SetDirty();
         }
 
@@ -98,9 +111,12 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
 
         void IUnitCollectionStore.Clear() { _items.Clear(); }
 
+        void IUnitCollectionStore.Put(string key, BaseUnit unit) { _items.Add(new KeyValuePair<string, T>(key, (T)unit)); }
+
         BaseUnit IUnitCollectionStore.Load(string key)
         {
             var unit = _create(key);
+            unit.Parent = _owner;
             _items.Add(new KeyValuePair<string, T>(key, unit));
             return unit;
         }

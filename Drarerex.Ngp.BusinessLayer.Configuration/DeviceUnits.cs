@@ -43,7 +43,11 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     /// <summary>A detector that runs inside the device (on a video channel).</summary>
     public partial class DeviceDetectorUnit : DevicePartUnit
     {
-        public DeviceDetectorUnit(string id, string detectorTypeName) : base(id) { if (detectorTypeName != null) DetectorTypeName = detectorTypeName; }
+        public DeviceDetectorUnit(string id, string detectorTypeName) : base(id)
+        {
+            if (detectorTypeName != null) DetectorTypeName = detectorTypeName;
+            VisualElements = new Domain.VisualElementCollection(this);
+        }
         public string Guid { get { return Id; } }
         public string DetectorTypeName { get { return GetValue("DetectorTypeName", string.Empty); } set { SetValue("DetectorTypeName", value); } }
     }
@@ -156,6 +160,12 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         public double GeoLocationLongitude { get { return GetValue("GeoLocationLongitude", 0.0); } set { SetValue("GeoLocationLongitude", value); } }
         public double GeoLocationAzimuth { get { return GetValue("GeoLocationAzimuth", 0.0); } set { SetValue("GeoLocationAzimuth", value); } }
 
+        /// <summary>The kinds of device node the driver offers for the device (its list, comma-separated).</summary>
+        public IEnumerable<string> SupportedDeviceNodeTypes
+        {
+            get { return GetValue("SupportedDeviceNodeTypes", string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries); }
+        }
+
         /// <summary>The detector types the device's channels can run (the driver's list, comma-separated).</summary>
         public IEnumerable<string> SupportedDetectorTypes
         {
@@ -193,7 +203,7 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
     /// <summary>A detector application of a camera.</summary>
     public abstract partial class Detector2BaseUnit : NgpApplicationUnit
     {
-        protected Detector2BaseUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { }
+        protected Detector2BaseUnit(string id, IAdminHelper adminHelper, bool isNew) : base(id, adminHelper, isNew) { VisualElements = new Domain.VisualElementCollection(this); }
         public string Camera { get { return GetValue("Camera", string.Empty); } set { SetValue("Camera", value); } }
         public string Source { get { return GetValue("Source", string.Empty); } set { SetValue("Source", value); } }
         public string AddonModuleName { get { return GetValue("AddonModuleName", string.Empty); } set { SetValue("AddonModuleName", value); } }
@@ -253,7 +263,9 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl.ObjectModel
         {
             Players = new List<garvito.ngp.Common.Lazy<AVIFilePlayerUnit>>();
         }
-        public MultiPlayerUnit(IAdminHelper adminHelper, string sink, string eventChannel) : this(sink, adminHelper, false) { }
+        /// <summary>The players of a sink (a new one's too): no object of its own; saving it saves its players, with its Enabled.</summary>
+        public MultiPlayerUnit(IAdminHelper adminHelper, string sink, string eventChannel) : this(sink, null, true) { }
+        public override void Save() { foreach (var player in Players) { player.Value.Enabled = Enabled; player.Value.Save(); } base.Save(); }
         public IList<garvito.ngp.Common.Lazy<AVIFilePlayerUnit>> Players { get; private set; }
         public override void Dispose() { Players.Clear(); base.Dispose(); }
     }
@@ -269,9 +281,13 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
         public DeviceNodeFactoryParams(RepositoryManager repository, DeviceUnit device, BaseUnit parent, IEnumerable<string> existingNodeTypes)
         {
             Device = device; Parent = parent;
+            DeviceNodeTypes = device.SupportedDeviceNodeTypes.Select(t => new UnitTypeWrapper(new DeviceNodeType(t))).ToList();
         }
+        /// <summary>The kinds of node the device's driver offers (the choices of DeviceNodeType).</summary>
+        public IList<UnitTypeWrapper> DeviceNodeTypes { get; private set; }
         public DeviceUnit Device { get; private set; }
         public BaseUnit Parent { get; private set; }
+        [VariableValueEnum("DeviceNodeTypes")]
         public DeviceNodeType DeviceNodeType { get; set; }
         public string DisplayName { get; set; }
         public string DisplayId { get; set; }

@@ -67,6 +67,8 @@ namespace NgpServerStub
         public DomainServant Domain;
         public StorageHost Storages;
         public StateControls StateControls;
+        /// <summary>The groups manager of the shared database (devices' memberships bind in it, Memberships.cs).</summary>
+        public GlobalServant Groups;
 
         /// <summary>Listens on loopback (IIOP_HOSTNAME, IPv4) at the port (0: a free one) and binds the names.</summary>
         public static Node Start(int port, string domain)
@@ -96,6 +98,7 @@ namespace NgpServerStub
                 Domain = new DomainServant(this, domain ?? Name);
             DomainName = Domain == null ? "" : Domain.Name;
             SecurityServant.SeedGlobalPermissions(SharedConfig);
+            NodeObjects.Seed(this);
         }
 
         private void Bind(NamingContextImpl ns)
@@ -113,6 +116,9 @@ namespace NgpServerStub
                 { "EventChannel.1/EventSupplier", MainEvents },
                 { "EventChannel.1/EventConsumer", MainEvents },
                 { "PortDiscovery.0/Discovery", new SerialPortDiscoveryServant() },
+                { "FileBrowser.0/Root", new FolderServant("") },
+                { NodeObjects.VmdaDatabaseName, new VmdaDatabaseServant() },
+                { "CloudClient.0/RegHelper", new CloudClientServant() },
             };
             foreach (DictionaryEntry e in local)
             {
