@@ -162,8 +162,8 @@ namespace NgpServerStub
                 if (repo == LocalConfig)
                 {
                     Execution.ConfigChanged(change);
-                    StateControls.Follow(change);
-                    Storages.ConfigChanged(change);
+                    StateControls?.Follow(change);   // null while the node seeds its objects
+                    Storages?.ConfigChanged(change);
                 }
             }
         }
