@@ -186,12 +186,12 @@ namespace Tests
         public void BackupWritesTheNodesObjectsAndRestoreBringsADeletedOneBack()
         {
             signIn();
-            var device = BusinessLayerJobsTests.CreateVirtualDevice(node, "Backup test device");
+            BusinessLayerJobsTests.CreateVirtualDevice(node, "Backup test device");
             string version = backup();
             string json = File.ReadAllText(Path.Combine(version, node.Name + ".json"));
             Assert.That(json, Is.StringContaining("Backup test device"));
 
-            node.IpDevices.Delete(device);
+            node.IpDevices.Delete(node.IpDevices.First(d => d.DisplayName == "Backup test device"));   // the node of the backup's sign-in
             waitFor(() => !node.IpDevices.Any(d => d.DisplayName == "Backup test device"));
             restore(_folder);
             Assert.That(result, Is.EqualTo(StringResources.BackupTool_Restore_OperationResult_Ok));

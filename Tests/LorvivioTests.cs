@@ -257,7 +257,7 @@ public class LorvivioTests
         try
         {
             AllSucceed(Run(CreateDevice(906) + string.Format("backup configuration File=\"{0}\";", file)));
-            StringAssert.Contains("\"DeviceIpint.906\"", File.ReadAllText(file));
+            StringAssert.Contains("Lorvivio 906", File.ReadAllText(file));
             AllSucceed(Run(string.Format("delete ipint id=\"DeviceIpint.906$\"; flush; restore configuration File=\"{0}\";", file)));
             string listed = null;
             for (int i = 0; i < 50 && !(listed = Json(Run("list ipint id=\"DeviceIpint.906$\";")[0])).Contains("DeviceIpint.906"); i++)

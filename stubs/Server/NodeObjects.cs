@@ -1,7 +1,7 @@
 // Stand-in for the objects every node of the vendor's server has from its installation, which the clients
 // find by their offers or names: the heat map builder (offer "HeatMapBuilder"), the VMDA database (offer "VMDA_DB",
 // its garvito.ru.vmda Database served at its access point) and the web server (HttpServer.0, its settings a boost
-// archive); and the offer of an audio notifier's file player as it is committed. The database keeps no analytics
+// archive); and the offer of an audio notifier's file player (one that plays to a sink) as it is committed. The database keeps no analytics
 // data here: a clean-up of a source of its one scheme finds nothing in use and succeeds; another scheme is refused.
 using System.IO;
 using System.Linq;
@@ -31,7 +31,8 @@ namespace NgpServerStub
 
         /// <summary>
         /// A file player of an audio notifier, as its packet is committed: the node's player application offers
-        /// its state control ("AudioNotifierStateControl", &lt;player&gt;/StateControl) linked to the sink it plays to.
+        /// its state control ("AudioNotifierStateControl", &lt;player&gt;/StateControl, off at first, its events on
+        /// &lt;player&gt;/EventSupplier) linked to the sink it plays to.
         /// </summary>
         public static SConfigPacket PlayerOffers(SConfigPacket p, string name)
         {
@@ -39,9 +40,13 @@ namespace NgpServerStub
                 return p;
             var sink = (string)XDocument.Load(new MemoryStream(p.Main.Data)).Root.Elements("value")
                 .FirstOrDefault(v => (string)v.Attribute("name") == "Sink") ?? "";
+            if (sink == "")
+                return p;
             p.Offers = new[] { new SOffer("AudioNotifierStateControl", "", new[] {
                 new _Property("access_point", new omg.org.CORBA.Any(name + "/StateControl")),
-                new _Property("linked_component", new omg.org.CORBA.Any(sink)) }) };
+                new _Property("linked_component", new omg.org.CORBA.Any(sink)),
+                new _Property("defaultState", new omg.org.CORBA.Any(false)),
+                new _Property("connector", new omg.org.CORBA.Any(name + "/EventSupplier")) }) };
             p.Mask |= CONF_OFFERS.ConstVal;
             return p;
         }
