@@ -24,6 +24,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Remoting.Channels;
 using Ch.Elca.Iiop;
+using garvito.ngp.Common;
 using garvito.ru.InfraServer;
 using garvito.ru.InfraServer._New;
 using garvito.ru.InfraServer.LicenseService_package;
@@ -98,14 +99,21 @@ namespace Ngpsh
             return found;
         }
 
+        private const string SharedManager = "SharedDatabaseManagement/Manager";
+
+        private static string LocalManager(string host)
+        {
+            return "hosts/" + host + "/ConfigManagement/Manager";
+        }
+
         private static ConfigRepository LocalRepository(NamingContextExt ns, string host)
         {
-            return Resolve<ConfigManager>(ns, "hosts/" + host + "/ConfigManagement/Manager").ConfigRepository();
+            return Resolve<ConfigManager>(ns, LocalManager(host)).ConfigRepository();
         }
 
         private static ConfigRepository SharedRepository(NamingContextExt ns)
         {
-            return Resolve<SharedDatabaseManager>(ns, "SharedDatabaseManagement/Manager").GetSharedRepository();
+            return Resolve<SharedDatabaseManager>(ns, SharedManager).GetSharedRepository();
         }
 
         /// <summary>The repository of a configuration manager or of the shared database's manager.</summary>
@@ -120,7 +128,7 @@ namespace Ngpsh
         }
 
         private static readonly JsonSerializer Json = JsonSerializer.Create(new JsonSerializerSettings
-            { Converters = { new AnyConverter() }, Formatting = Formatting.Indented });
+            { Converters = { new AnyConverter() } });
 
         private static void BackupJson(NamingContextExt ns, string file, string host, string[] parts)
         {
@@ -162,10 +170,10 @@ namespace Ngpsh
         private static void RestoreOld(NamingContextExt ns, string folder, string[] hosts)
         {
             foreach (string host in hosts)
-                Resolve<ConfigManager>(ns, "hosts/" + host + "/ConfigManagement/Manager").Restore(new BlobServant(File.ReadAllBytes(Path.Combine(folder, host))));
+                Resolve<ConfigManager>(ns, LocalManager(host)).Restore(new BlobServant(File.ReadAllBytes(Path.Combine(folder, host))));
             string shared = Path.Combine(folder, "SHAREDDB");
             if (File.Exists(shared))
-                Resolve<SharedDatabaseManager>(ns, "SharedDatabaseManagement/Manager").Restore(new BlobServant(File.ReadAllBytes(shared)));
+                Resolve<SharedDatabaseManager>(ns, SharedManager).Restore(new BlobServant(File.ReadAllBytes(shared)));
         }
 
         private static void RevInfo(ConfigRepository repository)
@@ -173,9 +181,7 @@ namespace Ngpsh
             SIdSet current = repository.Current;
             foreach (SRevisionInfo r in repository.GetRevisionInfo(repository.Tail, repository.Head))
             {
-                DateTime at = DateTime.ParseExact(r.Timestamp, "yyyyMMdd'T'HHmmss.fff", CultureInfo.InvariantCulture,
-                    DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
-                long seconds = (long)(at - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+                long seconds = (long)(r.Timestamp.ParsePosixTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
                 string head = string.Format(CultureInfo.InvariantCulture, "{0} rev:{1} {2}", r.IdSet.Id == current.Id ? "-->" : "   ", r.IdSet.Id, seconds);
                 Console.WriteLine(head.PadRight(40) + r.Comment);
             }

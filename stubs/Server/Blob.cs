@@ -28,7 +28,9 @@ namespace NgpServerStub
 
         public byte[] GetContent(long offset, int size)
         {
-            return _data.Skip((int)offset).Take(size).ToArray();
+            var piece = new byte[Math.Max(0, Math.Min(size, _data.Length - offset))];
+            Array.Copy(_data, offset, piece, 0, piece.Length);
+            return piece;
         }
 
         public void Destroy() { RemotingServices.Disconnect(this); }

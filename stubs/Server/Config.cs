@@ -152,8 +152,6 @@ namespace NgpServerStub
                     stored.ServiceName = Local(p.ServiceName);
                     string key = Idl.Key(stored.ServiceName);
                     bool exists = _packets.ContainsKey(key);
-                    if (!exists && _prefix.Length > 0)
-                        stored = VirtualDriver.AddParts(stored, _prefix + key);
                     if (exists)
                     {
                         stored = _packets[key];
@@ -164,7 +162,7 @@ namespace NgpServerStub
                         stored.Mask |= p.Mask;
                     }
                     if (_prefix.Length > 0)
-                        stored = NodeObjects.PlayerOffers(VirtualDriver.NodeOffers(stored, _prefix + key), _prefix + key);
+                        stored = NodeObjects.PlayerOffers(VirtualDriver.Committed(stored, _prefix + key, !exists), _prefix + key);
                     stored.Version = new SPacketVersion(version);
                     _packets[key] = stored;
                     if (_prefix.Length > 0)

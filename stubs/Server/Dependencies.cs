@@ -45,7 +45,7 @@ namespace NgpServerStub
             if (!seen.Add(item))
                 return;
             IEnumerable<string> next = dependencies
-                ? Dependencies(Packet(item)).ToArray()
+                ? Dependencies(_node.LocalPacket(item)).ToArray()
                 : _node.LocalConfig.Packets().Where(p => Dependencies(p).Contains(item))
                     .Select(p => "hosts/" + _node.Name + "/" + Idl.Key(p.ServiceName)).ToArray();
             foreach (string other in next)

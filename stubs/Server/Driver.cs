@@ -18,15 +18,31 @@ namespace NgpServerStub
 {
     public static class VirtualDriver
     {
-        /// <summary>A new device object of the driver with its channel added; any other packet (or a device restored with its channel) as it is.</summary>
-        public static SConfigPacket AddParts(SConfigPacket p, string name)
+        /// <summary>
+        /// A device object of the driver, as its packet is committed: a new one gets its parts (a device restored with
+        /// its channel keeps what it has), and each time the offers of its device nodes ("DeviceNode",
+        /// &lt;device&gt;/deviceNode.&lt;node key&gt;, a child's with its parent's access point) are made again from
+        /// the nodes its values hold. Any other packet as it is.
+        /// </summary>
+        public static SConfigPacket Committed(SConfigPacket p, string name, bool created)
         {
             if (p.ServiceName.Last().id != "DeviceIpint" || p.Main.Data == null || p.Main.Data.Length == 0)
                 return p;
             XElement unit = XDocument.Load(new MemoryStream(p.Main.Data)).Root;
-            if ((string)unit.Elements("value").FirstOrDefault(v => (string)v.Attribute("name") == "DriverName") != "Virtual"
-                || unit.Elements("item").Any(i => (string)i.Attribute("collection") == "VideoChannels"))   // a device restored with its parts
+            if ((string)unit.Elements("value").FirstOrDefault(v => (string)v.Attribute("name") == "DriverName") != "Virtual")
                 return p;
+            if (created && !unit.Elements("item").Any(i => (string)i.Attribute("collection") == "VideoChannels"))
+                p = AddParts(p, unit, name);
+            var offers = (p.Offers ?? new SOffer[0]).Where(o => o.Name != "DeviceNode").ToList();
+            AddNodeOffers(offers, unit, "DeviceNodes", name, "");
+            p.Offers = offers.ToArray();
+            p.Mask |= CONF_OFFERS.ConstVal;
+            return p;
+        }
+
+        /// <summary>The new device's channel, stream, detector and device node kinds, relay and their offers.</summary>
+        private static SConfigPacket AddParts(SConfigPacket p, XElement unit, string name)
+        {
             unit.Add(new XElement("item", new XAttribute("collection", "VideoChannels"), new XAttribute("key", "0"),
                 new XAttribute("name", p.Meta.FriendlyName.LongForm ?? ""),
                 new XElement("unit", new XElement("value", new XAttribute("name", "ChannelId"), "0"), VirtualChannelParts())));
@@ -43,26 +59,6 @@ namespace NgpServerStub
                     { friendly_name = ConfiguratorInterface.OfferBase.DEFAULT_FRIENDLY_NAME }, ObjectName.Parse(name)),
                 new SOffer("MediaSource", "", new[] { new _Property("access_point", new omg.org.CORBA.Any(source)),
                 new _Property("origin", new omg.org.CORBA.Any(source)), new _Property("mimetype", new omg.org.CORBA.Any("video/h264")) }) }).ToArray();
-            p.Mask |= CONF_OFFERS.ConstVal;
-            return p;
-        }
-
-        /// <summary>
-        /// A device of the driver, as its packet is committed: the offers of its device nodes ("DeviceNode",
-        /// &lt;device&gt;/deviceNode.&lt;node key&gt;, a child's with its parent's access point), made again from
-        /// the nodes its values hold.
-        /// </summary>
-        public static SConfigPacket NodeOffers(SConfigPacket p, string name)
-        {
-            if (p.ServiceName.Last().id != "DeviceIpint" || p.Main.Data == null || p.Main.Data.Length == 0)
-                return p;
-            XElement unit = XDocument.Load(new MemoryStream(p.Main.Data)).Root;
-            if ((string)unit.Elements("value").FirstOrDefault(v => (string)v.Attribute("name") == "DriverName") != "Virtual")
-                return p;
-            var offers = (p.Offers ?? new SOffer[0]).Where(o => o.Name != "DeviceNode").ToList();
-            AddNodeOffers(offers, unit, "DeviceNodes", name, "");
-            p.Offers = offers.ToArray();
-            p.Mask |= CONF_OFFERS.ConstVal;
             return p;
         }
 

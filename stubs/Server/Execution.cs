@@ -28,11 +28,6 @@ namespace NgpServerStub
             return key.StartsWith("hosts/") ? key : "hosts/" + _node.Name + "/" + key;
         }
 
-        private SConfigPacket Packet(string itemName)
-        {
-            return _node.LocalConfig.Packets().FirstOrDefault(p => "hosts/" + _node.Name + "/" + Idl.Key(p.ServiceName) == itemName);
-        }
-
         /// <summary>Follows the node's configuration: new objects set to start automatically are started.</summary>
         public void ConfigChanged(SItemStatus change)
         {
@@ -45,7 +40,7 @@ namespace NgpServerStub
                     _states[change.ItemName] = EStatus.S_Stopped;
                     try
                     {
-                        if (Packet(change.ItemName).Meta.StartupType == EStartupType.START_AUTO)
+                        if (_node.LocalPacket(change.ItemName).Meta.StartupType == EStartupType.START_AUTO)
                             Set(change.ItemName, true);
                     }
                     catch (OperationFailed) { }
@@ -55,7 +50,7 @@ namespace NgpServerStub
 
         private void Set(string itemName, bool started)
         {
-            SConfigPacket packet = Packet(itemName);
+            SConfigPacket packet = _node.LocalPacket(itemName);
             if (packet.ServiceName == null)
                 throw new InvalidName { Reason = itemName + " is not configured" };
             EStatus status = !started ? EStatus.S_Stopped
@@ -112,7 +107,7 @@ namespace NgpServerStub
         public ServiceStatus GetStatus(NameComponent[] theName)
         {
             string item = ItemName(theName);
-            if (Packet(item).ServiceName == null)
+            if (_node.LocalPacket(item).ServiceName == null)
                 return ServiceStatus.SS_UNKNOWN;
             lock (_states)
             {

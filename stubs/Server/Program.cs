@@ -82,6 +82,7 @@ namespace NgpServerStub
             RemotingServices.Marshal(ns, "NameService");
             node.Bind(ns);
             node.Storages = new StorageHost(node, ns);
+            NodeObjects.Seed(node);
             return node;
         }
 
@@ -98,7 +99,6 @@ namespace NgpServerStub
                 Domain = new DomainServant(this, domain ?? Name);
             DomainName = Domain == null ? "" : Domain.Name;
             SecurityServant.SeedGlobalPermissions(SharedConfig);
-            NodeObjects.Seed(this);
         }
 
         private void Bind(NamingContextImpl ns)
@@ -121,10 +121,7 @@ namespace NgpServerStub
                 { "CloudClient.0/RegHelper", new CloudClientServant() },
             };
             foreach (DictionaryEntry e in local)
-            {
-                ns.rebind(ns.to_name((string)e.Key), (MarshalByRefObject)e.Value);
-                ns.rebind(ns.to_name("hosts/" + Name + "/" + e.Key), (MarshalByRefObject)e.Value);
-            }
+                BindLocal(ns, (string)e.Key, (MarshalByRefObject)e.Value);
             var hostAgent = new HostAgentServant(this);
             ns.rebind(ns.to_name("HostAgent/HostAgent"), hostAgent);
             ns.rebind(ns.to_name("hosts/" + Name + "/HostAgent/HostAgent"), hostAgent);
@@ -133,6 +130,25 @@ namespace NgpServerStub
             ns.rebind(ns.to_name("ExecutionManager/Dictionary"), new DictionaryServant(this));
             ns.rebind(ns.to_name("ExecutionManager/EventChannel"), InfraEvents);
             StateControls = new StateControls(this, ns);
+        }
+
+        /// <summary>Binds the servant under the node's own name for it (without "hosts/&lt;node&gt;/") and under the whole name.</summary>
+        public void BindLocal(NamingContextImpl ns, string local, MarshalByRefObject servant)
+        {
+            ns.rebind(ns.to_name(local), servant);
+            ns.rebind(ns.to_name("hosts/" + Name + "/" + local), servant);
+        }
+
+        public void UnbindLocal(NamingContextImpl ns, string local)
+        {
+            ns.unbind(ns.to_name(local));
+            ns.unbind(ns.to_name("hosts/" + Name + "/" + local));
+        }
+
+        /// <summary>The packet of the node's object of that whole name, or an empty packet.</summary>
+        public garvito.ru.InfraServer._New.SConfigPacket LocalPacket(string itemName)
+        {
+            return LocalConfig.Packets().FirstOrDefault(p => "hosts/" + Name + "/" + Idl.Key(p.ServiceName) == itemName);
         }
 
         public HostStatus Status()
@@ -162,8 +178,8 @@ namespace NgpServerStub
                 if (repo == LocalConfig)
                 {
                     Execution.ConfigChanged(change);
-                    StateControls?.Follow(change);   // null while the node seeds its objects
-                    Storages?.ConfigChanged(change);
+                    StateControls.Follow(change);
+                    Storages.ConfigChanged(change);
                 }
             }
         }

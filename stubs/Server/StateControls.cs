@@ -46,8 +46,7 @@ namespace NgpServerStub
                     _bound.Remove(change.ItemName);
                     return;
                 }
-                SConfigPacket packet = _node.LocalConfig.Packets()
-                    .FirstOrDefault(p => "hosts/" + _node.Name + "/" + Idl.Key(p.ServiceName) == change.ItemName);
+                SConfigPacket packet = _node.LocalPacket(change.ItemName);
                 var converter = new RelativeNamesConverter(null, _node.Name);
                 foreach (SOffer offer in packet.Offers ?? new SOffer[0])
                 {
@@ -73,8 +72,7 @@ namespace NgpServerStub
         /// <summary>Under the name clients give it and, as the node's own names, without "hosts/&lt;node&gt;/".</summary>
         private void Bind(string name, MarshalByRefObject servant)
         {
-            _names.rebind(_names.to_name(name), servant);
-            _names.rebind(_names.to_name(name.Substring(("hosts/" + _node.Name + "/").Length)), servant);
+            _node.BindLocal(_names, name.Substring(("hosts/" + _node.Name + "/").Length), servant);
         }
 
         private void Unbind(string name)
@@ -82,8 +80,7 @@ namespace NgpServerStub
             var servant = _names.resolve_str(name) as StateControlServant;
             if (servant != null)
                 servant.Dispose();
-            _names.unbind(_names.to_name(name));
-            _names.unbind(_names.to_name(name.Substring(("hosts/" + _node.Name + "/").Length)));
+            _node.UnbindLocal(_names, name.Substring(("hosts/" + _node.Name + "/").Length));
         }
     }
 

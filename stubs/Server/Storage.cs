@@ -37,16 +37,13 @@ namespace NgpServerStub
             if (change.ItemName.Split('/').Last().Split('.')[0] != "MultimediaStorage")
                 return;
             string local = change.ItemName.Substring(("hosts/" + _node.Name + "/").Length) + "/MultimediaStorage";
-            foreach (string name in new[] { local, "hosts/" + _node.Name + "/" + local })
+            if (change.Status == EStatus.S_Removed)
             {
-                if (change.Status == EStatus.S_Removed)
-                {
-                    try { _names.unbind(_names.to_name(name)); }
-                    catch (omg.org.CosNaming.NamingContext_package.NotFound) { }
-                }
-                else if (change.Status == EStatus.S_Added)
-                    _names.rebind(_names.to_name(name), new StorageServant(_node, change.ItemName));
+                try { _node.UnbindLocal(_names, local); }
+                catch (omg.org.CosNaming.NamingContext_package.NotFound) { }
             }
+            else if (change.Status == EStatus.S_Added)
+                _node.BindLocal(_names, local, new StorageServant(_node, change.ItemName));
         }
     }
 
@@ -65,7 +62,7 @@ namespace NgpServerStub
         /// <summary>The volumes the storage's current configuration names, in its order.</summary>
         public Volume[] GetVolumes()
         {
-            SConfigPacket packet = _node.LocalConfig.Packets().First(p => "hosts/" + _node.Name + "/" + Idl.Key(p.ServiceName) == _item);
+            SConfigPacket packet = _node.LocalPacket(_item);
             var config = (StorageConfiguration)BoostConfig.Deserialize(new MemoryStream(packet.Main.Data), typeof(StorageConfiguration));
             lock (_volumes)
             {
