@@ -282,15 +282,10 @@ namespace Tests
             public string MessageBoxText()
             {
                 var box = Wait(() => Find(f => f.GetType().Name == "MessageForm"), f => f != null);
-                var text = Ui(() => labels(box).Single().Text);
+                var text = Ui(() => Programs.Descendants(box).OfType<Label>().Single().Text);
                 Ui(() => box.DialogResult = DialogResult.OK);
                 Wait(() => box.Visible, visible => !visible);
                 return text;
-            }
-
-            private static System.Collections.Generic.IEnumerable<Label> labels(Control control)
-            {
-                return control.Controls.Cast<Control>().SelectMany(c => c is Label ? new[] { (Label)c } : labels(c));
             }
 
             /// <summary>Closes the client's windows, which ends its run; a run that a failed test left in a modal loop is ended.</summary>
@@ -316,14 +311,9 @@ namespace Tests
 
             public Server(int port)
             {
-                _process = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(Programs.BinDir, "NgpServerStub.exe") + "\" --port " + port)
-                    { UseShellExecute = false, RedirectStandardOutput = true });
-                string line;
-                while ((line = _process.StandardOutput.ReadLine()) != null && !line.StartsWith("NgpServerStub listening on"))
-                {
-                }
-                Assert.That(line, Is.Not.Null, "NgpServerStub did not start");
-                Port = int.Parse(line.Substring(line.LastIndexOf(':') + 1));
+                string address;
+                _process = Programs.StartStub("NgpServerStub.exe", port, "NgpServerStub listening on", out address);
+                Port = int.Parse(address.Substring(address.LastIndexOf(':') + 1));
             }
 
             public void Stop()

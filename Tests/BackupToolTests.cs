@@ -30,7 +30,7 @@ using IState = DRAREREX.Application.BackupTool.Contracts.IState;
 namespace Tests
 {
     [TestFixture]
-    public class BackupToolTests
+    public class BackupToolTests : ServiceOptsFixture
     {
         private string _dataHome, _currentDirectory, _folder;
         private WinFormControlAppearanceSetter _appearance;
@@ -58,16 +58,11 @@ namespace Tests
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageForm").ToList())
                 {
-                    _messages.Add(string.Join(" ", form.Controls.Cast<Control>().SelectMany(all).Select(c => c.Text)));
+                    _messages.Add(string.Join(" ", Programs.Descendants(form).Select(c => c.Text)));
                     form.Close();
                 }
             };
             _closer.Start();
-        }
-
-        private static IEnumerable<Control> all(Control control)
-        {
-            return new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(all));
         }
 
         [TestFixtureTearDown]
@@ -130,16 +125,6 @@ namespace Tests
 
         private string result { get { return Programs.Field<Label>(page<OperationResultPage>(), "_statusLabel").Text; } }
 
-        private static void waitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(100);
-            }
-            Assert.IsTrue(condition());
-        }
-
         /// <summary>Backs the node up into the test's folder through the backup page; the version folder made.</summary>
         private string backup()
         {
@@ -192,10 +177,10 @@ namespace Tests
             Assert.That(json, Is.StringContaining("Backup test device"));
 
             node.IpDevices.Delete(node.IpDevices.First(d => d.DisplayName == "Backup test device"));   // the node of the backup's sign-in
-            waitFor(() => !node.IpDevices.Any(d => d.DisplayName == "Backup test device"));
+            Programs.WaitFor(() => !node.IpDevices.Any(d => d.DisplayName == "Backup test device"));
             restore(_folder);
             Assert.That(result, Is.EqualTo(StringResources.BackupTool_Restore_OperationResult_Ok));
-            waitFor(() => node.IpDevices.Any(d => d.DisplayName == "Backup test device"));
+            Programs.WaitFor(() => node.IpDevices.Any(d => d.DisplayName == "Backup test device"));
             node.IpDevices.Delete(node.IpDevices.First(d => d.DisplayName == "Backup test device"));
         }
 
@@ -213,12 +198,12 @@ namespace Tests
             Directory.CreateDirectory(version);
             File.WriteAllBytes(Path.Combine(version, node.Name), blob.GetContent(0, (int)length));
             node.IpDevices.Delete(device);
-            waitFor(() => !node.IpDevices.Any(d => d.DisplayName == "Old format device"));
+            Programs.WaitFor(() => !node.IpDevices.Any(d => d.DisplayName == "Old format device"));
 
             Assert.IsFalse(restore(_folder));
             Assert.That(result, Is.EqualTo(StringResources.BackupTool_Restore_OperationResult_Ok));
             signIn();
-            waitFor(() => node.IpDevices.Any(d => d.DisplayName == "Old format device"));
+            Programs.WaitFor(() => node.IpDevices.Any(d => d.DisplayName == "Old format device"));
 
             // revert to the revision the restore replaced: the device is gone again
             choose(WorkingMode.Revert);
@@ -228,32 +213,24 @@ namespace Tests
             next();
             Assert.That(result, Is.EqualTo(StringResources.BackupTool_Revert_OperationResult_Ok));
             signIn();
-            waitFor(() => !node.IpDevices.Any(d => d.DisplayName == "Old format device"));
+            Programs.WaitFor(() => !node.IpDevices.Any(d => d.DisplayName == "Old format device"));
         }
 
         [Test]
         public void RenameWritesTheNewNodeNameAndEndsWithoutTheHostServiceUnderMono()
         {
             signIn();
-            string saved = RegistryHelper.GetNGPNTServiceOpts();
-            try
-            {
-                RegistryHelper.SetNGPNTServiceOpts("--ngp-port-base=20111 --ngp-node-name=" + node.Name);
-                choose(WorkingMode.Rename);
-                var renamePage = page<RenameServerPage>();
-                Assert.That(renamePage.CurrentServerName, Is.EqualTo(node.Name));
-                Assert.IsFalse(renamePage.IsNextPageAvailable);
-                Programs.Field<TextBox>(renamePage, "_domainNameTextBox").Text = "RENAMED";
-                next();
+            RegistryHelper.SetNGPNTServiceOpts("--ngp-port-base=20111 --ngp-node-name=" + node.Name);
+            choose(WorkingMode.Rename);
+            var renamePage = page<RenameServerPage>();
+            Assert.That(renamePage.CurrentServerName, Is.EqualTo(node.Name));
+            Assert.IsFalse(renamePage.IsNextPageAvailable);
+            Programs.Field<TextBox>(renamePage, "_domainNameTextBox").Text = "RENAMED";
+            next();
 
-                Assert.That(RegistryHelper.GetNGPNTServiceOpts(), Is.EqualTo("--ngp-port-base=20111 --ngp-node-name=RENAMED"));
-                Assert.That(_messages.Single(), Is.StringContaining(StringResources.BackupTool_RenameNotComplete));
-                Assert.That(result, Is.EqualTo(StringResources.BackupTool_RenameServerStatusOk));
-            }
-            finally
-            {
-                RegistryHelper.SetNGPNTServiceOpts(saved);
-            }
+            Assert.That(RegistryHelper.GetNGPNTServiceOpts(), Is.EqualTo("--ngp-port-base=20111 --ngp-node-name=RENAMED"));
+            Assert.That(_messages.Single(), Is.StringContaining(StringResources.BackupTool_RenameNotComplete));
+            Assert.That(result, Is.EqualTo(StringResources.BackupTool_RenameServerStatusOk));
         }
 
         [Test]

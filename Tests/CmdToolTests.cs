@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using NUnit.Framework;
 
 namespace Tests
@@ -36,6 +40,37 @@ namespace Tests
         public static T Field<T>(object target, string field)
         {
             return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        /// <summary>Starts bin/exe (a stand-in) under mono at the port (0: a free one) and waits for its line "readyLine address"; gives the address.</summary>
+        public static Process StartStub(string exe, int port, string readyLine, out string address)
+        {
+            var process = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(BinDir, exe) + "\" --port " + port)
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null && !line.StartsWith(readyLine))
+            {
+            }
+            Assert.IsNotNull(line, exe + " did not start");
+            address = line.Substring(readyLine.Length).Trim();
+            return process;
+        }
+
+        /// <summary>The control's children, theirs and so on, each before its own.</summary>
+        public static IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        /// <summary>Waits up to 10 s for the condition, handling the windows' messages meanwhile.</summary>
+        public static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(100);
+            }
+            Assert.IsTrue(condition());
         }
 
         public static string TempDir()

@@ -17,17 +17,17 @@ using NUnit.Framework;
 public class ConsolePluginsTests
 {
     private static readonly string Node = Environment.MachineName.ToUpperInvariant();
-    private static readonly string BinDir = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ConsolePluginsTests).Assembly.Location), ".."));
 
-    private static GuiClient.ManagerImpl Connect()
+    /// <summary>A manager connected as the console connects, its plug-ins searched in bin/.</summary>
+    internal static GuiClient.ManagerImpl Connect(Form owner = null)
     {
-        return new GuiClient.ManagerImpl(null, "iiop:1.2@127.0.0.1:" + Environment.GetEnvironmentVariable("NGP_PORT_BASE"),
-            new GuiClient.ClientEnvironment("Tests", new[] { "--search-path=" + BinDir }), null);
+        return new GuiClient.ManagerImpl(owner, "iiop:1.2@127.0.0.1:" + Environment.GetEnvironmentVariable("NGP_PORT_BASE"),
+            new GuiClient.ClientEnvironment("Tests", new[] { "--search-path=" + Tests.Programs.BinDir }), null);
     }
 
     private static T Find<T>(Control root) where T : class
     {
-        return root as T ?? root.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
+        return root as T ?? Tests.Programs.Descendants(root).OfType<T>().FirstOrDefault();
     }
 
     /// <summary>Opens the object's configurator in a shown window (the container fills its names on Load) and runs the action.</summary>

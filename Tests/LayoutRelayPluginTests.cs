@@ -27,23 +27,16 @@ public class LayoutRelayPluginTests
     private string _relay;
     private readonly List<Form> _windows = new List<Form>();
 
-    private static string Endpoints
-    {
-        get { return "iiop:1.2@127.0.0.1:" + Environment.GetEnvironmentVariable("NGP_PORT_BASE"); }
-    }
-
-    /// <summary>A manager connected as the console connects, its plug-ins searched in bin/.</summary>
     private ManagerImpl Connect()
     {
-        string bin = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(LayoutRelayPluginTests).Assembly.Location), ".."));
-        return new ManagerImpl(_form, Endpoints, new ClientEnvironment("Tests", new[] { "Tests", "--search-path=" + bin }), null);
+        return ConsolePluginsTests.Connect(_form);
     }
 
     [TestFixtureSetUp]
     public void CreateObjects()
     {
         _form = new Form();
-        _root = Root.CreateRoot("127.0.0.1", int.Parse(Environment.GetEnvironmentVariable("NGP_PORT_BASE")), "INFO", null);
+        _root = Root.CreateRoot("127.0.0.1", Utils.NgpPortBase, "INFO", null);
         _device = BusinessLayerJobsTests.CreateVirtualDevice(_root.Domain.SponsorNode, "Plug-ins device");
         _relay = _device.Name + "/StateControl.relay0:0";
         ManagerImpl manager = Connect();
@@ -98,40 +91,19 @@ public class LayoutRelayPluginTests
         _windows.Clear();
     }
 
-    private static IEnumerable<T> All<T>(Control control) where T : Control
-    {
-        foreach (Control child in control.Controls)
-        {
-            if (child is T)
-                yield return (T)child;
-            foreach (T inner in All<T>(child))
-                yield return inner;
-        }
-    }
-
     private static void Save(Control container)
     {
-        Button save = All<Button>(container).First(b => b.Text == "Save");
+        Button save = Tests.Programs.Descendants(container).OfType<Button>().First(b => b.Text == "Save");
         Assert.IsTrue(save.Enabled, "the change enables Save");
         save.PerformClick();
         Assert.IsFalse(save.Enabled, "saved");
-    }
-
-    private static void WaitFor(Func<bool> condition)
-    {
-        for (int i = 0; i < 100 && !condition(); i++)
-        {
-            Application.DoEvents();
-            Thread.Sleep(100);
-        }
-        Assert.IsTrue(condition());
     }
 
     /// <summary>The relay control shows the device's relay as a button with that caption.</summary>
     private void ConfigureRelayControl(string caption)
     {
         Control container = Open(Connect(), "roles/" + Role + "/RelayControl.1");
-        DataGridViewRow row = All<DataGridView>(container).Single().Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[1].Value == _relay);
+        DataGridViewRow row = Tests.Programs.Descendants(container).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[1].Value == _relay);
         Assert.AreEqual("Plug-ins device relay0:0", row.Cells[2].Value);
         row.Cells[0].Value = true;
         row.Cells[3].Value = caption;
@@ -144,7 +116,7 @@ public class LayoutRelayPluginTests
         ConfigureRelayControl("Gate");
 
         Control container = Open(Connect(), "roles/" + Role + "/RelayControl.1");
-        DataGridViewRow row = All<DataGridView>(container).Single().Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[1].Value == _relay);
+        DataGridViewRow row = Tests.Programs.Descendants(container).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[1].Value == _relay);
         Assert.AreEqual(true, row.Cells[0].Value);
         Assert.AreEqual("Gate", row.Cells[3].Value);
     }
@@ -154,7 +126,7 @@ public class LayoutRelayPluginTests
     {
         ConfigureRelayControl("Door");
         Control container = Open(Connect(), "roles/" + Role + "/LAYOUT.1");
-        DataGridView grid = All<DataGridView>(container).Single();
+        DataGridView grid = Tests.Programs.Descendants(container).OfType<DataGridView>().Single();
         CollectionAssert.AreEquivalent(new[] { "RelayControl.1", "TelemetryControl.1" },
             grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Tag), "the role's objects, the layout aside");
         foreach (DataGridViewRow row in grid.Rows)
@@ -163,7 +135,7 @@ public class LayoutRelayPluginTests
 
         ManagerImpl manager = Connect();
         container = Open(manager, "roles/" + Role + "/LAYOUT.1");
-        Assert.IsTrue(All<DataGridView>(container).Single().Rows.Cast<DataGridViewRow>().All(r => (bool)r.Cells[0].Value), "read back");
+        Assert.IsTrue(Tests.Programs.Descendants(container).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().All(r => (bool)r.Cells[0].Value), "read back");
 
         // View: the layout as the run mode starts it, with the relay's UI object enabled.
         IUserObject layout = manager.CreateUserObject("roles/" + Role + "/LAYOUT.1");
@@ -173,15 +145,15 @@ public class LayoutRelayPluginTests
         {
             Assert.AreEqual("TELEMETRY_CONTROL_UI.TelemetryControlUI", ((ILayout)layout).GetUserObject("TelemetryControl.1").GetType().FullName);
             var relayUi = (Form)((ILayout)layout).GetUserObject("RelayControl.1");
-            CheckBox button = All<CheckBox>(relayUi).Single();
-            Assert.AreEqual("Door", All<Label>(relayUi).Single().Text);
+            CheckBox button = Tests.Programs.Descendants(relayUi).OfType<CheckBox>().Single();
+            Assert.AreEqual("Door", Tests.Programs.Descendants(relayUi).OfType<Label>().Single().Text);
 
             button.Checked = true;
-            WaitFor(() => button.Text == "ON");
+            Tests.Programs.WaitFor(() => button.Text == "ON");
             var control = (garvito.ru.Notification.StateControl)manager.RootContainer.FindExternalObject(_relay);
             Assert.IsTrue(control.CurrentState);
             button.Checked = false;
-            WaitFor(() => button.Text == "OFF");
+            Tests.Programs.WaitFor(() => button.Text == "OFF");
             Assert.IsFalse(control.CurrentState);
 
             // The button takes its own relay's state events only.
@@ -190,7 +162,7 @@ public class LayoutRelayPluginTests
                 new _Event { Body = new StateEvent(source, change, new garvito.ru.Notification.DateTime("20260101T000000.000")) };
             consumer.ScheduleServiceEvent(stateEvent(_device.Name + "/StateControl.relay0:1", EStateControlChange.SC_ON).Body);
             consumer.ScheduleServiceEvent(stateEvent(_relay, EStateControlChange.SC_ON).Body);
-            WaitFor(() => button.Text == "ON");
+            Tests.Programs.WaitFor(() => button.Text == "ON");
             consumer.ScheduleServiceEvent(stateEvent(_device.Name + "/StateControl.relay0:1", EStateControlChange.SC_OFF).Body);
             Thread.Sleep(500);
             Application.DoEvents();

@@ -38,7 +38,7 @@ using SystemInformation = DRAREREX.Application.LicenseTool.Services.Client.Syste
 [TestFixture]
 public class LicenseToolTests
 {
-    private static readonly string Node = Environment.GetEnvironmentVariable("NGP_NODE_NAME") ?? Environment.MachineName.ToUpperInvariant();
+    private static readonly string Node = garvito.ngp.Common.Utils.NgpNodeName;
     private readonly List<Process> _stubs = new List<Process>();
     private readonly List<string> _messages = new List<string>();
     private string _endpoints;
@@ -83,9 +83,9 @@ public class LicenseToolTests
         {
             foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(o => o.GetType().Name == "MessageForm").ToList())
             {
-                _messages.Add(string.Join(" ", all(box).OfType<Label>().Select(o => o.Text)));
-                var answer = all(box).OfType<Button>().FirstOrDefault(o => o.DialogResult == DialogResult.Yes)
-                             ?? all(box).OfType<Button>().First();
+                _messages.Add(string.Join(" ", Tests.Programs.Descendants(box).OfType<Label>().Select(o => o.Text)));
+                var answer = Tests.Programs.Descendants(box).OfType<Button>().FirstOrDefault(o => o.DialogResult == DialogResult.Yes)
+                             ?? Tests.Programs.Descendants(box).OfType<Button>().First();
                 box.DialogResult = answer.DialogResult;
             }
         };
@@ -291,15 +291,8 @@ public class LicenseToolTests
 
     private string startStub(string exe, string readyLine)
     {
-        var path = Path.Combine(Path.GetDirectoryName(typeof(LicenseToolTests).Assembly.Location), "..", exe);
-        var process = Process.Start(new ProcessStartInfo("mono", "\"" + path + "\" --port 0") { UseShellExecute = false, RedirectStandardOutput = true });
-        _stubs.Add(process);
-        string line;
-        while ((line = process.StandardOutput.ReadLine()) != null && !line.StartsWith(readyLine))
-        {
-        }
-        Assert.IsNotNull(line, exe + " did not start");
-        var address = line.Substring(readyLine.Length).Trim();
+        string address;
+        _stubs.Add(Tests.Programs.StartStub(exe, 0, readyLine, out address));
         return exe.StartsWith("Ngp") ? address.Substring(address.LastIndexOf(':') + 1) : address;
     }
 
@@ -338,11 +331,6 @@ public class LicenseToolTests
     private T control<T>(string name) where T : Control
     {
         return (T)_view.Page.Content.Controls.Find(name, true).Single();
-    }
-
-    private static IEnumerable<Control> all(Control root)
-    {
-        return root.Controls.Cast<Control>().SelectMany(o => new[] { o }.Concat(all(o)));
     }
 
     /// <summary>A user "operator" (password "operator") in a role of its own that holds no super user permission.</summary>

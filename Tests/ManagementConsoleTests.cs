@@ -62,7 +62,7 @@ public class ManagementConsoleTests
         ui.IsBackground = true;
         ui.Start();
         Assert.That(shown.WaitOne(60000), Is.True, "the console did not open");
-        _manager = Get<GuiClient.ManagerImpl>(_form, "manager");
+        _manager = Tests.Programs.Field<GuiClient.ManagerImpl>(_form, "manager");
     }
 
     [TestFixtureTearDown]
@@ -72,22 +72,11 @@ public class ManagementConsoleTests
             _form.BeginInvoke((Action)_form.Close);
     }
 
-    private static T Get<T>(object owner, string field)
-    {
-        return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-    }
-
-    private static object Call(object owner, string method, params object[] args)
-    {
-        return owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-            .First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(owner, args);
-    }
-
     private static void Login(Form dialog, string password)
     {
-        Get<TextBox>(dialog, "endpoints").Text = "iiop:1.2@127.0.0.1:" + Environment.GetEnvironmentVariable("NGP_PORT_BASE");
-        Get<TextBox>(dialog, "userName").Text = "admin";
-        Get<TextBox>(dialog, "password").Text = password;
+        Tests.Programs.Field<TextBox>(dialog, "endpoints").Text = "iiop:1.2@127.0.0.1:" + Environment.GetEnvironmentVariable("NGP_PORT_BASE");
+        Tests.Programs.Field<TextBox>(dialog, "userName").Text = "admin";
+        Tests.Programs.Field<TextBox>(dialog, "password").Text = password;
         dialog.DialogResult = DialogResult.OK;
     }
 
@@ -131,7 +120,7 @@ public class ManagementConsoleTests
 
     private TreeView Tree
     {
-        get { return Get<TreeView>(_form, "theTreeView"); }
+        get { return Tests.Programs.Field<TreeView>(_form, "theTreeView"); }
     }
 
     private TreeNode HostNode
@@ -151,12 +140,7 @@ public class ManagementConsoleTests
 
     private Control Panel
     {
-        get { return Get<SplitContainer>(_form, "splitContainer").Panel2; }
-    }
-
-    private static IEnumerable<Control> Descendants(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        get { return Tests.Programs.Field<SplitContainer>(_form, "splitContainer").Panel2; }
     }
 
     private ConfigRepository LocalRepository
@@ -173,11 +157,11 @@ public class ManagementConsoleTests
     private string CreateFileBrowser()
     {
         string id = (++_id).ToString();
-        Answer(f => { Get<TextBox>(f, "id").Text = id; Get<ComboBox>(f, "startupType").SelectedIndex = 1; f.DialogResult = DialogResult.OK; });
+        Answer(f => { Tests.Programs.Field<TextBox>(f, "id").Text = id; Tests.Programs.Field<ComboBox>(f, "startupType").SelectedIndex = 1; f.DialogResult = DialogResult.OK; });
         OnUi(() =>
         {
             var create = (ToolStripMenuItem)HostNode.ContextMenuStrip.Items[Node];
-            Call(_form, "createObjectItem_DropDownOpening", create, EventArgs.Empty);
+            Tests.Programs.Call(_form, "createObjectItem_DropDownOpening", create, EventArgs.Empty);
             Click(((ToolStripMenuItem)create.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Services")).DropDownItems, "File browser");
         });
         string uid = "hosts/" + Node + "/FileBrowser." + id;
@@ -223,12 +207,12 @@ public class ManagementConsoleTests
     public void AHostIsAddedByNameAndRemovedThroughTicketsAndTheTreeFollows()
     {
         string host = "CONSOLE-HOST-" + (++_id);
-        Answer(f => { Get<TextBox>(f, "hostName").Text = host; f.DialogResult = DialogResult.OK; });
+        Answer(f => { Tests.Programs.Field<TextBox>(f, "hostName").Text = host; f.DialogResult = DialogResult.OK; });
         OnUi(() =>
         {
-            var menu = Get<ContextMenuStrip>(_form, "m_domainMenu");
-            Call(_form, "domainItem_Opening", menu, new CancelEventArgs());
-            Click(Get<ToolStripMenuItem>(_form, "m_addHostMenuItem").DropDownItems, "ByName");
+            var menu = Tests.Programs.Field<ContextMenuStrip>(_form, "m_domainMenu");
+            Tests.Programs.Call(_form, "domainItem_Opening", menu, new CancelEventArgs());
+            Click(Tests.Programs.Field<ToolStripMenuItem>(_form, "m_addHostMenuItem").DropDownItems, "ByName");
         });
         WaitFor(() => _form.FindHostNode(host) != null && _form.FindHostNode(host).Parent == HostNode.Parent, "the host in the domain");
 
@@ -247,7 +231,7 @@ public class ManagementConsoleTests
         string first = CreateFileBrowser();
         Assert.That(OnUi(() => Tree.SelectedNode.Name), Is.EqualTo(first));
         string id = (++_id).ToString();
-        Answer(f => { Get<TextBox>(f, "id").Text = id; Get<ComboBox>(f, "startupType").SelectedIndex = 1; f.DialogResult = DialogResult.OK; });
+        Answer(f => { Tests.Programs.Field<TextBox>(f, "id").Text = id; Tests.Programs.Field<ComboBox>(f, "startupType").SelectedIndex = 1; f.DialogResult = DialogResult.OK; });
         ClickObjectMenu(first, "cloneToolStripMenuItem");
         string clone = "hosts/" + Node + "/FileBrowser." + id;
         WaitFor(() => ObjectNode(clone) != null, "the clone in the tree");
@@ -281,13 +265,13 @@ public class ManagementConsoleTests
     public void ARoleIsCreatedShownWithItsControlAndDeleted()
     {
         string role = "Operators" + (++_id);
-        var roles = Get<TreeView>(_form, "treeRoles");
-        var tabs = Get<TabControl>(_form, "tabMain");
+        var roles = Tests.Programs.Field<TreeView>(_form, "treeRoles");
+        var tabs = Tests.Programs.Field<TabControl>(_form, "tabMain");
         OnUi(() => tabs.SelectedIndex = 1);
-        Answer(f => { Get<TextBox>(f, "roleName").Text = role; f.DialogResult = DialogResult.OK; });
-        OnUi(() => Get<ToolStripMenuItem>(_form, "addRoleItem").PerformClick());
+        Answer(f => { Tests.Programs.Field<TextBox>(f, "roleName").Text = role; f.DialogResult = DialogResult.OK; });
+        OnUi(() => Tests.Programs.Field<ToolStripMenuItem>(_form, "addRoleItem").PerformClick());
         WaitFor(() => roles.SelectedNode != null && roles.SelectedNode.Name == role, "the role selected");
-        Assert.That(OnUi(() => Get<SplitContainer>(_form, "splitContainerUsers").Panel2.Controls.OfType<GuiClient.RoleControl>().Any()), Is.True);
+        Assert.That(OnUi(() => Tests.Programs.Field<SplitContainer>(_form, "splitContainerUsers").Panel2.Controls.OfType<GuiClient.RoleControl>().Any()), Is.True);
         Assert.That(_manager.GetRoles(), Contains.Item(role));
 
         Answer(f => f.DialogResult = DialogResult.OK);
@@ -304,18 +288,18 @@ public class ManagementConsoleTests
         Assert.That(OnUi(() => _manager.CreateNewConfiguration(probe, null, StartupType.ST_MANUAL, "Probe", "Probe")), Is.Not.Null);
         WaitFor(() => ObjectNode(probe) != null, "the probe object in the tree");
         OnUi(() => Tree.SelectedNode = ObjectNode(probe));
-        Assert.That(OnUi(() => Descendants(Panel).Select(c => c.GetType().Name).ToArray()), Contains.Item("ProbeConfigurator"));
+        Assert.That(OnUi(() => Tests.Programs.Descendants(Panel).Select(c => c.GetType().Name).ToArray()), Contains.Item("ProbeConfigurator"));
 
         string uid = CreateFileBrowser();
-        Assert.That(OnUi(() => Descendants(Panel).OfType<FallbackConfigurator>().Single().GetType()), Is.EqualTo(typeof(FallbackConfigurator)));
+        Assert.That(OnUi(() => Tests.Programs.Descendants(Panel).OfType<FallbackConfigurator>().Single().GetType()), Is.EqualTo(typeof(FallbackConfigurator)));
         OnUi(() =>
         {
-            Get<TextBox>(Descendants(Panel).OfType<FallbackConfigurator>().Single(), "_configText").Text = "<root>/srv</root>";
-            Descendants(Panel).OfType<Button>().First(b => b.Text == "Save").PerformClick();
+            Tests.Programs.Field<TextBox>(Tests.Programs.Descendants(Panel).OfType<FallbackConfigurator>().Single(), "_configText").Text = "<root>/srv</root>";
+            Tests.Programs.Descendants(Panel).OfType<Button>().First(b => b.Text == "Save").PerformClick();
             Tree.SelectedNode = HostNode;
             Tree.SelectedNode = ObjectNode(uid);
         });
-        Assert.That(OnUi(() => Get<TextBox>(Descendants(Panel).OfType<FallbackConfigurator>().Single(), "_configText").Text), Is.EqualTo("<root>/srv</root>"));
+        Assert.That(OnUi(() => Tests.Programs.Field<TextBox>(Tests.Programs.Descendants(Panel).OfType<FallbackConfigurator>().Single(), "_configText").Text), Is.EqualTo("<root>/srv</root>"));
     }
 
     [TestCase("hosts/N/T.1", "E_EVENT_SYSTEM_OBJECT")]
@@ -326,7 +310,7 @@ public class ManagementConsoleTests
     public void AnEventGoesToTheTreeItsNameBelongsTo(string name, string provider)
     {
         var form = FormatterServices.GetUninitializedObject(typeof(MainForm));
-        Assert.That(Call(form, "ResolveEventProvider", name).ToString(), Is.EqualTo(provider));
+        Assert.That(Tests.Programs.Call(form, "ResolveEventProvider", name).ToString(), Is.EqualTo(provider));
     }
 
     [Test]

@@ -161,15 +161,8 @@ namespace Tests
             installDir.SetData(install);
             try
             {
-                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(Programs.BinDir, "Support.exe") + "\" -s")
-                    { UseShellExecute = false, RedirectStandardOutput = true };
-                start.EnvironmentVariables["XDG_DATA_HOME"] = _dataHome;
-                using (var process = Process.Start(start))
-                {
-                    process.StandardOutput.ReadToEnd();
-                    process.WaitForExit();
-                    Assert.That(process.ExitCode, Is.EqualTo(0));
-                }
+                string output;
+                Assert.That(Programs.Run("Support.exe", "-s", Environment.CurrentDirectory, _dataHome, out output), Is.EqualTo(0));
 
                 var files = XDocument.Load(snapshot).Root.Elements("FileInformation")
                     .ToDictionary(file => Path.GetFileName(file.Element("FullPath").Value), file => file.Element("Size").Value);
