@@ -112,8 +112,11 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.Domain
                     _data = new bool[Size, Size];
                     var rows = GetValue("Data", string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     for (int row = 0; row < Size && row < rows.Length; row++)
+                    {
+                        long bits = Convert.ToInt64(rows[row], 16);
                         for (int col = 0; col < Size; col++)
-                            _data[row, col] = ((Convert.ToInt64(rows[row], 16) >> col) & 1) == 1;
+                            _data[row, col] = ((bits >> col) & 1) == 1;
+                    }
                 }
                 return _data;
             }

@@ -1120,24 +1120,31 @@ namespace GuiClient
 			}
 		}
 
+		/// <summary>The configuration of a role's object, in its role's repository of the shared database.</summary>
+		private Configuration GetRoleObjectConfig(string uid)
+		{
+			string roleName = CorbaHelpers.GetObjectOwnerFromUID(uid);
+			NameComponent[] name = CorbaHelpers.StringToCosName(uid);
+			Configuration config = null;
+
+			_guiManagerNew.ExecuteMethod(
+				delegate (GuiManagerNew manager)
+				{
+					config = manager.GetConfigRepository(roleName).GetConfig(name);
+				},
+				delegate(Exception ex)
+					{
+						throw ex;
+					}
+				);
+			return config;
+		}
+
 		public IUserObject CreateUserObject(string uid)
 		{
 			try
 			{
-				string roleName = CorbaHelpers.GetObjectOwnerFromUID(uid);
-				NameComponent[] name = CorbaHelpers.StringToCosName(uid);
-                Configuration config = null;
-
-                _guiManagerNew.ExecuteMethod(
-                    delegate (GuiManagerNew manager)
-                    {
-                        config = manager.GetConfigRepository(roleName).GetConfig(name);
-                    },
-                    delegate(Exception ex)
-                        {
-                            throw ex;
-                        }
-                    );
+                Configuration config = GetRoleObjectConfig(uid);
 
 				RevisionInfo revision;
                 SMainConfig mainConfig;
@@ -1222,17 +1229,7 @@ namespace GuiClient
         {
             // "Automatic", "Manual" or "Disabled" (the console's menu items) into the object's meta configuration;
             // a role's object is in its role's repository.
-            Configuration config = null;
-            if (ENameType.NT_OBJECT_TYPE == ObjectName.Parse(uid).NameType)
-            {
-                _guiManagerNew.ExecuteMethod(
-                    manager => config = manager.GetConfigRepository(CorbaHelpers.GetObjectOwnerFromUID(uid)).GetConfig(CorbaHelpers.StringToCosName(uid)),
-                    e => { throw e; });
-            }
-            else
-            {
-                config = GetConfig(uid);
-            }
+            Configuration config = ENameType.NT_OBJECT_TYPE == ObjectName.Parse(uid).NameType ? GetRoleObjectConfig(uid) : GetConfig(uid);
             SMainConfig mainConf;
             RevisionInfo revision;
             config.GetConfigDocument(out mainConf, out revision);

@@ -285,7 +285,7 @@ namespace DRANERO
                 float h = y2 - y1;
                 if (r.TexTarget != (uint)_texType)
                     throw new Exception(".NET ans C++ use mismatching texture types");
-                GL.Enable((EnableCap)_texType);
+                GL.Enable(_texType);
                 GL.BindTexture(_texType, r.TexId);
 
                 GL.Begin(BeginMode.Quads);
@@ -305,7 +305,7 @@ namespace DRANERO
                 ISimpleDataCollector<TextObject> textVollector;
                 if (_vmdaCollectors.TryGetValue(100 + r.Viewport, out vmdaVollector))
                 {
-                    GL.Disable((EnableCap)_texType);
+                    GL.Disable(_texType);
                     GL.Enable(EnableCap.AlphaTest);
                     GL.Enable(EnableCap.Blend);
                     GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
@@ -337,7 +337,7 @@ namespace DRANERO
 
                 if (_svolCollectors.TryGetValue(150 + r.Viewport, out svolVollector))
                 {
-                    GL.Disable((EnableCap)_texType);
+                    GL.Disable(_texType);
                     GL.Enable(EnableCap.AlphaTest);
                     GL.Enable(EnableCap.Blend);
                     GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);

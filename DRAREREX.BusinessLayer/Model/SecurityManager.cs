@@ -50,26 +50,7 @@ namespace DRAREREX.BusinessLayer.Model
         {
             var user = _securityInfoProvider.LoadConfiguration().Users.First(o => o.Id == sid);
             user.Name = newName;
-            _securityInfoProvider.UpdateConfig(new SecurityConfigPacket
-            {
-                RemovedUsers = new Guid[0],
-                RemovedRoles = new Guid[0],
-                RemovedOperations = new Guid[0],
-                RemovedLDAPServers = new Guid[0],
-                RemovedUserAssignments = new UserAssignment[0],
-                ModifiedRoles = new RoleInfo[0],
-                ModifiedUsers = new[] { user },
-                ModifiedOperations = new OperationInfo[0],
-                ModifiedLDAPServers = new LDAPServer[0],
-                AddedRoles = new RoleInfo[0],
-                AddedUsers = new UserInfo[0],
-                AddedOperations = new OperationInfo[0],
-                AddedUserAssignments = new UserAssignment[0],
-                AddedLDAPServers = new LDAPServer[0],
-                PwdPolicy = new PasswordPolicy[0],
-                IPFilters = new IPFilter[0],
-                TrustedIPList = new IPFilter[0],
-            });
+            _securityInfoProvider.UpdateConfig(new SecurityConfigPacket { ModifiedUsers = new[] { user } });
         }
 
         public void SetPassword(Guid sid, string password)

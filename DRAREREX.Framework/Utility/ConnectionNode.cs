@@ -2,18 +2,13 @@ namespace DRAREREX.Framework.Utility
 {
     /// <summary>
     /// A server the programs can connect to: the host's name, its endpoints ("host:port" pairs that a discovery
-    /// found; empty for a host typed by hand), the port where no endpoints are known, and the cluster node
-    /// it stands for.
+    /// found; empty for a host typed by hand), and the cluster node it stands for.
     /// </summary>
     public class ConnectionNode
     {
         public string HostName { get; }
         public string Url { get; }
-        public int Port { get; }
         public string ClusterNodeName { get; }
-
-        /// <summary>What the caller keeps with the node.</summary>
-        public object Tag { get; }
 
         public ConnectionNode(string hostName, string url, string clusterNodeName)
             : this(hostName, url, 0, clusterNodeName, null)
@@ -29,9 +24,7 @@ namespace DRAREREX.Framework.Utility
         {
             HostName = hostName ?? string.Empty;
             Url = url ?? string.Empty;
-            Port = port;
             ClusterNodeName = clusterNodeName ?? string.Empty;
-            Tag = tag;
         }
 
         public override string ToString()

@@ -74,7 +74,6 @@ namespace DRAREREX.Application.BackupTool.States
             }
             else
             {
-                var url = _businessLayerFacade.Url;
                 if (_businessLayerFacade != null)
                 {
                     _businessLayerFacade.Dispose();
@@ -84,7 +83,7 @@ namespace DRAREREX.Application.BackupTool.States
                 servers.ForEach(o => serversList += serversList == string.Empty ? o : "," + o);
                 return RunCommand("ngpsh", 
                                   string.Format(@"-ORBInitRef NameService=corbaloc:{0}/NameService --command backup restore ""{1}"" {2}", 
-                                      url, 
+                                      _businessLayerFacade.Url, 
                                       path.Replace("\\","/"),
                                       serversList), true);
             }

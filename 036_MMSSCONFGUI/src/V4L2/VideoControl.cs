@@ -15,14 +15,11 @@ namespace Grabber_GUI
 
 	public class VideoControl : UserControl
 	{
-		private TVADCGrabberConfig _config = new TVADCGrabberConfig();
-
-		/// <summary>Raised when an edit changes the settings.</summary>
+		/// <summary>Raised when an edit changes the settings (the panel subscribes).</summary>
 		public event EventHandler ConfigChanged;
 
 		public void LoadTvadc(TVADCGrabberConfig config)
 		{
-			_config = config;
 		}
 
 		public void SaveTvadc(TVADCGrabberConfig config)

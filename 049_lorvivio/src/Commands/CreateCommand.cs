@@ -667,10 +667,6 @@ namespace lorvivio.Commands
             if (SpecialParameters.Contains(settingName)) return null; // filled by attachVolumes, not from its text
             if (!createParameters.SettingsDescriptor.Properties.ContainsKey(settingName))
             {
-                if (SpecialParameters.Contains(settingName))
-                {
-                    return null;
-                }
                 throw new BadCommandException(string.Format("Unrecognized init parameter passed: {0}. Supported params are: {1}", settingName, string.Join(",", getInitParams(createParameters))));
             }
             return createParameters.SettingsDescriptor.Properties[settingName];

@@ -39,9 +39,9 @@ namespace lorvivio.Controllers
                 {
                     Console.WriteLine("Error: {0}: {1}", e.ErrorCode, e.Message);
                     // the rest of the refused statement, unless the parser stopped at its end
-                    for (var token = e.WrongToken; token.TokenType != ETokenType.EndOfCommand && token.TokenType != ETokenType.None; )
+                    if (e.WrongToken.TokenType != ETokenType.EndOfCommand && e.WrongToken.TokenType != ETokenType.None)
                     {
-                        token = tokenizer.GetNextToken();
+                        CommandParserBase.IterateToEndOfCommand(tokenizer);
                     }
                     continue;
                 }

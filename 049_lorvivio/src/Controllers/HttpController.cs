@@ -18,7 +18,6 @@ namespace lorvivio.Controllers
     public class HttpController : IController, IDisposable
     {
         private readonly ConnectionInfo _connectionInfo;
-        private readonly IBusinessLayerProvider _businessLayerProvider;
         private readonly HttpRequestParser _parser;
         private readonly UserSessionHolder _sessionHolder;
         private HttpListener _listener;
@@ -26,7 +25,6 @@ namespace lorvivio.Controllers
         public HttpController(ConnectionInfo connectionInfo, IBusinessLayerProvider businessLayerProvider, HttpRequestParser parser, UserSessionHolder sessionHolder)
         {
             _connectionInfo = connectionInfo;
-            _businessLayerProvider = businessLayerProvider;
             _parser = parser;
             _sessionHolder = sessionHolder;
         }

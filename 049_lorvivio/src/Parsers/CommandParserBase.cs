@@ -41,7 +41,7 @@ namespace lorvivio.Parsers
         /// The EndOfCommand token is consumed as well, and a None token also stops the loop. Token
         /// status is not checked on this path.
         /// </summary>
-        protected static void IterateToEndOfCommand(ITokenizer source)
+        protected internal static void IterateToEndOfCommand(ITokenizer source)
         {
             Token token;
             do

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using DRAREREX.BusinessLayer.Model;
 using DRAREREX.BusinessLayer.Utility;
 using DRAREREX.Framework.BaseUtils;
 using DRAREREX.Framework.BaseUtils.Logging;
@@ -15,7 +16,6 @@ using DRAREREX.Framework.Utility.Contracts;
 using DRAREREX.Framework.Utility.DependencyInjector;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.Common;
-using BlRoot = garvito.ngp.BusinessLayer.Impl.Root;
 
 namespace DRAREREX.Application.Common
 {
@@ -31,7 +31,6 @@ namespace DRAREREX.Application.Common
         public const int DEFAULT_SERVER_PORT = 20111;
 
         private const int RECONNECT_INTERVAL_MS = 3000;
-        private const string BL_LOG_LEVEL = "INFO";
 
         private readonly IApplicationFormFactory _formFactory;
         private readonly ConfigurationStorage _configStorage;
@@ -303,8 +302,8 @@ namespace DRAREREX.Application.Common
             {
                 Log.Info("[AppContext]: Connecting to {0} as {1}", string.IsNullOrEmpty(Url) ? HostName : Url, UserName);
                 Root = string.IsNullOrEmpty(Url)
-                    ? BlRoot.CreateRoot(HostName, DEFAULT_SERVER_PORT, BL_LOG_LEVEL, null)
-                    : BlRoot.CreateRoot(Url, BL_LOG_LEVEL, null);
+                    ? RootContainer.CreateRoot(HostName, DEFAULT_SERVER_PORT)
+                    : RootContainer.CreateRoot(Url);
                 try
                 {
                     Session = Root.SecurityInfoProvider.Authenticate(UserName, Password);

@@ -10,9 +10,7 @@ namespace DRAREREX.Application.Common
     {
         TemplateForm CreateTemplateForm(string formCaptionPostfix, bool mainForm);
         IConnectionForm CreateConnectionForm(Bitmap overridedBackground);
-        Form CreateDemoModeNoticeForm(Bitmap overridedBackground);
         Form CreateReconnectionForm(Bitmap overridedBackground);
         Form CreateLogoffForm();
-        AppLockForm CreateAppLockForm();
     }
 }

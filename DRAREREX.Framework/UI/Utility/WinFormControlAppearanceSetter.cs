@@ -15,14 +15,9 @@ namespace DRAREREX.Framework.UI.Utility
     {
         private const float FONT_SIZE = 9F;
 
-        public IThemeManager ThemeManager { get; }
-
-        public string AppearanceId { get; }
-
         public WinFormControlAppearanceSetter(IThemeManager themeManager, string appearanceId)
         {
-            ThemeManager = Guard.ArgumentNotNull(themeManager, "themeManager");
-            AppearanceId = appearanceId;
+            Guard.ArgumentNotNull(themeManager, "themeManager");
         }
 
         public void SetAppearance(Control control)

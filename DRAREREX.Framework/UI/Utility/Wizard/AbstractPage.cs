@@ -66,7 +66,7 @@ namespace DRAREREX.Framework.UI.Utility.Wizard
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        private void setField<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
+        protected void setField<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
             if (Equals(field, value))
                 return;

@@ -16,15 +16,11 @@ namespace DRAREREX.Framework.UI.WinFormControls.AnimatedImage
 
         private int _frame;
 
-        /// <summary>The theme's id of the animation.</summary>
-        public string AnimationId { get; }
-
         /// <summary>Whether the animation starts again after its last frame (else it stays on it).</summary>
         public bool IsLooped { get; }
 
         public AnimatedImageBox(string animationId, bool isLooped)
         {
-            AnimationId = animationId;
             IsLooped = isLooped;
             SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.OptimizedDoubleBuffer |
                      ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);

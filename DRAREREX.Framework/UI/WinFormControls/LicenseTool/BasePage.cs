@@ -20,25 +20,13 @@ namespace DRAREREX.Framework.UI.WinFormControls.LicenseTool
         public string Header
         {
             get { return _header; }
-            set
-            {
-                if (_header == value)
-                    return;
-                _header = value;
-                OnPropertyChanged();
-            }
+            set { setField(ref _header, value); }
         }
 
         public string HeaderDescription
         {
             get { return _headerDescription; }
-            set
-            {
-                if (_headerDescription == value)
-                    return;
-                _headerDescription = value;
-                OnPropertyChanged();
-            }
+            set { setField(ref _headerDescription, value); }
         }
 
         /// <summary>Goes on to the next page, as the view's Next button does.</summary>

@@ -40,7 +40,6 @@ namespace DRAREREX.Framework.UI.WinFormControls.LicenseTool
         public LicenseWizardView(IThemeManager themeManager, string viewId, IWinFormControlAppearanceSetter appearanceSetter)
         {
             Guard.ArgumentNotNull(themeManager, "themeManager");
-            ViewId = viewId;
 
             Text = StringResources.LicenseTool_Title;
             Icon = OemResources.AppIcon;
@@ -71,9 +70,6 @@ namespace DRAREREX.Framework.UI.WinFormControls.LicenseTool
             if (appearanceSetter != null)
                 appearanceSetter.SetAppearance(this);
         }
-
-        /// <summary>The view's id in the theme.</summary>
-        public string ViewId { get; }
 
         public IPage Page
         {
