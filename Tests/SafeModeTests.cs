@@ -15,7 +15,7 @@ namespace Tests
                 File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
             File.Copy(Path.Combine(Programs.BinDir, "gui_safe_mode.exe"), Path.Combine(dir, "gui_safe_mode.exe"));
             Directory.CreateDirectory(Path.Combine(dir, "ogl"));
-            File.WriteAllText(Path.Combine(dir, "ogl", "opengl32.dll"), "software OpenGL");
+            File.Copy(Path.Combine(Programs.BinDir, "ogl", "opengl32.dll"), Path.Combine(dir, "ogl", "opengl32.dll"));
             // Stands in for the client: records its command line and whether the safe-mode DLL is in place.
             File.WriteAllText(Path.Combine(dir, "Arkiv.exe"), "#!/bin/sh\necho \"$*\" > run.txt\nls opengl32.dll >> run.txt\n");
             Process.Start("chmod", "+x " + dir + "/Arkiv.exe " + dir + "/gui_safe_mode.exe").WaitForExit();
