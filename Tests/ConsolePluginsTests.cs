@@ -98,6 +98,7 @@ public class ConsolePluginsTests
         Open(Connect(), monitor, container =>
         {
             var grid = Find<PropertyGrid>(container);
+            grid.Refresh(); // as the grid's error dialog does when it disables the form
             Assert.AreEqual(1024, PropertyDescriptorOf(grid, "nWidth").GetValue(grid.SelectedObject));
         });
         Assert.That(Connect().FindObjects("VideowallCoordinator", "").Select(o => o.uid),

@@ -30,6 +30,7 @@ namespace MMSS_CONF_GUI
 			_grid.Dock = DockStyle.Fill;
 			_grid.ToolbarVisible = false;
 			_grid.PropertyValueChanged += delegate { RaiseConfigChanged(true); };
+			_grid.SelectedObjectsChanged += delegate { _grid.ExpandAllGridItems(); };
 			Controls.Add(_grid);
 		}
 
@@ -37,7 +38,6 @@ namespace MMSS_CONF_GUI
 		{
 			_config = configuration;
 			_grid.SelectedObject = new FieldsView(configuration);
-			_grid.ExpandAllGridItems();
 		}
 
 		protected override T WindowToConfig(IList<string> dependencies, IList<ServiceOffer> offers, Dictionary<string, int> licensedFeatures)
@@ -81,7 +81,7 @@ namespace MMSS_CONF_GUI
 
 		public override object GetPropertyOwner(PropertyDescriptor pd)
 		{
-			return _target;
+			return this;
 		}
 
 		public override string GetClassName()
