@@ -62,6 +62,7 @@ public class ConsolePluginsTests
         {
             Assert.AreEqual("MMExportAgentConfigurator", Find<IConfigurator>(container).GetType().Name);
             container.Controls.Find("_imageFolderCtrl", true)[0].Text = "/srv/export/images";
+            Save(container);
             ((NumericUpDown)container.Controls.Find("_fileSizeCtrl", true)[0]).Value = 1024;
             Save(container);
         });

@@ -158,12 +158,13 @@ namespace GuiClient
                             changeset.Removed = new SConfigPacket[] {};
                         }
 
-                        repo.Commit(changeset, string.Empty);
+                        version = repo.Commit(changeset, string.Empty).ChangedPackets[0].Version.Id;
                     },
                     e =>
                     {
 						throw e;
                     });
+                revInfo.sTimestamp = version;
 
             }
             catch
