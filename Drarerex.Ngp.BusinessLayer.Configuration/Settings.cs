@@ -167,10 +167,10 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
 
         public Settings(params IUnit[] units) : this(units, null) { }
 
-        /// <summary>Settings over an object that is kept nowhere.</summary>
+        /// <summary>Settings over an object: a unit is kept as that unit, any other object nowhere.</summary>
         public Settings(object obj)
         {
-            _units = new IUnit[0];
+            _units = obj is IUnit ? new[] { (IUnit)obj } : new IUnit[0];
             Add(obj, new HashSet<string>());
         }
 

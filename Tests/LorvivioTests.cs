@@ -114,9 +114,11 @@ public class LorvivioTests
     [Test]
     public void DeviceIsCreatedUpdatedListedByItsIdRegexAndDeleted()
     {
-        Steps(CreateDevice(901), "update ipint id=\"DeviceIpint.901$\" DisplayName=\"Lorvivio renamed\"; flush;");
+        Steps(CreateDevice(901), "update ipint id=\"DeviceIpint.901/SourceEndpoint.video:0:0$\" DisplayName=\"Gate west\";",
+            "update ipint id=\"DeviceIpint.901$\" DisplayName=\"Lorvivio renamed\"; flush;");
         var listed = Run("list ipint id=\"deviceipint.901$\"; list camera;");
         StringAssert.Contains("\"DisplayName\":\"Lorvivio renamed\"", Json(listed[0]));
+        StringAssert.Contains("\"DisplayName\":\"Gate west\"", Json(listed[0]), "the channel's update, kept as the device loads again");
         StringAssert.Contains("DeviceIpint.901/SourceEndpoint.video:0:0", Json(listed[1]));
         AllSucceed(Run("delete ipint id=\"DeviceIpint.901$\"; flush;"));
         Assert.AreEqual("[]", Json(Run("list ipint id=\"DeviceIpint.901$\";")[0]));
