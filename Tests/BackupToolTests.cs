@@ -181,6 +181,8 @@ namespace Tests
             restore(_folder);
             Assert.That(result, Is.EqualTo(StringResources.BackupTool_Restore_OperationResult_Ok));
             Programs.WaitFor(() => node.IpDevices.Any(d => d.DisplayName == "Backup test device"));
+            signIn();   // a new connection lists it once
+            Assert.AreEqual(1, node.IpDevices.Count(d => d.DisplayName == "Backup test device"));
             node.IpDevices.Delete(node.IpDevices.First(d => d.DisplayName == "Backup test device"));
         }
 

@@ -265,6 +265,7 @@ public class LorvivioTests
             for (int i = 0; i < 50 && !(listed = Json(Run("list ipint id=\"DeviceIpint.906$\";")[0])).Contains("DeviceIpint.906"); i++)
                 Thread.Sleep(200);
             StringAssert.Contains("\"DisplayName\":\"Lorvivio 906\"", listed);
+            StringAssert.DoesNotContain("\"Id\": \"DeviceIpint.906\"", RunProgram(Connect + "list ipint id=\"DeviceIpint.906$\";", ""), "a new connection lists it once, by its full name");
             Assert.AreEqual(ECommandResult.Error, Run("restore configuration File=\"/nonexistent/backup.json\";")[0].Result);
             Run("delete ipint id=\"DeviceIpint.906$\"; flush;");
         }

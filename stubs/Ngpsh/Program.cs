@@ -30,6 +30,7 @@ using garvito.ru.InfraServer._New;
 using garvito.ru.InfraServer.LicenseService_package;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
 using NgpServerStub;
 using omg.org.CORBA;
 using omg.org.CosNaming;
@@ -188,9 +189,12 @@ namespace Ngpsh
         }
     }
 
-    /// <summary>A CORBA any in JSON: the CLR type of its value and the value.</summary>
+    /// <summary>A CORBA any in JSON: the CLR type of its value, the value and its type code (by the code's fields).</summary>
     public class AnyConverter : JsonConverter
     {
+        private static readonly JsonSerializer TypeCodes = JsonSerializer.Create(new JsonSerializerSettings
+            { ContractResolver = new DefaultContractResolver { IgnoreSerializableAttribute = false } });
+
         public override bool CanConvert(Type objectType) { return objectType == typeof(Any); }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
@@ -201,6 +205,8 @@ namespace Ngpsh
             writer.WriteValue(any.Value == null ? null : any.Value.GetType().FullName + ", " + any.Value.GetType().Assembly.GetName().Name);
             writer.WritePropertyName("Value");
             serializer.Serialize(writer, any.Value);
+            writer.WritePropertyName("TypeCode");
+            TypeCodes.Serialize(writer, any.Type);
             writer.WriteEndObject();
         }
 
@@ -210,7 +216,8 @@ namespace Ngpsh
                 return null;
             var o = JObject.Load(reader);
             string type = (string)o["Type"];
-            return type == null ? new Any(null) : new Any(o["Value"].ToObject(Type.GetType(type, true), serializer));
+            return new Any(type == null ? null : o["Value"].ToObject(Type.GetType(type, true), serializer),
+                o["TypeCode"].ToObject<omg.org.CORBA.TypeCode>(TypeCodes));
         }
     }
 }
