@@ -114,9 +114,11 @@ public class LorvivioTests
     [Test]
     public void DeviceIsCreatedUpdatedListedByItsIdRegexAndDeleted()
     {
-        Steps(CreateDevice(901), "update ipint id=\"DeviceIpint.901$\" DisplayName=\"Lorvivio renamed\"; flush;");
+        Steps(CreateDevice(901), "update ipint id=\"DeviceIpint.901/SourceEndpoint.video:0:0$\" DisplayName=\"Gate west\";",
+            "update ipint id=\"DeviceIpint.901$\" DisplayName=\"Lorvivio renamed\"; flush;");
         var listed = Run("list ipint id=\"deviceipint.901$\"; list camera;");
         StringAssert.Contains("\"DisplayName\":\"Lorvivio renamed\"", Json(listed[0]));
+        StringAssert.Contains("\"DisplayName\":\"Gate west\"", Json(listed[0]), "the channel's update, kept as the device loads again");
         StringAssert.Contains("DeviceIpint.901/SourceEndpoint.video:0:0", Json(listed[1]));
         AllSucceed(Run("delete ipint id=\"DeviceIpint.901$\"; flush;"));
         Assert.AreEqual("[]", Json(Run("list ipint id=\"DeviceIpint.901$\";")[0]));
@@ -263,6 +265,7 @@ public class LorvivioTests
             for (int i = 0; i < 50 && !(listed = Json(Run("list ipint id=\"DeviceIpint.906$\";")[0])).Contains("DeviceIpint.906"); i++)
                 Thread.Sleep(200);
             StringAssert.Contains("\"DisplayName\":\"Lorvivio 906\"", listed);
+            StringAssert.DoesNotContain("\"Id\": \"DeviceIpint.906\"", RunProgram(Connect + "list ipint id=\"DeviceIpint.906$\";", ""), "a new connection lists it once, by its full name");
             Assert.AreEqual(ECommandResult.Error, Run("restore configuration File=\"/nonexistent/backup.json\";")[0].Result);
             Run("delete ipint id=\"DeviceIpint.906$\"; flush;");
         }
