@@ -51,7 +51,7 @@ public class LorvivioTests
         public IController CreateController(Dictionary<string, string> args) { return Controller; }
     }
 
-    private static readonly string Node = Environment.GetEnvironmentVariable("NGP_NODE_NAME");
+    private static readonly string Node = garvito.ngp.Common.Utils.NgpNodeName;
     private static readonly string Port = Environment.GetEnvironmentVariable("NGP_PORT_BASE");
     private static string Connect { get { return string.Format("connect {0}:{1} IpAddress=\"127.0.0.1\";", Node, Port); } }
     private static string Bin { get { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(LorvivioTests).Assembly.Location), "..")); } }

@@ -18,8 +18,6 @@ public class ServerSetUp
     {
         string exe = Path.Combine(Path.GetDirectoryName(typeof(ServerSetUp).Assembly.Location), "..", "NgpServerStub.exe");
         Assembly.LoadFrom(exe);
-        // The node under the name the clients give this machine (upper case, as Windows names it).
-        Environment.SetEnvironmentVariable("NGP_NODE_NAME", Environment.MachineName.ToUpperInvariant());
         _server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" --port 0")
             { UseShellExecute = false, RedirectStandardOutput = true });
         var line = _server.StandardOutput.ReadLineAsync();

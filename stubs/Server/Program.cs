@@ -88,7 +88,7 @@ namespace NgpServerStub
 
         private Node(Uri listening, string domain)
         {
-            Name = Environment.GetEnvironmentVariable("NGP_NODE_NAME") ?? Environment.MachineName;
+            Name = garvito.ngp.Common.Utils.NgpNodeName;
             Address = listening.Host;
             Port = listening.Port;
             Endpoints = string.Format("iiop:1.2@{0}:{1}", Address, Port);
