@@ -25,7 +25,7 @@ namespace NvrLogicHost
                 Console.Error.WriteLine("usage: NvrLogicHost <naming service endpoint> <configuration.xml> [<node>] [<application>]");
                 return 2;
             }
-            string node = args.Length > 2 ? args[2] : Environment.MachineName;
+            string node = args.Length > 2 ? args[2] : garvito.ngp.Common.Utils.NgpNodeName;
             string application = args.Length > 3 ? args[3] : "NvrLogic";
 
             Type factoryType = typeof(BaseCorbaService).Assembly.GetTypes().Concat(typeof(garvito.ngp.Common.Utils).Assembly.GetTypes())

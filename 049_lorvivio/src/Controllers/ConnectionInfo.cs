@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -6,7 +5,7 @@ namespace lorvivio.Controllers
 {
     /// <summary>
     /// Where the HTTP front end listens (--http-port=N) and the node it connects to first:
-    /// --host=NAME[:PORT] (this machine's name by default) and, where the name does not reach it,
+    /// --host=NAME[:PORT] (this node's name, Utils.NgpNodeName, by default) and, where the name does not reach it,
     /// --ip-address=ADDRESS (as 'connect' takes them).
     /// </summary>
     public class ConnectionInfo
@@ -15,7 +14,7 @@ namespace lorvivio.Controllers
         {
             HttpPort = int.Parse(args["http-port"], CultureInfo.InvariantCulture);
             string value;
-            Host = args.TryGetValue("host", out value) && !string.IsNullOrEmpty(value) ? value : Environment.MachineName;
+            Host = args.TryGetValue("host", out value) && !string.IsNullOrEmpty(value) ? value : garvito.ngp.Common.Utils.NgpNodeName;
             IpAddress = args.TryGetValue("ip-address", out value) ? value : null;
         }
 
