@@ -153,8 +153,8 @@ public class ManagementConsoleTests
         items.Cast<ToolStripItem>().First(i => i.Name == name || i.Text == name).PerformClick();
     }
 
-    /// <summary>Host menu, Create Object, Services, File browser; the dialog gets the id and Manual startup.</summary>
-    private string CreateFileBrowser()
+    /// <summary>Host menu, Create Object, the package's type (Services, File browser); the dialog gets the id and Manual startup.</summary>
+    private string CreateObject(string package = "Services", string type = "File browser", string typeId = "FileBrowser")
     {
         string id = (++_id).ToString();
         Answer(f => { Tests.Programs.Field<TextBox>(f, "id").Text = id; Tests.Programs.Field<ComboBox>(f, "startupType").SelectedIndex = 1; f.DialogResult = DialogResult.OK; });
@@ -162,9 +162,9 @@ public class ManagementConsoleTests
         {
             var create = (ToolStripMenuItem)HostNode.ContextMenuStrip.Items[Node];
             Tests.Programs.Call(_form, "createObjectItem_DropDownOpening", create, EventArgs.Empty);
-            Click(((ToolStripMenuItem)create.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Services")).DropDownItems, "File browser");
+            Click(((ToolStripMenuItem)create.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == package)).DropDownItems, type);
         });
-        string uid = "hosts/" + Node + "/FileBrowser." + id;
+        string uid = "hosts/" + Node + "/" + typeId + "." + id;
         WaitFor(() => ObjectNode(uid) != null, "the new object in the tree");
         return uid;
     }
@@ -228,7 +228,9 @@ public class ManagementConsoleTests
     [Test]
     public void AnObjectIsCreatedClonedStartedAndStoppedWithAndWithoutDependenciesAndDeleted()
     {
-        string first = CreateFileBrowser();
+        CreateObject("Archive", "Multimedia storage", "MultimediaStorage");
+        CreateObject("Archive", "Export agent", "MMExportAgent");
+        string first = CreateObject();
         Assert.That(OnUi(() => Tree.SelectedNode.Name), Is.EqualTo(first));
         string id = (++_id).ToString();
         Answer(f => { Tests.Programs.Field<TextBox>(f, "id").Text = id; Tests.Programs.Field<ComboBox>(f, "startupType").SelectedIndex = 1; f.DialogResult = DialogResult.OK; });
@@ -290,7 +292,7 @@ public class ManagementConsoleTests
         OnUi(() => Tree.SelectedNode = ObjectNode(probe));
         Assert.That(OnUi(() => Tests.Programs.Descendants(Panel).Select(c => c.GetType().Name).ToArray()), Contains.Item("ProbeConfigurator"));
 
-        string uid = CreateFileBrowser();
+        string uid = CreateObject();
         Assert.That(OnUi(() => Tests.Programs.Descendants(Panel).OfType<FallbackConfigurator>().Single().GetType()), Is.EqualTo(typeof(FallbackConfigurator)));
         OnUi(() =>
         {

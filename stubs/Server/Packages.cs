@@ -1,8 +1,8 @@
 // Stand-in for the packages installed on the node, which the vendor's server reads from the package
 // descriptions it was installed with: each package offers object types (id, human-readable name) that
 // an administrator creates objects of. The types here are those the repo's parts configure: the IP devices
-// of the node's driver (Driver.cs), relays and telemetry, the media objects and the node services. No
-// package carries a thumbnail.
+// of the node's driver (Driver.cs), relays and telemetry, the media objects, the archives (multimedia storages
+// and export agents) and the node services. No package carries a thumbnail.
 using System.Linq;
 using garvito.ru.InfraServer.DictionaryBase_package;
 
@@ -19,6 +19,7 @@ namespace NgpServerStub
                 "AVIFilePlayer", "AVI file player", "VideowallCoordinator", "Video wall coordinator"),
             Package("Audio", "Audio", "AudioGrabber", "Audio grabber", "AudioEncoder", "Audio encoder",
                 "AudioDecoder", "Audio decoder", "AudioMonitor", "Audio monitor"),
+            Package("Archive", "Archive", "MultimediaStorage", "Multimedia storage", "MMExportAgent", "Export agent"),
             Package("Services", "Services", "FileBrowser", "File browser", "TimeSynchronizer", "Time synchronizer",
                 "EventDatabase", "Event database", "ObjectSearcher", "Object searcher"),
         };
