@@ -164,8 +164,8 @@ public class ConsolePluginsTests
     {
         string dir = Path.Combine(Path.GetTempPath(), "storage" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
-        string volume = Path.Combine(dir, "volume0.vfs");
-        WriteVolume(volume, new[] { new[] { 1, 1, 1 }, new[] { 1, 1, 3 }, new[] { 1, 2, 1 }, new[] { 0, 0, 0 } });
+        string volume = Path.Combine(dir, "volume0.vfs").TrimStart('/');   // its name from the file browser's root "/"
+        WriteVolume("/" + volume, new[] { new[] { 1, 1, 1 }, new[] { 1, 1, 3 }, new[] { 1, 2, 1 }, new[] { 0, 0, 0 } });
         string name = "hosts/" + Node + "/MultimediaStorage.1";
         GuiClient.ManagerImpl manager = Connect();
         var config = new MMSTORAGE_CONFIGURATOR.Configuration();

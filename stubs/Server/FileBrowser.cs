@@ -15,7 +15,10 @@ namespace NgpServerStub
 
         protected FileSystemObjectServant(string path) { _path = path.Trim('/'); }
 
-        protected string Full { get { return "/" + _path; } }
+        protected string Full { get { return OnDisk(_path); } }
+
+        /// <summary>The file on this machine of a path of the browser's (relative to its root "/"), as a volume's name is.</summary>
+        public static string OnDisk(string path) { return "/" + path.Trim('/'); }
 
         protected string Child(string relative)
         {

@@ -1,9 +1,10 @@
 // Stand-in for the vendor's multimedia storages on the node (garvito.ru.MMSS Storage and Volume, the IDL of 013):
 // each MultimediaStorage object configured on the node is served at its access point (<object>/MultimediaStorage)
 // while it is configured; its volumes are the files its configuration (036's MMSTORAGE_CONFIGURATOR.Configuration)
-// names, and a volume writes its dump through the native VideoFileSystem stand-in (stubs/VideoFileSystem), taking a
-// backslash in the dump's path for the separator it is on Windows. Served as far as 037's storage monitor asks
-// (the volumes, a volume's file name and its dump); nothing is recorded.
+// names from the file browser's root (FileBrowser.cs), and a volume writes its dump through the native
+// VideoFileSystem stand-in (stubs/VideoFileSystem), taking a backslash in the dump's path for the separator it is
+// on Windows. Served as far as 037's storage monitor asks (the volumes, a volume's file name and its dump); nothing
+// is recorded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -109,7 +110,7 @@ namespace NgpServerStub
         {
             string dump = Path.DirectorySeparatorChar == '/' ? sDumpFile.Replace('\\', '/') : sDumpFile;
             var reason = new StringBuilder(1024);
-            if (!DumpVolume(_fileName, dump, reason, (uint)reason.Capacity))
+            if (!DumpVolume(FileSystemObjectServant.OnDisk(_fileName), dump, reason, (uint)reason.Capacity))
                 throw new BAD_PARAM(0, CompletionStatus.Completed_No, reason.ToString());
         }
 
