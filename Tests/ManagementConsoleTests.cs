@@ -160,6 +160,8 @@ public class ManagementConsoleTests
         Answer(f => { Tests.Programs.Field<TextBox>(f, "id").Text = id; Tests.Programs.Field<ComboBox>(f, "startupType").SelectedIndex = 1; f.DialogResult = DialogResult.OK; });
         OnUi(() =>
         {
+            Tree.SelectedNode = HostNode.Parent;   // the host's menu opens while its domain is selected
+            _form.hostContextMenu_Opening(HostNode.ContextMenuStrip, new CancelEventArgs());
             var create = (ToolStripMenuItem)HostNode.ContextMenuStrip.Items[Node];
             Tests.Programs.Call(_form, "createObjectItem_DropDownOpening", create, EventArgs.Empty);
             Click(((ToolStripMenuItem)create.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == package)).DropDownItems, type);

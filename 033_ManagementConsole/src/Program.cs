@@ -14,6 +14,10 @@ namespace ManagementConsole
 		{
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
+			Application.ThreadException += delegate(object sender, System.Threading.ThreadExceptionEventArgs e) {
+				garvito.ngp.Common.Logging.Log.Error(e.Exception);
+				MessageBox.Show(e.Exception.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			};
 			Application.Run(new MainForm(new GuiClient.ClientEnvironment("ManagementConsole", args)));
 		}
 	}

@@ -100,11 +100,11 @@ namespace NgpServerStub
         private string _friendlyName;
         public readonly string Name;
 
-        public DomainServant(Node node, string name)
+        public DomainServant(Node node, string name, string friendlyName = null)
         {
             _node = node;
             Name = name;
-            _friendlyName = name;
+            _friendlyName = friendlyName ?? name;
         }
 
         public string GetName() { return Name; }

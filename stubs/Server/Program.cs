@@ -96,7 +96,7 @@ namespace NgpServerStub
             SharedConfig = new ConfigRepo(this, "");
             Execution = new ExecutionManagerServant(this);
             if (domain != "")
-                Domain = new DomainServant(this, domain ?? Name);
+                Domain = new DomainServant(this, domain ?? System.Guid.NewGuid().ToString(), domain ?? "Default");
             DomainName = Domain == null ? "" : Domain.Name;
             SecurityServant.SeedGlobalPermissions(SharedConfig);
         }
