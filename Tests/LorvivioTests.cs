@@ -357,11 +357,12 @@ public class LorvivioTests
     {
         RunProgram(Connect + CreateDevice(908), "");   // in a run of its own, as Steps
         string script = "# made by LorvivioExport\n" + Connect + "\ncreate ipint id 909;\n" +
-            "update ipint id=\"DeviceIpint.908$\" IPPort=port DisplayName=\"Migrated 908\";\nflush;\nlist ipint id=\"DeviceIpint.908$\";\nexit;\n";
+            "update ipint id=\"DeviceIpint.908$\" IPPort=port DisplayName=\"Migrated 908\";\nflush;\nexit;\n";
         string output = RunProgram(script, "-log=DEBUG ignore_err_during_update_params");
         StringAssert.Contains("Error: MissingEquals: Wrong token found Id:'909'", output);
-        StringAssert.Contains("\"DisplayName\": \"Migrated 908\"", output);
         StringAssert.EndsWith("exit: Finished\n", output.Replace("\r", ""));
+        // listed in a run of its own, as Steps: a list while the flush's events load the device again may fail
+        StringAssert.Contains("\"DisplayName\": \"Migrated 908\"", RunProgram(Connect + "list ipint id=\"DeviceIpint.908$\";", ""));
 
         output = RunProgram(script, "");
         StringAssert.EndsWith("update: CriticalError: Internal error while executing command\n", output.Replace("\r", ""), "without the option a failing update stops it");
