@@ -94,7 +94,8 @@ public class LorvivioTests
 
     /// <summary>
     /// Changes of one device, one at a time: the business layer may take a commit's later events in (loading the
-    /// device's unit again) after the flush returns, and a change made meanwhile would be loaded over.
+    /// device's unit again) after the flush returns, and a change made meanwhile would be loaded over, or a list may
+    /// not show it yet.
     /// </summary>
     private void Steps(params string[] steps)
     {
@@ -120,7 +121,7 @@ public class LorvivioTests
         StringAssert.Contains("\"DisplayName\":\"Lorvivio renamed\"", Json(listed[0]));
         StringAssert.Contains("\"DisplayName\":\"Gate west\"", Json(listed[0]), "the channel's update, kept as the device loads again");
         StringAssert.Contains("DeviceIpint.901/SourceEndpoint.video:0:0", Json(listed[1]));
-        AllSucceed(Run("delete ipint id=\"DeviceIpint.901$\"; flush;"));
+        Steps("delete ipint id=\"DeviceIpint.901$\"; flush;");
         Assert.AreEqual("[]", Json(Run("list ipint id=\"DeviceIpint.901$\";")[0]));
     }
 
@@ -132,7 +133,7 @@ public class LorvivioTests
         StringAssert.Contains("\"DisplayName\":\"Sms\"", Json(listed[0]));
         StringAssert.Contains("\"DisplayName\":\"Mail\"", Json(listed[1]));
         StringAssert.Contains("AudioMonitor.", Json(listed[2]));
-        AllSucceed(Run("delete gsmnotifier id=GSMModule; delete mailnotifier id=EMailModule; delete audionotifier id=AudioMonitor; flush;"));
+        Steps("delete gsmnotifier id=GSMModule; delete mailnotifier id=EMailModule; delete audionotifier id=AudioMonitor; flush;");
         Assert.AreEqual("[]", Json(Run("list mailnotifier;")[0]));
     }
 
@@ -152,7 +153,7 @@ public class LorvivioTests
             var listed = Run("list archive id=Orchid; list camera;");
             StringAssert.Contains("\"BindingName\":\"" + channel + "\"", Json(listed[0]));
             StringAssert.Contains(string.Format("\"DefaultArchive\":\"hosts/{0}/MultimediaStorage.Orchid/MultimediaStorage\"", Node), Json(listed[1]));
-            AllSucceed(Run(string.Format("delete binding pid=Orchid id=\"{0}\"; delete ipint id=\"DeviceIpint.902$\"; flush; delete archive id=Orchid; flush;", channel)));
+            Steps(string.Format("delete binding pid=Orchid id=\"{0}\"; delete ipint id=\"DeviceIpint.902$\"; flush; delete archive id=Orchid; flush;", channel));
             Assert.AreEqual("[]", Json(Run("list archive id=Orchid;")[0]));
         }
         finally
@@ -175,8 +176,8 @@ public class LorvivioTests
         StringAssert.Contains("\"DisplayName\":\"Front\"", Json(listed[1]));
         Assert.AreEqual(ECommandResult.Error, Run("create visualelement pid=\"DeviceIpint.903/\" VisualElementType=RegionOfInterest;")[0].Result,
             "a second region");
-        AllSucceed(Run("delete visualelement id=CrossingLine; delete devicenode pid=\"DeviceIpint.903$\" id=\".*\"; flush; " +
-            "delete detector pid=\"DeviceIpint.903/\"; flush;"));
+        Steps("delete visualelement id=CrossingLine; delete devicenode pid=\"DeviceIpint.903$\" id=\".*\"; flush; " +
+            "delete detector pid=\"DeviceIpint.903/\"; flush;");
         Assert.IsFalse(Json(Run("list detector pid=\"DeviceIpint.903/\";")[0]).Contains("MotionDetection"));
         Run("delete ipint id=\"DeviceIpint.903$\"; flush;");
     }
