@@ -121,7 +121,7 @@ public class LorvivioTests
         StringAssert.Contains("\"DisplayName\":\"Lorvivio renamed\"", Json(listed[0]));
         StringAssert.Contains("\"DisplayName\":\"Gate west\"", Json(listed[0]), "the channel's update, kept as the device loads again");
         StringAssert.Contains("DeviceIpint.901/SourceEndpoint.video:0:0", Json(listed[1]));
-        Steps("delete ipint id=\"DeviceIpint.901$\"; flush;");
+        AllSucceed(Run("delete ipint id=\"DeviceIpint.901$\"; flush;"));
         Assert.AreEqual("[]", Json(Run("list ipint id=\"DeviceIpint.901$\";")[0]));
     }
 
@@ -133,7 +133,7 @@ public class LorvivioTests
         StringAssert.Contains("\"DisplayName\":\"Sms\"", Json(listed[0]));
         StringAssert.Contains("\"DisplayName\":\"Mail\"", Json(listed[1]));
         StringAssert.Contains("AudioMonitor.", Json(listed[2]));
-        Steps("delete gsmnotifier id=GSMModule; delete mailnotifier id=EMailModule; delete audionotifier id=AudioMonitor; flush;");
+        AllSucceed(Run("delete gsmnotifier id=GSMModule; delete mailnotifier id=EMailModule; delete audionotifier id=AudioMonitor; flush;"));
         Assert.AreEqual("[]", Json(Run("list mailnotifier;")[0]));
     }
 
@@ -153,7 +153,7 @@ public class LorvivioTests
             var listed = Run("list archive id=Orchid; list camera;");
             StringAssert.Contains("\"BindingName\":\"" + channel + "\"", Json(listed[0]));
             StringAssert.Contains(string.Format("\"DefaultArchive\":\"hosts/{0}/MultimediaStorage.Orchid/MultimediaStorage\"", Node), Json(listed[1]));
-            Steps(string.Format("delete binding pid=Orchid id=\"{0}\"; delete ipint id=\"DeviceIpint.902$\"; flush; delete archive id=Orchid; flush;", channel));
+            AllSucceed(Run(string.Format("delete binding pid=Orchid id=\"{0}\"; delete ipint id=\"DeviceIpint.902$\"; flush; delete archive id=Orchid; flush;", channel)));
             Assert.AreEqual("[]", Json(Run("list archive id=Orchid;")[0]));
         }
         finally
