@@ -70,7 +70,8 @@ namespace DRAREREX.Application.LanriNix
 				}
 			}
 
-			return applicationReqirementsErrorCode == ApplicationReqirementsErrorCode.None;
+			return applicationReqirementsErrorCode == ApplicationReqirementsErrorCode.None ||
+			       applicationReqirementsErrorCode == ApplicationReqirementsErrorCode.LowHorizontalResolution;
 		}
 
 		private void StartSafeMode()
@@ -78,7 +79,8 @@ namespace DRAREREX.Application.LanriNix
 			var programPath = "gui_safe_mode.exe";
 
 			var commandLineArgs = System.Environment.GetCommandLineArgs();
-			var arguments = string.Join(" ", System.Linq.Enumerable.Skip(commandLineArgs, 1));
+			var arguments = string.Join(" ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Skip(commandLineArgs, 1),
+				arg => arg.IndexOfAny(new[] { ' ', '\t' }) >= 0 ? "\"" + arg.Replace("\"", "\\\"") + "\"" : arg));
 
 			System.Diagnostics.Process.Start(programPath, arguments);
 		}
