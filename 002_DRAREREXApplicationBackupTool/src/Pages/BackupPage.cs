@@ -61,6 +61,7 @@ namespace DRAREREX.Application.BackupTool.Pages
             {
                 _textFolder.Text = dialog.SelectedPath;
             }
+            dialog.Dispose();
 
         }
 
