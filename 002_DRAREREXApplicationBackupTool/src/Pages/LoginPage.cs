@@ -135,7 +135,7 @@ namespace DRAREREX.Application.BackupTool.Pages
 
         if (selectedConnectionNode != null)
         {
-            this._comboClusterNodes.SelectedItem = selectedNode;
+            this._comboClusterNodes.SelectedItem = selectedConnectionNode.ClusterNodeName;
         }
         else if (hostCollections.Any())
         {
