@@ -79,6 +79,7 @@ namespace DRAREREX.Application.BackupTool.Pages
 			}
 			catch (Exception)
 			{
+				updateServerList();
 			}
 		}
 
@@ -154,11 +155,13 @@ namespace DRAREREX.Application.BackupTool.Pages
 
 		private void _buttonBrowse_Click(object sender, EventArgs e)
 		{
-			FolderBrowserDialog dialog = new FolderBrowserDialog();
-			dialog.SelectedPath = _textFolder.Text;
-			if (dialog.ShowDialog() == DialogResult.OK)
+			using (FolderBrowserDialog dialog = new FolderBrowserDialog())
 			{
-				_textFolder.Text = dialog.SelectedPath;
+				dialog.SelectedPath = _textFolder.Text;
+				if (dialog.ShowDialog() == DialogResult.OK)
+				{
+					_textFolder.Text = dialog.SelectedPath;
+				}
 			}
 		}
 
