@@ -31,7 +31,17 @@ namespace DRAREREX.Application.BackupTool.States
         {
             string path = TypedPage.Path;
             var servers = TypedPage.Servers;
-            string error = DoAsync(() => doBackup(path, servers), StringResources.BackupTool_Backup_InProgress);
+            string error = DoAsync(() =>
+                                   {
+                                       try
+                                       {
+                                           return doBackup(path, servers);
+                                       }
+                                       catch (Exception ex)
+                                       {
+                                           return ex.Message;
+                                       }
+                                   }, StringResources.BackupTool_Backup_InProgress);
 
             return StatesFactory.GetOperationResultState(StringResources.BackupTool_Backup_PageDescription,
                                                          String.IsNullOrWhiteSpace(error)
@@ -51,7 +61,7 @@ namespace DRAREREX.Application.BackupTool.States
             {
                 foreach (var host in servers)
                 {
-                    error = processorFactory.CreateBackupProcessor(new BackupParameters
+                    var hostError = processorFactory.CreateBackupProcessor(new BackupParameters
                                                                    {
                                                                        File = path,
                                                                        Host = host,
@@ -61,6 +71,8 @@ namespace DRAREREX.Application.BackupTool.States
                                                                        WorkTickets = true,
                                                                        WorkVersionInfo = true
                                                                    }).DoWork();
+                    if (!String.IsNullOrWhiteSpace(hostError))
+                        error += hostError + "\n";
                 }
             }
 
