@@ -276,6 +276,15 @@ namespace DRAREREX.Application.BackupTool.States
                 {
                     Log.Error("[LoginState]: Server not belongs to domain.");
                     showErrorBox(StringResources.ConnectionForm_ConnectionErrorMessageFormat(StringResources.ConnectionForm_ServerNotInDomain));
+                    try
+                    {
+                        businessLayerFacade.Dispose();
+                    }
+                    catch
+                    {
+                    }
+
+                    businessLayerFacade = null;
                     return false;
                 }
 
