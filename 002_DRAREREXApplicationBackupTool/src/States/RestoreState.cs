@@ -52,7 +52,7 @@ namespace DRAREREX.Application.BackupTool.States
                     foreach (var host in servers)
                     {
                         var fileName = Path.Combine(path, host + ".json");
-                        error = processorFactory.CreateRestoreProcessor(new RestoreParameters
+                        var hostError = processorFactory.CreateRestoreProcessor(new RestoreParameters
                                                                         {
                                                                             File = fileName,
                                                                             Host = host,
@@ -61,6 +61,10 @@ namespace DRAREREX.Application.BackupTool.States
                                                                             DeleteLocal = true,
                                                                             DeleteShared = true
                                                                         }).DoWork();
+                        if (!string.IsNullOrWhiteSpace(hostError))
+                        {
+                            error += (error == string.Empty ? string.Empty : "\n") + hostError;
+                        }
                     }
                 }
 
