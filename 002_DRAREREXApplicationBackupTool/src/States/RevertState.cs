@@ -51,7 +51,7 @@ namespace DRAREREX.Application.BackupTool.States
                 Log.Error("[RevertState]: RunCommand ngpsh {0} returned error: [{1}]", command, error);
             }
 
-            return output;
+            return string.IsNullOrWhiteSpace(output) ? error : output;
         }
 
         private void doLoadRevisions(RevertPage page)
