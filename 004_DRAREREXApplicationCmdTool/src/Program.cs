@@ -95,27 +95,29 @@ namespace DRAREREX.Application.CmdTool
                 {
                     quotedFilename += "\\";
                 }
-                var p = new Process();
-                p.StartInfo.FileName = "watermark.exe";
-                p.StartInfo.Arguments = $" -v \"{quotedFilename}\" -V -S WATERMARK_SECRET_PLACEHOLDER";
-                p.StartInfo.CreateNoWindow = true;
-                p.StartInfo.WindowStyle = ProcessWindowStyle.Minimized;
-                p.StartInfo.RedirectStandardOutput = true;
-                p.StartInfo.UseShellExecute = false;
-                p.Start();
-                var result = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-
-                if (p.ExitCode == 0)
+                using (var p = new Process())
                 {
-                    Log.Info("[Program]: verifyExportedFile. Successfully verified file. File name is {0}", filename);
-                }
-                else
-                {
-                    Log.Info("[Program]: verifyExportedFile. Error during verifying file. File name is {0}, output is {1}", filename, result);
-                }
+                    p.StartInfo.FileName = "watermark.exe";
+                    p.StartInfo.Arguments = $" -v \"{quotedFilename}\" -V -S WATERMARK_SECRET_PLACEHOLDER";
+                    p.StartInfo.CreateNoWindow = true;
+                    p.StartInfo.WindowStyle = ProcessWindowStyle.Minimized;
+                    p.StartInfo.RedirectStandardOutput = true;
+                    p.StartInfo.UseShellExecute = false;
+                    p.Start();
+                    var result = p.StandardOutput.ReadToEnd();
+                    p.WaitForExit();
 
-                return p.ExitCode;
+                    if (p.ExitCode == 0)
+                    {
+                        Log.Info("[Program]: verifyExportedFile. Successfully verified file. File name is {0}", filename);
+                    }
+                    else
+                    {
+                        Log.Info("[Program]: verifyExportedFile. Error during verifying file. File name is {0}, output is {1}", filename, result);
+                    }
+
+                    return p.ExitCode;
+                }
             }
             catch (Exception ex)
             {
