@@ -180,11 +180,11 @@ namespace CommonNotification
 						if (wrstruct.Assembly == null)
 							wrstruct.Assembly = res_asm;
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
 					// error
 					res_asm = null;
-					return new IDescribedEventFactory[0];
+					throw new InvalidOperationException("Generated event factory assembly could not be compiled or loaded (" + cr.Errors.Count + " compiler error(s))", ex);
 				}
 				{ // create result
 					IDescribedEventFactory[] res = new IDescribedEventFactory[tcs.Length];
