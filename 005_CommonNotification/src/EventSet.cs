@@ -56,7 +56,7 @@ namespace CommonNotification
 				if (keys.ContainsKey(tc.id()))
 				{ // it's a key
 					type = typeof(int);
-					uniq = true;
+					uniq = name.ToLower() == "id";
 					readOnly = true;
 				}
 				else return MakeColumn(table, name, tc.content_type());
@@ -142,6 +142,14 @@ namespace CommonNotification
 			return Expand(tcs);
 		}
 
+		private bool HasRelation(DataColumn parent, DataColumn child)
+		{
+			foreach (DataRelation r in this.Relations)
+				if (r.ParentColumns[0] == parent && r.ChildColumns[0] == child)
+					return true;
+			return false;
+		}
+
 		public bool Expand(CORBA.TypeCode[] typeCodes)
 		{
 			lock (this)
@@ -175,7 +183,9 @@ namespace CommonNotification
 						CORBA.TypeCode fieldType = tc.member_type(i);
 						if (fieldType.kind() == omg.org.CORBA.TCKind.tk_alias &&
 							keys.ContainsKey(fieldType.id()) &&
-							tc.member_name(i).ToLower() != "id")// special case: nested structure with named id those are not reference fields
+							tc.member_name(i).ToLower() != "id" &&// special case: nested structure with named id those are not reference fields
+							!HasRelation(Tables[keys[fieldType.id()]].PrimaryKey[0],
+								Tables[tables[tc.id()]].Columns[tc.member_name(i)]))
 							this.Relations.Add(
 								Tables[keys[fieldType.id()]].PrimaryKey[0],
 								Tables[tables[tc.id()]].Columns[tc.member_name(i)]);
