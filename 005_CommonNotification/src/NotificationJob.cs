@@ -118,6 +118,7 @@ namespace CommonNotification
                 }
                 catch (omg.org.CORBA.AbstractCORBASystemException systemException)
                 {
+                    Log.Error(systemException, "Exception occured when process events in job");
                     _process = null;
                     if (systemException is omg.org.CORBA.TRANSIENT
                         || systemException is omg.org.CORBA.OBJECT_NOT_EXIST)
