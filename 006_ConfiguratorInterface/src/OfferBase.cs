@@ -177,6 +177,8 @@ namespace ConfiguratorInterface
 			// An optional member holding null is skipped by returning null to getProperties.
 			if (value == null && !mandatory)
 				return null;
+			if (value == null)
+				throw new System.Exception("Mandatory property has no value");
 
 			omg.org.CORBA.TypeCode type;
 			Type csType = value.GetType();
