@@ -219,7 +219,7 @@ namespace ConfiguratorInterface
             this.baudeRate.Name = "baudeRate";
             this.baudeRate.Size = new System.Drawing.Size(78, 21);
             this.baudeRate.TabIndex = 3;
-            this.baudeRate.Text = "9000";
+            this.baudeRate.Text = "9600";
             this.baudeRate.TextChanged += new System.EventHandler(this.OnChange);
             // 
             // label2
