@@ -81,7 +81,7 @@ namespace ConfiguratorInterface
       FilterPredicate p = offer =>
       {
         var s = Trading.GetPropertyValue( offer, "access_point" ) as String;
-        return s.Contains(firstAccessPointSubstring) && s.Contains(secondAccessPointSubstring);
+        return s.Contains(firstAccessPointSubstring ?? "") && s.Contains(secondAccessPointSubstring ?? "");
       };
 
       return _hostOffers.SelectByType( offerType.TypeName ).Filter( p );
