@@ -68,9 +68,11 @@ namespace EventTools {
 			try {
 				// When Expand returns true, DoUpdate runs first so the tab and grid for a new type
 				// exist before its events are put into the set.
-				if (theEventSet.Expand(e)) {
-					this.Invoke(new UpdateDelegate(DoUpdate));
-				}
+				this.Invoke(new UpdateDelegate(delegate() {
+					if (theEventSet.Expand(e)) {
+						DoUpdate();
+					}
+				}));
 				// Each event is put through its own blocking Invoke, so rows are added in batch
 				// order on the control's thread.
 				foreach (_Event theEvent in e) {
@@ -128,9 +130,9 @@ namespace EventTools {
 			// to the new row. Example: the user selects the newest row, an event arrives,
 			// selection follows to it; an older selected row stays selected.
 			if (grid.Tag != null && ((DataGridViewRow) grid.Tag).Cells[1].Selected) {
-				grid.Rows[e.RowIndex].Cells[1].Selected = true;
+				grid.Rows[e.RowIndex + e.RowCount - 1].Cells[1].Selected = true;
 			}
-			grid.Tag = grid.Rows[e.RowIndex];
+			grid.Tag = grid.Rows[e.RowIndex + e.RowCount - 1];
 		}
 
 		void page_Enter(object sender, EventArgs e) {
@@ -169,6 +171,8 @@ namespace EventTools {
 					currentEvent.Tag = ev;
 				}
 				catch (Exception xe) {
+					currentEvent.SelectedObject = null;
+					currentEvent.Tag = null;
 				}
 			}
 		}
