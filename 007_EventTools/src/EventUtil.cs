@@ -91,7 +91,7 @@ namespace EventTools {
 		}
 
 		private void saveObjectButton_Click(object sender, EventArgs e) {
-			sfd.FileName = eventTabs.SelectedTab.Name;
+			sfd.FileName = eventTabs.SelectedTab.Text;
 			if (sfd.ShowDialog(this) != DialogResult.OK) {
 				return;
 			}
