@@ -152,7 +152,7 @@ namespace EventTools
 
         private void checkedListBox1_ItemCheck(object sender, ItemCheckEventArgs e)
         {
-            checkBox1.CheckStateChanged -= checkBox1_CheckedChanged;
+            checkBox1.CheckedChanged -= checkBox1_CheckedChanged;
             // ItemCheck fires before the new state is applied, so the count is adjusted by hand.
             // With 3 rows and 2 ticked, ticking the third gives 3, which equals Items.Count, so
             // the box becomes Checked.
@@ -176,7 +176,7 @@ namespace EventTools
                 if (checkBox1.CheckState != CheckState.Indeterminate)
                     checkBox1.CheckState = CheckState.Indeterminate;
             }
-            checkBox1.CheckStateChanged += checkBox1_CheckedChanged;
+            checkBox1.CheckedChanged += checkBox1_CheckedChanged;
             // Raised once for every row change, including each row the property setter changes.
             if (Changed != null)
             {
