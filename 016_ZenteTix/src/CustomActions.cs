@@ -527,8 +527,8 @@ namespace ZenteTix
         /// Returns "1" or "0" as a string for the immediate action above. When winVer is "500", it
         /// counts all msiexec processes and reports a conflict above four. On other versions, it
         /// uses WMI to count msiexec processes whose command line mentions Product.cab, and more
-        /// than one counts as a conflict. Any exception, for example a process whose CommandLine
-        /// cannot be read, is written to the console and the method returns "0".
+        /// than one counts as a conflict. A process whose CommandLine cannot be read is not
+        /// counted. Any exception is written to the console and the method returns "0".
         /// </summary>
         public static string CheckOtherInstallationRunned(string winVer)
         {
@@ -548,7 +548,7 @@ namespace ZenteTix
                     var searcher = new ManagementObjectSearcher(String.Format("select CommandLine from Win32_Process where Name='{0}'", fileName));
                     foreach (var item in searcher.Get())
                     {
-                        if (((ManagementObject)item)["CommandLine"].ToString().Contains(cabName))
+                        if (Convert.ToString(((ManagementObject)item)["CommandLine"]).Contains(cabName))
                         {
                             msiCounter++;
                         }
@@ -618,7 +618,7 @@ namespace ZenteTix
             {
                 // The key is opened writable because subkeys are deleted below. If the key cannot
                 // be opened, the resulting exception is caught and the action returns Failure.
-                var key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("Mime\\Database\\Content Type", true);
+                using (var key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("Mime\\Database\\Content Type", true))
                 foreach (var subKey in key.GetSubKeyNames())
                 {
                     // A round trip through ASCII turns every non-ASCII character into '?', so only
@@ -772,7 +772,7 @@ namespace ZenteTix
             try
             {
                 CommonHelper.Log(session, "GetClientDebugLevel: config loaded: " + session["CONFIG_FILE"]);
-                using (FileStream fs = new FileStream(session["CONFIG_FILE"], FileMode.Open))
+                using (FileStream fs = new FileStream(session["CONFIG_FILE"], FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     XDocument doc = XDocument.Load(fs);
 
