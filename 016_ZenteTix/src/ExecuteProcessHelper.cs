@@ -34,8 +34,7 @@ namespace ZenteTix
         {
             // Init fields
             _processOut = new System.Text.StringBuilder();
-            // The builders are created once and never cleared, so a reused instance logs and
-            // writes the output of all its earlier runs as well.
+            // The builders are created once and cleared at the start of each run.
             _processErr = new System.Text.StringBuilder();
             _processLogOut = new System.Text.StringBuilder();
             _outputFilePath = outputFilePath;
@@ -59,7 +58,12 @@ namespace ZenteTix
 
             try
             {
-                System.Diagnostics.Process process = new System.Diagnostics.Process();
+                _processOut.Length = 0;
+                _processErr.Length = 0;
+                _processLogOut.Length = 0;
+
+                using (System.Diagnostics.Process process = new System.Diagnostics.Process())
+                {
                 process.StartInfo.FileName = cmd; //Command Line 
                 if (!String.IsNullOrEmpty(arguments)) process.StartInfo.Arguments = arguments;
                             
@@ -121,6 +125,7 @@ namespace ZenteTix
                         }
                     }
                 }
+                }
             }
             catch (Exception exc)
             {
@@ -140,7 +145,10 @@ namespace ZenteTix
                 // AppendLine adds its own line break after the explicit "\n", so each line ends in
                 // "\n" plus Environment.NewLine; for example, "ok" becomes "ok\n\r\n".
                 _processOut.AppendLine(e.Data + "\n");
-                _processLogOut.AppendLine(e.Data + "\n");
+                lock (_processLogOut)
+                {
+                    _processLogOut.AppendLine(e.Data + "\n");
+                }
             }
         }
 
@@ -151,7 +159,10 @@ namespace ZenteTix
             else
             {
                 _processErr.AppendLine(e.Data + "\n");
-                _processLogOut.AppendLine(e.Data + "\n");
+                lock (_processLogOut)
+                {
+                    _processLogOut.AppendLine(e.Data + "\n");
+                }
             }
         }
     } // end of class
