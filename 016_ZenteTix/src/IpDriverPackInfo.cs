@@ -37,9 +37,12 @@ namespace ZenteTix
 
             try
             {
-                var database    = new Database(_path);
+                string Subject;
 
-                var Subject     = database.SummaryInfo.Subject;
+                using (var database = new Database(_path))
+                {
+                    Subject     = database.SummaryInfo.Subject;
+                }
 
                 // Example: "Drivers v.3.1.2" gives "3.1.2". Without "v.", IndexOf returns -1 and
                 // the text is kept from index 1 on.
