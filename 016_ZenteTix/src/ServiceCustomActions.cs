@@ -47,6 +47,10 @@ namespace ZenteTix
                 Console.WriteLine(ex.Message);
                 return ActionResult.Failure;
             }
+            finally
+            {
+                service.Dispose();
+            }
 
             return ActionResult.Success;
         }
@@ -55,7 +59,8 @@ namespace ZenteTix
         {
             try
             {
-                ServiceController service = new ServiceController(serviceName);
+                using (ServiceController service = new ServiceController(serviceName))
+                {
                 CommonHelper.Log(loggingSession,
                     $"Service {serviceName} found. Trying to stop it...");
                 // Any state other than Stopped, including StartPending or Paused, leads to a stop
@@ -77,6 +82,7 @@ namespace ZenteTix
                     CommonHelper.Log(loggingSession,
                             $"Service is not running.");
                     return ActionResult.Success;//this one is requested to kick off on install if servive is stopped.
+                }
                 }
             }
             catch (Exception ex)
