@@ -168,7 +168,7 @@ namespace garvito.ngp.Component {
 			events.AddHandler(key, value);
 		}
 		protected void RemoveEventHandler<T>(Delegate value) {
-			if (consumer != null) {
+			{
 				object key;
 				lock (eventKeys) {
 					if (!eventKeys.TryGetValue(typeof(T), out key)) {
