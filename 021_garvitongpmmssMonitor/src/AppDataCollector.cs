@@ -247,6 +247,9 @@ namespace garvito.ngp.mmss.Monitor
 			EAppDataFrameType frameType;
 			_deserializer.Deserialize(buf, len, out schemaObjects, out frameType);
 
+			if (frameType == EAppDataFrameType.FT_Keyframe)
+				_objects.Clear();
+
 			foreach (var obj in schemaObjects)
 			{
 				if (obj.className != "scalar_object")
