@@ -20,7 +20,7 @@ namespace garvito.ngp.mmss.Monitor
             "leftShoulder", "leftElbow", "leftWrist",
             "rightHip", "rightKnee", "rightAnkle",
             "leftHip", "leftKnee", "leftAnkle",
-            "leftEye", "rightEye", "rightEar", "leftEar"
+            "rightEye", "leftEye", "rightEar", "leftEar"
         };
 
         static readonly Tuple<int, int>[] CONNECTED_POINTS = {
