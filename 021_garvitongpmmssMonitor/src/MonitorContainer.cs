@@ -302,6 +302,9 @@ namespace garvito.ngp.mmss.Monitor
             var ior = MonitorContainer.Monitor_CreateContainer(corbaRoot.Handle,
                 IntPtr.Zero, (control != null) ? control.Handle : IntPtr.Zero,
                 logFilePath, logLevel, ref _containerPtr);
+            // Dispose decrements this count and calls Monitor_Shutdown when it returns to zero.
+            if (_containerPtr != IntPtr.Zero)
+                System.Threading.Interlocked.Increment(ref g_monitorContainerCount);
             SetIOR(ior, control);
         }
         /// <summary>
@@ -321,8 +324,6 @@ namespace garvito.ngp.mmss.Monitor
                     OrbServices.GetSingleton().string_to_object(ior);
             if (control != null)
                 _monitorWindow = new MonitorNativeWindow(control, this);
-            // Dispose decrements this count and calls Monitor_Shutdown when it returns to zero.
-            g_monitorContainerCount++;
             // Video results are created with no allocate or release step per slot.
             _resultsVideo = new RenderingResults<SVideoRenderingResults>(null, null);
             // The first delegate gives each app-data slot an unmanaged buffer of
@@ -599,8 +600,7 @@ namespace garvito.ngp.mmss.Monitor
                 catch { } // Can throw when called from Finalizer while Application.Exit is running
                 _containerPtr = IntPtr.Zero;
                 // When the last live container goes, the process-wide native shutdown runs.
-                g_monitorContainerCount--;
-                if (g_monitorContainerCount == 0)
+                if (System.Threading.Interlocked.Decrement(ref g_monitorContainerCount) == 0)
                 {
                     try
                     {
@@ -689,8 +689,12 @@ namespace garvito.ngp.mmss.Monitor
             if (p == 0)
                 p = 49999;
             int idx = h.IndexOf(':');
-            if (idx >= 0 && idx < h.Length - 1 && Int32.TryParse(h.Substring(idx + 1), out p))
+            int parsedPort;
+            if (idx >= 0 && idx < h.Length - 1 && Int32.TryParse(h.Substring(idx + 1), out parsedPort))
+            {
+                p = parsedPort;
                 h = h.Substring(0, idx);
+            }
             h = h.ToUpperInvariant();
             if ("LOCALHOST" == h || "" == h)
                 h = Environment.MachineName.ToUpperInvariant();
