@@ -134,9 +134,9 @@ namespace GuiClient
                             packet.Mask = 15;
                             packet.Version = repo.GetConfigPart(serviceName, 1).Version;
                             repo.Commit(new SChangeSet(new SConfigPacket[0], new SConfigPacket[0], new[] {packet}),
-                                        string.Format("Remove service {0}", serviceName.ToString()));
+                                        string.Format("Remove service {0}", parsedServiceName.ToString()));
                         },
-                    e => Log.Error(e, "Can't delete object: {0}", serviceName));
+                    e => Log.Error(e, "Can't delete object: {0}", parsedServiceName.ToString()));
             }
             catch (Failure e)
             {
@@ -212,6 +212,7 @@ namespace GuiClient
     {
         private Dictionary<string, CachedOfferType> _offersMap;
         private CachedOfferType _dummy;
+        private HashSet<string> _addedTypes = new HashSet<string>();
 
         private void AddOffersToMap(string type, Offer tradingOffer)
         {
@@ -227,6 +228,8 @@ namespace GuiClient
 
         private void AddOfferTypeRecursive(string typeName, Offer tradingOffer, Dictionary<string, List<string>> traderTypesInfo)
         {
+            if (!_addedTypes.Add(typeName))
+                return;
             AddOffersToMap(typeName, tradingOffer);
             List<string> superTypes;
             if (!traderTypesInfo.TryGetValue(typeName, out superTypes))
@@ -251,6 +254,7 @@ namespace GuiClient
                 {
                     var tr_offer = new Offer(null, configPacketOffer.Properties);
                     Qualify(ref tr_offer.properties, nameConverter);
+                    _addedTypes.Clear();
                     AddOfferTypeRecursive(configPacketOffer.Name, tr_offer, traderTypesInfo);
                 }
             }
