@@ -134,12 +134,15 @@ namespace GuiClient
 
             }
             Robust<WrappedConfigRepository> peer = null;
+            lock (_lockThis)
+            {
             if (!_peers.TryGetValue(objname.ObjectParent, out peer))
             {
                 
                 // otherwise find the config service for this host.
                 peer = MakeRepoFor(_container, objname.ObjectParent, _transaction, _batchLoader);
                 _peers[objname.ObjectParent] = peer;
+            }
             }
             return peer;
         }
