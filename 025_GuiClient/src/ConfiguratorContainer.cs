@@ -218,8 +218,9 @@ namespace GuiClient
                 case ENameType.CORBA_OBJECT:
                 case ENameType.Role:
                 {
-                    // The error callback only reads the message, so on failure _configuration
-                    // keeps the value it had before this call.
+                    // The error callback keeps the message, and a failure is thrown after the call
+                    // so the old _configuration is not used.
+                    string error = null;
                     _guiManager.ExecuteMethod(manager =>
                         {
                             _configuration = manager.GetConfigRepository(_objectName.ObjectParent).
@@ -227,8 +228,10 @@ namespace GuiClient
                         },
                         e =>
                         {
-                            string msg = e.Message; 
+                            error = e.Message; 
                         });
+                    if (error != null)
+                        throw new Exception("Could not get object configuration: " + error);
                     return;
                 }
                 default:
@@ -434,7 +437,6 @@ namespace GuiClient
         /// </summary>
         void buttonRevisions_Click(object sender, EventArgs e)
         {
-            RevisionDialog dialog = new RevisionDialog();
             RevisionInfo[] revisions;
             try
             {
@@ -456,12 +458,15 @@ namespace GuiClient
                                 MessageBoxIcon.Error);
                 return;
             }
-            dialog.AddRevisions(revisions);
-            dialog.AddTags(_configuration.EnumerateTags(int.MaxValue));
-            if (dialog.ShowDialog() != DialogResult.OK)
-                return;
+            using (RevisionDialog dialog = new RevisionDialog())
+            {
+                dialog.AddRevisions(revisions);
+                dialog.AddTags(_configuration.EnumerateTags(int.MaxValue));
+                if (dialog.ShowDialog() != DialogResult.OK)
+                    return;
 
-            _currentRevision = dialog.Revision;
+                _currentRevision = dialog.Revision;
+            }
 
             SMainConfig document;
             _configuration.GetConfigDocumentByRevision(_currentRevision, out document);
@@ -658,13 +663,15 @@ namespace GuiClient
                 _fnameFormatter.ShortFriendlyName = _fnameFormatter.Format(ShortFormat);
             }
 
-            FriendlyNameDialog dlg = new FriendlyNameDialog(LongFormat, _fnameFormatter);
-            dlg.DefaultFormat = _fnameFormatter.GetDefault(false);
-
-            if (dlg.ShowDialog(this) == DialogResult.OK)
+            using (FriendlyNameDialog dlg = new FriendlyNameDialog(LongFormat, _fnameFormatter))
             {
-                LongFormat = dlg.Format;
-                ConfigChanged(true);
+                dlg.DefaultFormat = _fnameFormatter.GetDefault(false);
+
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                {
+                    LongFormat = dlg.Format;
+                    ConfigChanged(true);
+                }
             }
         }
 
@@ -674,13 +681,15 @@ namespace GuiClient
             // edited.
             _fnameFormatter.ShortFriendlyName = "[can't use]";
 
-            FriendlyNameDialog dlg = new FriendlyNameDialog(ShortFormat, _fnameFormatter);
-            dlg.DefaultFormat = _fnameFormatter.GetDefault(true);
-
-            if (dlg.ShowDialog(this) == DialogResult.OK)
+            using (FriendlyNameDialog dlg = new FriendlyNameDialog(ShortFormat, _fnameFormatter))
             {
-                ShortFormat = dlg.Format;
-                ConfigChanged(true);
+                dlg.DefaultFormat = _fnameFormatter.GetDefault(true);
+
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                {
+                    ShortFormat = dlg.Format;
+                    ConfigChanged(true);
+                }
             }
         }
 
