@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 
 namespace GuiClient
 {
@@ -30,6 +31,10 @@ namespace GuiClient
 
         // stack to avoid cyclic recursion
         private Stack<string> _loaderStack = new Stack<string>();
+
+        // per-thread stack to avoid cyclic recursion
+        private readonly ThreadLocal<Stack<string>> _threadLoaderStack =
+            new ThreadLocal<Stack<string>>(() => new Stack<string>());
 
         /// <summary>
         /// .ctor
@@ -64,11 +69,11 @@ namespace GuiClient
 
             lock (_loaderStack)
             {
-                if (_loaderStack.Count != 0 && an.Equals(_loaderStack.Peek()))
+                if (_threadLoaderStack.Value.Count != 0 && an.Equals(_threadLoaderStack.Value.Peek()))
                 {
                     return null;
                 }
-                _loaderStack.Push(an);
+                _threadLoaderStack.Value.Push(an);
             }
 
             try
@@ -97,7 +102,7 @@ namespace GuiClient
             {
                 lock (_loaderStack)
                 {
-                    _loaderStack.Pop();
+                    _threadLoaderStack.Value.Pop();
                 }
             }
         }
