@@ -1309,7 +1309,8 @@ namespace GuiClient
                     {
                         if (prop.name == "access_point")
                         {
-                            containsAccessPoint = ((prop.value.Value as string) == uid) || (prop.value.Value as string).Contains(uid) || uid.Contains(prop.value.Value as string);
+                            string qualified = converter.Qualify(prop.value.Value as string);
+                            containsAccessPoint = qualified == uid || qualified == parentUid;
                             break;
                         }
                     }
@@ -1426,7 +1427,8 @@ namespace GuiClient
 					    {
 						    if (prop.name == "access_point")
 						    {
-							    containsAccessPoint = uid == (prop.value.Value as string) || uid.Contains(prop.value.Value as string) || (prop.value.Value as string).Contains(uid);
+							    string qualified = new RelativeNamesConverter(accessPoint).Qualify(prop.value.Value as string);
+							    containsAccessPoint = uid == qualified || parentUid == qualified;
 							    break;
 						    }
 					    }
@@ -1441,7 +1443,7 @@ namespace GuiClient
 							    {
 								    if (prop.name == condition.Key)
 								    {
-									    ok = prop.value.Value == condition.Value;
+									    ok = object.Equals(prop.value.Value, condition.Value);
 									    break;
 								    }
 							    }
