@@ -90,7 +90,17 @@ namespace GuiClient
       {
         int count;
 
-        IntPtr rawData = Querier_GetResults(_querier, out count);
+        IntPtr rawData;
+
+        lock (_lockThis)
+        {
+          if (_destroyed)
+          {
+            return;
+          }
+
+          rawData = Querier_GetResults(_querier, out count);
+        }
 
         Process(rawData, count);
       });
