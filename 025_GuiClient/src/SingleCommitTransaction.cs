@@ -105,6 +105,8 @@ namespace GuiClient
 
                     #region Step II: Commit deferred changes
 
+                    try
+                    {
                     // 3. Make commit to local databases
                     bool failed = false;
                     Parallel.ForEach( _localChanges, entry =>
@@ -122,6 +124,13 @@ namespace GuiClient
                     foreach ( var sharedChangesByRole in _sharedChanges )
                     {
                         commitSharedChanges( sharedChangesByRole.Key, sharedChangesByRole.Value );
+                    }
+                    }
+                    catch
+                    {
+                        executeRestartOperations( execManager, operations.RestartOperations );
+                        executeStartOperations( execManager, operations.StartOperations );
+                        throw;
                     }
 
                     #endregion
@@ -323,6 +332,8 @@ namespace GuiClient
                 
                 if ( objectMap.ContainsKey( key ) )
                 {
+                    if ( objectMap[key].Created.Length != 0 && changeSet.Modified.Length != 0 )
+                    { changeSet = new SChangeSet( changeSet.Modified, new SConfigPacket[0], new SConfigPacket[0] ); }
                     objectMap[key] = changeSet;
                 }
                 else
