@@ -30,7 +30,7 @@ namespace GuiClient.Tests
         }
 
         [Test]
-        public void LoaderReadsOnlyNamedTypeNamesAndSkipsTheRestOfADllThatRepeatsOne()
+        public void LoaderReadsOnlyNamedTypeNamesAndKeepsTheFirstOfARepeatedOne()
         {
             string dir = Path.Combine(Path.GetTempPath(), "plugins" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -42,7 +42,7 @@ namespace GuiClient.Tests
             Assert.AreEqual("PlugA.Factory0", loader.LookupConfigurator("LAYOUT").FullName);
             Assert.IsNull(loader.LookupConfigurator("RelayControl"));
             Assert.AreEqual("PlugB.Factory0", loader.LookupConfigurator("Twice").FullName);
-            Assert.IsNull(loader.LookupConfigurator("AfterTwice"));
+            Assert.AreEqual("PlugB.Factory2", loader.LookupConfigurator("AfterTwice").FullName);
             Assert.IsNull(loader.LookupUiObject("LAYOUT"));
         }
     }

@@ -58,16 +58,16 @@ namespace GuiClient
 
             // collect dlls over all paths
             var dllFiles = new List<string>();
-            try
+            foreach (var p in path)
             {
-                foreach (var p in path)
+                try
                 {
                     dllFiles.AddRange(Directory.GetFiles(p, "*.dll"));
                 }
-            }
-            catch
-            {
-                // ignore
+                catch
+                {
+                    // ignore
+                }
             }
 
             //
@@ -115,7 +115,7 @@ namespace GuiClient
                                         break;
                                     }
                                 }
-                                if (!string.IsNullOrEmpty(objectTypeName))
+                                if (!string.IsNullOrEmpty(objectTypeName) && !mapToSave.ContainsKey(objectTypeName))
                                 {
                                     // add it to the map
                                     mapToSave.Add(objectTypeName, new MappingInfo(fileName, t.FullName));
