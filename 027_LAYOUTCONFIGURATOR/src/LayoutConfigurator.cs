@@ -261,8 +261,8 @@ namespace LAYOUT_CONFIGURATOR
                 try
                 {
                     layout = manager.CreateUserObject(layoutUid, configStream);
-                    configStream.Close();
                     layout.InitAdmin(null, configStream);
+                    configStream.Close();
                     layout.ShowForm(this.ParentForm);
                     statusLabel.Text = "Layout initialized";
                     statusStrip.Refresh();    
@@ -280,7 +280,7 @@ namespace LAYOUT_CONFIGURATOR
                         }
                         catch (Exception ex2)
                         {
-                            Log.Error(ex);
+                            Log.Error(ex2);
                         }
                         layout = null;
                     }
@@ -336,6 +336,7 @@ namespace LAYOUT_CONFIGURATOR
                                 }
                                 else
                                 {
+                                    changed = true;
                                     configuration.configDictionary.Add(kvp.Key, kvp.Value);
                                 }
                             }
@@ -555,11 +556,24 @@ namespace LAYOUT_CONFIGURATOR
         public void OnStart() { }
 
         /// <summary>
-        /// Standard designer cleanup of the component container, followed by the base control's
-        /// disposal.
+        /// Hides and disposes any open layout, then does the standard designer cleanup of the
+        /// component container, followed by the base control's disposal.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && layout != null)
+            {
+                try
+                {
+                    layout.HideForm();
+                    layout.Dispose();
+                }
+                catch (Exception ex)
+                {
+                    Log.Error(ex);
+                }
+                layout = null;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
