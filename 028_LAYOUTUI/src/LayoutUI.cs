@@ -195,6 +195,11 @@ namespace LAYOUT_UI
             HideForm();
 			foreach(var child in objectMap.Values)
 				child.Dispose();
+			if(theLayoutForm != null)
+			{
+				theLayoutForm.Dispose();
+				theLayoutForm = null;
+			}
 		}
 		#endregion
 
