@@ -81,10 +81,12 @@ namespace DRAREREX.Application.LicenseTool.Pages
         /// </summary>
         private void getPathToSaveRequest_Click(object sender, EventArgs e)
         {
-            var saveFileDialog = new SaveFileDialog();
-            if (saveFileDialog.ShowDialog() == DialogResult.OK)
+            using (var saveFileDialog = new SaveFileDialog())
             {
-                _pathToSaveRequest.Text = saveFileDialog.FileName;
+                if (saveFileDialog.ShowDialog() == DialogResult.OK)
+                {
+                    _pathToSaveRequest.Text = saveFileDialog.FileName;
+                }
             }
         }
         #endregion
