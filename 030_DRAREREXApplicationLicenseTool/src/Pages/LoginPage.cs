@@ -125,7 +125,7 @@ namespace DRAREREX.Application.LicenseTool.Pages
                         FirstOrDefault(o => string.Equals(o.ClusterNodeName, selectedNode,
                                                           StringComparison.OrdinalIgnoreCase));
             if (foundNode != null)
-                _comboClusterNodes.SelectedItem = selectedNode;
+                _comboClusterNodes.SelectedItem = foundNode.ClusterNodeName;
             else
                 if (hostCollections.Any())
                     _comboClusterNodes.SelectedIndex = 0;
@@ -233,6 +233,7 @@ namespace DRAREREX.Application.LicenseTool.Pages
         private void hosts_TextChanged(object sender, EventArgs e)
         {
             _comboClusterNodes.Items.Clear();
+            _clusterNodeCollections = null;
             _buttonDiscoveryCluster.Visible = _hosts.SelectedItem == null;
         }
         /// <summary>
@@ -259,6 +260,8 @@ namespace DRAREREX.Application.LicenseTool.Pages
         {
             if (disposing && (components != null))
                 components.Dispose();
+            if (disposing && (_searchigTimer != null))
+                _searchigTimer.Dispose();
             base.Dispose(disposing);
         }
         #endregion
