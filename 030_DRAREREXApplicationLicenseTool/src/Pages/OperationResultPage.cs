@@ -77,7 +77,9 @@ namespace DRAREREX.Application.LicenseTool.Pages
             }
             try
             {
-                Process.Start(startInfo);
+                using (Process.Start(startInfo))
+                {
+                }
                 return true;
             }
             catch (Exception)
