@@ -118,7 +118,7 @@ namespace DRAREREX.Application.LicenseTool
 				Log.Error(e.Error, @"[DoAsyncWork] An error occurred while executing async action.");
 			}
 
-			_timer = new Timer(20) { AutoReset = true };
+			_timer = new Timer(20) { AutoReset = true, SynchronizingObject = this };
 
 			_timer.Elapsed += (s, ee) =>
 			 {
