@@ -109,7 +109,7 @@ namespace ManagementConsole {
 		private System.Windows.Forms.ContextMenuStrip CreateHostContextMenu(string hostName) {
 			// Each host node gets its own menu instance because the Create Object item carries
 			// that host's name.
-			System.Windows.Forms.ContextMenuStrip contextMenu = new System.Windows.Forms.ContextMenuStrip(components);
+			System.Windows.Forms.ContextMenuStrip contextMenu = new System.Windows.Forms.ContextMenuStrip();
 			contextMenu.ImageList = this.manager.Thumbnails;
 			contextMenu.Opening += new System.ComponentModel.CancelEventHandler(this.hostContextMenu_Opening);
 			
@@ -161,7 +161,7 @@ namespace ManagementConsole {
 		private System.Windows.Forms.ContextMenuStrip CreateRoleContextMenu (string roleName) {
 			// Unlike the host menu there is no Opening handler, so Create Object is always enabled
 			// for a role.
-			System.Windows.Forms.ContextMenuStrip contextMenu = new System.Windows.Forms.ContextMenuStrip (components);
+			System.Windows.Forms.ContextMenuStrip contextMenu = new System.Windows.Forms.ContextMenuStrip ();
 			contextMenu.ImageList = this.manager.Thumbnails;
 			
 			System.Windows.Forms.ToolStripMenuItem createItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -332,7 +332,7 @@ namespace ManagementConsole {
 						Environment.Exit(0);
 					}
 
-					this.Text = this.Text + " [" + dlg.Node + " => " + dlg.Endpoints + "]";
+					if (manager != null) this.Text = this.Text + " [" + dlg.Node + " => " + dlg.Endpoints + "]";
 
 					dlg.Dispose();
 				}
@@ -819,9 +819,10 @@ namespace ManagementConsole {
 		/// </summary>
 		private void AddHostByName () {
 			// Any result other than Cancel goes on to AddHost, which ignores an empty name.
-			HostNameDialog dlg = new HostNameDialog();
-			if (dlg.ShowDialog () == System.Windows.Forms.DialogResult.Cancel) return;
-			AddHost (dlg.HostName);
+			using (HostNameDialog dlg = new HostNameDialog()) {
+				if (dlg.ShowDialog () == System.Windows.Forms.DialogResult.Cancel) return;
+				AddHost (dlg.HostName);
+			}
 		}
 
 		private void addHostByNameItem_Click (object sender, EventArgs e) {
@@ -1198,16 +1199,16 @@ namespace ManagementConsole {
 			garvito.ru.InfraServer.HostAgent domainHostAgent = GetDomainHost ();
 
 			if (domainHostAgent != null) {
-				// Distribution takes an array, so a single ticket is sent as a one-element array.
-				garvito.ru.InfraServer.Ticket[] tickets = new garvito.ru.InfraServer.Ticket[1];
-				// should be ours
-				tickets[0].Domain = GetDomainName (_nodeName);
-				tickets[0].Node = nodeName;
-				tickets[0].Endpoints = string.Empty;
-				tickets[0].Type = garvito.ru.InfraServer.ETicketType.RT_ADD;
-				tickets [0].Timestamp = garvito.ngp.Common.Utils.ToPosixString (DateTime.UtcNow);
-
 				try {
+					// Distribution takes an array, so a single ticket is sent as a one-element array.
+					garvito.ru.InfraServer.Ticket[] tickets = new garvito.ru.InfraServer.Ticket[1];
+					// should be ours
+					tickets[0].Domain = GetDomainName (_nodeName);
+					tickets[0].Node = nodeName;
+					tickets[0].Endpoints = string.Empty;
+					tickets[0].Type = garvito.ru.InfraServer.ETicketType.RT_ADD;
+					tickets [0].Timestamp = garvito.ngp.Common.Utils.ToPosixString (DateTime.UtcNow);
+
 					// A Failed exception shows the transaction message; any other exception is
 					// shown with its own message.
 					domainHostAgent.GetDomain ().DistributeTickets (tickets);
@@ -1271,7 +1272,7 @@ namespace ManagementConsole {
 		/// enabled.
 		/// </summary>
 		public void hostContextMenu_Opening(object sender, System.ComponentModel.CancelEventArgs e) {
-			string selectedNodeName = theTreeView.SelectedNode.Text;
+			string selectedNodeName = ((System.Windows.Forms.ContextMenuStrip) sender).Items[0].Name;
 			bool isHomelessHost = IsHomelessHost (selectedNodeName);
 			e.Cancel = isHomelessHost;	// Для бездомных хостов никакие подменю недоступны
 			if (!isHomelessHost) {
@@ -1282,7 +1283,7 @@ namespace ManagementConsole {
 					return;
 				}
 				lock (this._lockHostsTree) {
-					createObjItem.Enabled = IsHostStarted (theTreeView.SelectedNode);
+					createObjItem.Enabled = IsHostStarted (FindHostNode (selectedNodeName));
 				}
 			}
 		}
@@ -1303,7 +1304,7 @@ namespace ManagementConsole {
 				System.Windows.Forms.MessageBoxButtons.YesNo, 
 				System.Windows.Forms.MessageBoxIcon.Asterisk) == System.Windows.Forms.DialogResult.No) return;
 
-			System.Windows.Forms.TreeNode hostNode = this.theTreeView.SelectedNode;
+			System.Windows.Forms.TreeNode hostNode = FindHostNode (((System.Windows.Forms.ToolStripMenuItem) sender).Owner.Items[0].Name);
 			string node = hostNode.Text;
 			string domainName;
 			lock (this._lockHostsTree) {
@@ -1312,7 +1313,7 @@ namespace ManagementConsole {
 				domainName = GetDomainNameByHostNode (hostNode);
 			}
 
-			// Sends an RT_REMOVE ticket for the selected host through the local host's agent; when
+			// Sends an RT_REMOVE ticket for the menu's host through the local host's agent; when
 			// that agent is not active nothing is sent, and the node leaves the tree only through
 			// later domain events.
 			try {
@@ -1338,10 +1339,17 @@ namespace ManagementConsole {
 					System.Windows.Forms.MessageBoxIcon.Hand);
 			}
 			catch (Exception ex) {
+				garvito.ngp.Common.Logging.Log.Error(ex);
+				System.Windows.Forms.MessageBox.Show 
+				(this, 
+					"Could not remove host: " + ex.Message,
+					"Error", 
+					System.Windows.Forms.MessageBoxButtons.OK, 
+					System.Windows.Forms.MessageBoxIcon.Hand);
 				// Walks down the inner-exception chain while the inner one is a
 				// TargetInvocationException, then logs the first inner exception of another type.
 				// Example: A wrapping TargetInvocationException wrapping B logs B's message; an
-				// exception with no inner one is not logged.
+				// exception with no inner one logs nothing more here.
 				while (ex.InnerException != null) {
 					// Если исключение из InvokeMember, то потом необходимо рассматривать
 					// вложенное исключение.
@@ -1623,7 +1631,9 @@ namespace ManagementConsole {
 		/// opposite. Any status not listed leaves the items as they were.
 		/// </summary>
 		private void objectContextMenu_Opening(object sender, System.ComponentModel.CancelEventArgs e) {
-			garvito.ru.InfraServer.EStatus stat = ((ConfiguratorInterface.IObjectInfo) theTreeView.SelectedNode.Tag).status;
+			ConfiguratorInterface.IObjectInfo selInfo = (theTreeView.SelectedNode == null) ? null : theTreeView.SelectedNode.Tag as ConfiguratorInterface.IObjectInfo;
+			if (selInfo == null) { e.Cancel = true; return; }
+			garvito.ru.InfraServer.EStatus stat = selInfo.status;
 			switch (stat) {
 				case garvito.ru.InfraServer.EStatus.ES_RUNNING:
 				case garvito.ru.InfraServer.EStatus.ES_DELETED:
@@ -1722,6 +1732,8 @@ namespace ManagementConsole {
 
 			if (configurator != null && !configurator.IsDisposed)
 				this.configurator.Dispose();
+			while (this.splitContainer.Panel2.Controls.Count > 0)
+				this.splitContainer.Panel2.Controls[0].Dispose();
 			this.splitContainer.Panel2.Controls.Clear();
 		}
 
@@ -2082,7 +2094,7 @@ namespace ManagementConsole {
 
 		#region Windows Form Designer generated code
 		/// <summary>
-		/// Owner of the context menus, including those created per node at run time.
+		/// Owner of the context menus, including the domain menu created at run time.
 		/// </summary>
 		private System.ComponentModel.IContainer components;
 		/// <summary>
