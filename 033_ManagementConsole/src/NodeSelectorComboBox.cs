@@ -103,6 +103,7 @@ namespace ManagementConsole
                   break;
                case ESelectionMode.E_BY_DOMAIN:
                   Text = SelectDomainFromNode(value);
+                  m_domainSelected = SelectDomainFromNode(value);
                   m_nodeSelected = value;
                   break;
             }
@@ -149,8 +150,11 @@ namespace ManagementConsole
                m_nodes[node.Domain].Add(node.Name);
          }
 
+         if (dead && node.Domain == m_domainSelected && node.Name == m_nodeSelected)
+            m_domainSelected = null;
+
          //update ui
-         if (dead)
+         if (dead && (m_selectionMode != ESelectionMode.E_BY_DOMAIN || m_nodes[node.Domain].Count == 0))
             RemoveIndicator(node.Domain, node.Name);
          else
             AddIndicator(node.Domain, node.Name);
@@ -289,13 +293,15 @@ namespace ManagementConsole
                domainRc = e.Bounds;
                domainRc.X = domainRc.Width - strSize.Width;
 
-               e.Graphics.DrawString(item.ToString(), e.Font, new SolidBrush(e.ForeColor), e.Bounds);
-               e.Graphics.DrawString(domainStr, e.Font, new SolidBrush(Color.Gray), domainRc);
+               using (SolidBrush foreBrush = new SolidBrush(e.ForeColor))
+                  e.Graphics.DrawString(item.ToString(), e.Font, foreBrush, e.Bounds);
+               e.Graphics.DrawString(domainStr, e.Font, Brushes.Gray, domainRc);
             } break;
             case ESelectionMode.E_BY_DOMAIN:
             {
                string str = "<" + item.ToString() + ">";
-               e.Graphics.DrawString(str, e.Font, new SolidBrush(e.ForeColor), e.Bounds);
+               using (SolidBrush foreBrush = new SolidBrush(e.ForeColor))
+                  e.Graphics.DrawString(str, e.Font, foreBrush, e.Bounds);
             } break;
          }
          e.DrawFocusRectangle();
@@ -354,8 +360,14 @@ namespace ManagementConsole
       #endregion
       public new void Dispose()
       {
-		m_nodeDetector.Dispose();
          base.Dispose();
+      }
+
+      protected override void Dispose(bool disposing)
+      {
+         if (disposing)
+            m_nodeDetector.Dispose();
+         base.Dispose(disposing);
       }
    }
 
