@@ -310,7 +310,7 @@ namespace MMEXPORT_AGENT_CONFIGURATOR
             // _fileSizeCtrl
             // 
             this._fileSizeCtrl.Location = new System.Drawing.Point(98, 85);
-            this._fileSizeCtrl.Maximum = new decimal(new int[] { 0, 1, 0, 0 });
+            this._fileSizeCtrl.Maximum = new decimal(new int[] { -1, 0, 0, 0 });
             this._fileSizeCtrl.Name = "_fileSizeCtrl";
             this._fileSizeCtrl.Size = new System.Drawing.Size(120, 20);
             this._fileSizeCtrl.TabIndex = 3;
