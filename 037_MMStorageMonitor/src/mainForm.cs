@@ -132,7 +132,7 @@ namespace MMStorageMonitor
                 }
                 catch (Exception err)
                 {
-                    MessageBox.Show("Bad volume info format", err.Message);
+                    MessageBox.Show(err.Message, "Bad volume info format");
                     return false;
                 }
             }
@@ -223,9 +223,9 @@ namespace MMStorageMonitor
                 int src = (int)tag.obj;
                 foreach (BlockInfo b in _volumeDump.blocks)
                 {
-                    // A block matches when it is in the same context and its sources value shares
-                    // at least one bit with the source number.
-                    if (b.context == ctxId && (src & b.sources) != 0)
+                    // A block matches when it is in the same context and its sources value has
+                    // the bit for the source number set.
+                    if (b.context == ctxId && ((1 << (src - 1)) & b.sources) != 0)
                         volumeView.SelectBlock(b.id);
                     progressBar.Value++;
                 }
@@ -291,7 +291,7 @@ namespace MMStorageMonitor
                         }
                         catch (Exception err)
                         {
-                            MessageBox.Show("Error", err.Message);
+                            MessageBox.Show(err.Message, "Error");
                         }
                         break;
                     }
