@@ -127,7 +127,7 @@ namespace DRANERO
             "MAD res, t, 6, res;" +
 
             "TEX t, fragment.texcoord[0], texture[0], RECT;" +
-            "MAD res, t, 20, res;" +
+            "MAD res, t, 21, res;" +
             
             "TEMP coef;" +
 
