@@ -223,7 +223,7 @@ namespace DRANERO
 
             foreach (var r in _monitor.ResultsAppData)
             {
-                if (r.Viewport > 199)
+                if (r.Viewport > 149)
                 {
                     IAppDataCollector<ScalarObject> collector;
                     if (_svolCollectors.TryGetValue(r.Viewport, out collector))
