@@ -112,16 +112,24 @@ namespace DRAREREX.Application.NTServiceOpts
                 // string.
                 RegistryHelper.SetNGPNTServiceOpts(getResultReestrString());
                 _labelMessage.Text = LocalizableResources.StringResources.TrayTool_Stop;
+                _labelMessage.Refresh();
                 
                 Log.Info("[Form]: Stopping the server");
-                // runCommand shows its own error and returns false. Its result is not checked
-                // here. "/y" answers yes to stopping dependent services.
+                // runCommand shows its own error and returns false. Only the start result is
+                // checked, because stopping a service that isn't running also fails. "/y" answers
+                // yes to stopping dependent services.
                 runCommand("net.exe", "stop Ark_Host_Service /y");
 
                 _labelMessage.Text = LocalizableResources.StringResources.TrayTool_Starting;
+                _labelMessage.Refresh();
 
                 Log.Info("[Form]: Starting the server");
-                runCommand("net.exe", "start Ark_Host_Service");
+                if (!runCommand("net.exe", "start Ark_Host_Service"))
+                {
+                    _labelMessage.Text = string.Empty;
+                    Log.Info("[Form]: Starting the server failed");
+                    return;
+                }
 
                 _labelMessage.Text = LocalizableResources.StringResources.SaveInfoPanel_SaveProcessCompleted;
                 Log.Info("[Form]: Server started");
@@ -197,8 +205,11 @@ namespace DRAREREX.Application.NTServiceOpts
                         };
             try
             {
-                Process.Start(p).WaitForExit();
-                return true;
+                using (var process = Process.Start(p))
+                {
+                    process.WaitForExit();
+                    return process.ExitCode == 0;
+                }
             }
             catch (Exception ex)
             {
