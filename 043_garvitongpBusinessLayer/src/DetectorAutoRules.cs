@@ -68,8 +68,8 @@ namespace garvito.ngp.BusinessLayer
 
 			var o = (DetectorAutoRules)obj;
 
-			var actionsList = new List<object>(Actions);
-			var oActionsList = new List<object>(o.Actions);
+			var actionsList = new List<object>(Actions ?? new List<object>());
+			var oActionsList = new List<object>(o.Actions ?? new List<object>());
 
 			if (actionsList.Count != oActionsList.Count)
 				return false;
