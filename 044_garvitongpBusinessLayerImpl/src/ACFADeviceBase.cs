@@ -423,6 +423,11 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 					_files.TryAdd(id, file);
 				}
+
+				if (file is MemoryStream cached)
+				{
+					file = new MemoryStream(cached.ToArray());
+				}
 			}
 			catch (Exception ex)
 			{
