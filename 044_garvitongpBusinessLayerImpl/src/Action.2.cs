@@ -90,16 +90,16 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override object Clone()
         {
             SendEmailAction a = new SendEmailAction();
-            a._notifier = (string)_notifier.Clone();
+            a._notifier = _notifier;
             a._recipients = new BoostVector<string>((string[])_recipients.Data.Clone());
-            a._subject = (string)_subject.Clone();
-            a._messageText = (string)_messageText.Clone();
+            a._subject = _subject;
+            a._messageText = _messageText;
             a._attachVideo = _attachVideo;
-            a._exportAgent = (string)_exportAgent.Clone();
+            a._exportAgent = _exportAgent;
             a._span = TimeSpan.FromTicks(_span.Ticks);
             a._offset = TimeSpan.FromTicks(_offset.Ticks);
-            a._camera = (string)_camera.Clone();
-            a._archive = (string)_archive.Clone();
+            a._camera = _camera;
+            a._archive = _archive;
 
             return a;
         }
@@ -151,9 +151,9 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override object Clone()
         {
             SendSMSAction a = new SendSMSAction();
-            a._notifier = (string)_notifier.Clone();
-            a._recipient = (string)_recipient.Clone();
-            a._messageText = (string)_messageText.Clone();
+            a._notifier = _notifier;
+            a._recipient = _recipient;
+            a._messageText = _messageText;
 
             return a;
         }
@@ -399,7 +399,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             if (a == null) return false;
             return (_group == a._group)
                 && (_random == a._random)
-                && (_action.Equals(a._action));
+                && (object.Equals(_action, a._action));
         }
 
         public override int GetHashCode()
