@@ -134,7 +134,10 @@ namespace garvito.ngp.BusinessLayer.Impl
       {
         bool isEmpty = reader.IsEmptyElement;
         if (isEmpty)
+        {
+          reader.Read();
           return;
+        }
 
         reader.Read();
         RuleActionType actionType = (RuleActionType)Convert.ToUInt32(reader.ReadElementString("ActionType"));
