@@ -39,6 +39,10 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 attachInfo(alert.State, alert.UserComment);
             }
+            else
+            {
+                _comment = new UserComment();
+            }
 
             if (InitiatorType == AlertInitiatorType.Macro)
             {
@@ -153,6 +157,8 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 lock (_lock)
                 {
+                    if (_alertStateAnyValues == null)
+                        return default(AlertState);
                     return EventTypes.Transform((IDL.ZoneAlertState)(Convert.ToInt32(_alertStateAnyValues["state"])));
                 }
             }
@@ -217,6 +223,8 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 lock (_lock)
                 {
+                    if (_alertStateAnyValues == null)
+                        return string.Empty;
                     return (
                         (Convert.ToInt32(_alertStateAnyValues["state"]) == (int)IDL.ZoneAlertState.zasOpened)
                         && (Convert.ToInt32(_alertStateAnyValues["severity"]) != (int)IDL.AlertSeverity.asNone))
@@ -248,6 +256,8 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 lock (_lock)
                 {
+                    if (_alertStateAnyValues == null)
+                        return AlertSeverity.None;
                     return (Convert.ToInt32(_alertStateAnyValues["state"]) == (int)IDL.ZoneAlertState.zasOpened) ? SeverityIdlToBL((IDL.AlertSeverity)Convert.ToInt32(_alertStateAnyValues["severity"])) : AlertSeverity.None;
                 }
             }
@@ -259,7 +269,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 lock (_lock)
                 {
-                    var alertOffset = _alertStateAnyValues.ContainsKey("alert_offset") ? _alertStateAnyValues["alert_offset"].ToString() : string.Empty;
+                    var alertOffset = _alertStateAnyValues != null && _alertStateAnyValues.ContainsKey("alert_offset") ? _alertStateAnyValues["alert_offset"].ToString() : string.Empty;
                     try
                     {
                         return !string.IsNullOrEmpty(alertOffset) ? TimeSpan.Parse(alertOffset) : default(TimeSpan);
