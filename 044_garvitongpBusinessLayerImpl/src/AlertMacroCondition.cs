@@ -16,6 +16,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public AlertMacroCondition(IAlertMacroCondition cond)
 		{
+			var src = cond as MacroCondition;
+			if (src != null)
+				Path = src.Path;
 			Zone  = (String)cond.Zone.Clone();
 			Case = cond.Case;
 		}
