@@ -227,8 +227,10 @@ namespace garvito.ngp.BusinessLayer.Impl
                 MemoryStream stream = new MemoryStream(blob.GetContent(0, size));
                 _config = (LayoutConfig)xml.Deserialize(stream);
             }
-            catch (TRANSIENT)
+            catch (TRANSIENT e)
             {
+                Utils.Log("Cound not update configuration, an error occured: " + e.Message);
+                return false;
             }
             catch (Exception e)
             {
