@@ -400,14 +400,19 @@ namespace garvito.ngp.BusinessLayer.Impl
 
                 _updateMode = false;
 
-                if (_changed && _persist)
+                try
                 {
-                    storage = (Storage)_adminHelper.ResolveObject(_access_point);
-                    SaveCurrentConfig(storage);
+                    if (_changed && _persist)
+                    {
+                        storage = (Storage)_adminHelper.ResolveObject(_access_point);
+                        SaveCurrentConfig(storage);
+                    }
                 }
-
-                _changed = false;
-                Monitor.Exit(_updateLock);
+                finally
+                {
+                    _changed = false;
+                    Monitor.Exit(_updateLock);
+                }
             }
         }
 
@@ -474,7 +479,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
             var configRepository = _host.ConfigManager.GetConfigRepository();
             garvito.ru.InfraServer.Configuration cfg =
-                configRepository.GetConfig(_on.ToCosName());
+                configRepository.GetConfig(_on.ReplaceAccessPoint(string.Empty).ToCosName());
 
             MetaConfig mc = ApplyNewDeps(metaConfig, dependencies);
             BlobIterator iter = MakeConfigBlob(configuration);
