@@ -243,7 +243,7 @@ namespace garvito.ngp.BusinessLayer.Impl
               else
               {
                 //Make sure config is updated
-                omg.org.CosTrading.Offer[] ol = _cameraHost.Trading.FindOffers("StorageSource", string.Format("access_point == '{0}'", p.ProxyAP), true);
+                omg.org.CosTrading.Offer[] ol = _cameraHost.Trading.FindOffers("MediaSource", string.Format("access_point == '{0}'", p.ProxyAP), true);
                 Dictionary<string, object> stoOff = ol.Length == 0? null: garvito.ngp.Component.Trading.ExtractProperties(ol[0]);
                 if (stoOff== null || ((int)stoOff["buffering"]) != _bufferingTime || ((int)stoOff["framerate"]) != _maxFramerate)
                 {
@@ -529,6 +529,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
               ScClient.Dispose();
               ScClient = null;
+              StorageSourceOffer = null;
               return true;
             }
             else
