@@ -156,7 +156,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
         {
             get
             {
-                if (_onlineConfigInfo != null)
+                if (_onlineConfigInfo != null && _onlineConfigInfo.NewConfiguration != null)
                 {
                     return _onlineConfigInfo.NewConfiguration.Storage.StorageType == 1 ? EStorageType.FlashWriteless : EStorageType.Other;
                 }
@@ -563,7 +563,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                 IArchiveBindingImpl oldBinding;
                 if (replace && _bindings.Value.TryGetBindingBy(binding, out oldBinding))
                 {
-                    _changedBindings.Add(oldBinding, ChangeAction.Remove);
+                    _changedBindings[oldBinding] = ChangeAction.Remove;
                     oldBinding.BindingUpdated -= binding_BindingUpdated;
                 }
 
@@ -589,7 +589,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                     removeCamerasFromCache(binding);
                     EventCallHelper.Call(BindingRemovedFromCollection, this, new ArchiveBindingEventArgs(binding));
 
-                    _changedBindings.Add(binding, ChangeAction.Remove);
+                    _changedBindings[binding] = ChangeAction.Remove;
                 }
             }
         }
@@ -1077,7 +1077,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
             }
             else
             {
-                attachedChannels = GetAttachedChannels()
+                attachedChannels = (GetAttachedChannels() ?? Enumerable.Empty<string>())
                     .Intersect(channels)
                     .Select(
                         ch => this._cvt.Qualify(ch));
@@ -1171,7 +1171,16 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 
                 foreach (IArchiveBindingImpl addedBinding in addedBindings)
                 {
-                    addedBinding.Load();
+                    try
+                    {
+                        addedBinding.Load();
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error(ex, "Can't load binding<{0}>", addedBinding.Name);
+                        addedBinding.Dispose();
+                        continue;
+                    }
                     if (!_bindings.Value.Exists(addedBinding))
                     {
                         addedBinding.BindingUpdated -= binding_BindingUpdated;
@@ -1721,9 +1730,9 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                 _isModified = false;
 
                 Log.Debug("Finish save archive configuration <{0}>", this.Name);
-            }
 
-            this.callEventsForActualConfigs();
+                this.callEventsForActualConfigs();
+            }
         }
 
         private void applyVolumes(MMSTORAGE_CONFIGURATOR.Configuration newConfig)
