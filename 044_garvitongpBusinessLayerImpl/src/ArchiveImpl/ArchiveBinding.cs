@@ -340,7 +340,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
         }
         public override int GetHashCode()
         {
-            return Name.GetHashCode() ^ Archive.Name.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(Name) ^ StringComparer.OrdinalIgnoreCase.GetHashCode(Archive.Name);
         }
         #endregion
 
