@@ -22,7 +22,11 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 			{
 				if (replace)
 				{
-					Remove(binding);
+					IArchiveBindingImpl storedBinding;
+					if (TryGetBindingBy(binding, out storedBinding))
+					{
+						Remove((IArchiveBinding)storedBinding);
+					}
 				}
 				else
 				{
