@@ -70,6 +70,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 			catch(Exception ex)
 			{
 				garvito.ngp.Common.Logging.Log.Error(ex);
+				throw;
 			}
 
 		}
