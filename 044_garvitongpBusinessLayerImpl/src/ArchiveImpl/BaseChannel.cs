@@ -140,6 +140,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                 {
                     _stateProvider.StateChanged -= stateProvider_StateChanged;
                     _stateProvider.Dispose();
+                    _stateProvider = null;
                 }
 
                 // A failure to create the provider is caught, so the offer below is still
@@ -150,8 +151,9 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                                                           Host.MultiplexerEvents);
                     _stateProvider.StateChanged += stateProvider_StateChanged;
                 }
-                catch( Exception )
+                catch( Exception ex )
                 {
+                    Log.Warn("Can't create state provider for <{0}>: {1}", curAccessPoint, ex);
                 }
             }
 
