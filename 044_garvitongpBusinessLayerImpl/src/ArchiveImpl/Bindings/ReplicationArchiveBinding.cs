@@ -217,7 +217,8 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Bindings
 
 		public override int GetHashCode()
 		{
-			return Name.GetHashCode() ^ SourceArchiveName.GetHashCode() ^ Archive.Name.GetHashCode();
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(Name) ^ StringComparer.OrdinalIgnoreCase.GetHashCode(SourceArchiveName) ^
+				   StringComparer.OrdinalIgnoreCase.GetHashCode(Archive.Name);
 		}
 
 		public override void Dispose()
