@@ -420,7 +420,8 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Channels
                 }
             },
 
-            _cancelationTokenSource.Token, TaskCreationOptions.None, TaskScheduler.Default);
+            _cancelationTokenSource.Token, TaskCreationOptions.None, TaskScheduler.Default)
+            .ContinueWith(task => waiter.Dispose(), TaskScheduler.Default);
         }
 
         private bool getFirstInterval(out Interval firstInterval)
@@ -439,6 +440,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Channels
 
         private void runReplication(DateTime beginTime, DateTime endTime)
         {
+            var token = _cancelationTokenSource.Token;
             Task.Factory.StartNew(() =>
             {
                 try
@@ -454,8 +456,8 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Channels
                         _waitSourceAndDestEvent.WaitOne((MAX_ATTEMPT_COUNT + 1) * WAIT_SOURCE_TIMEOUT);
                     }
 
-                    if (_cancelationTokenSource.Token.IsCancellationRequested)
-                        _cancelationTokenSource.Token.ThrowIfCancellationRequested();
+                    if (token.IsCancellationRequested)
+                        token.ThrowIfCancellationRequested();
 
                     if (getFirstInterval(out firstInterval))
                     {
@@ -494,6 +496,10 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Channels
                         return;
                     }
                 }
+                catch (OperationCanceledException)
+                {
+                    throw;
+                }
                 catch (Exception ex)
                 {
                     Log.Error(ex, "Exception while starting offline analytics.");
@@ -520,8 +526,8 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Channels
             _cancelationTokenSource.Token, TaskContinuationOptions.NotOnFaulted, TaskScheduler.Default)
             .ContinueWith(task =>
             {
-                if (_cancelationTokenSource.Token.IsCancellationRequested)
-                    _cancelationTokenSource.Token.ThrowIfCancellationRequested();
+                if (token.IsCancellationRequested)
+                    token.ThrowIfCancellationRequested();
 
                 lock (_syncProgressData)
                 {
@@ -535,8 +541,8 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Channels
                 Log.Debug("Wait offline analitycs will be started in <{0}> ms", WAIT_OFFLINE_ANALITYCS_STARTED);
                 _waitOfflineAnalitycs.WaitOne(WAIT_OFFLINE_ANALITYCS_STARTED);
 
-                if (_cancelationTokenSource.Token.IsCancellationRequested)
-                    _cancelationTokenSource.Token.ThrowIfCancellationRequested();
+                if (token.IsCancellationRequested)
+                    token.ThrowIfCancellationRequested();
 
                 lock (_syncProgressData)
                 {
@@ -559,6 +565,8 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Channels
             {
                 Log.Debug("Clear state for {0}", _backupSource);
                 _sourceIntervals = null;
+                if (_cancelationTokenSource != null)
+                    _cancelationTokenSource.Cancel();
                 _cancelationTokenSource = null;
                 OfflineAnalitycsState = newState;
             }
