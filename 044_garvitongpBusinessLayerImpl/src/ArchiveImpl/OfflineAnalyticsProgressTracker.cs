@@ -280,7 +280,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                 var replicationOperationProgress = (int) (processProgressUsingSourceHistory(args.Timestamp, _beginTime,
                     lastReplicationState.EndTime, refreshHistory, out total) / 1000);
 
-                Log.Debug("Changed offline analytics progress for {4}: timestamp={0}, state={1}, total={2}, progress={3}", _lastOfflineAnalyticsTime.ToString(DATE_TIME_FORMAT),
+                Log.Debug("Changed offline analytics progress for {4}: timestamp={0}, state={1}, total={2}, progress={3}", convertTimestamp(args.Timestamp).ToString(DATE_TIME_FORMAT),
                     args.State.ToString(), total,
                     replicationOperationProgress, _offlineAnalyticsName);
 
