@@ -47,16 +47,18 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
             {
                 foreach (var offerInfo in sconfigPacket.Offers.Where(so => so.InterfaceName.Contains("BackupSource")))
                 {
-                    var offerMs = offerInfo.Properties.FirstOrDefault(prop => prop.name == OffersPropertyNames.PropertyName.MEDIA_SOURCE).value.Value as string;
-                    var offerStorage = offerInfo.Properties.FirstOrDefault(prop => prop.name == OffersPropertyNames.PropertyName.STORAGE).value.Value as string;
+                    var offerMs = offerInfo.Properties.Where(prop => prop.name == OffersPropertyNames.PropertyName.MEDIA_SOURCE).Select(prop => prop.value.Value as string).FirstOrDefault();
+                    var offerStorage = offerInfo.Properties.Where(prop => prop.name == OffersPropertyNames.PropertyName.STORAGE).Select(prop => prop.value.Value as string).FirstOrDefault();
+                    if (offerMs == null || offerStorage == null)
+                        continue;
 
                     offerMs = relativeConv.Qualify(offerMs);
                     offerStorage = relativeConv.Qualify(offerStorage);
                     if (String.Equals(offerMs, ChannelAccessPoint, StringComparison.OrdinalIgnoreCase) &&
                         String.Equals(offerStorage, StorageName, StringComparison.OrdinalIgnoreCase))
                     {
-                        var mediaSourceOffer = offerInfo.Properties.FirstOrDefault(prop => prop.name == propertyName).value.Value as string;
-                        return relativeConv.Qualify(mediaSourceOffer);
+                        var mediaSourceOffer = offerInfo.Properties.Where(prop => prop.name == propertyName).Select(prop => prop.value.Value as string).FirstOrDefault();
+                        return mediaSourceOffer == null ? string.Empty : relativeConv.Qualify(mediaSourceOffer);
                     }
                 }
             }
