@@ -23,6 +23,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
     class ReplicationProgressTracker : IReplicationProgressTracker
     {
         protected readonly object _syncObject = new object();
+        private readonly object _progressLock = new object();
         /// <summary>
         /// Passed to GetHistory together with a limit of 1024.
         /// </summary>
@@ -130,7 +131,10 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                 // first event has arrived.
                 _replicationProgressSubscr = _host.MultiplexerEvents.Subscribe<ReplicationProgressChangeEventArgs>(_backupSource, (sender, args) =>
                 {
-                    processReplicationProgress(args);
+                    lock (_progressLock)
+                    {
+                        processReplicationProgress(args);
+                    }
                     restartWatchDogTimer();
                 });
 
@@ -174,7 +178,6 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
             {
                 if (refreshHistory)
                 {
-                    _lastReportedEndTime = endtime;
                     // Emptied before the request, so a failed request leaves no intervals from the
                     // previous end time.
                     _sourceIntervals = new StorageSource_package.Interval[] {};
@@ -188,6 +191,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                             // huston, we have a problem!
                             throw ex;
                         });
+                    _lastReportedEndTime = endtime;
                 }
 
                 // subtract current agregate
@@ -298,7 +302,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
             else if (progress - _lastRepotedProgress > 0)
             {
                 if (_lastReportingTime != DateTime.MinValue)
-                    _calculatedTimeLeft = TimeSpan.FromMilliseconds((DateTime.Now - _lastReportingTime).TotalMilliseconds * ((100000 - progress)/(progress - _lastRepotedProgress)));
+                    _calculatedTimeLeft = TimeSpan.FromMilliseconds((DateTime.Now - _lastReportingTime).TotalMilliseconds * ((100000 - progress)/(double)(progress - _lastRepotedProgress)));
                 _lastRepotedProgress = progress;
                 _lastReportingTime = DateTime.Now;
             } 
@@ -385,8 +389,11 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 
             Log.Info("Replication watchdog event timeout elapsed, tracker is stopping.");
 
-            _watchdogElapsed = true;
-            reportProgress(DateTime.MinValue, DateTime.MinValue);
+            lock (_progressLock)
+            {
+                _watchdogElapsed = true;
+                reportProgress(DateTime.MinValue, DateTime.MinValue);
+            }
         }
 
         private void restartWatchDogTimer()
