@@ -99,7 +99,9 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                 throw new ApplicationException(String.Format("Volume <{0}> not found in archive <{1}>", item.Path, _archive.Name));
             }
 
-            var oldVolumeSettings = _settings[item];
+            var storedItem = _volumes.First(rf => rf.Path == item.Path);
+            VolumeSettings oldVolumeSettings;
+            _settings.TryGetValue(storedItem, out oldVolumeSettings);
 
             var newVolumeSettings = CreateVolumeSettings(item, _archive.Name);
 
@@ -107,12 +109,13 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
                 throw new ApplicationException(
                     String.Format("Can't update volume <{0}> for archive <{1}>", item.Path, _archive.Name));
 
-            if (oldVolumeSettings.UserName != newVolumeSettings.UserName ||
+            if (oldVolumeSettings == null ||
+                oldVolumeSettings.UserName != newVolumeSettings.UserName ||
                 oldVolumeSettings.Password != newVolumeSettings.Password ||
                 oldVolumeSettings.ReadOnly != newVolumeSettings.ReadOnly ||
                 oldVolumeSettings.AutoMount != newVolumeSettings.AutoMount)
             {
-                _settings[item] = newVolumeSettings;
+                _settings[storedItem] = newVolumeSettings;
                 EventCallHelper.Call(CollectionChanged, this);
                 _archive.Save();
             }
@@ -174,7 +177,13 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
             if (volume != null)
             {
                 VolumeSettings set =
-                    _settings.Values.First(s => s.FileName == args.Volume);
+                    _settings.Values.FirstOrDefault(s => s.FileName == args.Volume)
+                    ?? CreateVolumeSettings(volume, _archive.Name);
+                if (set == null)
+                {
+                    Log.Warn("Can't get settings of volume <{0}> for archive <{1}>", args.Volume, _archive.Name);
+                    return;
+                }
 
                 RemoteFile realVolume = null;
                 CorruptedRemoteFile corruptedVolume = volume as CorruptedRemoteFile;
