@@ -148,10 +148,12 @@ namespace garvito.ngp.BusinessLayer.Impl
             if (!checkControllerNotNull(seekPosition, timeSpan)) return;
 
             var oldState = _state;
+            var oldVelocityMul = _velocityMul;
+            var oldVelocityDiv = _velocityDiv;
             Pause();
             ResetPlayback(_isRevers, seekPosition, timeSpan, frameStartPosition);
             if (ArchiveIteratorState.Viewed != oldState) return;
-            Play(_velocityMul, _velocityDiv);
+            Play(oldVelocityMul, oldVelocityDiv);
         }
         public bool IsDisposed => _disposed;
 
