@@ -84,7 +84,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override object Clone()
         {
             AudioNotificationAction a = new AudioNotificationAction();
-            a._notifier = (String)_notifier.Clone();
+            a._notifier = _notifier;
             a._timeout = TimeSpan.FromTicks(_timeout.Ticks);
             return a;
         }
