@@ -289,6 +289,11 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         protected override void OnDisposing()
         {
+            foreach (var subscription in _infraSubcriptions)
+            {
+                subscription.Dispose();
+            }
+            _infraSubcriptions.Clear();
             _playerUnit.Dispose();
             Unit.Acquired -= speakerUnitAcquired;
             if(Unit.IsAcquired)
