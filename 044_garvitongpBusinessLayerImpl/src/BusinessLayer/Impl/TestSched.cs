@@ -52,8 +52,11 @@ namespace BusinessLayer.Impl
 			int eventsReceived = 0;
 			AutoResetEvent ev = new AutoResetEvent(false);
 			
+			Exception failure = null;
 			ReceiveDelegate consumer = (sender, events) =>
 			{
+				try
+				{
 				foreach (var e in events)
 				{
 					var body = e.Body;
@@ -84,6 +87,12 @@ namespace BusinessLayer.Impl
 						eventsReceived++;
 					}
 				}
+				}
+				catch (Exception ex)
+				{
+					failure = ex;
+					ev.Set();
+				}
 			};
 			
 			_consumer.Receive += consumer;
@@ -96,6 +105,8 @@ namespace BusinessLayer.Impl
 
 			_consumer.Receive -= consumer;
 			
+			if (failure != null)
+				Assert.Fail(failure.ToString());
 			Assert.AreEqual(eventsReceived, MAX_EVENTS);
 		}
 
