@@ -77,7 +77,7 @@ namespace BusinessLayer.Impl
 
 			SharedConfig configCompare = new SharedConfig();
 			configCompare.NvrLogic.UserAlertTTL += TimeSpan.FromSeconds(2);
-			Assert.IsTrue(config3.Equals(configCompare));
+			Assert.IsTrue(config4.Equals(configCompare));
 
 			// Проверяем, к чему приводит неизмененный конфиг
 			SharedConfigHelper nullHelper = new SharedConfigHelper(consumerFactory, Testing.Utils.AdminHelper);
