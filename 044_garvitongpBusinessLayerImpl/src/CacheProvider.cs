@@ -77,6 +77,11 @@ namespace garvito.ngp.BusinessLayer.Impl
                 }
             }
             
+            if (value != null)
+            {
+                value.Value.Position = 0;
+            }
+
             return value == null ? null : value.Value;
         }
 

@@ -26,7 +26,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Tests
             // Reference equality, so the second read must be served from the cache and not
             // reopened.
             Assert.AreEqual(true, stream == stream2);
-            CollectionAssert.AreEqual(new BinaryReader(stream).ReadBytes((int)stream.Length), new BinaryReader(stream2).ReadBytes((int)stream2.Length));
+            CollectionAssert.AreEqual(new BinaryReader(stream).ReadBytes((int)stream.Length), new BinaryReader(_cache.Get(fileName)).ReadBytes((int)stream2.Length));
         }
 
         [Test]
