@@ -359,6 +359,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
                 }
 
                 var videoChannelUnit = Unit.Value;
+                var streamFailed = false;
                 if(videoChannelUnit != null)
                 {
                     videoChannelUnit.EnumerateVideoStreamings((streamTypeId, vsi) => {
@@ -369,6 +370,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
                         var vsResult = Generic.RemoteSettingsHelper.RequestRemoteSettingsSync(dyKey, this, _ipDevice, videoChannelUnit, vsi.Stream.StreamId);
                         if (vsResult == ERequestRemoteSettingsResult.Failed) {
                             Log.Error("AcquireDynamicParameters for '{0}' failed ", dyKey);
+                            streamFailed = true;
                             notifyRequestRemoteSettingsCompleted(ERequestRemoteSettingsResult.Failed);
                             return VideoChannelUnit.VideoStreamingEnumerationResult.Break;
                         }
@@ -376,7 +378,9 @@ namespace garvito.ngp.BusinessLayer.Impl {
                     });
                 }
 
-                notifyRequestRemoteSettingsCompleted(ERequestRemoteSettingsResult.Successful);
+                if(!streamFailed) {
+                    notifyRequestRemoteSettingsCompleted(ERequestRemoteSettingsResult.Successful);
+                }
             });
         }
 
