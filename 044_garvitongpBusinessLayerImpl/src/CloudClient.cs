@@ -100,6 +100,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 			_regHelper.ExecuteMethod(client=> 
 			{ 
 				client.UpdateCloudUrl(cloudUrl);
+				result = true;
 			},
 			ex =>
 			{
