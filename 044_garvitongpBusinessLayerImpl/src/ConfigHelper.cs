@@ -221,7 +221,14 @@ namespace garvito.ngp.BusinessLayer.Impl
 			if (eventHandler != null)
 			{
 				TConfig config;
-				GetConfig(out config);
+				try
+				{
+					GetConfig(out config);
+				}
+				catch (ApplicationException)
+				{
+					return;
+				}
 
 				eventHandler(config);
 			}
