@@ -43,6 +43,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public void Dispose()
         {
+            if (_consumer == null)
+                return;
             _consumer.Receive -= _receiveDelegate;
             _consumer.Dispose();
         }
