@@ -78,7 +78,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id.GetHashCode();
         }
 
         public void ReadFromXml(XmlReader reader)
