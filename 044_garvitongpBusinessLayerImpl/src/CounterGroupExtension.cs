@@ -29,9 +29,28 @@ namespace garvito.ngp.BusinessLayer.Impl
             return new CounterGroupExtension(this);
         }
 
+        public override bool Equals(object obj)
+        {
+            CounterGroupExtension other = obj as CounterGroupExtension;
+            if (other == null || Tags.Count != other.Tags.Count)
+            {
+                return false;
+            }
+            for (int i = 0; i < Tags.Count; i++)
+            {
+                string[] a = Tags[i];
+                string[] b = other.Tags[i];
+                if (a == null ? b != null : (b == null || !a.SequenceEqual(b)))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Tags.Count;
         }
 
         public override void ReadFromXml(XmlReader reader)
