@@ -59,6 +59,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 catch (Exception ex)
                 {
                     Utils.Log("An error occurred in SystemMessages GetNextPortion: {0}", ex);
+                    throw;
                 }
                 if (events == null || events.Length == 0)
                 {
