@@ -386,7 +386,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 var eventConfigs = Unit.Value.Events;
                 foreach (EventConfig eventConfig in eventConfigs)
                 {
-                    if (eventConfig.Name.ToLower().Contains("mask"))
+                    if (eventConfig.Name.ToLower().Contains("mask") && eventConfig.Name != "DepthMask")
                     {
                         if (_isMasked)
                         {
@@ -607,7 +607,8 @@ namespace garvito.ngp.BusinessLayer.Impl
                 {
                     Offer offer = offers[0];
                     string appName = offer.GetAccessPoint();
-                    if (!Detectors.Exists(appName) && Name.Contains(Trading.GetPropertyValue(offer, OffersPropertyNames.PropertyName.PARENT_DETECTOR, false).ToString()))
+                    if (!Detectors.Exists(appName) && Trading.ContainsProperty(offer, OffersPropertyNames.PropertyName.PARENT_DETECTOR)
+                        && Name.Contains(Trading.GetPropertyValue(offer, OffersPropertyNames.PropertyName.PARENT_DETECTOR, false).ToString()))
                     {
                         _detectors.Add(new Detector2(_camera, Trading.GetPropertyValue(offer, "media_source", false) as string, appName, 
                             new garvito.ngp.Common.Lazy<Detector2BaseUnit>(() =>
