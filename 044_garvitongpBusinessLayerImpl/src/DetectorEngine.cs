@@ -70,11 +70,11 @@ namespace garvito.ngp.BusinessLayer.Impl
 			// engine name               | detector name  | is audio | is auto created | is one copy
 			new Restriction("AudioDetectorEngine", string.Empty , true , true         , true       ),
 			new Restriction("AudioDetectorEngine", ANY_DETECTOR , true , true         , true       ),
-			new Restriction("CoreDetectorEngine" , string.Empty , true , true         , false      ),
-			new Restriction("CoreDetectorEngine" , ANY_DETECTOR , true , true         , false      ),
-			new Restriction("Iit2Engine"         , string.Empty , true , false        , false      ),
-			new Restriction("Iit2Engine"         , VMDA         , true , true         , false      ),
-			new Restriction("IitFaceCaptureEngine", string.Empty, true , true         , false      ),
+			new Restriction("CoreDetectorEngine" , string.Empty , false, true         , false      ),
+			new Restriction("CoreDetectorEngine" , ANY_DETECTOR , false, true         , false      ),
+			new Restriction("Iit2Engine"         , string.Empty , false, false        , false      ),
+			new Restriction("Iit2Engine"         , VMDA         , false, true         , false      ),
+			new Restriction("IitFaceCaptureEngine", string.Empty, false, true         , false      ),
 		};
 		public const string NgpTypeName = "SituationDetector";
 
@@ -477,6 +477,12 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 					_camera.Host.VmdaDatabases.CollectionChanged -= vmdaDatabases_CollectionChanged;
 					_camera.DisplayVideoChannelChanged -= camera_DisplayVideoChannelChanged;
+
+					foreach (IVmdaDatabase vmdaDatabase in _camera.Host.VmdaDatabases)
+					{
+						vmdaDatabase.OnSourceAdded -= OnSourceAdded;
+						vmdaDatabase.OnSourceRemoved -= OnSourceRemoved;
+					}
 
 					if (_detectorEngineUnit != null)
 						_detectorEngineUnit.Dispose();
