@@ -102,7 +102,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
             public IDetectorEngine Create(ComponentCreationParameters callback) {
                 return _provider.Create(
                     _unit.DisplayName, 
-                                        _unit.DisplayId, 
+                                        uint.TryParse(_unit.DisplayId, out var displayId) ? displayId : 0, 
                                         _unit.AddonModuleName, 
                                         _unit.AddonModuleVersion, 
                     ((UnitType)_unit.TypeDisplayName).Id, 
