@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using garvito.ngp.Common.Config;
@@ -92,7 +93,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 						EventType == detCond.EventType &&
 						Source == detCond.Source &&
 						State == detCond.State &&
-						Details as SpecialFilter[] == detCond.Details;
+						Details.Length == detCond.Details.Length &&
+						Details.Zip(detCond.Details, (a, b) => a.Key == b.Key && object.Equals(a.Value, b.Value)).All(same => same);
 		}
 	}
 }
