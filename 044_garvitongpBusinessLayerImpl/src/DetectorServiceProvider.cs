@@ -79,7 +79,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public bool IsAnyDetectorCanBeCreated()
         {
-            return this.Any(component => !IsDetectorCreationForbidden(_detectorEngine.TypeName, ((Detector)component).DetectorUnit.DetectorTypeName));
+            DetectorEngineType detectorEngineType = ServiceManager.Instance.UnitTypeRegistry.GetDetectorEngineType(_detectorEngine.DetectorEngineUnit.DriverName, _detectorEngine.DetectorEngineUnit.DriverVersion, _detectorEngine.DetectorEngineUnit.DetectorEngineName);
+            return detectorEngineType != null && !isDetectorsCreationForbidden(detectorEngineType);
         }
 
         public bool IsTypedDetectorExists(string detectorType)
