@@ -19,6 +19,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public DeviceMacroCondition(IDeviceMacroCondition cond)
 		{
+			var src = cond as MacroCondition;
+			if (src != null)
+				Path = src.Path;
 			Device = (String)cond.Device.Clone();
 			State = cond.State;
 			Threshold = cond.Threshold;
