@@ -63,7 +63,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
             _subscriptionOperation = HostImpl.MultiplexerEvents.Subscribe<DeviceNodeOperationEventArgs>(Name, (s, args) =>
             {
-                if (!_executingOperations.ContainsKey(args.Id))
+                bool removed;
+                lock (_executingOperations) removed = _executingOperations.Remove(args.Id);
+                if (!removed)
                     Log.Error("Operation {0} with execute id {1} not supported", args.Name, args.Id);
 
                 Log.Debug("Operation {0} completed with result {1}", args.Name, args.Result);
@@ -284,7 +286,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             _operationProvider.ExecuteMethod(o =>
                                              {
                                                  var id = o.StartOperation(operationId).ToString();
-                                                 _executingOperations.Add(id, operation);
+                                                 lock (_executingOperations) _executingOperations.Add(id, operation);
                                                  Log.Info("Operation {0} started with id {1}", operationId, id);
                                              }, e => Log.Error(e, "Execute operation {0} failed", operationId));
         }
