@@ -5,7 +5,7 @@
  * subscribed handlers when the promille or the state changes. Results collects offers lazily from
  * every host's trading service and caches them until a poll reports new data. Autodetect probes a
  * single address synchronously. All dictionaries are keyed by offer type name, and _lock guards
- * the results cache, the handler table and the creation of timer slots.
+ * the results cache, the handler table, the progress baselines and the timer slots.
  */
 using System;
 using System.Collections.Generic;
@@ -72,7 +72,10 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             // Resets the baseline, so polls of the new run are not compared with progress left
             // from an earlier run.
-            _prevDiscoveryProgress[offerType] = null;
+            lock (_lock)
+            {
+                _prevDiscoveryProgress[offerType] = null;
+            }
             // On failure, subscribers get Terminated with 0 promille and the current time, and
             // then an InvalidOperationException wrapping the error is thrown.
             _deviceDiscovery.ExecuteMethod(
@@ -87,14 +90,14 @@ namespace garvito.ngp.BusinessLayer.Impl
 
             lock (_lock)
             {
-                // Only adding the key happens under the lock. The new timer is assigned to the
-                // slot afterwards and overwrites any earlier entry for the same offer type.
+                // The key is added here. The new timer is assigned to the slot afterwards, under
+                // the lock, and any earlier timer for the same offer type is disposed.
                 if (!_progressTimers.ContainsKey(offerType))
                 {
                     _progressTimers.Add(offerType, null);
                 }
             }
-            _progressTimers[offerType] = new Timer(
+            var timer = new Timer(
                 state =>
                 {
                     // timer callback.
@@ -118,25 +121,32 @@ namespace garvito.ngp.BusinessLayer.Impl
                                 // previous poll of 300 and a new poll of 300 in the same state
                                 // with no new data give no event, while a new poll of 450 gives
                                 // one.
-                                if ((_prevDiscoveryProgress.ContainsKey(offerType) && _prevDiscoveryProgress[offerType].HasValue
-                                     && (_prevDiscoveryProgress[offerType].Value.Promille != discoveryProgress.Promille
-                                         || _prevDiscoveryProgress[offerType].Value.State != discoveryProgress.State))
-                                    || discoveryProgress.HasNewData
-                                    )
+                                bool notify;
+                                lock (_lock)
+                                {
+                                    notify = (_prevDiscoveryProgress.ContainsKey(offerType) && _prevDiscoveryProgress[offerType].HasValue
+                                         && (_prevDiscoveryProgress[offerType].Value.Promille != discoveryProgress.Promille
+                                             || _prevDiscoveryProgress[offerType].Value.State != discoveryProgress.State))
+                                        || discoveryProgress.HasNewData;
+                                    // Stored after the comparison, so the next tick compares against
+                                    // this poll.
+                                    _prevDiscoveryProgress[offerType] = discoveryProgress;
+                                }
+                                if (notify)
                                 {
                                     notifyDiscoveryProgress(offerType, discoveryProgress.State, discoveryProgress.Promille,
                                                             discoveryProgress.HasNewData, discoveryProgress.FinishedTime);
                                 }
-                                // Stored after the comparison, so the next tick compares against
-                                // this poll.
-                                _prevDiscoveryProgress[offerType] = discoveryProgress;
 
                                 // Complete and Terminated end polling for this offer type. Every
                                 // other state keeps the timer ticking each second.
                                 if (discoveryProgress.State == ProgressState.Complete ||
                                     discoveryProgress.State == ProgressState.Terminated)
                                 {
-                                    _progressTimers[offerType].Dispose();
+                                    lock (_lock)
+                                    {
+                                        _progressTimers[offerType].Dispose();
+                                    }
                                 }
                             },
                         ex =>
@@ -147,7 +157,10 @@ namespace garvito.ngp.BusinessLayer.Impl
                                     Log.Error("Network error while requesting search progress - {0}", ex);
                                     notifyDiscoveryProgress(offerType, ProgressState.Terminated, 0, false,
                                                             DateTime.Now.Ticks);
-                                    _progressTimers[offerType].Dispose(); // from now disable timer.
+                                    lock (_lock)
+                                    {
+                                        _progressTimers[offerType].Dispose(); // from now disable timer.
+                                    }
                                 }
                             }
                         );
@@ -155,6 +168,15 @@ namespace garvito.ngp.BusinessLayer.Impl
                 null,
                 PROGRESS_CHECK_TIMEOUT,
                 PROGRESS_CHECK_TIMEOUT);
+            lock (_lock)
+            {
+                Timer oldTimer;
+                if (_progressTimers.TryGetValue(offerType, out oldTimer) && oldTimer != null)
+                {
+                    oldTimer.Dispose();
+                }
+                _progressTimers[offerType] = timer;
+            }
         }
         public IEnumerable<Offer> Results(string offerType)
         {
@@ -182,6 +204,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     catch (Exception e)
                     {
                         Log.Error("Can't find offers for type {0} - {1}", offerType, e);
+                        return offers;
                     }
                     _discoveryResults.Add(offerType, offers);
                 }
