@@ -88,8 +88,12 @@ internal class DiscoveryProvider : IDiscoveryProvider<IIpDevice>
 		if(force || enterCounter == 1)
 		{
 			//collecting device info
-			IList<IDeviceInfo> infosTemp = new List<IDeviceInfo>(_discovery.Devices);
-			IList<IDeviceInfo> defList = _deviceList;
+			IList<IDeviceInfo> infosTemp;
+			IList<IDeviceInfo> defList;
+			lock(_deviceDictionaryLocker)
+			{
+			infosTemp = new List<IDeviceInfo>(_discovery.Devices);
+			defList = _deviceList;
 			_deviceList = new List<IDeviceInfo>(infosTemp);
 
 
@@ -147,6 +151,7 @@ internal class DiscoveryProvider : IDiscoveryProvider<IIpDevice>
 					if(_unsupportedContexts.ContainsKey(deviceInfo))
 						_unsupportedContexts.Remove(deviceInfo);
 				}
+			}
 			}
 			if(defList.Count > 0 || infosTemp.Count > 0)
 				onFactoryMethodsChanged();
