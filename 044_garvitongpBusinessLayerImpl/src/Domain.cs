@@ -294,6 +294,14 @@ namespace garvito.ngp.BusinessLayer.Impl
 
                 var timer = new System.Timers.Timer();
                 timer.Elapsed += (s, h) => {
+                    lock (_lockThis)
+                    {
+                        if (!_retryTimers.Remove(timer))
+                        {
+                            return;
+                        }
+                    }
+                    timer.Dispose();
                     lock (_lockHostStatuses)
                     {
                         _hostStatuses.Replace(hostStatus, status => status.Host == hostStatus.Host && 
@@ -303,7 +311,16 @@ namespace garvito.ngp.BusinessLayer.Impl
                 };
                 timer.AutoReset = false;
                 timer.Interval = 3000 * attempt + 100;
-                timer.Enabled = true;
+                lock (_lockThis)
+                {
+                    if (_retryTimersStopped)
+                    {
+                        timer.Dispose();
+                        return;
+                    }
+                    _retryTimers.Add(timer);
+                    timer.Enabled = true;
+                }
             }
         }
 
@@ -541,6 +558,13 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 lock (_lockThis)
                 {
+                    _retryTimersStopped = true;
+                    foreach (var retryTimer in _retryTimers)
+                    {
+                        retryTimer.Dispose();
+                    }
+                    _retryTimers.Clear();
+
                     foreach (var kvStorage in _kvStorages)
                     {
                         kvStorage.Value.Dispose();
@@ -911,7 +935,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 case garvito.ru.InfraServer.EHostState.Stranded:
                     return EHostStatus.Stranded;
                 case garvito.ru.InfraServer.EHostState.Crashed:
-                    return EHostStatus.AddingRetry;
+                    return EHostStatus.Crashed;
                 default:
                     return EHostStatus.NotExist;
             }
@@ -1033,6 +1057,8 @@ namespace garvito.ngp.BusinessLayer.Impl
         object _lockHostStatuses = new object();
         object _lockCounters = new object();
         private Dictionary<string, SharedKVStorageImpl> _kvStorages = new Dictionary<string, SharedKVStorageImpl>();
+        private readonly List<System.Timers.Timer> _retryTimers = new List<System.Timers.Timer>();
+        private bool _retryTimersStopped;
         private String _currentUser = string.Empty;
         IAdminClientHelper _adminHelper;
         Robust<garvito.ru.InfraServer.Domain> _domain;
