@@ -175,6 +175,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 return;
             }
             _disposed = true;
+            _root.OnSponsorHostDomainChanged -= new SponsorHostDomainChangedDelegate(onSponsorHostDomainChanged);
             // Loose resources.
             destroyDomain();
 
@@ -182,10 +183,13 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         private void destroyDomain()
         {
-            if (_domain != null)
+            lock (_lockThis)
             {
-                _domain.Dispose();
-                _domain = null;
+                if (_domain != null)
+                {
+                    _domain.Dispose();
+                    _domain = null;
+                }
             }
         }
     }
