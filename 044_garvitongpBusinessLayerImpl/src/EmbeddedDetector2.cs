@@ -547,6 +547,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
             var accessPoint = offer.GetAccessPoint();
             if (!_detectors.Exists(accessPoint) &&
+                Trading.ContainsProperty(offer, OffersPropertyNames.PropertyName.PARENT_DETECTOR) &&
                 Name.Contains(
                     Trading.GetPropertyValue(offer, OffersPropertyNames.PropertyName.PARENT_DETECTOR, false).ToString()))
             {
