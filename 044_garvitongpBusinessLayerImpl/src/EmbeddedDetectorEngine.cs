@@ -90,7 +90,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 					if (deviceDetectorUnit.IsTrackerDetector &&
 						source.Name.ToLower().Contains(deviceDetectorUnit.AccessPointIdentifierSuffix.ToLower()))
 					{
-						deviceDetectorUnit.ShouldWriteVmdaData = true;
+						deviceDetectorUnit.ShouldWriteVmdaData = false;
 						break;
 					}
 				}
@@ -127,6 +127,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 		            }
 		        }
 		    }
+		    _camera.Host.VmdaDatabases.CollectionChanged -= vmdaDatabases_CollectionChanged;
 		    _camera.Host.VmdaDatabases.CollectionChanged += vmdaDatabases_CollectionChanged;
 		}
 
@@ -315,6 +316,12 @@ namespace garvito.ngp.BusinessLayer.Impl
 			void onUnitLoaded(object sender, EventArgs args)
 			{
 				Update();
+			}
+
+			internal void Detach()
+			{
+				NgpApplicationUnit applicationUnit = _videoChannelUnit.GetApplicationUnit() as NgpApplicationUnit;
+				applicationUnit.Loaded -= onUnitLoaded;
 			}		
 
 			public override IConfigurableFactoryMethod<IDetector>  CreateFactoryMethod ()
@@ -468,6 +475,13 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public void Dispose()
 		{
+				foreach (IVmdaDatabase vmdaDatabase in _camera.Host.VmdaDatabases)
+				{
+						vmdaDatabase.OnSourceAdded -= OnSourceAdded;
+						vmdaDatabase.OnSourceRemoved -= OnSourceRemoved;
+				}
+				_camera.Host.VmdaDatabases.CollectionChanged -= vmdaDatabases_CollectionChanged;
+				_detectors.Detach();
 				foreach (var deviceDetectorUnit in _videoChannelUnit.Detectors)
 				{
 						if (deviceDetectorUnit.IsTrackerDetector)
