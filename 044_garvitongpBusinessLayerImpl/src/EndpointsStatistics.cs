@@ -105,6 +105,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
     private void onEvent(object sender, EndpointsStatisticsEventArgs args)
     {
+      if (_isDisposed)
+        return;
+
       var changedValues = new List<SEndpointStatistics>();
 
       foreach (garvito.ru.NVRBL.EndpointStatistics item in args.EndpointsStatistics.Statistics)
@@ -126,6 +129,9 @@ namespace garvito.ngp.BusinessLayer.Impl
     public void Dispose()
     {            
       _isDisposed = true;
+      var subscription = (object)_subscription as IDisposable;
+      if (subscription != null)
+        subscription.Dispose();
       _collectedStatistics.Clear();
     }
   }
