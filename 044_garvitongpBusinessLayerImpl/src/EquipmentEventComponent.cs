@@ -198,14 +198,14 @@ namespace garvito.ngp.BusinessLayer.Impl
 		{
 			get
 			{
-				lock (_lock)
+				lock (_friendlyNameLock)
 				{
                     if (String.IsNullOrEmpty(_friendlyNameShort))
                     {
                         _friendlyNameShort = String.Format("{0}.{1}", _serviceComponent.DisplayId, _channelId);
                     }
+					return _friendlyNameShort;
 				}
-				return _friendlyNameShort;
 			}
 		}
 		#endregion
