@@ -106,7 +106,15 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 						string deviceName = objectName.ReplaceAccessPoint(string.Empty).ToString();
 
-						IEquipmentHolder equipmentHolder = (deviceName == _deviceName) ? _equipmentHolderRaw : ((_node.IpDevices.Lookup(deviceName)) as IpDevice).EquipmentRaw;
+						IpDevice ipDevice = (deviceName == _deviceName) ? null : (_node.IpDevices.Lookup(deviceName)) as IpDevice;
+
+						if (deviceName != _deviceName && ipDevice == null)
+						{
+							Log.Debug("Can't find ip device for channel name: {0}", objectId);
+							return;
+						}
+
+						IEquipmentHolder equipmentHolder = (deviceName == _deviceName) ? _equipmentHolderRaw : ipDevice.EquipmentRaw;
 
 						T component = equipmentHolder.GetProvider<T>().Lookup(objectId);
 
