@@ -189,7 +189,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             static double toDouble(object o)
             {
                 double result;
-                if (!double.TryParse(o.ToString(), out result)) result = double.Parse(o.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                if (!double.TryParse(o.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result)) result = double.Parse(o.ToString());
                 return result;
             }
 
