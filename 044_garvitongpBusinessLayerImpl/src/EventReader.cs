@@ -194,11 +194,48 @@ namespace garvito.ngp.BusinessLayer.Impl
                 TimeRange timeRange = new TimeRange();
                 timeRange.Begin.value = from.ToPosixString();
                 timeRange._End.value = to.ToPosixString();
+                List<SearchFilter> fs = filters.ToList();
+                List<SearchFilter> analyticsFilters = new List<SearchFilter>();
+                fs.ForEach(x =>
+                {
+                    if (string.IsNullOrEmpty(x.type))
+                        x.type = "EEventType_UNSPECIFIED";
+                    if (x.type == "ET_DetectorEvent")
+                    {
+                        x.subjects.ToList().ForEach(s =>
+                        {
+                            //It's for Analytics server to parse json correctly
+                            string backSourceId = OfflineAnalyticsManager.FindBackupSourceByCamera(_node.TradingHelper, s);
+                            if (!string.IsNullOrEmpty(backSourceId))
+                            {
+                                analyticsFilters.Add(new SearchFilter
+                                {
+                                    texts = x.texts,
+                                    type = x.type,
+                                    values = x.values,
+                                    subjects = new string[1] {backSourceId}
+                                });
+                                List<string> offlineEvenSupplierIds = OfflineAnalyticsManager.FindOfflineEventSuppliersByBackupSource(_node.TradingHelper, backSourceId);
+                                offlineEvenSupplierIds.ForEach(g =>
+                                {
+                                    analyticsFilters.Add(new SearchFilter
+                                    {
+                                        texts = x.texts,
+                                        type = x.type,
+                                        values = x.values,
+                                        subjects = new string[1] { g }
+                                    });
+                                });
+                            }
+                        });
+                    }
+                });
+                fs.AddRange(analyticsFilters);
 
                 string jFilter =
                       JsonConvert.SerializeObject(new Dictionary<string, IEnumerable<SearchFilter>>()
                       {
-                                { "filters", filters},
+                                { "filters", fs},
                       },
                           new JsonSerializerSettings
                           {
