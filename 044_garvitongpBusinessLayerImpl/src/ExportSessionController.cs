@@ -162,9 +162,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 			switch (value)
 			{
 				case Session_package.EState.CREATED:
-					return EExportControllerState.STARTED;
+					return EExportControllerState.NOT_STARTED;
 				case Session_package.EState.STARTING:
-					return EExportControllerState.COMPLETED;
+					return EExportControllerState.STARTED;
 				case Session_package.EState.RUNNING:
 					return EExportControllerState.RUNNING;
 				case Session_package.EState.FINISHED:
