@@ -134,7 +134,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 {
                     ExportContext found = contextMap[context.Camera.Name];
                     object foundMask = found.Tunes.ContainsKey("TIMELINE_MASK") ? found.Tunes["TIMELINE_MASK"] : null;
-                    found.Archives = context.Archives.Union(found.Archives, new ArchiveSourceComparer()).ToList();
+                    found.Archives = (context.Archives ?? Enumerable.Empty<IArchiveDataSource>()).Union(found.Archives ?? Enumerable.Empty<IArchiveDataSource>(), new ArchiveSourceComparer()).ToList();
                     found.Tunes = (
                         from pair in context.Tunes.Union(found.Tunes, new ExportTuneComparer())
                         select pair
@@ -736,6 +736,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             Process s = Process.Start(boardNameInfo );
             string output = s.StandardOutput.ReadToEnd();
             s.WaitForExit();
+            s.Dispose();
             string match = null;
             string me = null;
             
