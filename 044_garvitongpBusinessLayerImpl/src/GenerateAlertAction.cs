@@ -129,11 +129,11 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public GenerateAlertAction(IGenerateAlertAction a)
         {
-            _zone = (String)a.Zone.Clone();
-            _archive = (String)a.Archive.Clone();
+            _zone = a.Zone;
+            _archive = a.Archive;
             _offset = new TimeSpan(a.Offset.Ticks);
             _mode = a.Mode;
-            _reactions = a.Reactions;
+            _reactions = new Dictionary<AlertCase, Guid>(a.Reactions);
         }
 
         public GenerateAlertAction()
@@ -154,7 +154,8 @@ namespace garvito.ngp.BusinessLayer.Impl
                 && _archive == a._archive
                 && _offset.Equals(a._offset)
                 && _mode == a._mode
-                && _reactions == a._reactions;
+                && _reactions.Count == a._reactions.Count
+                && !_reactions.Except(a._reactions).Any();
         }
         public override int GetHashCode()
         {
@@ -164,11 +165,11 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override object Clone()
         {
             GenerateAlertAction a = new GenerateAlertAction();
-            a._zone = (String)_zone.Clone();
-            a._archive = (String)_archive.Clone();
+            a._zone = _zone;
+            a._archive = _archive;
             a._offset = TimeSpan.FromTicks(_offset.Ticks);
             a._mode = _mode;
-            a._reactions = _reactions;
+            a._reactions = new Dictionary<AlertCase, Guid>(_reactions);
             return a;
         }
     }
