@@ -293,16 +293,21 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
         public void Bind(Group g, string obj)
         {
             _mgr.ExecuteMethod(mgr => mgr.Bind(g.Id.Convert(), obj), Convert);
+            List<string> cached;
+            _cachedGroups.TryRemove(g.Id, out cached);
         }
 
         public void Unbind(Group g, string obj)
         {
             _mgr.ExecuteMethod(mgr => mgr.Unbind(g.Id.Convert(), obj), Convert);
+            List<string> cached;
+            _cachedGroups.TryRemove(g.Id, out cached);
         }
 
         public void Unbind(string obj)
         {
             _mgr.ExecuteMethod(mgr => mgr.UnbindGroups(obj), Convert);
+            _cachedGroups.Clear();
         }
 
         public IEnumerable<string> Objects(Group g)
