@@ -251,11 +251,13 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
                 if (!_children.ContainsKey(p))
                     _children[p] = new List<Guid>();
-                _children[p].Add(c);
+                if (!_children[p].Contains(c))
+                    _children[p].Add(c);
 
                 if (!_parents.ContainsKey(c))
                     _parents[c] = new List<Guid>();
-                _parents[c].Add(p);
+                if (!_parents[c].Contains(p))
+                    _parents[c].Add(p);
             }
         }
 
