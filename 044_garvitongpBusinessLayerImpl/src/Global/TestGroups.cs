@@ -514,9 +514,12 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 				{
 					transaction.Commit();
 				}
-				catch
+				catch (DoesNotExist)
 				{
 					// 'Do not exist' exception is allowed in this case
+				}
+				catch (NothingToCommit)
+				{
 				}
 			}
 		}
