@@ -103,7 +103,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 				Assert.AreEqual(sh.Lookup(tz.Id),tz);
 			}
 			tz.Start.Hour = 8;
-			tz.Period.Add(TimeSpan.FromMinutes(20));
+			tz.Period = tz.Period.Add(TimeSpan.FromMinutes(20));
 			mgr.Begin().Modify(tz).Commit();
 			using(ISnapshot<Timezone> sh = mgr.MakeSnapshot(false))
 			{
