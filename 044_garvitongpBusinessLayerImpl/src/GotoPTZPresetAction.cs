@@ -296,7 +296,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public GotoPTZPresetAction(IGotoPTZPresetAction a)
         {
-            _telemetry = (String)a.Telemetry.Clone();
+            _telemetry = a.Telemetry;
             _presetNumber = a.PresetNumber;
             _speed = a.Speed;
             _pan = a.Pan;
@@ -343,7 +343,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override object Clone()
         {
             GotoPTZPresetAction a = new GotoPTZPresetAction();
-            a._telemetry = (String)_telemetry.Clone();
+            a._telemetry = _telemetry;
             a._presetNumber = _presetNumber;
             a._speed = _speed;
             a.Pan = _pan;
