@@ -331,7 +331,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             try
             {
                 exSessRef = monitor.CreateExportSession();
-                exSessRef.Start(ctxList.ToArray(), commonSetts, (int) TimeSpan.MaxValue.TotalSeconds);
+                exSessRef.Start(ctxList.ToArray(), commonSetts, int.MaxValue);
                 // The MIME type comes from the first yielded file only; no result gives an empty
                 // string, not null.
                 YieldFile[] ReturnYield = exSessRef.GetResult();
