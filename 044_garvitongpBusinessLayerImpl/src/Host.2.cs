@@ -282,8 +282,12 @@ namespace garvito.ngp.BusinessLayer.Impl
             }
             catch
             {
+                // users could not be listed: keep the role's current local state
+                lock (_lockThis)
+                {
+                    return Lookup(roleName) != null;
+                }
             }
-            return false;
         }
 
 
