@@ -506,6 +506,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 {
                     Log.Error("Can not delete node <{0}> from domain collection", _nodeName);
                 }
+                return;
             }
 
             _hostAgent.ExecuteMethod(hostAgent =>
@@ -644,7 +645,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 lock (_serialPortsLock)
                 {
-                    return _serialPorts;
+                    return new List<string>(_serialPorts);
                 }
             }
         }
@@ -657,7 +658,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 lock (_gsmModemsLock)
                 {
-                    return _gsmModems;
+                    return new Dictionary<string, string>(_gsmModems);
                 }
             }
         }
@@ -687,6 +688,9 @@ namespace garvito.ngp.BusinessLayer.Impl
                                 _serialPorts.Add(port);
                             }
                         }
+                        var handlersSerial = SerialPortsChanged;
+                        if (handlersSerial != null)
+                            ThreadPool.QueueUserWorkItem(obj => { handlersSerial(this, new EventArgs()); });
                         break;
                     case ESystemEventType.MODEM_PORT_EVENT:
                         lock (_gsmModemsLock)
@@ -1733,6 +1737,8 @@ namespace garvito.ngp.BusinessLayer.Impl
         private void investigateHeatMapBuilders()
         {
             var offers = _tradingHelper.GetApplicationOffersByAccessPoint(ThOfferType.Make("HeatMapBuilder"), string.Empty);
+            if (offers.Length == 0)
+                return;
             _heapMapBuilder = new HeatMapBuilderService(this, offers.FirstOrDefault().GetAccessPoint());
         }
 
@@ -2302,7 +2308,11 @@ namespace garvito.ngp.BusinessLayer.Impl
                             object geometry = (body["body"]?["geometryDeprecated"]) ?? string.Empty;
                             object alertid = (body["body"]?["alertId"]) ?? string.Empty;
                             object isprotected = (body["body"]?["isProtected"]) ?? false;
+                            Guid commentId;
+                            Guid.TryParse(guid.ToString(), out commentId);
                             UserComment comment = new UserComment(
+                                commentId,
+                                Guid.Empty,
                                 source.ToString(),
                                 archive.ToString(),
                                 user.ToString(),
@@ -2311,8 +2321,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                                 Utils.ParsePosixTime(endtime.ToString()),
                                 Utils.ParsePosixTime(idate.ToString()),
                                 Utils.StringToRectangleF(boundary.ToString()),
-                                geometry.ToString(),
-                                new Guid());
+                                geometry.ToString());
                             if (alertid != null && !String.IsNullOrEmpty(alertid.ToString()))
                                 comment.AlertId = new Guid(alertid.ToString());
                             if (isprotected != null)
@@ -2752,7 +2761,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 {
                     if (disposing)
                     {
-                        _eventReader.Dispose();
+                        _eventReader?.Dispose();
 
                         lock (_realtimeRecognizerLock)
                         {
@@ -2771,8 +2780,9 @@ namespace garvito.ngp.BusinessLayer.Impl
                             _domain.Root.ConfigLocked -= rootConfigLocked;
                             _domain.Root.ConfigUnlocked -= rootConfigUnlocked;
                         }
-                        _alertManager.Dispose();
-                        IsDisconnected = true;
+                        _alertManager?.Dispose();
+                        if (_globaEventlSink != null)
+                            IsDisconnected = true;
 
                         if (_multiplexerEventsReceiver != null)
                         {
@@ -3095,6 +3105,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             _infraServerEventsReceiver.Consumer.Dispose();
             _multiplexerEventsReceiver.Consumer.Dispose();
             _eventSink.Dispose();
+            _globaEventlSink.Dispose();
         }
 
         public bool IsDisconnected
