@@ -288,7 +288,10 @@ namespace garvito.ngp.BusinessLayer.Impl
                 _stateControl.CurrentSwitch = CommonNotification.StateControlSwitch.scON;
                 _state = _stateControl.CurrentState == CommonNotification.StateControlSwitch.scON;
                 if (!_state)
+                {
+                    Dispose();
                     throw new ApplicationException("Can't start HostAudioNotifier test");
+                }
             }
 
 
