@@ -151,6 +151,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                         throw new ArgumentException("Can't rename item", ex);
                     }
                     Log.Error(rex, "Can't set fso name");
+                    throw;
                 }
             }
         }
@@ -619,9 +620,9 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             lock (_theLock)
             {
-                if (_lastFso2 != _fso)
+                if (_lastFso1 != _fso)
                 {
-                    _subfolders = null;
+                    _files = null;
                 }
             }
 
