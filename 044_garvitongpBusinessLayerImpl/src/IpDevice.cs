@@ -215,8 +215,8 @@ namespace garvito.ngp.BusinessLayer.Impl
                             return new EmptyConnectionInfo();
                         }
                     }
+                    return _connectionInfo;
                 }
-                return _connectionInfo;
             }
         }
 
@@ -594,9 +594,12 @@ namespace garvito.ngp.BusinessLayer.Impl
                     {
                         lock (_lockThis)
                         {
-                            _acfaDevice = HostImpl.ACFADevice(unit.ShortName);
-                            Common.Lazy<DeviceNodeUnit> deviceNodeUnit = new Common.Lazy<DeviceNodeUnit>(() => null);
-                            _deviceNode = new DeviceNode(this, Name, null, null, deviceNodeUnit, true);
+                            if (_acfaDevice == null)
+                            {
+                                _acfaDevice = HostImpl.ACFADevice(unit.ShortName);
+                                Common.Lazy<DeviceNodeUnit> deviceNodeUnit = new Common.Lazy<DeviceNodeUnit>(() => null);
+                                _deviceNode = new DeviceNode(this, Name, null, null, deviceNodeUnit, true);
+                            }
                         }
                     }
                         
