@@ -141,7 +141,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 if (reps.ContainsKey(info.LANAddress))
                 {
-                    if (getDevicePriority(reps[info.LANAddress]) < getDevicePriority(info))
+                    if (getDevicePriority(reps[info.LANAddress]) > getDevicePriority(info))
                     {
                         reps[info.LANAddress] = info;
                     }
@@ -172,7 +172,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 {
                     bool supported = isSupported(deviceInfo);
 
-                    if (!_deviceList.Contains(deviceInfo))
+                    if (!oldDeviceList.Contains(deviceInfo))
                     {
                         Log.Debug("[DiscoveryProvider]: Found new device - {0}, supported - {1}", deviceInfo, supported);
                     }
