@@ -16,6 +16,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public ServerStateCondition(IServerStateCondition cond)
 		{
+			var source = cond as MacroCondition;
+			if (source != null)
+				Path = source.Path;
 			Subject = (String)cond.Subject.Clone();
 			State = cond.State;
 		}
@@ -64,6 +67,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public ArmStateCondition(IArmStateCondition cond)
 		{
+			var source = cond as MacroCondition;
+			if (source != null)
+				Path = source.Path;
 			Zone = (String)cond.Zone.Clone();
 			State = cond.State;
 		}
