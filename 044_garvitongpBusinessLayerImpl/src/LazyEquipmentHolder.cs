@@ -233,6 +233,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 				Offer deviceChannelOffer;
 				bool supportsJoystick = ioDevices.TryGetValue(id, out deviceChannelOffer)
 					&& Trading.GetPropertyValueAs<bool>(deviceChannelOffer, "supportsJoystick", false);
+				if (!ioDevices.ContainsKey(id))
+					continue;
 				var channelAccessPoint = Trading.GetPropertyValueAs<string>(deviceChannelOffer, "access_point", false);
 				var channelName = string.Empty;
 				if (_ipDevice.IsGeneric || supportsJoystick)
@@ -355,7 +357,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 			var offers = _host.TradingHelper.GetApplicationOffersByPredicate(ThOfferType.Make("TextSource"), (offer) =>
 			{
 				var accessPoint = Trading.GetPropertyValue(offer, "access_point", false).ToString();
-				var origin = Trading.GetPropertyValue(offer, "origin", false).ToString();
+				var origin = Trading.GetPropertyValue(offer, "origin", false) as string;
 				return ObjectName.Parse(accessPoint).FederalApplicationName == _ipDevice.Name && accessPoint == origin;
 			});
 
@@ -368,7 +370,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 				var off = _host.TradingHelper.GetApplicationOffersByPredicate(ThOfferType.Make("TextSource"), (of) =>
 				{
 					var accessPoint = Trading.GetPropertyValue(of, "access_point", false).ToString();
-					var o = Trading.GetPropertyValue(of, "origin", false).ToString();
+					var o = Trading.GetPropertyValue(of, "origin", false) as string;
 					return o == origin && o != accessPoint;
 				});
 
