@@ -86,6 +86,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 				delegate(MMExportAssistant assistant) { result = ExtractYieldFiles(assistant.GetResult()); },
 				delegate(Exception e) { throw new ExportError(e.Message); });
 
+			if (result != null && startIndex > 0)
+				result.RemoveRange(0, Math.Min(startIndex, result.Count));
+
 			return result;
 		}
 
