@@ -27,6 +27,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override System.Object Clone()
         {
             MacroAbortRule result = new MacroAbortRule();
+            result.Path = this.Path;
             return result;
         }
 
