@@ -89,6 +89,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override object Clone()
         {
             MacroCheckRule result = new MacroCheckRule();
+            result.Path = this.Path;
             result.Check = ((RuleCheck)this.Check).Clone(); 
             foreach (KeyValuePair<ushort, object> kvp in SuccessRules)
                 result.SuccessRules.Add(kvp.Key, ((MacroRule)kvp.Value).Clone());
