@@ -27,6 +27,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public StatisticsCondition(IStatisticsCondition cond)
         {
+            MacroCondition baseCond = cond as MacroCondition;
+            if (baseCond != null) { Path = baseCond.Path; }
             Point = (String)cond.Point.Clone();
             Item = cond.Item;
             Value = cond.Value;
@@ -86,6 +88,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public LicenseServerCondition(ILicenseServerCondition cond)
         {
+            MacroCondition baseCond = cond as MacroCondition;
+            if (baseCond != null) { Path = baseCond.Path; }
             Node = (String)cond.Node.Clone();
             Status = cond.Status;
         }
