@@ -173,7 +173,9 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override bool Equals(IMacroMode other)
         {
             if (other.GetType() == typeof(TimezoneMacroMode) &&
-                Enable == other.Enable)
+                Enable == other.Enable &&
+                UserRole == other.UserRole &&
+                IsAddToMenu == other.IsAddToMenu)
             {
                 return Timezone.Equals(((TimezoneMacroMode)other).Timezone);
             }
@@ -258,6 +260,8 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             if (other.GetType() == typeof(ContinuousMacroMode) &&
                 Enable == other.Enable &&
+                UserRole == other.UserRole &&
+                IsAddToMenu == other.IsAddToMenu &&
                 Server == ((IContinuousMacroMode)other).Server &&
                 Timezone.Equals(((IContinuousMacroMode)other).Timezone) &&
                 Heartbeat.Equals(((IContinuousMacroMode)other).Heartbeat) &&
@@ -347,6 +351,8 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             if (other.GetType() == typeof(AutoruleMacroMode) &&
                 Enable == other.Enable &&
+                UserRole == other.UserRole &&
+                IsAddToMenu == other.IsAddToMenu &&
                 Zone == ((AutoruleMacroMode)other).Zone &&
                 OnlyIfArmed == ((AutoruleMacroMode)other).OnlyIfArmed)
             {
