@@ -133,7 +133,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 string[] data = token.Split(':');
 
-                if (data.Length > 2 || data[0].Length > 1) { return null; }
+                if (data.Length != 2 || data[0].Length != 1) { return null; }
 
                 char key = data[0][0];
                 ushort place;
