@@ -50,7 +50,10 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         private void maskedTimerElapsed(object sender, ElapsedEventArgs e)
         {
-            sendEnabledMaskEvent(true);
+            lock (_lock)
+            {
+                if (MaskedEventsIsEnabled) sendEnabledMaskEvent(true);
+            }
         }
 
         public bool GetMaskEvents(bool enabled)
@@ -89,6 +92,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     _timer.Stop();
                     _timer.Elapsed -= maskedTimerElapsed;
                     sendEnabledMaskEvent(false);
+                    MaskedEventsIsEnabled = false;
                     _timer.Dispose();
                 }
             }
