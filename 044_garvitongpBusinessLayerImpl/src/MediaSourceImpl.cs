@@ -64,7 +64,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return unchecked(((_origin?.GetHashCode() ?? 0) * 31 + (_mediaType?.GetHashCode() ?? 0)) * 31 + (_liveAddress?.GetHashCode() ?? 0));
         }
 
         #region IMediaSource Members
