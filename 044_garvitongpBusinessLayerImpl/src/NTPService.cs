@@ -25,6 +25,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             try
             {
                 var serviceName = Common.ObjectName.Parse("time/NTPServer.0");
+                bool deleteFailed = false;
                 try
                 {
                     _sharedRepo.ExecuteMethod(repo =>
@@ -35,12 +36,14 @@ namespace garvito.ngp.BusinessLayer.Impl
                         configPart.Version = repo.GetConfigPart(serviceName.ToCosName(), 0x01).Version;
                         repo.Commit(new garvito.ru.InfraServer._New.SChangeSet(new garvito.ru.InfraServer._New.SConfigPacket[0], new garvito.ru.InfraServer._New.SConfigPacket[0], new garvito.ru.InfraServer._New.SConfigPacket[] { configPart }), string.Format("Remove service {0}", "time/NTPServer.0".ToString()));
                     }, 
-                    e => Log.Error(e, "Can't delete object: {0}", "time/NTPServer.0"));
+                    e => { deleteFailed = !(e is garvito.ru.InfraServer._New.ConfigRepository_package.XNotFound); Log.Error(e, "Can't delete object: {0}", "time/NTPServer.0"); });
                 }
                 catch (garvito.ru.InfraServer.Failure e)
                 {
                     Log.Error(e, "Possible {0} was deleted by other client.", serviceName.ToString());
                 }
+                if (deleteFailed)
+                    throw new DbError(string.Format("Can't delete object: {0}", "time/NTPServer.0"));
             }
             catch (Exception e)
             {
