@@ -194,7 +194,8 @@ namespace garvito.ngp.BusinessLayer.Impl
             MaxEventAge = cfg.MaxEventAge;
             EventCleanupPeriod = cfg.EventCleanupPeriod;
             AlertProcessingMode = cfg.AlertProcessingMode;
-            MacroACL = cfg.MacroACL;
+            AlertRequiredComment = (cfg as NvrLogicConfig)?.AlertRequiredComment ?? 0;
+            MacroACL = new Dictionary<Guid, List<Tuple<Guid, Guid>>>(cfg.MacroACL);
 
             foreach (var kvp in cfg.GetMacros())
                 Macros.Add(kvp.Key, new Macro(kvp.Value));
