@@ -290,7 +290,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     if (string.IsNullOrEmpty(storageSource))
                     {
                         Log.Info("Can't find storage source to create OfflineAnalytics. Channel = {0}", channel);
-                        return;
+                        continue;
                     }
 
                     work(storageSource, channel);
