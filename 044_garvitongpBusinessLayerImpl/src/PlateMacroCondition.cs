@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using garvito.ngp.Common.Config;
@@ -18,6 +19,9 @@ namespace garvito.ngp.BusinessLayer.Impl {
 		}
 
 		public PlateMacroCondition( IPlateMacroCondition cond ) {
+			var baseCond = cond as MacroCondition;
+			if ( baseCond != null )
+				Path = baseCond.Path;
             Camera = (String)cond.Camera.Clone();
 			List = new Guid( cond.List.ToByteArray() );
 			Objects = (Guid[])cond.Objects.Clone();
@@ -71,7 +75,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
 			return Path == plateCond.Path && 
                         Camera == plateCond.Camera &&
                         List.Equals(plateCond.List) && 
-                        Objects == plateCond.Objects && 
+                        ( Objects == plateCond.Objects || ( Objects != null && plateCond.Objects != null && Objects.SequenceEqual( plateCond.Objects ) ) ) && 
                         Presence == plateCond.Presence;
 		}
 	}
