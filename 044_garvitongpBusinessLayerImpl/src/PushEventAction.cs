@@ -4,6 +4,7 @@ using garvito.ru.ORM;
 using garvito.ngp.Common.Config;
 using garvito.ngp.BusinessLayer.RuleAction;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {
@@ -173,7 +174,9 @@ namespace garvito.ngp.BusinessLayer.Impl
         bool equal_title        = _title == otherAction._title;
         bool equal_subtitle     = _subtitle == otherAction._subtitle;
         bool equal_body         = _body == otherAction._body;
-        bool equal_recipients   = ReferenceEquals(_recipients, otherAction._recipients);
+        bool equal_recipients   = ReferenceEquals(_recipients.Data, otherAction._recipients.Data) ||
+           (_recipients.Data != null && otherAction._recipients.Data != null &&
+            _recipients.Data.SequenceEqual(otherAction._recipients.Data));
         bool equal_attachVideo  = _attachVideo.Equals(otherAction._attachVideo);
         bool equal_exportAgent  = _exportAgent == otherAction._exportAgent;
         bool equal_span         = _span.Equals(otherAction._span);
@@ -194,16 +197,16 @@ namespace garvito.ngp.BusinessLayer.Impl
       public override object Clone()
       {
         PushEventAction c = new PushEventAction();
-        c._title       = (string)_title.Clone();
-        c._subtitle    = (string)_subtitle.Clone();
-        c._body        = (string)_body.Clone();
+        c._title       = _title != null ? (string)_title.Clone() : null;
+        c._subtitle    = _subtitle != null ? (string)_subtitle.Clone() : null;
+        c._body        = _body != null ? (string)_body.Clone() : null;
         c._recipients  = new BoostVector<string>((string[])_recipients.Data.Clone());
         c._attachVideo = _attachVideo;
-        c._exportAgent = (string)_exportAgent.Clone();
+        c._exportAgent = _exportAgent != null ? (string)_exportAgent.Clone() : null;
         c._span        = TimeSpan.FromTicks(_span.Ticks);
         c._offset      = TimeSpan.FromTicks(_offset.Ticks);
-        c._camera      = (string)_camera.Clone();
-        c._archive     = (string)_archive.Clone();
+        c._camera      = _camera != null ? (string)_camera.Clone() : null;
+        c._archive     = _archive != null ? (string)_archive.Clone() : null;
         return c;
       }
   }
