@@ -130,7 +130,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
                     lock (_lock)
                     {
-                        _faceLists.Add(new SFaceList(result, name, DateTime.UtcNow, 0.85));
+                        _faceLists?.Add(new SFaceList(result, name, DateTime.UtcNow, 0.9));
                     }
                 },
                 e =>
@@ -149,12 +149,12 @@ namespace garvito.ngp.BusinessLayer.Impl
                 realtimeRecognizer =>
                 {
                     var itemList = realtimeRecognizer.GetLists(ListType.ListedFaces, new Guid[] { new Guid(listId.ToByteArray()) });
-                    List list = new List(new Guid(listId.ToByteArray()), name, string.Empty, 0.0, itemList.Length != 0 ? itemList[0].ItemIds : new Guid[] { }, itemList.Length != 0 ? itemList[0].ItemIdsToRemove : new Guid[] { }, ListType.ListedFaces);
+                    List list = new List(new Guid(listId.ToByteArray()), name, string.Empty, itemList.Length != 0 ? itemList[0].Score : 0.0, itemList.Length != 0 ? itemList[0].ItemIds : new Guid[] { }, itemList.Length != 0 ? itemList[0].ItemIdsToRemove : new Guid[] { }, ListType.ListedFaces);
                     realtimeRecognizer.ChangeLists(new List[] { }, new List[] { list }, new Guid[] { });
 
                     lock (_lock)
                     {
-                        _faceLists.ForEach(l => { if (l.Id == listId) { l.Name = name; } });
+                        _faceLists?.ForEach(l => { if (l.Id == listId) { l.Name = name; } });
                     }
                 },
 
@@ -173,7 +173,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     realtimeRecognizer.ChangeLists(new List[] { }, new List[] { }, new Guid[] { new Guid(listId.ToByteArray()) });
                     lock (_lock)
                     {
-                        _faceLists.RemoveAll(l => l.Id == listId);
+                        _faceLists?.RemoveAll(l => l.Id == listId);
                     }
                 },
 
@@ -306,8 +306,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
                     newItemsList.Add(new Item(image.Id, new Guid[] { new Guid(listId.ToByteArray()) }, new Guid[] { }, string.IsNullOrEmpty(kvp.Key.Name) ? string.Empty : kvp.Key.Name, string.IsNullOrEmpty(kvp.Key.Description) ? string.Empty : kvp.Key.Description, dataValue, new byte[][] { }, Newtonsoft.Json.JsonConvert.SerializeObject(keyValuePairs)));
                 }
-                realtimeRecognizer.ChangeItems(newItemsList.ToArray(), new Item[] { }, new Guid[] { });
-                res = true;
+                ChangeItemResult result = realtimeRecognizer.ChangeItems(newItemsList.ToArray(), new Item[] { }, new Guid[] { });
+                notVerified.AddRange(result.FailedItems.Concat(result.FailedDataItems).Select(g => new System.Guid(g.value)).Distinct());
+                res = (result.FailedItems.Length == 0) && (result.FailedDataItems.Length == 0);
             },
             e =>
             {
@@ -356,6 +357,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                         {
                             keyValuePairs.Add("age", item.Age);
                         }
+                        current.AnyValues = JsonConvert.SerializeObject(keyValuePairs);
                         changedItems.Add(current);
                     });
                     ChangeItemResult result = realtimeRecognizer.ChangeItems(new Item[] { }, changedItems.ToArray(), new Guid[] { });
@@ -547,12 +549,12 @@ namespace garvito.ngp.BusinessLayer.Impl
                     //Вытягиваем список полностью, чтобы не потерять элементы, которые могли быть добавлены в список между вызовами функций
                     var itemList = realtimeRecognizer.GetLists(default(ListType), new Guid[] { new Guid(listId.ToByteArray()) });
 
-                    List list = new List(new Guid(listId.ToByteArray()), string.Empty, string.Empty, score, itemList.Length != 0 ? itemList[0].ItemIds : new Guid[] { }, itemList.Length != 0 ? itemList[0].ItemIdsToRemove : new Guid[] { }, ListType.ListedFaces);
+                    List list = new List(new Guid(listId.ToByteArray()), itemList.Length != 0 ? itemList[0].Name : string.Empty, string.Empty, score, itemList.Length != 0 ? itemList[0].ItemIds : new Guid[] { }, itemList.Length != 0 ? itemList[0].ItemIdsToRemove : new Guid[] { }, ListType.ListedFaces);
                     realtimeRecognizer.ChangeLists(new List[] { }, new List[] { list }, new Guid[] { });
                     res = true;
                     lock (_lock)
                     {
-                        _faceLists.ForEach(l => { if (l.Id == listId) { l.MinimalScore = score; } });
+                        _faceLists?.ForEach(l => { if (l.Id == listId) { l.MinimalScore = score; } });
                     }
                 },
                 e =>
@@ -578,11 +580,11 @@ namespace garvito.ngp.BusinessLayer.Impl
                 {
                     if (_lprLists == null)
                     {
-                        _lprLists = new List<SLPRList>();
                         _realtimeRecognizer.ExecuteMethod(
                             realtimeRecognizer =>
                             {
                                 List<List> facelists = realtimeRecognizer.GetLists(ListType.ListedPlates, new Guid[] { }).ToList();
+                                _lprLists = new List<SLPRList>();
                                 facelists.ForEach(g => _lprLists.Add(new SLPRList(new System.Guid(g.Id.value), g.Name, DateTime.UtcNow)));
                             },
                             e =>
@@ -591,7 +593,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                             }
                         );
                     }
-                    return new List<SLPRList>(_lprLists);
+                    return _lprLists == null ? new List<SLPRList>() : new List<SLPRList>(_lprLists);
                 }
             }
         }
@@ -611,7 +613,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     Log.Debug("List {0} has been created with name: {1}", result.ToString(), name);
                     lock (_lock)
                     {
-                        _lprLists.Add(new SLPRList(result, name, DateTime.UtcNow));
+                        _lprLists?.Add(new SLPRList(result, name, DateTime.UtcNow));
                     }
                 },
                 e =>
@@ -634,7 +636,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     realtimeRecognizer.ChangeLists(new List[] { }, new List[] { list }, new Guid[] { });
                     lock (_lock)
                     {
-                        _lprLists.ForEach(l => { if (l.Id == listId) { l.Name = name; } });
+                        _lprLists?.ForEach(l => { if (l.Id == listId) { l.Name = name; } });
                     }
                 },
 
@@ -653,7 +655,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     realtimeRecognizer.ChangeLists(new List[] { }, new List[] { }, new Guid[] { new Guid(listId.ToByteArray()) });
                     lock (_lock)
                     {
-                        _lprLists.RemoveAll(l => l.Id == listId);
+                        _lprLists?.RemoveAll(l => l.Id == listId);
                     }
                 },
 
@@ -746,7 +748,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     RequiredItem[] requiredItems = new RequiredItem[1];
                     requiredItems[0].ItemId = new Guid(plateId.ToByteArray());
                     requiredItems[0].ImageIds = new Guid[] { };
-                    Item[] itemsResult = rr.GetItems(requiredItems, false, false);
+                    Item[] itemsResult = rr.GetItems(requiredItems, true, false);
                     if (itemsResult.Length > 0)
                     {
                         res = new System.Guid(itemsResult[0].Id.value) == System.Guid.Empty ? null : itemsResult[0].Data.GetWStringValue();
