@@ -112,8 +112,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public RecordMultimediaAction(IRecordMultimediaAction a)
         {
-            _camera = (String)a.Camera.Clone();
-            _archive = (String)a.Archive.Clone();
+            _camera = a.Camera;
+            _archive = a.Archive;
             _postEventTimeout = new TimeSpan(a.PostEventTimeout.Ticks);
             _minPrerecord = new TimeSpan(a.MinPrerecord.Ticks);
             _fps = a.Fps;
@@ -148,8 +148,8 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override object Clone()
         {
             RecordMultimediaAction a = new RecordMultimediaAction();
-            a._camera = (String)_camera.Clone();
-            a._archive = (String)_archive.Clone();
+            a._camera = _camera;
+            a._archive = _archive;
             a._postEventTimeout = TimeSpan.FromTicks(_postEventTimeout.Ticks);
             a._minPrerecord = TimeSpan.FromTicks(_minPrerecord.Ticks);
             a._fps = _fps;
