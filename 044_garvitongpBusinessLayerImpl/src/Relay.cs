@@ -64,7 +64,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             get
             {
                 // A disabled unit always reports Off, whatever state the StateControl holds.
-                if (!Unit.Value.Enabled)
+                if (Unit.Value == null || !Unit.Value.Enabled)
                 {
                     return StateControlSwitch.Off;
                 }
