@@ -19,6 +19,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 		{
 			Relay = (String)cond.Relay.Clone();
 			State = cond.State;
+			var src = cond as RelayMacroCondition;
+			if (src != null)
+				Path = src.Path;
 		}
 
 		public override object Clone()
