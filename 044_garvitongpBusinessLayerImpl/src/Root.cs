@@ -514,10 +514,11 @@ namespace garvito.ngp.BusinessLayer.Impl
                     }
                 }
 
+                var removed = _locks.Remove(d);
                 var handler = _configUnlocked;
                 if (handler != null)
                 {
-                    if (_locks.Remove(d) && _locks.Count == 0)
+                    if (removed && _locks.Count == 0)
                     {
                         handler(this, EventArgs.Empty);
                     }
