@@ -104,7 +104,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 		public override bool Matches(RuleCondition condition)
 		{
 			TimezoneCondition cond = condition as TimezoneCondition;
-			return cond != null && _zone.Equals(cond._zone) && _timezone.Equals(cond._timezone);
+			return cond != null && string.Equals(_zone, cond._zone) && _timezone.Equals(cond._timezone);
 		}
 	}
 
