@@ -83,7 +83,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 }
                 if (timezoneCondition == null) continue;
 
-                rules.Add(automaticMode.Timezone, rule);
+                rules[automaticMode.Timezone] = rule;
             }
 
             return rules;
@@ -98,7 +98,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 try
                 {
-                    ISharedConfig config = getSharedConfig(true);
+                    ISharedConfig config = new SharedConfig(getSharedConfig(true));
 
                     IDictionary<System.Guid, IMacro> macroRules = config.NvrLogic.GetMacros();
 
@@ -150,7 +150,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 try
                 {
-                    ISharedConfig config = getSharedConfig();
+                    ISharedConfig config = new SharedConfig(getSharedConfig());
                     IMacro prev = findRulesFor(owner, config);
 
                     IDictionary<System.Guid, IMacro> macroRules = config.NvrLogic.GetMacros();
