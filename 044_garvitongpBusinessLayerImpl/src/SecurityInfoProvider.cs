@@ -209,6 +209,8 @@ namespace garvito.ngp.BusinessLayer.Impl
                {
                    exception = ex;
                });
+            if ((exception != null) && !(exception is ConfigRepository_package.XNotFound))
+                throw new ApplicationException("Can't load security manager meta config.", exception);
             if ((exception is ConfigRepository_package.XNotFound) || ((packet.Mask & (int) RequiredFields.MetaConfig) != (int)RequiredFields.MetaConfig))
             {
                 bool isComplete = false;
@@ -468,6 +470,8 @@ namespace garvito.ngp.BusinessLayer.Impl
                 var rnd = new Random();
                 System.Threading.Thread.Sleep(TimeSpan.FromMilliseconds(rnd.Next(MIN_WAIT_TIME, MAX_WAIT_TIME)));
             }
+            if (!success)
+                throw new ApplicationException(string.Format("Commit '{0}' failed", comment));
         }
 
         // ReSharper disable once InconsistentNaming
