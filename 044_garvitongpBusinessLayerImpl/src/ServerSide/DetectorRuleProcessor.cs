@@ -177,8 +177,10 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                         Utils.Log("DetectorsRule@{0}: Caught event from detector #{2} @{1}, fired alarm {3}",
                             this, ev.Source, ev.ObjectId, alertId);
                     }
-                    catch
+                    catch (Exception e)
                     {
+                        Utils.Log("DetectorsRule@{0}: Could not raise alert for detector #{2} @{1}: {3}",
+                            this, ev.Source, ev.ObjectId, e.Message);
                     }
                 }
                 else
@@ -228,7 +230,12 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
 
             public void Dispose()
             {
-                foreach (var switcher in _switchers.Values)
+                List<TimeoutSwitcher> switchers;
+                lock (_switchers)
+                {
+                    switchers = new List<TimeoutSwitcher>(_switchers.Values);
+                }
+                foreach (var switcher in switchers)
                 {
                     switcher.Dispose();
                 }
@@ -638,10 +645,11 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                 if (ev.HasHappened || ev.HasEnded)
                 {
                     var id = new Guid(ev.Id.value);
-                    ResetSwitcher(id.ToString(), action.Timeout, false, () =>
+                    var switcherId = id.ToString() + ruleId.ToString();
+                    ResetSwitcher(switcherId, action.Timeout, false, () =>
                     {
                         CancelOne(ev.When, ruleId);
-                        RemoveSwitcher(id.ToString());
+                        RemoveSwitcher(switcherId);
                     });
                 }
             }
