@@ -157,7 +157,6 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
             _sinkConnection = _eventDispatchHelper.GetSinkConnection(configuration.EventSink);
             _eventConsumer = new CommonNotification.ActiveConsumer();
             _eventConsumer.Receive += new CommonNotification.ReceiveDelegate(OnEventsReceive);
-            _eventConsumer.Run(_adminHelper.ConfigContainer, configuration.EventSource);
 
             /// Subscribe to _host cameras collection change /////////////////////////////
             _cameraCollectionChangedDelegate = new CollectionChangeEventHandler(Cameras_CollectionChanged);
@@ -181,6 +180,9 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
 
             /// Initialize Zones /////////////////////////////////////////////////////////
             RefreshZoneMap();
+
+            /// Start receiving events ///////////////////////////////////////////////////
+            _eventConsumer.Run(_adminHelper.ConfigContainer, configuration.EventSource);
         }
 
         public Robust<ORM.AsipDatabase> RobustOrm { get { return _robustOrm; } }
@@ -388,12 +390,13 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
 
         private Zone LookupForCommon(string name)
         {
+            string best = null;
             foreach (string camname in _zoneMap.Keys)
             {
-                if (camname.Contains(name))
-                    return _zoneMap[camname];
+                if (camname.Contains(name) && (best == null || camname.Length < best.Length))
+                    best = camname;
             }
-            return null;
+            return best == null ? null : _zoneMap[best];
         }
 
         private Zone LookupForAny()
