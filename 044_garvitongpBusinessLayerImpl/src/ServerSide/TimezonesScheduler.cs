@@ -103,6 +103,7 @@ internal class TimezonesScheduler : IDisposable
 				}
 				catch(StaleSnapshot)
 				{
+					zones.Clear();
 					continue;
 				}
 				catch(Exception e)
