@@ -366,7 +366,8 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                                                   e => Utils.Log("Could not save state of zone {0}, an error occured: {1}", _zoneName, e.Message)
                                                  );
 
-                PublishEvents(new object[] {zoneState});
+                if (_armed == armState)
+                    PublishEvents(new object[] {zoneState});
             }
         }
 
@@ -450,7 +451,8 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
                 info.Alert.State.ChangedBy = user;
                 info.Alert.State.ChangedAt = new Notification.DateTime(Utils.ToPosixString(DateTime.UtcNow));
 
-                info.Reacted();
+                if (info.Alert.State.State != ZoneAlertState.ZAS_ONGOING)
+                    info.Reacted();
 
                 notification = new List<object>(new object[] { info.Alert.State });
                 if (new Guid(info.Alert.State.Comment.Id.value) != Guid.Empty)
@@ -572,7 +574,16 @@ namespace garvito.ngp.BusinessLayer.Impl.ServerSide
             id = new Guid(ai.Alert.Id.value);
             lock (_lockThis)
             {
-                EnqueueAlert(ai);
+                try
+                {
+                    EnqueueAlert(ai);
+                }
+                catch (TooManyAlertsPending)
+                {
+                    if (ab != null)
+                        WriteArchive(ab, false);
+                    throw;
+                }
                 ai.LockedBy = user;
                 ai.ConditionalSwitcher = new TimeoutSwitcher(_sharedConfig.NvrLogic.ConditionalTTL, false, () => OnAlertUnlock(ai));
                 ai.UnconditionalSwitcher = new TimeoutSwitcher(_sharedConfig.NvrLogic.UnconditionalTTL, false, () => OnAlertUnlock(ai));
