@@ -187,6 +187,18 @@ namespace Tests
         }
 
         [Test]
+        public void ABackupThatThrowsIsReportedFailed()
+        {
+            signIn();
+            choose(WorkingMode.Backup);
+            var backupPage = page<BackupPage>();
+            Programs.Field<TextBox>(backupPage, "_textFolder").Text = "";
+            Programs.Field<CheckedListBox>(backupPage, "_checkedListBox").SetItemChecked(0, true);
+            next();
+            Assert.That(result, Is.StringStarting(StringResources.BackupTool_Backup_OperationResult_Failed));
+        }
+
+        [Test]
         public void OldFormatRestoreAndRevertGoThroughNgpsh()
         {
             signIn();
