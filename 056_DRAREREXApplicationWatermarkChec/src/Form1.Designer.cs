@@ -87,7 +87,7 @@ namespace DRAREREX.Application.WatermarkCheck
 			try
 			{
 				Log.Info("[Program]: verifyExportedFile. Start verifying file. File name is {0}", fileName);
-				Process process = new Process
+				using (Process process = new Process
 				{
 					StartInfo = new ProcessStartInfo
 					{
@@ -98,21 +98,23 @@ namespace DRAREREX.Application.WatermarkCheck
 						RedirectStandardOutput = true,
 						UseShellExecute = false
 					}
-				};
-				process.Start();
-				string consoleOutput = process.StandardOutput.ReadToEnd();
-				process.WaitForExit();
-
-				if (process.ExitCode == 0)
+				})
 				{
-					Log.Info("[Program]: verifyExportedFile. Succesfully verified file. File name is {0}",
-							 fileName);
-					return true;
-				}
+					process.Start();
+					string consoleOutput = process.StandardOutput.ReadToEnd();
+					process.WaitForExit();
 
-				Log.Info(
-					"[Program]: verifyExportedFile. Error during verifying file. File name is {0}, output is {1}",
-					fileName, consoleOutput);
+					if (process.ExitCode == 0)
+					{
+						Log.Info("[Program]: verifyExportedFile. Succesfully verified file. File name is {0}",
+								 fileName);
+						return true;
+					}
+
+					Log.Info(
+						"[Program]: verifyExportedFile. Error during verifying file. File name is {0}, output is {1}",
+						fileName, consoleOutput);
+				}
 			}
 			catch (Exception ex)
 			{
