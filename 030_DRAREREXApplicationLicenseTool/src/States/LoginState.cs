@@ -205,6 +205,8 @@ namespace DRAREREX.Application.LicenseTool.States
 				{
 					Log.Error("[LoginState]: Server not belongs to domain.");
 					showErrorBox(StringResources.ConnectionForm_ConnectionErrorMessageFormat(StringResources.ConnectionForm_ServerNotInDomain));
+					businessLayerFacade.Dispose();
+					businessLayerFacade = null;
 					return false;
 				}
 
