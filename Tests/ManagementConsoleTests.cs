@@ -228,6 +228,34 @@ public class ManagementConsoleTests
     }
 
     [Test]
+    public void AHostsRemoveActsOnItsOwnHostWhileAnotherIsSelected()
+    {
+        string[] hosts = { "CONSOLE-HOST-" + (++_id), "CONSOLE-HOST-" + (++_id) };
+        foreach (string host in hosts)
+        {
+            Answer(f => { Tests.Programs.Field<TextBox>(f, "hostName").Text = host; f.DialogResult = DialogResult.OK; });
+            OnUi(() =>
+            {
+                Tests.Programs.Call(_form, "domainItem_Opening", Tests.Programs.Field<ContextMenuStrip>(_form, "m_domainMenu"), new CancelEventArgs());
+                Click(Tests.Programs.Field<ToolStripMenuItem>(_form, "m_addHostMenuItem").DropDownItems, "ByName");
+            });
+            WaitFor(() => _form.FindHostNode(host) != null && _form.FindHostNode(host).Parent == HostNode.Parent, "the host in the domain");
+        }
+
+        Answer(f => f.DialogResult = DialogResult.Yes);
+        OnUi(() =>
+        {
+            Tree.SelectedNode = _form.FindHostNode(hosts[0]);   // a right-click does not select the host whose menu opens
+            Click(_form.FindHostNode(hosts[1]).ContextMenuStrip.Items, "RemoveHost");
+        });
+        WaitFor(() => _form.FindHostNode(hosts[1]) == null, "the menu's host gone");
+        Assert.That(OnUi(() => _form.FindHostNode(hosts[0])), Is.Not.Null, "the selected host kept");
+        Answer(f => f.DialogResult = DialogResult.Yes);
+        OnUi(() => Click(_form.FindHostNode(hosts[0]).ContextMenuStrip.Items, "RemoveHost"));
+        WaitFor(() => _form.FindHostNode(hosts[0]) == null, "the other host gone");
+    }
+
+    [Test]
     public void AnObjectIsCreatedClonedStartedAndStoppedWithAndWithoutDependenciesAndDeleted()
     {
         CreateObject("Archive", "Multimedia storage", "MultimediaStorage");
