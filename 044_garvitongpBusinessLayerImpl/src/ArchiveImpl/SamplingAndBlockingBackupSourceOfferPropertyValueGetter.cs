@@ -39,17 +39,19 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
             {
                 foreach (var offerInfo in sconfigPacket.Offers.Where(so => so.InterfaceName.Contains("StorageSource")))
                 {
-                    var offerMs = offerInfo.Properties.FirstOrDefault(prop => prop.name == OffersPropertyNames.PropertyName.MEDIA_SOURCE).value.Value as string;
-                    var offerStorage = offerInfo.Properties.FirstOrDefault(prop => prop.name == OffersPropertyNames.PropertyName.STORAGE).value.Value as string;
-                    var replSource = offerInfo.Properties.FirstOrDefault(prop => prop.name == OffersPropertyNames.PropertyName.REPLICATION_SOURCE).value.Value as string;
+                    var offerMs = offerInfo.Properties.Where(prop => prop.name == OffersPropertyNames.PropertyName.MEDIA_SOURCE).Select(prop => prop.value.Value as string).FirstOrDefault();
+                    var offerStorage = offerInfo.Properties.Where(prop => prop.name == OffersPropertyNames.PropertyName.STORAGE).Select(prop => prop.value.Value as string).FirstOrDefault();
+                    var replSource = offerInfo.Properties.Where(prop => prop.name == OffersPropertyNames.PropertyName.REPLICATION_SOURCE).Select(prop => prop.value.Value as string).FirstOrDefault();
+                    if (offerMs == null || offerStorage == null)
+                        continue;
 
                     offerMs = relativeConv.Qualify(offerMs);
                     offerStorage = relativeConv.Qualify(offerStorage);
                     if (String.Equals(offerMs, ChannelAccessPoint, StringComparison.OrdinalIgnoreCase) &&
                         String.Equals(offerStorage, StorageName, StringComparison.OrdinalIgnoreCase) && string.IsNullOrEmpty(replSource)) 
                     {
-                        var resultingOffer = offerInfo.Properties.FirstOrDefault(prop => prop.name == propertyName).value.Value as string;
-                        return relativeConv.Qualify(resultingOffer);
+                        var resultingOffer = offerInfo.Properties.Where(prop => prop.name == propertyName).Select(prop => prop.value.Value as string).FirstOrDefault();
+                        return resultingOffer == null ? string.Empty : relativeConv.Qualify(resultingOffer);
                     }
                 }
             }
