@@ -1,8 +1,10 @@
 // Rules 044's jobs rest on, through 044's own code with no server: how a licensed feature's name is read
 // for the restriction count, how export options become the Setting union list, how the archive's
-// time-range enumerator walks the batches of a remote query.
+// time-range enumerator walks the batches of a remote query, how an alert read with no review yet
+// reports its state, how a cached icon is read.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
 using garvito.ngp.Common;
@@ -59,5 +61,24 @@ public class BusinessLayerRulesTests
         Assert.AreEqual(begin.AddMinutes(1), ranges.Current.End);
         Assert.IsFalse(ranges.MoveNext());
         Assert.AreEqual(3, remote.Calls);
+    }
+
+    [Test]
+    public void AlertReadWithNoReviewYetIsPendingWithNoSeverityNorReviewer()
+    {
+        var read = new ReadAlertsConverter().ConvertReadAlertsResult(new[] { "{\"body\":{\"guid\":\"" + Guid.NewGuid() + "\",\"initiatorType\":\"AIT_USER\",\"reasonMask\":4}}" });
+        var alert = new Alert(read[0]);
+        Assert.AreEqual(AlertState.Pending, alert.State);
+        Assert.AreEqual(AlertSeverity.None, alert.Severity);
+        Assert.AreEqual("", alert.Reviewer);
+    }
+
+    [Test]
+    public void CachedIconIsReadWholeOnEveryGet()
+    {
+        var cache = new CacheProvider(new[] { Directory.GetCurrentDirectory() }, "", TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(1));
+        var icon = File.ReadAllBytes("tests/icon.png");
+        CollectionAssert.AreEqual(icon, new BinaryReader(cache.Get("tests/icon")).ReadBytes(icon.Length));
+        CollectionAssert.AreEqual(icon, new BinaryReader(cache.Get("tests/icon")).ReadBytes(icon.Length));
     }
 }
