@@ -28,6 +28,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public DetectorMacroCondition(IDetectorMacroCondition cond)
 		{
+			var src = cond as MacroCondition;
+			if (src != null)
+				Path = src.Path;
 			EventType = (String)cond.EventType.Clone();
 			Source = (String)cond.Source.Clone();
 			State = cond.State;
