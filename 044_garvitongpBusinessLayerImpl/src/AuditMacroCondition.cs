@@ -20,6 +20,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public AuditMacroCondition(IAuditMacroCondition cond)
 		{
+			var src = cond as MacroCondition;
+			if (src != null)
+				Path = src.Path;
 			Event = cond.Event;
 			Data = new Dictionary<String, String>();
 			foreach (var pair in cond.Data)
