@@ -19,6 +19,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public PtzMacroCondition(IPtzMacroCondition cond)
 		{
+			var src = cond as MacroCondition;
+			if (src != null)
+				Path = src.Path;
 			Camera		= (String)cond.Camera.Clone();
 			Reason		= cond.Reason;
 			Preset	= cond.Preset;
