@@ -17,6 +17,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public TimezoneMacroCondition(ITimezoneMacroCondition cond)
 		{
+			var src = cond as MacroCondition;
+			if (src != null)
+				Path = src.Path;
 			TimezoneId	= new Guid(cond.TimezoneId.ToByteArray());
 			BoundaryCase = cond.BoundaryCase;
 		}
