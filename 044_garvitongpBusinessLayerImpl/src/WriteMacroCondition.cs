@@ -17,6 +17,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public WriteMacroCondition(IWriteMacroCondition cond)
 		{
+			var src = cond as MacroCondition;
+			if (src != null)
+				Path = src.Path;
 			Camera = (String)cond.Camera.Clone();
 			State = cond.State;
 		}
