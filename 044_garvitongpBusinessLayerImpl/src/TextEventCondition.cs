@@ -16,6 +16,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public TextEventCondition(ITextEventCondition cond)
 		{
+			var src = cond as MacroCondition;
+			if (src != null)
+				Path = src.Path;
 			Source = (String)cond.Source.Clone();
 			Text = (String)cond.Text.Clone();
 		}
