@@ -19,6 +19,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public VolumeHealthCondition(IVolumeHealthCondition cond)
 		{
+			var src = cond as MacroCondition;
+			if (src != null)
+				Path = src.Path;
 			Storage = (String)cond.Storage.Clone();
 			Volume = (String)cond.Volume.Clone();
 			Health = cond.Health;
