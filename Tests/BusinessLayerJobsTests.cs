@@ -1,6 +1,7 @@
 // 044's jobs from their real entry, Root.CreateRoot, against the server stand-in that ServerSetUp starts
 // (its port in NGP_PORT_BASE): sign-in, a device created, listed, changed and deleted with the events of it,
-// the camera of a new device listed, renamed and gone with its device, and a licence key pushed and refused.
+// the camera of a new device listed, renamed and gone with its device, a licence key pushed and refused, and
+// the cloud's address updated.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -119,5 +120,11 @@ public class BusinessLayerJobsTests
         WaitFor(() => checker.IsStarted);
         Assert.IsFalse(checker.LicensedFeatures().Values.SelectMany(r => r).Any(r => r.Count > 0));
         Assert.AreEqual(0, checker.LicensedFeatureNode(_host.Name, LicensedFeatureType.DeviceIpint).Count);
+    }
+
+    [Test]
+    public void CloudAddressUpdateIsReportedDone()
+    {
+        Assert.IsTrue(_root.Domain.CloudClient.UpdateCloudUrl("http://127.0.0.1:9/"));
     }
 }
