@@ -49,6 +49,15 @@ namespace Tests
         }
 
         [Test]
+        public void DetectorConditionWithFiltersReadBackFromXmlIsEqual()
+        {
+            var macro = MakeMacro();
+            macro.Conditions.Add(1, new DetectorMacroCondition { EventType = "plateRecognized", Source = "hosts/N/AVDetector.1/EventSupplier",
+                Details = new[] { new SpecialFilter { Key = "plate", Value = "A123" } } });
+            Assert.IsTrue(Macro.AreEqual(macro, RoundTrip(macro)));
+        }
+
+        [Test]
         public void ChangedActionMakesMacrosDiffer()
         {
             var macro = MakeMacro();
