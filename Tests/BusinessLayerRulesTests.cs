@@ -1,7 +1,7 @@
 // Rules 044's jobs rest on, through 044's own code with no server: how a licensed feature's name is read
-// for the restriction count, how export options become the Setting union list, how the archive's
-// time-range enumerator walks the batches of a remote query, how an alert read with no review yet
-// reports its state, how a cached icon is read.
+// for the restriction count, how export options become the Setting union list, how an export session's
+// state is reported, how the archive's time-range enumerator walks the batches of a remote query, how an
+// alert read with no review yet reports its state, how a cached icon is read.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +9,7 @@ using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
 using garvito.ngp.Common;
 using garvito.ru.MMSS.Export;
+using Session_package = garvito.ru.MMSS.Export.Session_package;
 using garvito.ru.vmda.QueryResultsIterator_package;
 using NUnit.Framework;
 
@@ -32,6 +33,31 @@ public class BusinessLayerRulesTests
         Assert.AreEqual(1, settings.Count);
         Assert.AreEqual(ESettingKey.VIDEO_QUALITY, settings[0].Discriminator);
         Assert.AreEqual(4, settings[0].GetVideoCompressionValue());
+    }
+
+    // An export session of the server, in the state the test sets.
+    class ExportSession : Session
+    {
+        public Session_package.EState State { get; set; }
+        public string LastError { get { return ""; } }
+        public string LastFrame { get { return ""; } }
+        public void Start(MMContext[] contexts, Setting[] tunes, int waitSeconds) { }
+        public void _Stop() { }
+        public float Progress() { return 0; }
+        public YieldFile[] GetResult() { return new YieldFile[0]; }
+        public YieldFile[] GetResultPaged(int startIndex, bool completeOnly) { return new YieldFile[0]; }
+        public void Destroy() { }
+    }
+
+    [Test]
+    public void ExportSessionCreatedIsNotStartedAndStartingIsNotCompleted()
+    {
+        var session = new ExportSession { State = Session_package.EState.CREATED };
+        var export = new ExportSessionController(session, new MMContext[0], new Setting[0]);
+        Assert.AreEqual(EExportControllerState.NOT_STARTED, export.State);
+        Assert.Throws<NotStarted>(() => { var frame = export.LastFrame; });
+        session.State = Session_package.EState.STARTING;
+        Assert.AreEqual(EExportControllerState.STARTED, export.State);
     }
 
     // A remote query that first has no batch ready, then one interval, then an empty last batch.
