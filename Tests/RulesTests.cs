@@ -67,6 +67,14 @@ namespace Tests
         }
 
         [Test]
+        public void MacroWithAnAlertActionOfNoArchiveIsCopiedAndCloned()
+        {
+            var macro = new Macro { Name = "alert" };
+            macro.EventRules.Add(0, new MacroActionRule { Action = new GenerateAlertAction { Zone = "z" } });
+            Assert.IsTrue(Macro.AreEqual(macro, (Macro)macro.Clone()));
+        }
+
+        [Test]
         public void LogicConfigsWithTheSameMacroAccessListsAreEqual()
         {
             NvrLogicConfig a = new NvrLogicConfig(), b = new NvrLogicConfig();
