@@ -75,6 +75,22 @@ namespace Tests
         }
 
         [Test]
+        public void MacroWithAPlateConditionReadBackFromXmlIsEqual()
+        {
+            var macro = MakeMacro();
+            macro.Conditions.Add(1, new PlateMacroCondition { Camera = "hosts/N/DeviceIpint.1/SourceEndpoint.video:0:0", Objects = new[] { Guid.NewGuid() } });
+            Assert.IsTrue(Macro.AreEqual(macro, RoundTrip(macro)));
+        }
+
+        [Test]
+        public void MacroWithARecordActionWithoutArchiveIsClonedEqual()
+        {
+            var macro = MakeMacro();
+            macro.EventRules.Add(2, new MacroActionRule { Action = new RecordMultimediaAction { Camera = "hosts/N/DeviceIpint.1/SourceEndpoint.video:0:0" } });
+            Assert.IsTrue(Macro.AreEqual(macro, (Macro)macro.Clone()));
+        }
+
+        [Test]
         public void LogicConfigsWithTheSameMacroAccessListsAreEqual()
         {
             NvrLogicConfig a = new NvrLogicConfig(), b = new NvrLogicConfig();
