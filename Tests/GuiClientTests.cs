@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using ConfiguratorInterface;
@@ -44,6 +45,24 @@ namespace GuiClient.Tests
             Assert.AreEqual("PlugB.Factory0", loader.LookupConfigurator("Twice").FullName);
             Assert.AreEqual("PlugB.Factory2", loader.LookupConfigurator("AfterTwice").FullName);
             Assert.IsNull(loader.LookupUiObject("LAYOUT"));
+        }
+
+        [Offer(Name = "TestTag", InterfaceRepositoryId = "IDL:Tests/TestTag:1.0")]
+        public class TestTag : ServiceOffer { }
+
+        [Test]
+        public void ATagIsReadAndRemovedAtItsOwnAccessPointOnly()
+        {
+            var manager = ConsolePluginsTests.Connect();
+            string name = "hosts/" + Environment.MachineName.ToUpperInvariant() + "/VideoMonitor.2";
+            Assert.IsNotNull(manager.CreateNewConfiguration(name, null, garvito.ru.InfraServer.StartupType.MANUAL, "", ""));
+            foreach (string point in new[] { "SourceEndpoint.video:1", "SourceEndpoint.video:10" })
+                manager.SetTag(name + "/" + point, new TestTag { id = point });
+
+            manager.RemoveTag<TestTag>(name + "/SourceEndpoint.video:10");
+
+            Assert.That(manager.GetTags<TestTag>(name + "/SourceEndpoint.video:1").Select(t => t.id).ToArray(), Is.EqualTo(new[] { "SourceEndpoint.video:1" }));
+            Assert.That(manager.GetTags<TestTag>(name + "/SourceEndpoint.video:10"), Is.Empty);
         }
     }
 }
