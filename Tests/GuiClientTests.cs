@@ -47,6 +47,18 @@ namespace GuiClient.Tests
             Assert.IsNull(loader.LookupUiObject("LAYOUT"));
         }
 
+        [Test]
+        public void LoaderScansThePathsAfterOneThatIsMissing()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "plugins" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            writePlugin(dir, "PlugC", "AfterMissing");
+
+            var loader = new UserObjectAssemblyManager(new[] { Path.Combine(dir, "missing"), dir });
+
+            Assert.AreEqual("PlugC.Factory0", loader.LookupConfigurator("AfterMissing").FullName);
+        }
+
         [Offer(Name = "TestTag", InterfaceRepositoryId = "IDL:Tests/TestTag:1.0")]
         public class TestTag : ServiceOffer { }
 
