@@ -95,5 +95,14 @@ namespace Tests
             Update(collector, VmdaFrame(true, new object[] { 4, true }));
             Assert.That(collector.Objects.Select(o => o.id), Is.EquivalentTo(new[] { 4 }));
         }
+
+        [Test]
+        public void AHostWithAColonAndNoPortAfterItKeepsThePort()
+        {
+            string host = "fe80::1";
+            int port = 20111;
+            MonitorContainer.NormalizeHostAndPort(ref host, ref port);
+            Assert.That(new object[] { host, port }, Is.EqualTo(new object[] { "FE80::1", 20111 }));
+        }
     }
 }
