@@ -49,9 +49,9 @@ namespace Setup.Prerequisites.IpDriverPack
 			var needDriverPackVersion = IpDriverPackCurrentVer;
 			try
 			{
-				var db = new Database(pathToExe);
-				var info = db.SummaryInfo;
-				var version = info.Subject;
+				string version;
+				using (var db = new Database(pathToExe))
+					version = db.SummaryInfo.Subject;
 				version = version.Substring(version.IndexOf("v.") + 2);
 				if (!string.IsNullOrEmpty(version))
 				{
@@ -168,7 +168,8 @@ namespace Setup.Prerequisites.IpDriverPack
 				// Any failure here is caught and logged at Info level, so the install goes on.
 				// This includes a missing service and a stop that is still incomplete after the
 				// 60-second wait.
-				var ngpService = new ServiceController("Ark_Host_Service");
+				using (var ngpService = new ServiceController("Ark_Host_Service"))
+				{
 				Program.Logger.Info("Service Ark_Host_Service found. Trying to stop it...");
 				if (!ngpService.Status.Equals(ServiceControllerStatus.Stopped))
 				{
@@ -182,6 +183,7 @@ namespace Setup.Prerequisites.IpDriverPack
 				else
 				{
 					Program.Logger.Info("Service is not running.");
+				}
 				}
 			}
 			catch (Exception e)
