@@ -64,8 +64,9 @@ namespace Setup.Prerequisites
             string requiredDetectorPackVer = string.Empty;
             try
             {
-                Database msiDatabase = new Database(pathToExe);
-                string dpVer = msiDatabase.SummaryInfo.Subject;
+                string dpVer;
+                using (Database msiDatabase = new Database(pathToExe))
+                    dpVer = msiDatabase.SummaryInfo.Subject;
                 dpVer = dpVer.Substring(dpVer.IndexOf("v.") + 2);
                 if (!string.IsNullOrEmpty(dpVer))
                     requiredDetectorPackVer = dpVer;
