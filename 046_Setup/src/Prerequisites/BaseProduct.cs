@@ -51,8 +51,9 @@ namespace Setup.Prerequisites
                     string requiredProductVer = "4.0.0";
                     try
                     {
-                        var msiDatabase = new Database(pathToExe);
-                        string entryVersion = msiDatabase.SummaryInfo.Subject;
+                        string entryVersion;
+                        using (var msiDatabase = new Database(pathToExe))
+                            entryVersion = msiDatabase.SummaryInfo.Subject;
                         entryVersion = entryVersion.Substring(entryVersion.IndexOf("v.") + 2);
                         if (!string.IsNullOrEmpty(entryVersion))
                             requiredProductVer = entryVersion;
