@@ -49,12 +49,45 @@ namespace Tests
         }
 
         [Test]
+        public void DetectorConditionWithFiltersReadBackFromXmlIsEqual()
+        {
+            var macro = MakeMacro();
+            macro.Conditions.Add(1, new DetectorMacroCondition { EventType = "plateRecognized", Source = "hosts/N/AVDetector.1/EventSupplier",
+                Details = new[] { new SpecialFilter { Key = "plate", Value = "A123" } } });
+            Assert.IsTrue(Macro.AreEqual(macro, RoundTrip(macro)));
+        }
+
+        [Test]
         public void ChangedActionMakesMacrosDiffer()
         {
             var macro = MakeMacro();
             var other = RoundTrip(macro);
             ((SwitchRelayAction)((MacroActionRule)((MacroWaitRule)other.EventRules[0]).EventRules[0]).Action).Effect = StateControlSwitch.Off;
             Assert.IsFalse(Macro.AreEqual(macro, other));
+        }
+
+        [Test]
+        public void MacroWithAnAlertActionOfNoArchiveIsCopiedAndCloned()
+        {
+            var macro = new Macro { Name = "alert" };
+            macro.EventRules.Add(0, new MacroActionRule { Action = new GenerateAlertAction { Zone = "z" } });
+            Assert.IsTrue(Macro.AreEqual(macro, (Macro)macro.Clone()));
+        }
+
+        [Test]
+        public void MacroWithAPlateConditionReadBackFromXmlIsEqual()
+        {
+            var macro = MakeMacro();
+            macro.Conditions.Add(1, new PlateMacroCondition { Camera = "hosts/N/DeviceIpint.1/SourceEndpoint.video:0:0", Objects = new[] { Guid.NewGuid() } });
+            Assert.IsTrue(Macro.AreEqual(macro, RoundTrip(macro)));
+        }
+
+        [Test]
+        public void MacroWithARecordActionWithoutArchiveIsClonedEqual()
+        {
+            var macro = MakeMacro();
+            macro.EventRules.Add(2, new MacroActionRule { Action = new RecordMultimediaAction { Camera = "hosts/N/DeviceIpint.1/SourceEndpoint.video:0:0" } });
+            Assert.IsTrue(Macro.AreEqual(macro, (Macro)macro.Clone()));
         }
 
         [Test]
