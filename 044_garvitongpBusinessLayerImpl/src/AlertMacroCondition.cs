@@ -14,11 +14,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 			Case = AlertCase.Any;
 		}
 
-		public AlertMacroCondition(IAlertMacroCondition cond)
+		public AlertMacroCondition(IAlertMacroCondition cond) : base(cond)
 		{
-			var src = cond as MacroCondition;
-			if (src != null)
-				Path = src.Path;
 			Zone  = (String)cond.Zone.Clone();
 			Case = cond.Case;
 		}

@@ -18,11 +18,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 			Data = new Dictionary<String, String>();
 		}
 
-		public AuditMacroCondition(IAuditMacroCondition cond)
+		public AuditMacroCondition(IAuditMacroCondition cond) : base(cond)
 		{
-			var src = cond as MacroCondition;
-			if (src != null)
-				Path = src.Path;
 			Event = cond.Event;
 			Data = new Dictionary<String, String>();
 			foreach (var pair in cond.Data)

@@ -26,11 +26,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 			Details = emptydetails;
 		}
 
-		public DetectorMacroCondition(IDetectorMacroCondition cond)
+		public DetectorMacroCondition(IDetectorMacroCondition cond) : base(cond)
 		{
-			var src = cond as MacroCondition;
-			if (src != null)
-				Path = src.Path;
 			EventType = (String)cond.EventType.Clone();
 			Source = (String)cond.Source.Clone();
 			State = cond.State;

@@ -17,11 +17,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 			Threshold = 0;
 		}
 
-		public DeviceMacroCondition(IDeviceMacroCondition cond)
+		public DeviceMacroCondition(IDeviceMacroCondition cond) : base(cond)
 		{
-			var src = cond as MacroCondition;
-			if (src != null)
-				Path = src.Path;
 			Device = (String)cond.Device.Clone();
 			State = cond.State;
 			Threshold = cond.Threshold;

@@ -21,11 +21,8 @@ namespace garvito.ngp.BusinessLayer.Impl {
 			Presence = true;
 		}
 
-		public FaceMacroCondition( IFaceMacroCondition cond )
+		public FaceMacroCondition( IFaceMacroCondition cond ) : base(cond)
 		{
-			var baseCond = cond as MacroCondition;
-			if ( baseCond != null )
-				Path = baseCond.Path;
             Camera = (String)cond.Camera.Clone();
 			List = new Guid( cond.List.ToByteArray() );
 			Objects = (Guid[])cond.Objects.Clone();

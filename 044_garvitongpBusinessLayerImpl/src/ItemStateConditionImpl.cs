@@ -14,11 +14,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 			State = ServerState.Online;
 		}
 
-		public ServerStateCondition(IServerStateCondition cond)
+		public ServerStateCondition(IServerStateCondition cond) : base(cond)
 		{
-			var source = cond as MacroCondition;
-			if (source != null)
-				Path = source.Path;
 			Subject = (String)cond.Subject.Clone();
 			State = cond.State;
 		}
@@ -65,11 +62,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 			State = EZoneState.ArmForced;
 		}
 
-		public ArmStateCondition(IArmStateCondition cond)
+		public ArmStateCondition(IArmStateCondition cond) : base(cond)
 		{
-			var source = cond as MacroCondition;
-			if (source != null)
-				Path = source.Path;
 			Zone = (String)cond.Zone.Clone();
 			State = cond.State;
 		}

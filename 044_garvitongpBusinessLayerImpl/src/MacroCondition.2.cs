@@ -25,10 +25,8 @@ namespace garvito.ngp.BusinessLayer.Impl
             Trend = Statistics.Trend.UNDEFINED;
         }
 
-        public StatisticsCondition(IStatisticsCondition cond)
+        public StatisticsCondition(IStatisticsCondition cond) : base(cond)
         {
-            MacroCondition baseCond = cond as MacroCondition;
-            if (baseCond != null) { Path = baseCond.Path; }
             Point = (String)cond.Point.Clone();
             Item = cond.Item;
             Value = cond.Value;
@@ -86,10 +84,8 @@ namespace garvito.ngp.BusinessLayer.Impl
             Status = LS_Status.UNDEFINED;
         }
 
-        public LicenseServerCondition(ILicenseServerCondition cond)
+        public LicenseServerCondition(ILicenseServerCondition cond) : base(cond)
         {
-            MacroCondition baseCond = cond as MacroCondition;
-            if (baseCond != null) { Path = baseCond.Path; }
             Node = (String)cond.Node.Clone();
             Status = cond.Status;
         }

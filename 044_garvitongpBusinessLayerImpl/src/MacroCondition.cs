@@ -7,6 +7,18 @@ namespace garvito.ngp.BusinessLayer.Impl
 	{
 		public String	Path	= "";
 
+		protected MacroCondition()
+		{
+		}
+
+		// A copy keeps the path of the condition it is made from.
+		protected MacroCondition(Object source)
+		{
+			var src = source as MacroCondition;
+			if (src != null)
+				Path = src.Path;
+		}
+
 		public abstract void DumpDataToXml(XmlWriter writer);
 		public abstract void TakeDataFromXml(XmlReader reader);
 		public abstract Object Clone();

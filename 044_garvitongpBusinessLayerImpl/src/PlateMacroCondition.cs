@@ -18,10 +18,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
 			Presence = true;
 		}
 
-		public PlateMacroCondition( IPlateMacroCondition cond ) {
-			var baseCond = cond as MacroCondition;
-			if ( baseCond != null )
-				Path = baseCond.Path;
+		public PlateMacroCondition( IPlateMacroCondition cond ) : base(cond) {
             Camera = (String)cond.Camera.Clone();
 			List = new Guid( cond.List.ToByteArray() );
 			Objects = (Guid[])cond.Objects.Clone();

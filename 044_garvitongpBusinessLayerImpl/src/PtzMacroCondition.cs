@@ -17,11 +17,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 			Preset	= -1;
 		}
 
-		public PtzMacroCondition(IPtzMacroCondition cond)
+		public PtzMacroCondition(IPtzMacroCondition cond) : base(cond)
 		{
-			var src = cond as MacroCondition;
-			if (src != null)
-				Path = src.Path;
 			Camera		= (String)cond.Camera.Clone();
 			Reason		= cond.Reason;
 			Preset	= cond.Preset;

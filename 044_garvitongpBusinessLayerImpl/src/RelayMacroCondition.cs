@@ -15,13 +15,10 @@ namespace garvito.ngp.BusinessLayer.Impl
 			State = EStateControlChange.Begin;
 		}
 
-		public RelayMacroCondition(IRelayMacroCondition cond)
+		public RelayMacroCondition(IRelayMacroCondition cond) : base(cond)
 		{
 			Relay = (String)cond.Relay.Clone();
 			State = cond.State;
-			var src = cond as RelayMacroCondition;
-			if (src != null)
-				Path = src.Path;
 		}
 
 		public override object Clone()

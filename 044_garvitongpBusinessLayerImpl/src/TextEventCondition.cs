@@ -14,11 +14,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 			Text = "";
 		}
 
-		public TextEventCondition(ITextEventCondition cond)
+		public TextEventCondition(ITextEventCondition cond) : base(cond)
 		{
-			var src = cond as MacroCondition;
-			if (src != null)
-				Path = src.Path;
 			Source = (String)cond.Source.Clone();
 			Text = (String)cond.Text.Clone();
 		}

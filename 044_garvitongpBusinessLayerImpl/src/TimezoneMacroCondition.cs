@@ -15,11 +15,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 			BoundaryCase= TimezonesBoundary.Any;
 		}
 
-		public TimezoneMacroCondition(ITimezoneMacroCondition cond)
+		public TimezoneMacroCondition(ITimezoneMacroCondition cond) : base(cond)
 		{
-			var src = cond as MacroCondition;
-			if (src != null)
-				Path = src.Path;
 			TimezoneId	= new Guid(cond.TimezoneId.ToByteArray());
 			BoundaryCase = cond.BoundaryCase;
 		}

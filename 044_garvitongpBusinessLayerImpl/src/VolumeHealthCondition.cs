@@ -17,11 +17,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 			Health = VolumeInformation.VolumeHealthCase.Any;
 		}
 
-		public VolumeHealthCondition(IVolumeHealthCondition cond)
+		public VolumeHealthCondition(IVolumeHealthCondition cond) : base(cond)
 		{
-			var src = cond as MacroCondition;
-			if (src != null)
-				Path = src.Path;
 			Storage = (String)cond.Storage.Clone();
 			Volume = (String)cond.Volume.Clone();
 			Health = cond.Health;

@@ -15,11 +15,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 			State = EStateControlChange.Begin;
 		}
 
-		public WriteMacroCondition(IWriteMacroCondition cond)
+		public WriteMacroCondition(IWriteMacroCondition cond) : base(cond)
 		{
-			var src = cond as MacroCondition;
-			if (src != null)
-				Path = src.Path;
 			Camera = (String)cond.Camera.Clone();
 			State = cond.State;
 		}
