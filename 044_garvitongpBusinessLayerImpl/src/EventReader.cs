@@ -51,43 +51,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 TimeRange timeRange = new TimeRange();
                 timeRange.Begin.value = from.ToPosixString();
                 timeRange._End.value = to.ToPosixString();
-                List<SearchFilter> fs = filters.ToList();
-                List<SearchFilter> analyticsFilters = new List<SearchFilter>();
-                fs.ForEach(x =>
-                {
-                    if (string.IsNullOrEmpty(x.type))
-                        x.type = "EEventType_UNSPECIFIED";
-                    if (x.type == "ET_DetectorEvent")
-                    {
-                        x.subjects.ToList().ForEach(s =>
-                        {
-                            //It's for Analytics server to parse json correctly
-                            string backSourceId = OfflineAnalyticsManager.FindBackupSourceByCamera(_node.TradingHelper, s);
-                            if (!string.IsNullOrEmpty(backSourceId))
-                            {
-                                analyticsFilters.Add(new SearchFilter
-                                {
-                                    texts = x.texts,
-                                    type = x.type,
-                                    values = x.values,
-                                    subjects = new string[1] {backSourceId}
-                                });
-                                List<string> offlineEvenSupplierIds = OfflineAnalyticsManager.FindOfflineEventSuppliersByBackupSource(_node.TradingHelper, backSourceId);
-                                offlineEvenSupplierIds.ForEach(g =>
-                                {
-                                    analyticsFilters.Add(new SearchFilter
-                                    {
-                                        texts = x.texts,
-                                        type = x.type,
-                                        values = x.values,
-                                        subjects = new string[1] { g }
-                                    });
-                                });
-                            }
-                        });
-                    }
-                });
-                fs.AddRange(analyticsFilters);
+                List<SearchFilter> fs = withAnalyticsFilters(filters);
                 string jFilter =
                       JsonConvert.SerializeObject(new Dictionary<string, IEnumerable<SearchFilter>>()
                       {
@@ -135,43 +99,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 TimeRange timeRange = new TimeRange();
                 timeRange.Begin.value = from.ToPosixString();
                 timeRange._End.value = to.ToPosixString();
-                var fs = filters.ToList();
-                var analyticsFilters = new List<SearchFilter>();
-                fs.ForEach(x =>
-                {
-                    if (string.IsNullOrEmpty(x.type))
-                        x.type = "EEventType_UNSPECIFIED";
-                    if (x.type == "ET_DetectorEvent")
-                    {
-                        x.subjects.ToList().ForEach(s =>
-                        {
-                            //It's for Analytics server to parse json correctly
-                            string backSourceId = OfflineAnalyticsManager.FindBackupSourceByCamera(_node.TradingHelper, s);
-                            if (!string.IsNullOrEmpty(backSourceId))
-                            {
-                                analyticsFilters.Add(new SearchFilter
-                                {
-                                    texts = x.texts,
-                                    type = x.type,
-                                    values = x.values,
-                                    subjects = new string[1] { backSourceId }
-                                });
-                                var offlineEvenSupplierIds = OfflineAnalyticsManager.FindOfflineEventSuppliersByBackupSource(_node.TradingHelper, backSourceId);
-                                offlineEvenSupplierIds.ForEach(g =>
-                                {
-                                    analyticsFilters.Add(new SearchFilter
-                                    {
-                                        texts = x.texts,
-                                        type = x.type,
-                                        values = x.values,
-                                        subjects = new string[1] { g }
-                                    });
-                                });
-                            }
-                        });
-                    }
-                });
-                fs.AddRange(analyticsFilters);
+                List<SearchFilter> fs = withAnalyticsFilters(filters);
                 string jFilter =
                       JsonConvert.SerializeObject(new Dictionary<string, IEnumerable<SearchFilter>>()
                       {
@@ -194,43 +122,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 TimeRange timeRange = new TimeRange();
                 timeRange.Begin.value = from.ToPosixString();
                 timeRange._End.value = to.ToPosixString();
-                List<SearchFilter> fs = filters.ToList();
-                List<SearchFilter> analyticsFilters = new List<SearchFilter>();
-                fs.ForEach(x =>
-                {
-                    if (string.IsNullOrEmpty(x.type))
-                        x.type = "EEventType_UNSPECIFIED";
-                    if (x.type == "ET_DetectorEvent")
-                    {
-                        x.subjects.ToList().ForEach(s =>
-                        {
-                            //It's for Analytics server to parse json correctly
-                            string backSourceId = OfflineAnalyticsManager.FindBackupSourceByCamera(_node.TradingHelper, s);
-                            if (!string.IsNullOrEmpty(backSourceId))
-                            {
-                                analyticsFilters.Add(new SearchFilter
-                                {
-                                    texts = x.texts,
-                                    type = x.type,
-                                    values = x.values,
-                                    subjects = new string[1] {backSourceId}
-                                });
-                                List<string> offlineEvenSupplierIds = OfflineAnalyticsManager.FindOfflineEventSuppliersByBackupSource(_node.TradingHelper, backSourceId);
-                                offlineEvenSupplierIds.ForEach(g =>
-                                {
-                                    analyticsFilters.Add(new SearchFilter
-                                    {
-                                        texts = x.texts,
-                                        type = x.type,
-                                        values = x.values,
-                                        subjects = new string[1] { g }
-                                    });
-                                });
-                            }
-                        });
-                    }
-                });
-                fs.AddRange(analyticsFilters);
+                List<SearchFilter> fs = withAnalyticsFilters(filters);
 
                 string jFilter =
                       JsonConvert.SerializeObject(new Dictionary<string, IEnumerable<SearchFilter>>()
@@ -244,6 +136,50 @@ namespace garvito.ngp.BusinessLayer.Impl
                 result = ((EventDatabase)eventDatabase).ReadCount(new garvito.ru.Notification.Guid(System.Guid.NewGuid().ToByteArray()), timeRange, jFilter);
             }, e => Log.Error(e, "Can't execute ReadCount"));
             return result;
+        }
+
+        // The caller's filters, a filter without a type marked unspecified, and for each camera of a detector event
+        // filter the same filter on its backup source and on that source's offline event suppliers.
+        private List<SearchFilter> withAnalyticsFilters(IEnumerable<SearchFilter> filters)
+        {
+            List<SearchFilter> fs = filters.ToList();
+            List<SearchFilter> analyticsFilters = new List<SearchFilter>();
+            fs.ForEach(x =>
+            {
+                if (string.IsNullOrEmpty(x.type))
+                    x.type = "EEventType_UNSPECIFIED";
+                if (x.type == "ET_DetectorEvent")
+                {
+                    x.subjects.ToList().ForEach(s =>
+                    {
+                        //It's for Analytics server to parse json correctly
+                        string backSourceId = OfflineAnalyticsManager.FindBackupSourceByCamera(_node.TradingHelper, s);
+                        if (!string.IsNullOrEmpty(backSourceId))
+                        {
+                            analyticsFilters.Add(new SearchFilter
+                            {
+                                texts = x.texts,
+                                type = x.type,
+                                values = x.values,
+                                subjects = new string[1] {backSourceId}
+                            });
+                            List<string> offlineEvenSupplierIds = OfflineAnalyticsManager.FindOfflineEventSuppliersByBackupSource(_node.TradingHelper, backSourceId);
+                            offlineEvenSupplierIds.ForEach(g =>
+                            {
+                                analyticsFilters.Add(new SearchFilter
+                                {
+                                    texts = x.texts,
+                                    type = x.type,
+                                    values = x.values,
+                                    subjects = new string[1] { g }
+                                });
+                            });
+                        }
+                    });
+                }
+            });
+            fs.AddRange(analyticsFilters);
+            return fs;
         }
     }
 }
