@@ -231,10 +231,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 			foreach (var id in ioChannelIds)
 			{
 				Offer deviceChannelOffer;
-				bool supportsJoystick = ioDevices.TryGetValue(id, out deviceChannelOffer)
-					&& Trading.GetPropertyValueAs<bool>(deviceChannelOffer, "supportsJoystick", false);
-				if (!ioDevices.ContainsKey(id))
+				if (!ioDevices.TryGetValue(id, out deviceChannelOffer))
 					continue;
+				bool supportsJoystick = Trading.GetPropertyValueAs<bool>(deviceChannelOffer, "supportsJoystick", false);
 				var channelAccessPoint = Trading.GetPropertyValueAs<string>(deviceChannelOffer, "access_point", false);
 				var channelName = string.Empty;
 				if (_ipDevice.IsGeneric || supportsJoystick)
