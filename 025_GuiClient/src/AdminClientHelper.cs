@@ -212,7 +212,6 @@ namespace GuiClient
     {
         private Dictionary<string, CachedOfferType> _offersMap;
         private CachedOfferType _dummy;
-        private HashSet<string> _addedTypes = new HashSet<string>();
 
         private void AddOffersToMap(string type, Offer tradingOffer)
         {
@@ -226,9 +225,9 @@ namespace GuiClient
             typeCache.offersList.Add(tradingOffer);
         }
 
-        private void AddOfferTypeRecursive(string typeName, Offer tradingOffer, Dictionary<string, List<string>> traderTypesInfo)
+        private void AddOfferTypeRecursive(string typeName, Offer tradingOffer, Dictionary<string, List<string>> traderTypesInfo, HashSet<string> addedTypes)
         {
-            if (!_addedTypes.Add(typeName))
+            if (!addedTypes.Add(typeName))
                 return;
             AddOffersToMap(typeName, tradingOffer);
             List<string> superTypes;
@@ -240,7 +239,7 @@ namespace GuiClient
 
             foreach (var superType in superTypes)
             {
-                AddOfferTypeRecursive(superType, tradingOffer, traderTypesInfo);
+                AddOfferTypeRecursive(superType, tradingOffer, traderTypesInfo, addedTypes);
             }
         }
 
@@ -254,8 +253,7 @@ namespace GuiClient
                 {
                     var tr_offer = new Offer(null, configPacketOffer.Properties);
                     Qualify(ref tr_offer.properties, nameConverter);
-                    _addedTypes.Clear();
-                    AddOfferTypeRecursive(configPacketOffer.Name, tr_offer, traderTypesInfo);
+                    AddOfferTypeRecursive(configPacketOffer.Name, tr_offer, traderTypesInfo, new HashSet<string>());
                 }
             }
         }

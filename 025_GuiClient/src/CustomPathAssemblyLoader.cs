@@ -29,11 +29,8 @@ namespace GuiClient
         // search path
         private readonly List<string> _path;
 
-        // stack to avoid cyclic recursion
-        private Stack<string> _loaderStack = new Stack<string>();
-
         // per-thread stack to avoid cyclic recursion
-        private readonly ThreadLocal<Stack<string>> _threadLoaderStack =
+        private readonly ThreadLocal<Stack<string>> _loaderStack =
             new ThreadLocal<Stack<string>>(() => new Stack<string>());
 
         /// <summary>
@@ -67,14 +64,11 @@ namespace GuiClient
                 return null;
             }
 
-            lock (_loaderStack)
+            if (_loaderStack.Value.Count != 0 && an.Equals(_loaderStack.Value.Peek()))
             {
-                if (_threadLoaderStack.Value.Count != 0 && an.Equals(_threadLoaderStack.Value.Peek()))
-                {
-                    return null;
-                }
-                _threadLoaderStack.Value.Push(an);
+                return null;
             }
+            _loaderStack.Value.Push(an);
 
             try
             {
@@ -100,10 +94,7 @@ namespace GuiClient
             }
             finally
             {
-                lock (_loaderStack)
-                {
-                    _threadLoaderStack.Value.Pop();
-                }
+                _loaderStack.Value.Pop();
             }
         }
 
