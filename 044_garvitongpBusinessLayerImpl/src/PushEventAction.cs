@@ -197,16 +197,16 @@ namespace garvito.ngp.BusinessLayer.Impl
       public override object Clone()
       {
         PushEventAction c = new PushEventAction();
-        c._title       = _title != null ? (string)_title.Clone() : null;
-        c._subtitle    = _subtitle != null ? (string)_subtitle.Clone() : null;
-        c._body        = _body != null ? (string)_body.Clone() : null;
+        c._title       = _title;
+        c._subtitle    = _subtitle;
+        c._body        = _body;
         c._recipients  = new BoostVector<string>((string[])_recipients.Data.Clone());
         c._attachVideo = _attachVideo;
-        c._exportAgent = _exportAgent != null ? (string)_exportAgent.Clone() : null;
+        c._exportAgent = _exportAgent;
         c._span        = TimeSpan.FromTicks(_span.Ticks);
         c._offset      = TimeSpan.FromTicks(_offset.Ticks);
-        c._camera      = _camera != null ? (string)_camera.Clone() : null;
-        c._archive     = _archive != null ? (string)_archive.Clone() : null;
+        c._camera      = _camera;
+        c._archive     = _archive;
         return c;
       }
   }
