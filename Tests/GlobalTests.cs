@@ -2,6 +2,7 @@
 // the conversion of timezones to the shared database's packets and back, and the transaction's packets
 // and error mapping. The first commit's Global tests reach these through a live node (Testing/Utils.cs).
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using garvito.ngp.BusinessLayer;
@@ -135,6 +136,38 @@ namespace Tests
 
             mgr.Fail = new Raw.XTheIdIsNotUnique();
             Assert.Throws<TheIdIsNotUnique>(() => trans.Commit());
+        }
+
+        /// <summary>The channel the zone scheduler sends its boundaries to; it keeps them.</summary>
+        class Channel : MarshalByRefObject, garvito.ru.Notification.EventConsumer, garvito.ru.Notification.EventSink, garvito.ngp.Application.IContainer
+        {
+            public readonly BlockingCollection<garvito.ru.NVRBL.TimezonesEvent> Sent = new BlockingCollection<garvito.ru.NVRBL.TimezonesEvent>();
+            public garvito.ru.Notification.EventSink CreateSink() { return this; }
+            public void PutEvents(garvito.ru.Notification._Event[] theEvents) { foreach (var e in theEvents) Sent.Add((garvito.ru.NVRBL.TimezonesEvent)e.Body); }
+            public MarshalByRefObject FindExternalObject(string name) { return this; }
+            public void Dispose() { }
+        }
+
+        [Test]
+        public void ZoneOpenAfterAClosedOneEndsWhenItsSchedulerStops()
+        {
+            var channel = new Channel();
+            var now = DateTime.Now;
+            var ranges = new List<TimeRange> { new TimeRange(now, now.AddMilliseconds(100)), new TimeRange(now.AddMilliseconds(200)) };
+            using (var sink = new CommonNotification.SinkConnection(channel, "sink"))
+            {
+                var cycle = new garvito.ngp.BusinessLayer.Impl.ServerSide.Cycle(Guid.NewGuid(), ranges.GetEnumerator(), TimeRange.VoidRange, sink);
+                var boundaries = new List<garvito.ru.NVRBL.TimezonesBoundary>();
+                garvito.ru.NVRBL.TimezonesEvent e;
+                while (boundaries.Count < 3 && channel.Sent.TryTake(out e, 5000))
+                    boundaries.Add(e.Boundary);
+                cycle.Reset();
+                cycle.Dispose();
+                while (channel.Sent.TryTake(out e, 2000))
+                    boundaries.Add(e.Boundary);
+                CollectionAssert.AreEqual(new[] { garvito.ru.NVRBL.TimezonesBoundary.Beginning, garvito.ru.NVRBL.TimezonesBoundary.Ending,
+                                                  garvito.ru.NVRBL.TimezonesBoundary.Beginning, garvito.ru.NVRBL.TimezonesBoundary.Ending }, boundaries);
+            }
         }
     }
 }

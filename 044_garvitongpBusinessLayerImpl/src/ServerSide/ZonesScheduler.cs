@@ -83,6 +83,11 @@ internal class Cycle : IDisposable
 				_rangeEnd = new TimeoutSwitcher(GetDelay(range.End), true,
 					delegate(){ OnEnd(e); });
 			}
+			else if(_rangeEnd != null)
+			{
+				_rangeEnd.Dispose();
+				_rangeEnd = null;
+			}
 
 			_lastRange = range;
 		}
