@@ -59,8 +59,8 @@ namespace garvito.ngp.BusinessLayer.Impl
                         CustomizeLicensedFeatures(res);
                         _restrictions = res;
                     }
+                    return _restrictions;
                 }
-                return _restrictions;
             }
         }
 
@@ -93,8 +93,8 @@ namespace garvito.ngp.BusinessLayer.Impl
                 {
                     if (_friendlyName == null)
                         reloadDisplayName();
+                    return _friendlyName;
                 }
-                return _friendlyName;
             }
         }
 
@@ -119,14 +119,14 @@ namespace garvito.ngp.BusinessLayer.Impl
             string displayNameShort;
             string displayName;
             BaseUnit.ParseFriendlyName(friendlyNameLong, out displayNameShort, out displayName);
+            if (!string.IsNullOrEmpty(metaConfig.FriendlyName.ShortForm) && !metaConfig.FriendlyName.ShortForm.Equals("%r [%i]", StringComparison.OrdinalIgnoreCase))
+            {
+                displayNameShort = metaConfig.FriendlyName.ShortForm;
+            }
             if (_friendlyName != displayName || _friendlyNameShort != displayNameShort)
             {
                 _friendlyName = displayName;
                 _friendlyNameShort = displayNameShort;
-                if (!string.IsNullOrEmpty(metaConfig.FriendlyName.ShortForm) && !metaConfig.FriendlyName.ShortForm.Equals("%r [%i]", StringComparison.OrdinalIgnoreCase))
-                {
-                    _friendlyNameShort = metaConfig.FriendlyName.ShortForm;
-                }
                 return true;
             }
             return false;
@@ -162,7 +162,10 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 if (status.Status == EStatus.Changed)
                 {
-                    _friendlyName = null;
+                    lock (_friendlyNameLock)
+                    {
+                        _friendlyName = null;
+                    }
                     Log.Info("[PacketRevision] onConfigurationChanged name {0} revision {1}", Name, status.Changeset);
                     onConfigurationChanged();
                 }
