@@ -75,6 +75,15 @@ namespace Tests
         }
 
         [Test]
+        public void MacroWithASinkAudioActionOfNoEndpointsYetIsCopiedAndCloned()
+        {
+            var macro = new Macro { Name = "audio" };
+            macro.EventRules.Add(0, new MacroActionRule { Action = new SinkAudioNotificationAction() });
+            Assert.IsTrue(Macro.AreEqual(macro, (Macro)macro.Clone()));
+            Assert.IsTrue(Macro.AreEqual(macro, new Macro(macro)));
+        }
+
+        [Test]
         public void MacroWithAPlateConditionReadBackFromXmlIsEqual()
         {
             var macro = MakeMacro();

@@ -99,9 +99,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public SinkAudioNotificationAction(ISinkAudioNotificationAction a)
         {
-            _stateControlAP = (String)a.StateControl.Clone();
-            _sourceEndpointAP = (String)a.SourceEndpoint.Clone();
-            _sinkEndpointAP = (String)a.SinkEndpoint.Clone();
+            _stateControlAP = a.StateControl;
+            _sourceEndpointAP = a.SourceEndpoint;
+            _sinkEndpointAP = a.SinkEndpoint;
             _timeout = new TimeSpan(a.Timeout.Ticks);
         }
 
@@ -112,9 +112,9 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override object Clone()
         {
             SinkAudioNotificationAction a = new SinkAudioNotificationAction();
-            a._sinkEndpointAP = (String)_sinkEndpointAP.Clone();
-            a._sourceEndpointAP = (String)_sourceEndpointAP.Clone();
-            a._stateControlAP = (String)_stateControlAP.Clone();
+            a._sinkEndpointAP = _sinkEndpointAP;
+            a._sourceEndpointAP = _sourceEndpointAP;
+            a._stateControlAP = _stateControlAP;
             a._timeout = new TimeSpan(_timeout.Ticks);
             return a;
         }
