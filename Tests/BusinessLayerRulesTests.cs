@@ -107,4 +107,17 @@ public class BusinessLayerRulesTests
         CollectionAssert.AreEqual(icon, new BinaryReader(cache.Get("tests/icon")).ReadBytes(icon.Length));
         CollectionAssert.AreEqual(icon, new BinaryReader(cache.Get("tests/icon")).ReadBytes(icon.Length));
     }
+
+    [Test]
+    public void BindingOfAPortStaysLiveWhenAnOlderBindingOfThatPortIsDisposed()
+    {
+        using (var monitor = new garvito.ngp.mmss.Monitor.MonitorContainer(new CorbaRoot("iiop:1.2@localhost:20111", null, "OFF"), null))
+        {
+            var old = new SourceToMonitorBinding(monitor, 1, "hosts/N/DeviceIpint.1/SourceEndpoint.audio:0");
+            var live = new SourceToMonitorBinding(monitor, 1, "hosts/N/DeviceIpint.1/SourceEndpoint.audio:0");
+            old.Dispose();
+            Assert.DoesNotThrow(() => live.SetPortParams(new garvito.ru.MMSS.MonitorR.PortParams.Audio(50, 0)));
+            live.Dispose();
+        }
+    }
 }

@@ -24,10 +24,13 @@ namespace garvito.ngp.BusinessLayer.Impl
     internal class SourceToMonitorBinding : ISourceToMonitorBinding
     {
         /// <summary>
-        /// One lock object per container-and-port key. Entries are added in the constructor and
-        /// removed in Dispose; TryAdd keeps the existing entry when the key is already present.
+        /// One lock object per container-and-port key. Entries are added in the constructor,
+        /// replacing any entry already present for the key, and removed in Dispose only by the
+        /// binding that added them.
         /// </summary>
         protected static ConcurrentDictionary<ulong, object> ViewPortLock = new ConcurrentDictionary<ulong, object>();
+
+        private object _ownLook;
 
         private NetworkTransportType _transport;
         internal bool IsConnected { get; private set; }
@@ -79,6 +82,10 @@ namespace garvito.ngp.BusinessLayer.Impl
             get
             {
                 object _look;
+                if (MonitorContainer == null)
+                {
+                    return true;
+                }
                 // A missing entry is treated as disposed.
                 if (!ViewPortLock.TryGetValue(viewPortKey, out _look))
                 {
@@ -101,7 +108,8 @@ namespace garvito.ngp.BusinessLayer.Impl
             ViewPort = viewport;
             // The key depends on MonitorContainer and ViewPort, so both are set before the lock
             // entry is added.
-            ViewPortLock.TryAdd(viewPortKey, look);
+            _ownLook = look;
+            ViewPortLock[viewPortKey] = look;
             LiveAddress = liveAddress;
             IsConnected = false;
             _portParams = new Params();
@@ -201,7 +209,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     // Change is detected by count and by name. Current A,B and new B,C have equal
                     // counts, but C is not found, so the list is replaced. A new list A,A against
                     // A,B counts as unchanged. The new sequence is stored by reference.
-                    changed = Archives.Count() != archives.Count();
+                    changed = Archives == null || Archives.Count() != archives.Count();
                     if (!changed)
                     {
                         foreach (var arch in archives)
@@ -234,6 +242,10 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public virtual void Dispose()
         {
+            if (MonitorContainer == null)
+            {
+                return;
+            }
             object _look;
             if (ViewPortLock.TryGetValue(viewPortKey, out _look))
             {
@@ -249,7 +261,8 @@ namespace garvito.ngp.BusinessLayer.Impl
                     Disconnect(false);
                     object _remove;
                     // Removing the entry is what makes IsDisposed report true for this key.
-                    ViewPortLock.TryRemove(viewPortKey, out _remove);
+                    ((ICollection<KeyValuePair<ulong, object>>)ViewPortLock).Remove(
+                        new KeyValuePair<ulong, object>(viewPortKey, _ownLook));
                     MonitorContainer = null;
                     _isDisposed = true;
                 }
