@@ -58,6 +58,24 @@ namespace Tests
         }
 
         [Test]
+        public void DetectorConditionWithARangeFilterReadBackUnderACommaCultureIsEqual()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                var macro = MakeMacro();
+                macro.Conditions.Add(1, new DetectorMacroCondition { EventType = "objectSpeed", Source = "hosts/N/AVDetector.1/EventSupplier",
+                    Details = new[] { new SpecialFilter { Key = "speed", Value = Tuple.Create(1.5, 2.5) } } });
+                Assert.IsTrue(Macro.AreEqual(macro, RoundTrip(macro)));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Test]
         public void ChangedActionMakesMacrosDiffer()
         {
             var macro = MakeMacro();

@@ -3,6 +3,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 namespace garvito.ngp.BusinessLayer.Impl
 {
@@ -66,7 +67,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 double min = 0;
                 double max = 0;
-                if (double.TryParse(match.Groups[1].Value, out min) && double.TryParse(match.Groups[2].Value, out max))
+                if (double.TryParse(match.Groups[1].Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out min) && double.TryParse(match.Groups[2].Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out max))
                 {
                     return new Tuple<double, double>(min, max);
                 }
@@ -84,7 +85,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             if (val.GetType() == typeof(Tuple<double, double>))
             {
                 var tuple = (Tuple<double, double>)val;
-                return String.Format("[{0},{1}]", tuple.Item1, tuple.Item2);
+                return String.Format(CultureInfo.InvariantCulture, "[{0},{1}]", tuple.Item1, tuple.Item2);
             }
             else
             {
@@ -96,6 +97,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             if (reader.IsEmptyElement)
             {
+                reader.Read();
                 return;
             }
 
