@@ -118,6 +118,14 @@ namespace Tests
         }
 
         [Test]
+        public void MacroWithARelayActionOfNoRelayYetIsCloned()
+        {
+            var macro = new Macro { Name = "relay" };
+            macro.EventRules.Add(0, new MacroActionRule { Action = new SwitchRelayAction() });
+            Assert.IsTrue(Macro.AreEqual(macro, (Macro)macro.Clone()));
+        }
+
+        [Test]
         public void LogicConfigsWithTheSameMacroAccessListsAreEqual()
         {
             NvrLogicConfig a = new NvrLogicConfig(), b = new NvrLogicConfig();

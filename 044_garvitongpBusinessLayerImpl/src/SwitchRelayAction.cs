@@ -57,7 +57,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public SwitchRelayAction(ISwitchRelayAction a)
         {
-            _relay = (String)a.Relay.Clone();
+            _relay = a.Relay;
             _effect = a.Effect;
         }
 
@@ -87,7 +87,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override object Clone()
         {
             SwitchRelayAction a = new SwitchRelayAction();
-            a._relay = (String)_relay.Clone();
+            a._relay = _relay;
             a._effect = _effect;
             return a;
         }
