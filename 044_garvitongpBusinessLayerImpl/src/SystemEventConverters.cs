@@ -325,7 +325,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         }
 
         public Type EventType { get { return typeof(ActionExecutionEvent); } }
-        public SystemMessageSeverity MaxSeverity { get { return SystemMessageSeverity.INFO; } }
+        public SystemMessageSeverity MaxSeverity { get { return SystemMessageSeverity.WARNING; } }
     }
 
     class PtzEventConveter : IMessageConverter
