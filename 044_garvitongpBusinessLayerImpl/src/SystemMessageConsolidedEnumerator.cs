@@ -22,6 +22,10 @@ namespace garvito.ngp.BusinessLayer.Impl
 
                     _enumerators.Add(singleEnumerator);
                 }
+                else
+                {
+                    enumerator.Dispose();
+                }
             }
         }
 
