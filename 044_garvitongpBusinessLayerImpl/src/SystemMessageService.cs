@@ -122,7 +122,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 			{
 				garvito.ru.ORM.AsipDatabase asipDatabase = eventHost.AsipDatabase.Ref;
-				if ((asipDatabase == null) || (MessageReceived == null))
+				EventHandler<MessageReceivedEventArgs> handler = MessageReceived;
+				if ((asipDatabase == null) || (handler == null))
 				{
 					return;
 				}
@@ -139,7 +140,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 						{
 							if (message != null)
 							{
-								MessageReceived(this, new MessageReceivedEventArgs(message));
+								handler(this, new MessageReceivedEventArgs(message));
 							}
 						}
 					});
@@ -167,14 +168,16 @@ namespace garvito.ngp.BusinessLayer.Impl
 
                 if (filter.SystemEventTypes != null)
                 {
+                    List<Type> usedTypes = new List<Type>();
                     foreach (SystemEventType et in new List<SystemEventType>(filter.SystemEventTypes))
                     {
                         enumerator = null;
                         try
                         {
                             Type type = convertSystemEventTypeToBlType(et);
-                            if (type == null)
+                            if (type == null || usedTypes.Contains(type))
                                 continue;
+                            usedTypes.Add(type);
                             enumerator = new DatabaseEnumerator(_helper, asipDatabase,
                                 _converterMap[type], filter, maxPortionSize, _dataGettersMap[type]);
                         }
@@ -296,7 +299,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 case SystemEventType.NL_ExecuteMessageAction:
                     return typeof(garvito.ru.NVRBL.ActionExecutionEvent);
                 case SystemEventType.NL_MailSent:
-                    return typeof(garvito.ru.NotificationService.SMS);
+                    return typeof(garvito.ru.NotificationService.EMail);
                 case SystemEventType.NL_NewDetectorDetection:
                     return typeof(garvito.ru.NVRBL.Alert);
                 case SystemEventType.NL_UserComment:
