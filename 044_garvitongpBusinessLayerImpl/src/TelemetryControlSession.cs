@@ -150,7 +150,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 		public bool Move(TelemetryParamMode mode, double valPan, double valTilt)
 		{
 			ValueRange panLimits = _capabilityProvider.GetPanLimits(mode);
-			ValueRange tiltLimits = _capabilityProvider.GetPanLimits(mode);
+			ValueRange tiltLimits = _capabilityProvider.GetTiltLimits(mode);
 			if (panLimits == null || tiltLimits == null)
 			{
 				Log.Info("Can't perform telemetry command. Pan or tilt limits are empty");
