@@ -50,7 +50,7 @@ public class TestOps
         DateTime end = begin.AddHours(1);
 
         Start start = new Start();
-        start.Hour = (short)(begin.Hour - 1);
+        start.Hour = (short)((begin.Hour + 23) % 24);
         start.Minute = 0;
         TimezoneBasic tz = new TimezoneBasic(start, TimeSpan.FromSeconds(1), TimeSpan.Zero);
         mgr
