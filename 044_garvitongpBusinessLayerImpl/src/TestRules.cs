@@ -283,17 +283,19 @@ public class TestRules
 
         using(var snapshot = man.MakeSnapshot(false))
         {
-            var trans = man.Begin();
-            foreach(Global.Timezone tz in snapshot.Get(Global.Generation.Production))
+            using(var trans = man.Begin())
             {
-                trans.Remove(tz);
-            }
-            try
-            {
-                trans.Commit();
-            }
-            catch
-            {
+                foreach(Global.Timezone tz in snapshot.Get(Global.Generation.Production))
+                {
+                    trans.Remove(tz);
+                }
+                try
+                {
+                    trans.Commit();
+                }
+                catch
+                {
+                }
             }
         }
     }
