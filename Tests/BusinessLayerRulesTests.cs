@@ -1,10 +1,12 @@
 // Rules 044's jobs rest on, through 044's own code with no server: how a licensed feature's name is read
 // for the restriction count, how export options become the Setting union list, how an export session's
 // state is reported, how the archive's time-range enumerator walks the batches of a remote query, how an
-// alert read with no review yet reports its state, how a cached icon is read.
+// alert read with no review yet reports its state, how a cached icon is read, how the tests'
+// tickets are stamped.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
 using garvito.ngp.Common;
@@ -119,5 +121,13 @@ public class BusinessLayerRulesTests
             Assert.DoesNotThrow(() => live.SetPortParams(new garvito.ru.MMSS.MonitorR.PortParams.Audio(50, 0)));
             live.Dispose();
         }
+    }
+
+    [Test]
+    public void TicketsMadeInARowHaveRisingTimestamps()
+    {
+        var stamps = Enumerable.Range(0, 3).Select(i => Testing.Utils.CreateTicket("D", "N", garvito.ru.InfraServer.ETicketType.ETT_Forget).Timestamp).ToList();
+        Assert.Less(string.CompareOrdinal(stamps[0], stamps[1]), 0);
+        Assert.Less(string.CompareOrdinal(stamps[1], stamps[2]), 0);
     }
 }

@@ -168,9 +168,9 @@ namespace Testing
         public static Ticket CreateTicket(string domain, string node, ETicketType type)
         {
             DateTime def = DateTime.UtcNow;
-            if (def == _timestamp)
+            if (def < _timestamp.AddMilliseconds(1))
             {
-                def = def.AddMilliseconds(1);
+                def = _timestamp.AddMilliseconds(1);
             }
             _timestamp = def;
             return new Ticket(domain, node, "", type, garvito.ngp.Common.Utils.ToPosixString(_timestamp), String.Empty);
