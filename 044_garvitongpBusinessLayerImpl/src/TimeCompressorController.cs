@@ -164,6 +164,12 @@ namespace garvito.ngp.BusinessLayer.Impl
                     throw new ArgumentException("The video port must differ from the VMDA port.");
                 }
 
+                if (_addedToMonitor && (videoPort != _portVideo || vmdaPort != _portVmda))
+                {
+                    Disconnect();
+                    _addedToMonitor = false;
+                }
+
                 _portVideo = videoPort;
                 _portVmda = vmdaPort;
                 SetRenderingParams(width, height, texture);
