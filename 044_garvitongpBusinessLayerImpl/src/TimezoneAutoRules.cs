@@ -109,7 +109,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 lock (_lockThis)
                 {
-                    return _rules.Keys;
+                    return new List<Timezone>(_rules.Keys);
                 }
             }
         }
