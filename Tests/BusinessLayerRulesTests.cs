@@ -1,8 +1,8 @@
 // Rules 044's jobs rest on, through 044's own code with no server: how a licensed feature's name is read
 // for the restriction count, how export options become the Setting union list, how an export session's
 // state is reported, how the archive's time-range enumerator walks the batches of a remote query, how an
-// alert read with no review yet reports its state, how a cached icon is read, how the tests'
-// tickets are stamped.
+// alert read with no review yet reports its state, how a cached icon is read, how a camera's timezone rules
+// answer after a failed start, how the tests' tickets are stamped.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,6 +108,24 @@ public class BusinessLayerRulesTests
         var icon = File.ReadAllBytes("tests/icon.png");
         CollectionAssert.AreEqual(icon, new BinaryReader(cache.Get("tests/icon")).ReadBytes(icon.Length));
         CollectionAssert.AreEqual(icon, new BinaryReader(cache.Get("tests/icon")).ReadBytes(icon.Length));
+    }
+
+    // A camera of no host: reading its rules fails while the rules are set up.
+    class NoHostCamera : System.Runtime.Remoting.Proxies.RealProxy
+    {
+        public NoHostCamera() : base(typeof(IVideoComponent)) { }
+        public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
+        {
+            var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
+            return new System.Runtime.Remoting.Messaging.ReturnMessage(null, null, 0, call.LogicalCallContext, call);
+        }
+    }
+
+    [Test]
+    public void TimezoneRulesOfACameraWhoseRulesFailedToLoadAreEmpty()
+    {
+        var rules = new TimezonesAutoRules((IVideoComponent)new NoHostCamera().GetTransparentProxy(), null);
+        CollectionAssert.IsEmpty(rules.GetAllRules().ToList());
     }
 
     [Test]

@@ -51,6 +51,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     catch (System.Exception e)
                     {
                         Log.Error(e, "Can not initialize, an error has occured");
+                        if (_triggers == null) _triggers = new Dictionary<Timezone, IAutomaticRulesTrigger>();
                         break;
                     }
                 }
