@@ -17,6 +17,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             internal RefreshInfoIntervalGuard()
             {
+                _timer.Dispose();
                 _timer = new System.Timers.Timer(REFRESH_INFO_INTERVAL_CORRECTED);
                 _timer.Elapsed+=  onTimer;
             }
@@ -32,6 +33,8 @@ namespace garvito.ngp.BusinessLayer.Impl
             public void Dispose()
             {
                 _timer.Elapsed -= onTimer;
+                _timer.Stop();
+                _timer.Dispose();
             }
 
             private int REFRESH_INFO_INTERVAL_CORRECTED
@@ -361,6 +364,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 
                 _connectionClosed = true;
             }
+
+            _guard.Dispose();
         }
 
         private bool checkCC
@@ -430,13 +435,13 @@ namespace garvito.ngp.BusinessLayer.Impl
             if (Interlocked.CompareExchange(ref this._sponsorNodeCheckingState._value, SPONSOR_NODE_IS_CHECHKING, SPONSOR_NODE_IS_NOT_CHECHKING) == SPONSOR_NODE_IS_CHECHKING)
             {
                 Log.Error("Previous RenewSession to hostagent  hang for {0} milliseconds", NodeKeepAlive);
-                _root.SendInvalidSponsorHost(InvalidSponsorHostReason.channelClosed);
+                _root?.SendInvalidSponsorHost(InvalidSponsorHostReason.channelClosed);
             }
             if (checkCC) return;
             if (!SecurityClient_RenewSession(_ptr))
             {
                 Log.Error("RenewSession Failed - send InvalidSponsorHost.");
-                _root.SendInvalidSponsorHost(InvalidSponsorHostReason.channelClosed);
+                _root?.SendInvalidSponsorHost(InvalidSponsorHostReason.channelClosed);
             }
             Interlocked.Exchange(ref this._sponsorNodeCheckingState._value, SPONSOR_NODE_IS_NOT_CHECHKING);
 
