@@ -1,12 +1,14 @@
 // Rules 044's jobs rest on, through 044's own code with no server: how a licensed feature's name is read
 // for the restriction count, how export options become the Setting union list, how an export session's
 // state is reported, how the archive's time-range enumerator walks the batches of a remote query, how an
-// alert read with no review yet reports its state, how a cached icon is read, how a camera's timezone rules
-// answer after a failed start, how the tests' tickets are stamped.
+// alert read with no review yet reports its state, how a cached icon is read, how a videowall
+// registration polls its coordinator, how a camera's timezone rules answer after a failed start, how the
+// tests' tickets are stamped.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using garvito.ngp.BusinessLayer;
 using garvito.ngp.BusinessLayer.Impl;
 using garvito.ngp.Common;
@@ -108,6 +110,47 @@ public class BusinessLayerRulesTests
         var icon = File.ReadAllBytes("tests/icon.png");
         CollectionAssert.AreEqual(icon, new BinaryReader(cache.Get("tests/icon")).ReadBytes(icon.Length));
         CollectionAssert.AreEqual(icon, new BinaryReader(cache.Get("tests/icon")).ReadBytes(icon.Length));
+    }
+
+    // A coordinator whose first poll takes longer than the 2000 ms poll period.
+    class SlowCoordinator : garvito.ru.Videowall.Coordinator
+    {
+        public int Running, MaxRunning, Polls;
+        public void RegisterWall(string hostname, int pid, int ppid, string name, string descriptiveName, garvito.ru.Videowall.VideowallStatusDesc status, out garvito.ru.Notification.Guid wallCookie, out int seqNumber) { throw new NotSupportedException(); }
+        public void UnregisterWall(garvito.ru.Notification.Guid wallCookie) { }
+        public garvito.ru.Videowall.WallInfo[] EnumerateWalls() { return new garvito.ru.Videowall.WallInfo[0]; }
+        public int SetControlData(garvito.ru.Notification.Guid wallId, int seqNumber, byte[] initial) { return seqNumber; }
+        public int AppendControlData(garvito.ru.Notification.Guid wallId, int seqNumber, byte[] addition) { return seqNumber; }
+        public void PollControlData(garvito.ru.Notification.Guid wallCookie, int seqNumber, out int newSeqNumber, out byte[] data, out bool reset)
+        {
+            var running = Interlocked.Increment(ref Running);
+            lock (this) MaxRunning = Math.Max(MaxRunning, running);
+            if (Interlocked.Increment(ref Polls) == 1)
+                Thread.Sleep(2500);
+            newSeqNumber = seqNumber + 1;
+            data = new byte[] { (byte)newSeqNumber };
+            reset = false;
+            Interlocked.Decrement(ref Running);
+        }
+    }
+
+    class Wall : IVideowallImpl
+    {
+        public readonly List<byte> Appended = new List<byte>();
+        public void SetControlData(byte[] data) { }
+        public void AppendControlData(byte[] data) { lock (Appended) Appended.AddRange(data); }
+        public void Disconnected() { }
+    }
+
+    [Test]
+    public void VideowallPollsOneAtATimeWhenAPollOutlastsThePeriod()
+    {
+        var coordinator = new SlowCoordinator();
+        var wall = new Wall();
+        using (new VideowallRegistration(new Robust<garvito.ru.Videowall.Coordinator>(() => coordinator), new garvito.ru.Notification.Guid(new byte[16]), 5, wall))
+            Thread.Sleep(5000);
+        Assert.AreEqual(1, coordinator.MaxRunning);
+        CollectionAssert.AreEqual(new byte[] { 6 }, wall.Appended);
     }
 
     // A camera of no host: reading its rules fails while the rules are set up.

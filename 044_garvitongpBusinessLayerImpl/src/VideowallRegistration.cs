@@ -28,8 +28,8 @@ namespace garvito.ngp.BusinessLayer.Impl
             _guid = g;
             _seqNumber = n;
             _wall = w;
-            // The first poll runs after 2000 ms and then every 2000 ms.
-            _timer = new Timer(timerCb, null, 2000, 2000);
+            // The first poll runs after 2000 ms and each next poll 2000 ms after the previous one ends.
+            _timer = new Timer(timerCb, null, 2000, Timeout.Infinite);
         }
 
         private void timerCb(object o)
@@ -61,6 +61,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 if (nseq == _seqNumber)
                 {
+                    rearm();
                     return;
                 }
                 _seqNumber = nseq;
@@ -72,6 +73,18 @@ namespace garvito.ngp.BusinessLayer.Impl
             else
             {
                 _wall.AppendControlData(data);
+            }
+            rearm();
+        }
+
+        private void rearm()
+        {
+            lock (_lock)
+            {
+                if (!_disposed)
+                {
+                    _timer.Change(2000, Timeout.Infinite);
+                }
             }
         }
 
