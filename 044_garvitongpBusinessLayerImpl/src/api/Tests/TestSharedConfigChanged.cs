@@ -41,7 +41,7 @@ namespace api.Tests
             if (_domain == null)
                 return;
             SharedConfig changedConf = new SharedConfig();
-            changedConf.NvrLogic.MaxEventAge.Add(TimeSpan.FromHours(1));
+            changedConf.NvrLogic.MaxEventAge = changedConf.NvrLogic.MaxEventAge.Add(TimeSpan.FromHours(1));
             bool called = false;
             SharedConfigChangedDelegate del = delegate(ISharedConfig newConfig) {
                 Assert.IsTrue(changedConf.Equals(newConfig));
