@@ -484,7 +484,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
             var notifier = new Robust<GSMNotifier>(
                         () => HostImpl.AdminHelper.RootContainer.FindExternalObject(Name + "/NotifyService") as GSMNotifier);
-            var control = new GSMNotifierTestControler(notifier, gsmUnit.GetUid(), recipients, message);
+            var control = new GSMNotifierTestControler(notifier, gsmUnit != null ? gsmUnit.GetUid() : string.Empty, recipients, message);
             return control;
         }
 
@@ -661,7 +661,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         protected override void OnDisposing()
         {
-            if (Unit.IsAcquired && Type == NotifierType.Gsm)
+            if (Type == NotifierType.Gsm)
                 HostImpl.GsmModemsChanged -= onGsmModemPortsChanged;
             
             base.OnDisposing();
