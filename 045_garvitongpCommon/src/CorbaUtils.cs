@@ -57,6 +57,14 @@ namespace garvito.ngp.Common
                 }
                 lock (endpointLock)
                 {
+                    lock (_lockNamingServiceContainers)
+                    {
+                        _namingServiceContainers.TryGetValue(endpoint, out result);
+                    }
+                    if (result != null)
+                    {
+                        return result;
+                    }
                     Log.Debug("endpoint<{0}>", endpoint);
                     lock (_lock)
                     {
@@ -85,7 +93,10 @@ namespace garvito.ngp.Common
             lock (_lockNamingServiceContainers)
             {
                 _namingServiceContainers.TryGetValue(endpoints, out container);
-                _namingServiceContainersLocks.TryGetValue(endpoints, out endpointLock);
+                lock (_lockNamingServiceContainersLocks)
+                {
+                    _namingServiceContainersLocks.TryGetValue(endpoints, out endpointLock);
+                }
             }
             if (container == null)
             {
@@ -103,7 +114,10 @@ namespace garvito.ngp.Common
                 _iiopChannel.DropAllHostConnections(endpoints);
                 container.Dispose();
                 container = null;
-                _namingServiceContainersLocks.Remove(endpoints);
+                lock (_lockNamingServiceContainersLocks)
+                {
+                    _namingServiceContainersLocks.Remove(endpoints);
+                }
             }
             lock (_lockNamingServiceContainers)
             {
