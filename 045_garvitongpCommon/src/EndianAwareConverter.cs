@@ -8,9 +8,7 @@ namespace garvito.ngp.Common
         public static UInt32 ToUInt32(Byte[] data, int offset, bool isLittleEndian)
         {
             if (BitConverter.IsLittleEndian != isLittleEndian)
-                return BitConverter.ToUInt32(BitConverter.IsLittleEndian
-                    ? data.Skip(offset).Take(4).Reverse().ToArray()
-                    : data, 0);
+                return BitConverter.ToUInt32(data.Skip(offset).Take(4).Reverse().ToArray(), 0);
 
             return BitConverter.ToUInt32(data, offset);
         }
@@ -18,9 +16,7 @@ namespace garvito.ngp.Common
         public static Int32 ToInt32(Byte[] data, int offset, bool isLittleEndian)
         {
             if (BitConverter.IsLittleEndian != isLittleEndian)
-                return BitConverter.ToInt32(BitConverter.IsLittleEndian
-                    ? data.Skip(offset).Take(4).Reverse().ToArray()
-                    : data, 0);
+                return BitConverter.ToInt32(data.Skip(offset).Take(4).Reverse().ToArray(), 0);
 
             return BitConverter.ToInt32(data, offset);
         }
