@@ -92,5 +92,11 @@ namespace Tests
 
             Assert.Throws<ApplicationException>(() => new CorbaRoot(""));
         }
+
+        [Test]
+        public void AnEscapedPercentSignStaysBeforeASpecifierLetter()
+        {
+            Assert.That(new FriendlyNameFormatter { HostName = "N" }.Format("%%h %h"), Is.EqualTo("%h N"));
+        }
     }
 }

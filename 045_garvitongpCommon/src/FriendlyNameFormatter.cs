@@ -206,10 +206,28 @@ namespace garvito.ngp.Common
 				result = this.GetDefault(true);
 			}
             List<Specification> specifications = this.GetSpecifications();
-            foreach (Specification tuple in specifications)
-			{
-				result = result.Replace(tuple.Name, tuple.Value);
-			}
+            System.Text.StringBuilder builder = new System.Text.StringBuilder();
+            int position = 0;
+            while (position < result.Length)
+            {
+                bool replaced = false;
+                foreach (Specification tuple in specifications)
+                {
+                    if (tuple.Name.Length > 0 && string.CompareOrdinal(result, position, tuple.Name, 0, tuple.Name.Length) == 0)
+                    {
+                        builder.Append(tuple.Value);
+                        position += tuple.Name.Length;
+                        replaced = true;
+                        break;
+                    }
+                }
+                if (!replaced)
+                {
+                    builder.Append(result[position]);
+                    position++;
+                }
+            }
+            result = builder.ToString();
 			return result;
 		}
 	}
