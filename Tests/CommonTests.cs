@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using NUnit.Framework;
@@ -97,6 +98,18 @@ namespace Tests
         public void AnEscapedPercentSignStaysBeforeASpecifierLetter()
         {
             Assert.That(new FriendlyNameFormatter { HostName = "N" }.Format("%%h %h"), Is.EqualTo("%h N"));
+        }
+
+        static IEnumerable<int> Numbers()
+        {
+            yield return 1;
+        }
+
+        [Test]
+        public void AnIteratorSequencePassesTheEmptyCheck()
+        {
+            var numbers = Numbers();
+            Assert.That(GuardBl.ArgumentNotNullOrEmpty(numbers, "numbers"), Is.SameAs(numbers));
         }
     }
 }

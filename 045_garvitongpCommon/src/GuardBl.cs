@@ -64,7 +64,6 @@ namespace garvito.ngp.Common
         {
             ArgumentNotNull(argumentValue, argumentName);
             var enumerator = argumentValue.GetEnumerator();
-            enumerator.Reset();
             if (!enumerator.MoveNext())
             {
                 processException(new ArgumentException(ENUMERABLE_IS_EMPTY, argumentName));
@@ -320,16 +319,19 @@ namespace garvito.ngp.Common
         /// <returns>true - если сообщение в черном списке и False - если нет</returns>
         private static bool checkIfMessageIsBlackListed(string message, TimeSpan timeoutForFutureMessages)
         {
-            bool result = false;
-            DateTime expiration;
-            if (_errorBlackList.TryGetValue(message, out expiration))
+            lock (_errorBlackList)
             {
-                result = DateTime.Now < expiration;
-            }
+                bool result = false;
+                DateTime expiration;
+                if (_errorBlackList.TryGetValue(message, out expiration))
+                {
+                    result = DateTime.Now < expiration;
+                }
 
-            if (!result)
-                _errorBlackList[message] = DateTime.Now + timeoutForFutureMessages;
-            return result;
+                if (!result)
+                    _errorBlackList[message] = DateTime.Now + timeoutForFutureMessages;
+                return result;
+            }
         }
 
         #endregion
