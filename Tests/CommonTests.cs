@@ -111,5 +111,16 @@ namespace Tests
             var numbers = Numbers();
             Assert.That(GuardBl.ArgumentNotNullOrEmpty(numbers, "numbers"), Is.SameAs(numbers));
         }
+
+        [Test]
+        public void AFailedAcquireRaisesNoAcquiredEvent()
+        {
+            var lazy = new garvito.ngp.Common.Lazy<string>(() => null);
+            int raised = 0;
+            lazy.Acquired += (s, e) => raised++;
+
+            Assert.Throws<LazyNullException>(() => { var value = lazy.Value; });
+            Assert.That(raised, Is.EqualTo(0));
+        }
     }
 }

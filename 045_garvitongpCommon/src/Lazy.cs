@@ -61,6 +61,7 @@ namespace garvito.ngp.Common
 						
 					_state = State.Failed;
 					_e = exception;
+					fireAcquired = false;
 				}
 				System.Threading.Monitor.PulseAll( _lock );
 			}
@@ -75,14 +76,19 @@ namespace garvito.ngp.Common
 		{
 			get
 			{
-				acquire();
-				lock (_lock)
+				for (;;)
 				{
-					if (State.Failed == _state)
-						throw new LazyNullException( _e );
-					if (State.Acquired == _state)
-						return _t;
-					throw new Exception( "logic error" );
+					acquire();
+					lock (_lock)
+					{
+						if (State.Failed == _state)
+							throw new LazyNullException( _e );
+						if (State.Acquired == _state)
+							return _t;
+						if (State.Uninitialized == _state || State.Acquiring == _state || State.NeedsReinitialize == _state)
+							continue;
+						throw new Exception( "logic error" );
+					}
 				}
 			}
 		}
