@@ -73,7 +73,7 @@ namespace garvito.ngp.Common.Logging
                 if (logger == null)
                     return Level.Error;
 
-                return logger.Hierarchy.Root.Level;
+                return logger.EffectiveLevel;
             }
         }
 
