@@ -1,7 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Threading;
 using NUnit.Framework;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Config;
@@ -121,6 +124,20 @@ namespace Tests
 
             Assert.Throws<LazyNullException>(() => { var value = lazy.Value; });
             Assert.That(raised, Is.EqualTo(0));
+        }
+
+        [Test]
+        public void AddRangeTellsEachItemOfASequence()
+        {
+            var list = new ObservableList<int>();
+            var told = new ManualResetEvent(false);
+            IList added = null;
+            list.CollectionChanged += (s, e) => { added = e.NewItems; told.Set(); };
+
+            list.AddRange(Enumerable.Range(1, 3).Where(i => i > 0));
+
+            Assert.That(told.WaitOne(5000));
+            Assert.That(added, Is.EqualTo(new[] { 1, 2, 3 }));
         }
     }
 }

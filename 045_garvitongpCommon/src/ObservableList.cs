@@ -10,6 +10,8 @@ namespace garvito.ngp.Common
 	{
 		List<T>	_baseList;
 		object	_lock	= new object();
+		Queue<Action>	_pending	= new Queue<Action>();
+		bool	_notifying;
 
 		//-----
 		public ObservableList()						{ _baseList = new List<T>();					}
@@ -20,8 +22,8 @@ namespace garvito.ngp.Common
 		public event NotifyCollectionChangedEventHandler CollectionChanged;
 
 		//-----
-		public IEnumerator<T> GetEnumerator()			{ return _baseList.GetEnumerator();				}
-		IEnumerator IEnumerable.GetEnumerator()			{ return _baseList.GetEnumerator();				}
+		public IEnumerator<T> GetEnumerator()			{ lock (_lock) return new List<T>( _baseList ).GetEnumerator();	}
+		IEnumerator IEnumerable.GetEnumerator()			{ return GetEnumerator();				}
 
 		//-----
 		public int Count
@@ -58,10 +60,11 @@ namespace garvito.ngp.Common
 		
 		public void AddRange(IEnumerable<T> collection)
 		{
+			var items = new List<T>( collection );
 			lock(_lock)
-				_baseList.AddRange( collection );
+				_baseList.AddRange( items );
 
-			onCollectionChanged( new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add,collection) );
+			onCollectionChanged( new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add,(IList)items) );
 		}
 
 		public void AddUnique(T item)
@@ -186,7 +189,8 @@ namespace garvito.ngp.Common
 		//-----
 		public bool Contains(T item)						
 		{ 
-			return _baseList.Contains(item);							
+			lock (_lock)
+				return _baseList.Contains(item);							
 		}
 
 		public bool ContainsAll(IEnumerable<T> items)
@@ -209,7 +213,34 @@ namespace garvito.ngp.Common
 			var handlers = CollectionChanged ;
 			
 			if (handlers != null)
-				ThreadPool.QueueUserWorkItem( (obj) => { handlers(this,args); } );
+			{
+				lock (_pending)
+				{
+					_pending.Enqueue( () => { handlers(this,args); } );
+					if (_notifying)
+						return;
+					_notifying = true;
+				}
+				ThreadPool.QueueUserWorkItem( (obj) => { drainNotifications(); } );
+			}
+		}
+
+		void drainNotifications()
+		{
+			while (true)
+			{
+				Action next;
+				lock (_pending)
+				{
+					if (_pending.Count == 0)
+					{
+						_notifying = false;
+						return;
+					}
+					next = _pending.Dequeue();
+				}
+				next();
+			}
 		}
 	}
 }
