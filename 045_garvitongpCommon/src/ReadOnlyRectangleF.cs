@@ -47,7 +47,8 @@ namespace garvito.ngp.Common
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			// Equals compares with a tolerance, so equal rectangles must share one hash value.
+			return 0;
 		}
 	}
 }
