@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Xml.Serialization;
 using NUnit.Framework;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Config;
@@ -138,6 +139,20 @@ namespace Tests
 
             Assert.That(told.WaitOne(5000));
             Assert.That(added, Is.EqualTo(new[] { 1, 2, 3 }));
+        }
+
+        [Test]
+        public void AnExceptionTypeWithoutMembersComesBackFromItsXml()
+        {
+            var orb = omg.org.CORBA.OrbServices.GetSingleton();
+            var serializer = new XmlSerializer(typeof(TypeCodeContainer), new XmlRootAttribute("types"));
+            var stream = new MemoryStream();
+            serializer.Serialize(stream, new TypeCodeContainer(new[] { orb.create_exception_tc("IDL:E:1.0", "E", new omg.org.CORBA.StructMember[0]) }));
+            stream.Position = 0;
+
+            var back = ((TypeCodeContainer)serializer.Deserialize(stream)).TypeCodes;
+            Assert.That(new object[] { back[0].kind(), back[0].id(), back[0].member_count() },
+                Is.EqualTo(new object[] { omg.org.CORBA.TCKind.tk_except, "IDL:E:1.0", 0 }));
         }
     }
 }

@@ -80,7 +80,7 @@ namespace garvito.ngp.Common.Serialization
         }
         internal omg.org.CORBA.TypeCode[] GetTypeCodes(Dictionary<string, omg.org.CORBA.TypeCode> ready)
         {
-            omg.org.CORBA.TypeCode[] ret = new omg.org.CORBA.TypeCode[types.Length];
+            omg.org.CORBA.TypeCode[] ret = new omg.org.CORBA.TypeCode[types == null ? 0 : types.Length];
             for (int i = 0; i < ret.Length; i++)
             {
                 ret[i] = types[i].GetTypeCode(ready);
@@ -328,7 +328,7 @@ namespace garvito.ngp.Common.Serialization
             if (kind != omg.org.CORBA.TCKind.tk_struct && kind != omg.org.CORBA.TCKind.tk_except)
                 throw new NotImplementedException();
             omg.org.CORBA.TypeCode[] refined = member_types.GetTypeCodes(ready);
-            if (refined.Length == 0 || refined.Length != member_names.Length)
+            if ((refined.Length == 0 && kind == omg.org.CORBA.TCKind.tk_struct) || refined.Length != member_names.Length)
                 throw new NotImplementedException();
             omg.org.CORBA.StructMember[] members = new omg.org.CORBA.StructMember[refined.Length];
             for (int i = 0; i < refined.Length; i++)
