@@ -17,7 +17,9 @@ namespace garvito.ngp.Common
 			
 			try
 			{
-				Process.Start( appStartInfo );
+				using (Process.Start( appStartInfo ))
+				{
+				}
 				return true;
 			}
 			catch (Exception)
@@ -46,7 +48,8 @@ namespace garvito.ngp.Common
 				startInfo.RedirectStandardError  = true;
 				startInfo.CreateNoWindow 		 = true;
 
-				var p = new Process(){ StartInfo = startInfo };
+				using (var p = new Process(){ StartInfo = startInfo })
+				{
 				var so = new StringBuilder();
 
 				p.OutputDataReceived += new DataReceivedEventHandler ( (sender, args) => 
@@ -67,6 +70,7 @@ namespace garvito.ngp.Common
 				p.WaitForExit();
 				serr = se.ToString();
 				sout = so.ToString();
+				}
 			}
 			catch (Exception ex)
 			{
