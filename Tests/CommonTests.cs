@@ -154,5 +154,20 @@ namespace Tests
             Assert.That(new object[] { back[0].kind(), back[0].id(), back[0].member_count() },
                 Is.EqualTo(new object[] { omg.org.CORBA.TCKind.tk_except, "IDL:E:1.0", 0 }));
         }
+
+        [Test]
+        public void AnInvalidPortBaseFallsBackToTheDefault()
+        {
+            string saved = Environment.GetEnvironmentVariable("NGP_PORT_BASE");
+            Environment.SetEnvironmentVariable("NGP_PORT_BASE", "auto");
+            try
+            {
+                Assert.That(Utils.NgpPortBase, Is.EqualTo(Utils.DEFAULT_NGP_PORT_BASE));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NGP_PORT_BASE", saved);
+            }
+        }
     }
 }

@@ -25,8 +25,8 @@ namespace garvito.ngp.Common
             get
             {
                 var result = DEFAULT_NGP_PORT_BASE;
-                if (Environment.GetEnvironmentVariable("NGP_PORT_BASE") is { } port)
-                    ushort.TryParse(port, out result);
+                if (Environment.GetEnvironmentVariable("NGP_PORT_BASE") is { } port && ushort.TryParse(port, out var parsed))
+                    result = parsed;
                 return result;
             }
         }
