@@ -1,7 +1,8 @@
 /*
  * Supplies the cell styles a DataGridView uses to mark component rows as errors, read-only or
- * already installed. Each property builds a fresh DataGridViewCellStyle and a new Font on every
- * get, so a caller can change the returned style without affecting any other cell that uses it.
+ * already installed. Each property builds a fresh DataGridViewCellStyle on every get, sharing one
+ * immutable Font per style, so a caller can change the returned style without affecting any other
+ * cell that uses it.
  */
 using System.Drawing;
 using System.Windows.Forms;
@@ -10,6 +11,8 @@ namespace Setup
 {
     class CellStyles
     {
+        private static readonly Font ReadOnlyFont = new Font(new FontFamily("Tahoma"), 8);
+        private static readonly Font InstalledFont = new Font(new FontFamily("Tahoma"), 8, FontStyle.Italic);
         public static DataGridViewCellStyle ErrorStyle
         {
             get
@@ -35,7 +38,7 @@ namespace Setup
                                SelectionForeColor = Color.Gray,
                                Alignment = DataGridViewContentAlignment.MiddleLeft,
                                WrapMode = DataGridViewTriState.False,
-                               Font = new Font(new FontFamily("Tahoma"), 8)
+                               Font = ReadOnlyFont
                            };
             }
         }
@@ -48,7 +51,7 @@ namespace Setup
                 // otherwise inherit.
                 return new DataGridViewCellStyle()
                            {
-                               Font = new Font(new FontFamily("Tahoma"), 8, FontStyle.Italic)
+                               Font = InstalledFont
                            };
             }
         }
