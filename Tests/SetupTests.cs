@@ -49,17 +49,19 @@ namespace Tests
             StringAssert.EndsWith("NOOSCHECK=1 SERVER_NAME=node 1 INSTALLTYPE=Client", record[0]);
         }
 
-        [Test]
-        public void UninstallRunsTheProductsUninstallStringThroughMsiexec()
+        [TestCase("msiexec.exe")]
+        [TestCase("MsiExec.exe")]
+        public void UninstallRunsTheProductsUninstallStringThroughMsiexec(string installer)
         {
             using (var key = Registry.LocalMachine.CreateSubKey(Constants.ProductUninstallRegKey))
-                key.SetValue("UninstallString", "msiexec.exe /X{3F2504E0-4F89-11D3-9A0C-0305E82C3301}");
+                key.SetValue("UninstallString", installer + " /X{3F2504E0-4F89-11D3-9A0C-0305E82C3301}");
             var record = Path.Combine(_dir, "msiexec.record");
             Environment.SetEnvironmentVariable("MSIEXEC_RECORD", record);
             string directory = Environment.CurrentDirectory;
             Environment.CurrentDirectory = Programs.BinDir;
             Program.IsSilentInstall = true;
             Program.IsToRemoveAll = true;
+            Program.CurrentInstallCommandLine = "";
             try
             {
                 typeof(Program).Assembly.GetType("Setup.InstallerActions").GetMethod("UninstallProduct", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);

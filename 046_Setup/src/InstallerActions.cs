@@ -86,15 +86,18 @@ namespace Setup
 
             try
             {
-                string getUninstallString
-                    = Registry.LocalMachine.OpenSubKey(Constants.ProductUninstallRegKey).GetValue("UninstallString").ToString();
+                string getUninstallString;
+                using (RegistryKey uninstallKey = Registry.LocalMachine.OpenSubKey(Constants.ProductUninstallRegKey))
+                {
+                    getUninstallString = uninstallKey.GetValue("UninstallString").ToString();
+                }
                 if (!string.IsNullOrEmpty(getUninstallString))
                 {
                     string uninstallProcessName = "msiexec.exe";
                     // TrimStart drops any leading run of characters from the set in "msiexec.exe "
-                    // (case-sensitive), not the exact prefix; for example, "msiexec.exe /X{id}"
+                    // (in either case), not the exact prefix; for example, "msiexec.exe /X{id}"
                     // becomes "/X{id}".
-                    string pathForUninstall = getUninstallString.TrimStart((uninstallProcessName + " ").ToCharArray());
+                    string pathForUninstall = getUninstallString.TrimStart((uninstallProcessName + uninstallProcessName.ToUpperInvariant() + " ").ToCharArray());
                     InstallFunctions.InstallSingleProcess(
                         uninstallProcessName, pathForUninstall + " " + Program.CurrentInstallCommandLine);
                 }
