@@ -31,7 +31,7 @@ namespace Setup
         }
         public void Info(Exception t, string logEntry)
         {
-            Info(logEntry);
+            Info(logEntry + Environment.NewLine + t);
         }
         public void Warn(string logEntry)
         {
@@ -39,7 +39,7 @@ namespace Setup
         }
         public void Warn(Exception t, string logEntry)
         {
-            Warn(logEntry);
+            Warn(logEntry + Environment.NewLine + t);
         }
         public void Error(string logEntry)
         {
@@ -47,7 +47,7 @@ namespace Setup
         }
         public void Error(Exception t, string logEntry)
         {
-            Error(logEntry);
+            Error(logEntry + Environment.NewLine + t);
         }
         public void Fatal(string logEntry)
         {
@@ -55,7 +55,7 @@ namespace Setup
         }
         public void Fatal(Exception t, string logEntry)
         {
-            Fatal(logEntry);
+            Fatal(logEntry + Environment.NewLine + t);
         }
         public void Shutdown()
         {
