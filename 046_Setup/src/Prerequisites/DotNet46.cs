@@ -70,7 +70,10 @@ namespace Setup.Prerequisites
         }
         public Constants.InstallStatus IsInstalled(string pathToExe)
         {
-            if (RegistryHelper.GetRegStringValue(Dotnet46InstallRegKey, "Install", Program.CurrentOsInfo.CurrentPlatform) == "1")
+            int release;
+            if (RegistryHelper.GetRegStringValue(Dotnet46InstallRegKey, "Install", Program.CurrentOsInfo.CurrentPlatform) == "1"
+                && int.TryParse(RegistryHelper.GetRegStringValue(Dotnet46InstallRegKey, "Release", Program.CurrentOsInfo.CurrentPlatform), out release)
+                && release >= 394254)
             {
                 return Constants.InstallStatus.Installed;
             }
