@@ -76,6 +76,22 @@ namespace Tests
         }
 
         [Test]
+        public void QueuedFileRenamesMeanARestartIsPending()
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(@"System\CurrentControlSet\Control\Session Manager"))
+                key.SetValue("PendingFileRenameOperations", new[] { @"\??\C:\old.dll", "" }, RegistryValueKind.MultiString);
+            try
+            {
+                Assert.That(typeof(Program).GetMethod("IsRestartPending", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null), Is.True);
+            }
+            finally
+            {
+                using (var key = Registry.LocalMachine.OpenSubKey(@"System\CurrentControlSet\Control\Session Manager", true))
+                    key.DeleteValue("PendingFileRenameOperations");
+            }
+        }
+
+        [Test]
         public void TheFirstArgumentNamingAnActionDecides()
         {
             Assert.That(new CommandParams(new[] { "/lang=en", "/r", "/x" }).Action, Is.EqualTo(Constants.InstallationAction.Repair));

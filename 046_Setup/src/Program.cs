@@ -431,7 +431,8 @@ namespace Setup
             return _mutex.WaitOne(0, false);
         }
 
-        private const string PendingFileRenameRegKey = @"System\CurrentControlSet\Control\Session Manager\PendingFileRenameOperations";
+        private const string PendingFileRenameRegKey = @"System\CurrentControlSet\Control\Session Manager";
+        private const string PendingFileRenameValue = "PendingFileRenameOperations";
 
         internal static bool IsRestartPending()
         {
@@ -440,7 +441,8 @@ namespace Setup
                 using (RegistryKey subKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32)
                     .OpenSubKey(PendingFileRenameRegKey, false))
                 {
-                    if (subKey.GetValueNames().Length != 0)
+                    string[] pendingRenames = subKey.GetValue(PendingFileRenameValue) as string[];
+                    if (pendingRenames != null && pendingRenames.Length != 0)
                     {
                         return true;
                     }
@@ -633,8 +635,13 @@ namespace Setup
 
                 Constants.InstallStatus componentInstallStatus = (Constants.InstallStatus)row["InstallStatus"];
 
+                if (componentInstallStatus == Constants.InstallStatus.Reinstall)
+                    component.Uninstall();
+
                 if ((componentInstallStatus == Constants.InstallStatus.Absent) ||
-                    (componentInstallStatus == Constants.InstallStatus.Oldversion))
+                    (componentInstallStatus == Constants.InstallStatus.Oldversion) ||
+                    (componentInstallStatus == Constants.InstallStatus.Reinstall) ||
+                    (componentInstallStatus == Constants.InstallStatus.Noinfo))
                     installCommandLine = component.InstallCommandLine;
                 else if (componentInstallStatus == Constants.InstallStatus.Installed)
                     installCommandLine = component.RepairCommandLine;
