@@ -76,6 +76,24 @@ namespace Tests
         }
 
         [Test]
+        public void ASwitchInTheCommandLineLeavesTheFollowingParametersToBeRemoved()
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(Constants.ProductSetupPropertyRegKey))
+                key.SetValue("INSTALLTYPE", "Client");
+            Program.CurrentInstallCommandLine = " /norestart INSTALLTYPE=\"Client\"";
+            try
+            {
+                typeof(Program).Assembly.GetType("Setup.RegistryParams").GetMethod("RemoveParamsFromRegistry").Invoke(null, null);
+            }
+            finally
+            {
+                Program.CurrentInstallCommandLine = "";
+            }
+            using (var key = Registry.LocalMachine.OpenSubKey(Constants.ProductSetupPropertyRegKey))
+                Assert.That(key.GetValue("INSTALLTYPE"), Is.Null);
+        }
+
+        [Test]
         public void QueuedFileRenamesMeanARestartIsPending()
         {
             using (var key = Registry.LocalMachine.CreateSubKey(@"System\CurrentControlSet\Control\Session Manager"))

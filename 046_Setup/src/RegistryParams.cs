@@ -112,7 +112,7 @@ namespace Setup
                     string[] cmd = Program.CurrentInstallCommandLine.Split(' ');
                     foreach (string cmdstr in cmd)
                     {
-                        string Key = string.IsNullOrEmpty(cmdstr) ? "" : cmdstr.Substring(0, cmdstr.IndexOf('='));                          
+                        string Key = string.IsNullOrEmpty(cmdstr) || cmdstr.IndexOf('=') < 0 ? "" : cmdstr.Substring(0, cmdstr.IndexOf('='));                          
                         if (!string.IsNullOrEmpty(Key))
                         { 
                             try
