@@ -121,7 +121,7 @@ namespace Setup
             // from http://www.osnews.com/story/19476/WinNT_4_to_Windows_Vista_Version_Numbers
             bWinVista = osInfo.Version.Major == 6 && osInfo.Version.Minor == 0 && productType == 1;
             // Win2008 = Server2008
-            bWin2008 = osInfo.Version.Major == 6 && osInfo.Version.Minor == 0 && productType == 3;
+            bWin2008 = osInfo.Version.Major == 6 && osInfo.Version.Minor == 0 && productType != 1;
 
             bWin7_Server2008R2 = osInfo.Version.Major == 6 && osInfo.Version.Minor == 1;
             bWin8_WinServer2012 = osInfo.Version.Major == 6 && osInfo.Version.Minor == 2;
