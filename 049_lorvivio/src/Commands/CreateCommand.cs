@@ -85,8 +85,11 @@ namespace lorvivio.Commands
                     if (!string.IsNullOrEmpty(vmdaName))
                     {
                         var db = currentHost.VmdaDatabases.FirstOrDefault();
-                        db.AddSource(vmdaName);
-                        db.GetSettings().Save();
+                        if (db != null)
+                        {
+                            db.AddSource(vmdaName);
+                            db.GetSettings().Save();
+                        }
                     }
                 }
                 if (!found)
