@@ -230,6 +230,12 @@ public class LorvivioTests
     }
 
     [Test]
+    public void DeletingARuleThatDoesNotExistIsNotFound()
+    {
+        Assert.AreEqual(ECommandResult.NotFoundError, Run(string.Format("delete rule id=\"{0}\";", Guid.NewGuid()))[0].Result);
+    }
+
+    [Test]
     public void WebServerSettingsAreUpdated()
     {
         AllSucceed(Run("update webserver Port=8091;"));

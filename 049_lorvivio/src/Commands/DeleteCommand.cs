@@ -341,7 +341,8 @@ namespace lorvivio.Commands
             ISharedConfig sharedConfig;
             blProvider.Root.Domain.GetSharedConfig(out sharedConfig);
             IDictionary<Guid, IMacro>  macros = sharedConfig.NvrLogic.GetMacros();
-            macros.Remove(Guid.Parse(_parsedCommand.ObjectId));
+            if (!macros.Remove(Guid.Parse(_parsedCommand.ObjectId)))
+                return new CommandResult(ECommandResult.NotFoundError, "Can't find rule to delete");
             sharedConfig.NvrLogic.SetMacros(macros);
             blProvider.Root.Domain.SetSharedConfig(sharedConfig, false);
 
