@@ -284,8 +284,10 @@ namespace lorvivio.Commands
             info.Children = _equipmentParser.Parse(ipDevice.Equipment, _printSettings);
             var settings = ((IConfigurable)ipDevice).GetSettings();
             settings.Update();
-            var videoChannels = (settings.PropertiesValue.FirstOrDefault(setting => setting.Key.Name == "VideoChannels")
-                                         .Value.Value as IUnitCollection<VideoChannelUnit>);
+            var videoChannelsSetting = settings.PropertiesValue.FirstOrDefault(setting => setting.Key.Name == "VideoChannels");
+            var videoChannels = (videoChannelsSetting.Value == null
+                                     ? null
+                                     : videoChannelsSetting.Value.Value as IUnitCollection<VideoChannelUnit>);
             if (videoChannels == null)
             {
                 throw new Exception("Can't get IUnitCollection<VideoChannelUnit> from VideoChannels unit");
