@@ -16,7 +16,7 @@ namespace lorvivio.Commands.Replication
     internal class StartReplicationCommand : ICommand
     {
         private const string MAX_SPEED = "maximum";
-        private static readonly HashSet<string> SPEED_VALUES = new HashSet<string>( new[] {"1", "2", "4", "8", "16", "32", MAX_SPEED} );
+        private static readonly HashSet<string> SPEED_VALUES = new HashSet<string>( new[] {"1", "2", "4", "8", "16", "32", MAX_SPEED}, StringComparer.OrdinalIgnoreCase );
         private static readonly DateTime EPOCH = new DateTime( 1970, 1, 1, 0, 0, 0, 0 );
 
         private readonly StartReplicationParameters _parameters;
