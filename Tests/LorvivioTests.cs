@@ -198,6 +198,17 @@ public class LorvivioTests
     }
 
     [Test]
+    public void GroupBindOfACameraThatDoesNotExistIsNotFound()
+    {
+        var created = Run("create group ShortName=g912 LongName=\"Group 912\";");
+        AllSucceed(created);
+        string id = created[0].Message.Substring("Creating group ".Length);
+        string camera = string.Format("hosts/{0}/DeviceIpint.912/SourceEndpoint.video:0:0", Node);
+        Assert.AreEqual(ECommandResult.NotFoundError, Run(string.Format("update group id=\"{0}\" Bind=\"{1}\";", id, camera))[0].Result);
+        AllSucceed(Run(string.Format("delete group id=\"{0}\";", id)));
+    }
+
+    [Test]
     public void UserOfANewRoleSignsInWithItsPasswordUntilDeleted()
     {
         string role = Guid.NewGuid().ToString();

@@ -180,6 +180,12 @@ namespace lorvivio.Commands
                     else if (!groupUpdateParams.Unbind.Any())
                         return new CommandResult(ECommandResult.Error, "objectId is not set. Supported parameters are: " + GroupUpdateParameters.GetParameterList());
 
+                    var missing = groupUpdateParams.Unbind.FirstOrDefault(id => !currentHost.Cameras.Any(c => c.Name.Equals(id, StringComparison.Ordinal)));
+                    if (missing == null && group != null)
+                        missing = groupUpdateParams.Bind.FirstOrDefault(id => !currentHost.Cameras.Any(c => c.Name.Equals(id, StringComparison.Ordinal)));
+                    if (missing != null)
+                        return new CommandResult(ECommandResult.NotFoundError, string.Format("Can't find camera \"{0}\"", missing));
+
                     foreach (var id in groupUpdateParams.Bind)
                     {
                         if (group != null)
@@ -303,13 +309,13 @@ namespace lorvivio.Commands
                 .Select(roleParams.ApplyChanges)
                 .ToArray();
 
-            roleParams.EntityPermissions.SavePermissions(blProvider);
-
             if (!modifiedRoles.Any())
             {
                 return new CommandResult(ECommandResult.NotFoundError,
                         "Can't find roles to update. Use 'Name' or 'Id' parameters to identify objects");
             }
+
+            roleParams.EntityPermissions.SavePermissions(blProvider);
 
             var configPacket = new SecurityConfigPacket
             {
