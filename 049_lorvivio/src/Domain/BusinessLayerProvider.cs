@@ -326,7 +326,7 @@ namespace lorvivio.Domain
             var val1 = string.Empty;
             var val2 = string.Empty;
             if (lastCommand.TryGetValue(parameterName, out val1) != newCommand.TryGetValue(parameterName, out val2)) return false;
-            return val1.Equals(val2, StringComparison.Ordinal);
+            return string.Equals(val1, val2, StringComparison.Ordinal);
         }
 
         private void subscribe(IRoot root)
@@ -368,6 +368,7 @@ namespace lorvivio.Domain
                 return;
             }
             var archiveTypedColleciton = host.Archives as IArchiveRemovedNotifier;
+            if (archiveTypedColleciton == null) return;
             if (collectionChangeEventArgs.Action == CollectionChangeAction.Add)
             {
                 archiveTypedColleciton.ArchiveRemoved += onArchiveRemoved;
@@ -437,7 +438,7 @@ namespace lorvivio.Domain
                 
                 successOrFailedAttemtFiles.ForEach(file => _busyArchiveFiles.Remove(file));
 
-                if (!_busyArchiveFiles.Any())
+                if (!_busyArchiveFiles.Any() && _removeBusyArchiveFilesTimer != null)
                 {
                     _removeBusyArchiveFilesTimer.Dispose();
                     _removeBusyArchiveFilesTimer = null;
