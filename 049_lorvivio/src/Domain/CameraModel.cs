@@ -49,7 +49,7 @@ namespace lorvivio.Domain
         {
             bool isConfigChanged = false;
 
-            if (!string.IsNullOrEmpty(DefaultArchive))
+            if (!string.IsNullOrEmpty(DefaultArchive) && DefaultArchive != "<null>")
             {
                 var archive = camera.Host.Archives.FirstOrDefault(arch => arch.Name.Equals(DefaultArchive));
                 if (archive == null)
