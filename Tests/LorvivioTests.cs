@@ -247,6 +247,19 @@ public class LorvivioTests
     }
 
     [Test]
+    public void RuleKeepsTheLifetimeOfItsEventRule()
+    {
+        string id = Guid.NewGuid().ToString();
+        AllSucceed(Run("create model id=m911 type=CommonModeModel Enabled=true; " +
+            "create model id=c911 type=TimezoneConditionModel TimezoneId=\"00000000-0000-0000-0000-000000000000\"; " +
+            "create model id=a911 type=GenerateAlertActionModel Zone=z911 Archive=a911; " +
+            "create model id=r911 type=MacroActionRuleModel Action=a911 MaxLifeTime=\"00:05:00\"; " +
+            string.Format("create rule id=\"{0}\" Name=R911 Mode=m911 Conditions=c911 EventRules=r911;", id)));
+        StringAssert.Contains("\"MaxLifeTime\":\"00:05:00\"", Json(Run(string.Format("list rule id=\"{0}\";", id))[0]));
+        AllSucceed(Run(string.Format("delete rule id=\"{0}\";", id)));
+    }
+
+    [Test]
     public void WebServerSettingsAreUpdated()
     {
         AllSucceed(Run("update webserver Port=8091;"));

@@ -30,6 +30,7 @@ namespace lorvivio.Domain.Rules
         public override object Build()
         {
             var rule = new MacroActionRule();
+            rule.MaxLifeTime = MaxLifeTime;
             UInt16 index = 0;
             CancelConditions.ForEach(condition => rule.CancelConditions[index++] = condition.Build());
             rule.Action = Action.Build();
