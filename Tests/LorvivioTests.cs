@@ -445,6 +445,40 @@ public class LorvivioTests
             "a statement without its object type");
     }
 
+    public class Indexed
+    {
+        public List<int> Items { get; set; }
+        public List<Indexed> Nested { get; set; }
+        public Indexed Empty { get; set; }
+    }
+
+    /// <summary>Parses each parameter into a fresh holder; returns those that set a value or threw.</summary>
+    private List<string> ParametersThatSetOrThrow(params string[] parameters)
+    {
+        var failed = new List<string>();
+        foreach (var parameter in parameters)
+        {
+            var holder = new Indexed { Items = new List<int> { 1 }, Nested = new List<Indexed> { new Indexed { Items = new List<int> { 1 } } } };
+            var command = new CommonCommandParser().GetNextCommand(new StreamTokenizer(new MemoryStream(Encoding.UTF8.GetBytes("update ipint " + parameter + ";"))));
+            try
+            {
+                if (_container.GetExportedValue<ParametersParser>().Parse(command, holder) || holder.Items[0] != 1 || holder.Nested[0].Items[0] != 1)
+                    failed.Add(parameter);
+            }
+            catch (Exception e)
+            {
+                failed.Add(parameter + ": " + e.GetType().Name);
+            }
+        }
+        return failed;
+    }
+
+    [Test]
+    public void ListIndexersOutsideTheListAreIgnored()
+    {
+        CollectionAssert.AreEqual(new[] { "Items[0]=5" }, ParametersThatSetOrThrow("Items[0]=5", "Items[1]=5", "Items[-1]=5"));
+    }
+
     [Test]
     public void HttpRequestsBecomeCommandsByRoute()
     {

@@ -23,6 +23,8 @@ namespace lorvivio.Parsers
                 return false;
 
             var obj = System.ComponentModel.TypeDescriptor.GetConverter(_valueType).ConvertFromInvariantString(propertyValue);
+            if (_indexer < 0 || _indexer >= _list.Count)
+                return false;
             _list[_indexer] = obj;
             return true;
         }
