@@ -480,6 +480,13 @@ public class LorvivioTests
     }
 
     [Test]
+    public void NestedOrNotNumericListIndexersThatFindNothingAreIgnored()
+    {
+        CollectionAssert.AreEqual(new[] { "Nested[0].Items[0]=5" }, ParametersThatSetOrThrow("Nested[0].Items[0]=5",
+            "Items[x]=5", "Nested[x].Items[0]=5", "Nested[-1].Items[0]=5", "Nested[1].Items[0]=5", "Empty.Items[0]=5"));
+    }
+
+    [Test]
     public void HttpRequestsBecomeCommandsByRoute()
     {
         var parser = new HttpRequestParser();

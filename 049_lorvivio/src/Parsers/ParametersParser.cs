@@ -76,6 +76,8 @@ namespace lorvivio.Parsers
                 }
 
                 retObject = pi.GetValue(retObject, null);
+                if(retObject == null)
+                    return null;
                 if(retObject is IDictionary)
                 {
                     IDictionary dictionary = retObject as IDictionary;
@@ -87,8 +89,8 @@ namespace lorvivio.Parsers
                 {
                     IList list = retObject as IList;
 
-                    var indexNum = int.Parse(namePart.Indexer);
-                    if (indexNum >= list.Count)
+                    int indexNum;
+                    if (!int.TryParse(namePart.Indexer, out indexNum) || indexNum < 0 || indexNum >= list.Count)
                         return null;
 
                     retObject = list[indexNum];
@@ -135,7 +137,13 @@ namespace lorvivio.Parsers
                         }
                         else if (collectionObj is IList)
                         {
-                            return new ListIndexerWrapper(types[0], collectionObj as IList, int.Parse(namePart.Indexer));
+                            int index;
+                            if (!int.TryParse(namePart.Indexer, out index))
+                            {
+                                Log.Debug("Property '{0}' has non-numeric list indexer", info.Name);
+                                return null;
+                            }
+                            return new ListIndexerWrapper(types[0], collectionObj as IList, index);
                         }
                     }
 
