@@ -487,6 +487,14 @@ public class LorvivioTests
     }
 
     [Test]
+    public void QuoteLeftOpenAtTheEndOfInputIsABrokenToken()
+    {
+        var tokenizer = new StreamTokenizer(new MemoryStream(Encoding.UTF8.GetBytes("create ipint Name=\"open")));
+        var e = Assert.Throws<InvalidTokenException>(() => new CommonCommandParser().GetNextCommand(tokenizer));
+        Assert.AreEqual(ETokenizerProcessResult.BrokenToken, e.ErrorCode);
+    }
+
+    [Test]
     public void HttpRequestsBecomeCommandsByRoute()
     {
         var parser = new HttpRequestParser();

@@ -53,6 +53,13 @@ namespace lorvivio.Parsers
                 _lastSymbolType = symbolType;
             }
 
+            if(returnedToken == null && _state == StreamTokenizerState.Group)
+            {
+                _escapeCharSpotted = false;
+                _state = StreamTokenizerState.Normal;
+                return buildToken(ETokenStatus.Broken);
+            }
+
             return returnedToken ?? buildToken(ETokenStatus.Ok);
         }
 
