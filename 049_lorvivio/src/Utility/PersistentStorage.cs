@@ -39,6 +39,14 @@ namespace lorvivio.Utility
             catch (System.Exception ex)
             {
                 Log.Error(ex, "Error while storing lorvivio data by key '{0}'", key);
+                try
+                {
+                    File.Delete(getTempObjectPathByKey(key));
+                }
+                catch (System.Exception deleteEx)
+                {
+                    Log.Error(deleteEx, "Can't remove temporary file for key '{0}'", key);
+                }
             }
 
             return false;
