@@ -108,9 +108,17 @@ namespace lorvivio.Utility
         private void stop()
         {
             _isActive = false;
-            lock (_tracker)
+            var tracker = _tracker;
+            if (tracker == null)
             {
-                _tracker.Stop();
+                return;
+            }
+            lock (tracker)
+            {
+                if (_tracker != null)
+                {
+                    _tracker.Stop();
+                }
             }
         }
 
