@@ -401,6 +401,17 @@ public class LorvivioTests
     }
 
     [Test]
+    public void MigrationGoesOnPastACustomParameterThatFails()
+    {
+        RunProgram(Connect + CreateDevice(913), "");
+        string output = RunProgram(Connect + "update ipint id=\"DeviceIpint.913$\" BlockingConfiguration=maybe DisplayName=\"Migrated 913\"; flush; exit;",
+            "ignore_err_during_update_params");
+        StringAssert.EndsWith("exit: Finished\n", output.Replace("\r", ""));
+        StringAssert.Contains("\"DisplayName\": \"Migrated 913\"", RunProgram(Connect + "list ipint id=\"DeviceIpint.913$\";", ""));
+        RunProgram(Connect + "delete ipint id=\"DeviceIpint.913$\"; flush;", "");
+    }
+
+    [Test]
     public void StatementGrammarFillsTheCommandAndUnescapesOnlyPlainValues()
     {
         var tokenizer = new StreamTokenizer(new MemoryStream(Encoding.UTF8.GetBytes(

@@ -94,6 +94,11 @@ namespace lorvivio.Utility
                     catch (Exception e)
                     {
                         Log.Error(e, "Can't set parameter '{0}' with value '{1}'", kvp.Key, kvp.Value);
+                        if (ignoreErrors)
+                        {
+                            continue;
+                        }
+
                         throw new BadCommandException(string.Format("Can't set parameter '{0}' with value '{1}'", kvp.Key, kvp.Value));
                     }
                 }
