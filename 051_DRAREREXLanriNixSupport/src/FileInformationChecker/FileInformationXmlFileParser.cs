@@ -18,7 +18,7 @@ namespace DRAREREX.LanriNix.Support.FileInformationChecker
 
 		public IEnumerable<FileInformation> Parse()
 		{
-			using (FileStream inputFileStream = new FileStream(_inputFileName, FileMode.Open))
+			using (FileStream inputFileStream = new FileStream(_inputFileName, FileMode.Open, FileAccess.Read))
 			{
 				FileInformationXmlStreamParser parser = new FileInformationXmlStreamParser(inputFileStream);
 				// Deserialize builds the whole List before the using closes the stream, so the
