@@ -34,7 +34,7 @@ namespace DRAREREX.LanriNix.Support.Operations
                 var processStartInfo = new ProcessStartInfo
                 {
                     WorkingDirectory = Locations.ReportFolder,
-                    Arguments = string.Format(PROCESS_PARAMS, Path.Combine(Locations.ReportFolder, "cpu_info")),
+                    Arguments = string.Format(PROCESS_PARAMS, "\"" + Path.Combine(Locations.ReportFolder, "cpu_info") + "\""),
                     FileName = fullFileName
                 };
                 using (CurrentProcess = new ProcessEx(processStartInfo))
