@@ -1,6 +1,6 @@
 /*
  * Extracts a copy of dxdiag.exe into the utility folder and runs it from the report folder with
- * the path of DxDiag.txt as its argument, then deletes the copy. The result is StartEx's result,
+ * the text-report switch and the quoted path of DxDiag.txt as its arguments, then deletes the copy. The result is StartEx's result,
  * or false when the archiver or the tools file is missing.
  */
 using System.Diagnostics;
@@ -30,7 +30,7 @@ namespace DRAREREX.LanriNix.Support.Operations
                 var processStartInfo = new ProcessStartInfo
                 {
                     WorkingDirectory = Locations.ReportFolder,
-                    Arguments = fileName,
+                    Arguments = "/t \"" + fileName + "\"",
                     FileName = fullFileName
                 };
                 using (CurrentProcess = new ProcessEx(processStartInfo))
