@@ -37,6 +37,7 @@ namespace DRAREREX.LanriNix.Support.Operations
             updateProcessInformationCache();
 
             foreach (var process in Process.GetProcesses())
+            using (process)
             {
                 ProcessInformation processInfo;
                 if (tryGetObvetixProcessInfo(process.Id, out processInfo))
