@@ -195,6 +195,27 @@ namespace Tests
             Assert.That(none.Last(), Is.EqualTo(typeof(Compress7ZResultOperation)));
         }
 
+        [Test]
+        public void TheModulesListReplacesALongerOneOfAnEarlierRun()
+        {
+            var report = Path.Combine(_dataHome, "SupportTemp", "Report");
+            Directory.CreateDirectory(report);
+            var csv = Path.Combine(report, "modules_version.csv");
+            File.WriteAllText(csv, "File;Version;Product name;Full path;Size;Created;Modified\n" + string.Join("\n", Enumerable.Repeat("old.dll;1.0;Old;old.dll;1;?;?", 20)));
+            var savedSystemRoot = Environment.GetEnvironmentVariable("SystemRoot");
+            Environment.SetEnvironmentVariable("SystemRoot", _dataHome);
+            try
+            {
+                Assert.That(new GetModulesInfoOperation().Execute().Key, Is.True);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SystemRoot", savedSystemRoot);
+            }
+
+            Assert.That(File.ReadAllLines(csv), Is.EqualTo(new[] { "File;Version;Product name;Full path;Size;Created;Modified" }));
+        }
+
         class Step : AbstractOperation
         {
             readonly Func<bool> _run;

@@ -231,10 +231,10 @@ namespace DRAREREX.LanriNix.Support.Operations
                     healthCheckFlag = (processed == 0);
                     if (healthCheckFlag)
                     {
-                        // Joining after the abort waits until the worker has really stopped before
-                        // the caller touches the enumerator and fi.
+                        // Joining after the abort waits at most one interval for the worker to
+                        // stop; a worker blocked in native code stops once the call returns.
                         thread.Abort();
-                        thread.Join();
+                        thread.Join(WAITING_PERIOD_FOR_DETERMINING_STUCK_STATE_MS);
 
                         // False only if the worker finished a file between the poll and the abort;
                         // then nothing is skipped and the new worker resumes from the next file.
@@ -268,7 +268,7 @@ namespace DRAREREX.LanriNix.Support.Operations
             fileEntries.Insert(0, "File;Version;Product name;Full path;Size;Created;Modified");
             // new UTF8Encoding(true) makes the writer emit a UTF-8 byte order mark at the start of
             // the file.
-            using (var stream = new FileStream(Path.Combine(Locations.ReportFolder, "modules_version.csv"), FileMode.OpenOrCreate))
+            using (var stream = new FileStream(Path.Combine(Locations.ReportFolder, "modules_version.csv"), FileMode.Create))
             using (var writer = new StreamWriter(stream, new UTF8Encoding(true)))
             {
                 foreach (string fe in fileEntries)
