@@ -79,7 +79,7 @@ namespace DRAREREX.LanriNix.Support.Operations
             processStartInfo.UseShellExecute = false;
             // UseShellExecute must be false, as set above, for EnvironmentVariables to reach the
             // child process.
-            processStartInfo.EnvironmentVariables.Add(POSTGRESS_PASSWORD_ENVIRONMENT_VARIABLE, POSTGRESS_NGP_PASSWORD);
+            processStartInfo.EnvironmentVariables[POSTGRESS_PASSWORD_ENVIRONMENT_VARIABLE] = POSTGRESS_NGP_PASSWORD;
         }
     }
 }
