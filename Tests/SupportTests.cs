@@ -196,6 +196,12 @@ namespace Tests
         }
 
         [Test]
+        public void SelfAnalysisWithoutThePrometheusFolderIsDone()
+        {
+            Assert.That(new SaveSelfAnalyzeOperation(true).Execute().Key, Is.True);
+        }
+
+        [Test]
         public void TheModulesListReplacesALongerOneOfAnEarlierRun()
         {
             var report = Path.Combine(_dataHome, "SupportTemp", "Report");

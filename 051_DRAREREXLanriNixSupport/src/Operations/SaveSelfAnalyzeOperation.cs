@@ -135,6 +135,11 @@ namespace DRAREREX.LanriNix.Support.Operations
 					destinationPath, fileSuffix), true);
 			}
 
+			if (!Directory.Exists(filePrefix))
+			{
+				return;
+			}
+
 			foreach (var directory in Directory.GetDirectories(filePrefix))
 			{
 				string itemSrcPath = Path.Combine(filePrefix, directory, fileSuffix);
