@@ -43,6 +43,7 @@ namespace DRAREREX.LanriNix.Support.Operations
 
 			if (Canceled)
 			{
+				deleteUtility(exeFilename);
 				return false;
 			}
 			//пытаемся сохранить журнал Application
@@ -50,6 +51,7 @@ namespace DRAREREX.LanriNix.Support.Operations
 
 			if (Canceled)
 			{
+				deleteUtility(exeFilename);
 				return false;
 			}
 
@@ -59,6 +61,14 @@ namespace DRAREREX.LanriNix.Support.Operations
 				executeOperation(exeFilename, @"-g Security.evt Security");
 			}
 
+			deleteUtility(exeFilename);
+
+			// isSuccessful is never changed, so apart from cancellation the step reports success.
+			return isSuccessful;
+		}
+
+		private void deleteUtility(string exeFilename)
+		{
 			try
 			{
 				File.Delete(exeFilename);
@@ -67,9 +77,6 @@ namespace DRAREREX.LanriNix.Support.Operations
 			{
 				Log.Error(ex, "[SaveWindowsEventLogOperation]File can not delete.");
 			}
-
-			// isSuccessful is never changed, so apart from cancellation the step reports success.
-			return isSuccessful;
 		}
 
 		private void executeOperation(string filename, string arguments)
