@@ -34,7 +34,7 @@ namespace DRAREREX.LanriNix.Support.Wizard.Page
 
 			// Keeps the progress bars lined up with the status cells when the user resizes a
 			// column.
-			_progressStepTable.ColumnWidthChanging += new ColumnWidthChangingEventHandler(progressBar_UpdateBounds);
+			_progressStepTable.ColumnWidthChanged += (s, args) => progressBar_UpdateBounds(s, null);
 		}
 
 		public ListView ProgressStepTable
@@ -81,7 +81,9 @@ namespace DRAREREX.LanriNix.Support.Wizard.Page
 					var progressBar = item.SubItems[1].Tag as ProgressBar;
 					if(progressBar != null)
 					{
-						progressBar.Bounds = item.SubItems[1].Bounds;
+						var bounds = item.SubItems[1].Bounds;
+						bounds.Inflate(-2, -2);
+						progressBar.Bounds = bounds;
 					}
 				}
 			}
