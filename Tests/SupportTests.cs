@@ -196,6 +196,16 @@ namespace Tests
         }
 
         [Test]
+        public void TheFirstPageChoosesTheEventDatabaseAndSelfAnalysisAtFirst()
+        {
+            using (var page = new SystemInformationPage("1", "2", "3"))
+            {
+                Assert.That(page.AllowObvetixSystemEventLogCollection, Is.True);
+                Assert.That(page.AllowSelfAnalyzeDataCollection, Is.True);
+            }
+        }
+
+        [Test]
         public void SelfAnalysisWithoutThePrometheusFolderIsDone()
         {
             Assert.That(new SaveSelfAnalyzeOperation(true).Execute().Key, Is.True);

@@ -138,14 +138,22 @@ namespace DRAREREX.LanriNix.Support.Wizard.Page
         #region Protected methods
 
         /// <summary>
-        /// Only the designer container is disposed here; the base class then releases the page
-        /// itself.
+        /// The designer container and the process window are disposed here; the base class then
+        /// releases the page itself.
         /// </summary>
         protected override void Dispose( bool disposing )
         {
             if( disposing && (components != null) )
             {
                 components.Dispose();
+            }
+            if( disposing )
+            {
+                if( _processInformationPresenter != null && _processView.Visible )
+                {
+                    _processInformationPresenter.Stop();
+                }
+                _processView.Dispose();
             }
             base.Dispose( disposing );
         }
@@ -223,7 +231,7 @@ namespace DRAREREX.LanriNix.Support.Wizard.Page
             // 
             this._checkObvetixSystemEventLogCollection.AutoSize = true;
             this._checkObvetixSystemEventLogCollection.Checked = true;
-            this._checkObvetixSystemEventLogCollection.CheckState = System.Windows.Forms.CheckState.Unchecked;
+            this._checkObvetixSystemEventLogCollection.CheckState = System.Windows.Forms.CheckState.Checked;
             this._checkObvetixSystemEventLogCollection.ImeMode = System.Windows.Forms.ImeMode.NoControl;
             this._checkObvetixSystemEventLogCollection.Location = new System.Drawing.Point(10, 260);
             this._checkObvetixSystemEventLogCollection.Name = "_checkObvetixSystemEventLogCollection";
@@ -249,7 +257,7 @@ namespace DRAREREX.LanriNix.Support.Wizard.Page
             // 
             this._checkAllowSelfAnalyzeCollection.AutoSize = true;
             this._checkAllowSelfAnalyzeCollection.Checked = true;
-            this._checkAllowSelfAnalyzeCollection.CheckState = System.Windows.Forms.CheckState.Unchecked;
+            this._checkAllowSelfAnalyzeCollection.CheckState = System.Windows.Forms.CheckState.Checked;
             this._checkAllowSelfAnalyzeCollection.ImeMode = System.Windows.Forms.ImeMode.NoControl;
             this._checkAllowSelfAnalyzeCollection.Location = new System.Drawing.Point(10, 306);
             this._checkAllowSelfAnalyzeCollection.Name = "_checkAllowSelfAnalyzeCollection";
