@@ -53,6 +53,7 @@ namespace DRAREREX.LanriNix.Support.Wizard
             {
                 _currentPage.NextPageRequested -= currentPage_NextPageRequested;
                 _currentPage.PropertyChanged -= currentPage_PropertyChanged;
+                _currentPage.CloseRequested -= currentPage_CloseRequested;
                 unsubscribeButtonsEvent();
             }
 
@@ -74,12 +75,17 @@ namespace DRAREREX.LanriNix.Support.Wizard
             _currentPage.NextPageRequested += currentPage_NextPageRequested;
             _currentPage.PropertyChanged += currentPage_PropertyChanged;
 
-            _currentPage.CloseRequested += (s, e) => Close();
+            _currentPage.CloseRequested += currentPage_CloseRequested;
 
             // Availability is set before the clicks are wired again, so a click can only reach a
             // button that is already in its correct state.
             setButtonsAvailability();
             subscribeButtonsEvent();
+        }
+
+        private void currentPage_CloseRequested(object sender, EventArgs e)
+        {
+            Close();
         }
 
         private void currentPage_PropertyChanged(object sender, PropertyChangedEventArgs e)
