@@ -44,11 +44,17 @@ namespace DRAREREX.LanriNix.Support
                 }
                 
                 using (var searcher = new ManagementObjectSearcher(query))
+                using (var collection = searcher.Get())
                 {
-                    result = searcher
-                        .Get()
+                    result = collection
                         .Cast<ManagementObject>()
-                        .Select(mo => getBaseProcessInfo(mo))
+                        .Select(mo =>
+                        {
+                            using (mo)
+                            {
+                                return getBaseProcessInfo(mo);
+                            }
+                        })
                         .ToList();
                 }
 
