@@ -70,7 +70,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public CloseAlertAction(ICloseAlertAction a)
         {
-            _zone = (String)a.Zone.Clone();
+            _zone = a.Zone;
             _resolution = a.Resolution;
             _closeLocked = a.CloseLocked;
         }
@@ -101,7 +101,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override object Clone()
         {
             CloseAlertAction a = new CloseAlertAction();
-            a._zone = (String)_zone.Clone();
+            a._zone = _zone;
             a._resolution = _resolution;
             a._closeLocked = _closeLocked;
             return a;
