@@ -55,7 +55,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public AudioNotificationAction(IAudioNotificationAction a)
         {
-            _notifier = (String)a.Notifier.Clone();
+            _notifier = a.Notifier;
             _timeout = new TimeSpan(a.Timeout.Ticks);
         }
 
