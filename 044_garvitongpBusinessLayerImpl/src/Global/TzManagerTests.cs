@@ -19,12 +19,14 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
             using (ISnapshot<Timezone> snapshot = mgr.MakeSnapshot(false))
             {
                 //get rid of existing trash
-                ITransaction<Timezone> trans = mgr.Begin();
-                foreach (var o in snapshot.Get(Generation.HEAD))
-                    trans.Remove(o);
+                using (ITransaction<Timezone> trans = mgr.Begin())
+                {
+                    foreach (var o in snapshot.Get(Generation.HEAD))
+                        trans.Remove(o);
 
-                try { trans.Commit(); }
-                catch { }
+                    try { trans.Commit(); }
+                    catch { }
+                }
             }
         }
 
