@@ -506,20 +506,22 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 			// remove all groups with the live generation
 			using (ISnapshot<Group> snapshot = mgr.MakeSnapshot(false))
 			{
-				ITransaction<Group> transaction = mgr.Begin();
-				foreach (Group g in snapshot.Get(Generation.Live))
-					transaction.Remove(g);
+				using (ITransaction<Group> transaction = mgr.Begin())
+				{
+					foreach (Group g in snapshot.Get(Generation.Live))
+						transaction.Remove(g);
 
-				try
-				{
-					transaction.Commit();
-				}
-				catch (DoesNotExist)
-				{
-					// 'Do not exist' exception is allowed in this case
-				}
-				catch (NothingToCommit)
-				{
+					try
+					{
+						transaction.Commit();
+					}
+					catch (DoesNotExist)
+					{
+						// 'Do not exist' exception is allowed in this case
+					}
+					catch (NothingToCommit)
+					{
+					}
 				}
 			}
 		}
