@@ -51,18 +51,20 @@ namespace api.Tests
                 return;
             using (ISnapshot<Group> snapshot = groupsManager.MakeSnapshot())
             {
-                ITransaction<Group> tx = groupsManager.Begin();
-                foreach (Group group in snapshot.Get(Generation.Current))
+                using (ITransaction<Group> tx = groupsManager.Begin())
                 {
-                    tx.Remove(group);
-                }
-                try
-                {
-                    tx.Commit();
-                }
-                catch
-                {
-                    // NOP
+                    foreach (Group group in snapshot.Get(Generation.Current))
+                    {
+                        tx.Remove(group);
+                    }
+                    try
+                    {
+                        tx.Commit();
+                    }
+                    catch
+                    {
+                        // NOP
+                    }
                 }
             }
         }
