@@ -54,7 +54,7 @@ namespace Setup.Prerequisites
                         string entryVersion;
                         using (var msiDatabase = new Database(pathToExe))
                             entryVersion = msiDatabase.SummaryInfo.Subject;
-                        entryVersion = entryVersion.Substring(entryVersion.IndexOf("v.") + 2);
+                        entryVersion = entryVersion.IndexOf("v.") < 0 ? string.Empty : entryVersion.Substring(entryVersion.IndexOf("v.") + 2);
                         if (!string.IsNullOrEmpty(entryVersion))
                             requiredProductVer = entryVersion;
                     }
