@@ -52,7 +52,7 @@ namespace Setup.Prerequisites.IpDriverPack
 				string version;
 				using (var db = new Database(pathToExe))
 					version = db.SummaryInfo.Subject;
-				version = version.Substring(version.IndexOf("v.") + 2);
+				version = version.IndexOf("v.") < 0 ? string.Empty : version.Substring(version.IndexOf("v.") + 2);
 				if (!string.IsNullOrEmpty(version))
 				{
 					needDriverPackVersion = version;
