@@ -415,7 +415,7 @@ namespace lorvivio.Commands
 
                 var settings = ipDeviceWrapper.Settings;
                 var vc = settings.PropertiesValue.FirstOrDefault(setting => setting.Key.Name == "VideoChannels");
-                var videoChannels = vc.Value.Value as IUnitCollection<VideoChannelUnit>;
+                var videoChannels = vc.Value == null ? null : vc.Value.Value as IUnitCollection<VideoChannelUnit>;
                 if (videoChannels == null)
                     throw new Exception("Can't get IUnitCollection<VideoChannelUnit> from VideoChannels unit");
 
