@@ -52,7 +52,7 @@ namespace DRAREREX.LanriNix.Support.Operations
 
         private static void extractFileFromResource(string filename, byte[] resource)
         {
-            using (var stream = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.Write))
+            using (var stream = new FileStream(filename, FileMode.Create, FileAccess.Write))
             {
                 byte[] bts = resource;
                 // The key starts at 133 and rises by one per byte, wrapping from 255 to 1, so it
