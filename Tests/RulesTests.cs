@@ -93,15 +93,6 @@ namespace Tests
         }
 
         [Test]
-        public void MacroWithASinkAudioActionOfNoEndpointsYetIsCopiedAndCloned()
-        {
-            var macro = new Macro { Name = "audio" };
-            macro.EventRules.Add(0, new MacroActionRule { Action = new SinkAudioNotificationAction() });
-            Assert.IsTrue(Macro.AreEqual(macro, (Macro)macro.Clone()));
-            Assert.IsTrue(Macro.AreEqual(macro, new Macro(macro)));
-        }
-
-        [Test]
         public void MacroWithAPlateConditionReadBackFromXmlIsEqual()
         {
             var macro = MakeMacro();
@@ -118,11 +109,25 @@ namespace Tests
         }
 
         [Test]
-        public void MacroWithARelayActionOfNoRelayYetIsCloned()
+        public void MacroWithActionsWhoseStringsAreNotSetIsCopiedAndCloned()
         {
-            var macro = new Macro { Name = "relay" };
-            macro.EventRules.Add(0, new MacroActionRule { Action = new SwitchRelayAction() });
-            Assert.IsTrue(Macro.AreEqual(macro, (Macro)macro.Clone()));
+            // as the rule editor's models build them when a string is not given
+            var macro = new Macro { Name = "unset" };
+            macro.EventRules.Add(0, new MacroActionRule { Action = new SendSMSAction() });
+            macro.EventRules.Add(1, new MacroActionRule { Action = new GuiAction { Data = null, CancelData = null } });
+            macro.EventRules.Add(2, new MacroActionRule { Action = new ArmStateAction { Zone = null } });
+            macro.EventRules.Add(3, new MacroActionRule { Action = new MMExportAction { ExportAgent = null, Camera = null, Archive = null } });
+            macro.EventRules.Add(4, new MacroActionRule { Action = new SwitchRelayAction() });
+            macro.EventRules.Add(5, new MacroActionRule { Action = new SinkAudioNotificationAction() });
+            foreach (var copy in new[] { new Macro(macro), (Macro)macro.Clone() })
+            {
+                Assert.IsNull(((SendSMSAction)((MacroActionRule)copy.EventRules[0]).Action).Notifier);
+                Assert.IsNull(((GuiAction)((MacroActionRule)copy.EventRules[1]).Action).Data);
+                Assert.IsNull(((ArmStateAction)((MacroActionRule)copy.EventRules[2]).Action).Zone);
+                Assert.IsNull(((MMExportAction)((MacroActionRule)copy.EventRules[3]).Action).Camera);
+                Assert.IsNull(((SwitchRelayAction)((MacroActionRule)copy.EventRules[4]).Action).Relay);
+                Assert.IsNull(((SinkAudioNotificationAction)((MacroActionRule)copy.EventRules[5]).Action).SinkEndpoint);
+            }
         }
 
         [Test]

@@ -114,7 +114,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public SendSMSAction(ISendSMSAction a)
         {
-            _notifier = (string)a.Notifier.Clone();
+            _notifier = a.Notifier;
             _recipient = String.IsNullOrEmpty(a.Recipient) ? String.Empty : (string)a.Recipient.Clone();
             _messageText = String.IsNullOrEmpty(a.MessageText) ? String.Empty : (string)a.MessageText.Clone();
         }
@@ -180,8 +180,8 @@ namespace garvito.ngp.BusinessLayer.Impl
         public GuiAction(IGuiAction a)
         {
             _id = new Guid(a.Id.ToString());
-            _data = (string)a.Data.Clone();
-            _cancelData = (string)a.CancelData.Clone();
+            _data = a.Data;
+            _cancelData = a.CancelData;
         }
 
         #region Overrides
@@ -208,8 +208,8 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             GuiAction a = new GuiAction();
             a._id = new Guid(_id.ToString());
-            a._data = (string)_data.Clone();
-            a._cancelData = (string)_cancelData.Clone();
+            a._data = _data;
+            a._cancelData = _cancelData;
 
             return a;
         }
@@ -231,7 +231,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public ArmStateAction(IArmStateAction a)
         {
-            _zone = (string)a.Zone.Clone();
+            _zone = a.Zone;
             _newState = a.NewState;
         }
 
@@ -257,7 +257,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override object Clone()
         {
             ArmStateAction a = new ArmStateAction();
-            a._zone = (string)_zone.Clone();
+            a._zone = _zone;
             a._newState = _newState;
 
             return a;
@@ -304,13 +304,13 @@ namespace garvito.ngp.BusinessLayer.Impl
         public MMExportAction() { }
         public MMExportAction(IMMExportAction a)
         {
-            _exportAgent = (string)a.ExportAgent.Clone();
+            _exportAgent = a.ExportAgent;
             _exportMode = a.ExportMode;
             _offset = TimeSpan.FromTicks(a.Offset.Ticks);
             _span = TimeSpan.FromTicks(a.Span.Ticks);
             _timezone = a.Timezone;
-            _camera = (string)a.Camera.Clone();
-            _archive = (string)a.Archive.Clone();
+            _camera = a.Camera;
+            _archive = a.Archive;
             _filenameFormat = a.FilenameFormat != null ? (string)a.FilenameFormat.Clone() : String.Empty;
             _commentFormat = a.CommentFormat != null ? (string)a.CommentFormat.Clone() : String.Empty;
             _burnSubtitle = a.BurnSubtitle;
@@ -346,13 +346,13 @@ namespace garvito.ngp.BusinessLayer.Impl
         public override object Clone()
         {
             MMExportAction a = new MMExportAction();
-            a._exportAgent = (string)_exportAgent.Clone();
+            a._exportAgent = _exportAgent;
             a._exportMode = _exportMode;
             a._timezone = new Guid(_timezone.ToString());
             a._span = TimeSpan.FromTicks(_span.Ticks);
             a._offset = TimeSpan.FromTicks(_offset.Ticks);
-            a._camera = (string)_camera.Clone();
-            a._archive = (string)_archive.Clone();
+            a._camera = _camera;
+            a._archive = _archive;
             a._filenameFormat = (string)_filenameFormat.Clone();
             a._commentFormat = (string)_commentFormat.Clone();
             a._burnSubtitle = _burnSubtitle;
