@@ -1,6 +1,11 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Xml.Serialization;
 using NUnit.Framework;
 using garvito.ngp.Common;
 using garvito.ngp.Common.Config;
@@ -91,6 +96,78 @@ namespace Tests
             Assert.That(root.Handle, Is.EqualTo(IntPtr.Zero));
 
             Assert.Throws<ApplicationException>(() => new CorbaRoot(""));
+        }
+
+        [Test]
+        public void AnEscapedPercentSignStaysBeforeASpecifierLetter()
+        {
+            Assert.That(new FriendlyNameFormatter { HostName = "N" }.Format("%%h %h"), Is.EqualTo("%h N"));
+        }
+
+        static IEnumerable<int> Numbers()
+        {
+            yield return 1;
+        }
+
+        [Test]
+        public void AnIteratorSequencePassesTheEmptyCheck()
+        {
+            var numbers = Numbers();
+            Assert.That(GuardBl.ArgumentNotNullOrEmpty(numbers, "numbers"), Is.SameAs(numbers));
+        }
+
+        [Test]
+        public void AFailedAcquireRaisesNoAcquiredEvent()
+        {
+            var lazy = new garvito.ngp.Common.Lazy<string>(() => null);
+            int raised = 0;
+            lazy.Acquired += (s, e) => raised++;
+
+            Assert.Throws<LazyNullException>(() => { var value = lazy.Value; });
+            Assert.That(raised, Is.EqualTo(0));
+        }
+
+        [Test]
+        public void AddRangeTellsEachItemOfASequence()
+        {
+            var list = new ObservableList<int>();
+            var told = new ManualResetEvent(false);
+            IList added = null;
+            list.CollectionChanged += (s, e) => { added = e.NewItems; told.Set(); };
+
+            list.AddRange(Enumerable.Range(1, 3).Where(i => i > 0));
+
+            Assert.That(told.WaitOne(5000));
+            Assert.That(added, Is.EqualTo(new[] { 1, 2, 3 }));
+        }
+
+        [Test]
+        public void AnExceptionTypeWithoutMembersComesBackFromItsXml()
+        {
+            var orb = omg.org.CORBA.OrbServices.GetSingleton();
+            var serializer = new XmlSerializer(typeof(TypeCodeContainer), new XmlRootAttribute("types"));
+            var stream = new MemoryStream();
+            serializer.Serialize(stream, new TypeCodeContainer(new[] { orb.create_exception_tc("IDL:E:1.0", "E", new omg.org.CORBA.StructMember[0]) }));
+            stream.Position = 0;
+
+            var back = ((TypeCodeContainer)serializer.Deserialize(stream)).TypeCodes;
+            Assert.That(new object[] { back[0].kind(), back[0].id(), back[0].member_count() },
+                Is.EqualTo(new object[] { omg.org.CORBA.TCKind.tk_except, "IDL:E:1.0", 0 }));
+        }
+
+        [Test]
+        public void AnInvalidPortBaseFallsBackToTheDefault()
+        {
+            string saved = Environment.GetEnvironmentVariable("NGP_PORT_BASE");
+            Environment.SetEnvironmentVariable("NGP_PORT_BASE", "auto");
+            try
+            {
+                Assert.That(Utils.NgpPortBase, Is.EqualTo(Utils.DEFAULT_NGP_PORT_BASE));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NGP_PORT_BASE", saved);
+            }
         }
     }
 }

@@ -198,6 +198,17 @@ public class LorvivioTests
     }
 
     [Test]
+    public void GroupBindOfACameraThatDoesNotExistIsNotFound()
+    {
+        var created = Run("create group ShortName=g912 LongName=\"Group 912\";");
+        AllSucceed(created);
+        string id = created[0].Message.Substring("Creating group ".Length);
+        string camera = string.Format("hosts/{0}/DeviceIpint.912/SourceEndpoint.video:0:0", Node);
+        Assert.AreEqual(ECommandResult.NotFoundError, Run(string.Format("update group id=\"{0}\" Bind=\"{1}\";", id, camera))[0].Result);
+        AllSucceed(Run(string.Format("delete group id=\"{0}\";", id)));
+    }
+
+    [Test]
     public void UserOfANewRoleSignsInWithItsPasswordUntilDeleted()
     {
         string role = Guid.NewGuid().ToString();
@@ -227,6 +238,25 @@ public class LorvivioTests
         StringAssert.Contains("\"Zone\":\"z905\"", rule);
         AllSucceed(Run(string.Format("delete rule id=\"{0}\";", id)));
         Assert.AreEqual("[]", Json(Run(string.Format("list rule id=\"{0}\";", id))[0]));
+    }
+
+    [Test]
+    public void DeletingARuleThatDoesNotExistIsNotFound()
+    {
+        Assert.AreEqual(ECommandResult.NotFoundError, Run(string.Format("delete rule id=\"{0}\";", Guid.NewGuid()))[0].Result);
+    }
+
+    [Test]
+    public void RuleKeepsTheLifetimeOfItsEventRule()
+    {
+        string id = Guid.NewGuid().ToString();
+        AllSucceed(Run("create model id=m911 type=CommonModeModel Enabled=true; " +
+            "create model id=c911 type=TimezoneConditionModel TimezoneId=\"00000000-0000-0000-0000-000000000000\"; " +
+            "create model id=a911 type=GenerateAlertActionModel Zone=z911 Archive=a911; " +
+            "create model id=r911 type=MacroActionRuleModel Action=a911 MaxLifeTime=\"00:05:00\"; " +
+            string.Format("create rule id=\"{0}\" Name=R911 Mode=m911 Conditions=c911 EventRules=r911;", id)));
+        StringAssert.Contains("\"MaxLifeTime\":\"00:05:00\"", Json(Run(string.Format("list rule id=\"{0}\";", id))[0]));
+        AllSucceed(Run(string.Format("delete rule id=\"{0}\";", id)));
     }
 
     [Test]
@@ -371,6 +401,17 @@ public class LorvivioTests
     }
 
     [Test]
+    public void MigrationGoesOnPastACustomParameterThatFails()
+    {
+        RunProgram(Connect + CreateDevice(913), "");
+        string output = RunProgram(Connect + "update ipint id=\"DeviceIpint.913$\" BlockingConfiguration=maybe DisplayName=\"Migrated 913\"; flush; exit;",
+            "ignore_err_during_update_params");
+        StringAssert.EndsWith("exit: Finished\n", output.Replace("\r", ""));
+        StringAssert.Contains("\"DisplayName\": \"Migrated 913\"", RunProgram(Connect + "list ipint id=\"DeviceIpint.913$\";", ""));
+        RunProgram(Connect + "delete ipint id=\"DeviceIpint.913$\"; flush;", "");
+    }
+
+    [Test]
     public void StatementGrammarFillsTheCommandAndUnescapesOnlyPlainValues()
     {
         var tokenizer = new StreamTokenizer(new MemoryStream(Encoding.UTF8.GetBytes(
@@ -413,6 +454,55 @@ public class LorvivioTests
         }
         Assert.IsNull(new CommonCommandParser().GetNextCommand(new StreamTokenizer(new MemoryStream(Encoding.UTF8.GetBytes("create;")))),
             "a statement without its object type");
+    }
+
+    public class Indexed
+    {
+        public List<int> Items { get; set; }
+        public List<Indexed> Nested { get; set; }
+        public Indexed Empty { get; set; }
+    }
+
+    /// <summary>Parses each parameter into a fresh holder; returns those that set a value or threw.</summary>
+    private List<string> ParametersThatSetOrThrow(params string[] parameters)
+    {
+        var failed = new List<string>();
+        foreach (var parameter in parameters)
+        {
+            var holder = new Indexed { Items = new List<int> { 1 }, Nested = new List<Indexed> { new Indexed { Items = new List<int> { 1 } } } };
+            var command = new CommonCommandParser().GetNextCommand(new StreamTokenizer(new MemoryStream(Encoding.UTF8.GetBytes("update ipint " + parameter + ";"))));
+            try
+            {
+                if (_container.GetExportedValue<ParametersParser>().Parse(command, holder) || holder.Items[0] != 1 || holder.Nested[0].Items[0] != 1)
+                    failed.Add(parameter);
+            }
+            catch (Exception e)
+            {
+                failed.Add(parameter + ": " + e.GetType().Name);
+            }
+        }
+        return failed;
+    }
+
+    [Test]
+    public void ListIndexersOutsideTheListAreIgnored()
+    {
+        CollectionAssert.AreEqual(new[] { "Items[0]=5" }, ParametersThatSetOrThrow("Items[0]=5", "Items[1]=5", "Items[-1]=5"));
+    }
+
+    [Test]
+    public void NestedOrNotNumericListIndexersThatFindNothingAreIgnored()
+    {
+        CollectionAssert.AreEqual(new[] { "Nested[0].Items[0]=5" }, ParametersThatSetOrThrow("Nested[0].Items[0]=5",
+            "Items[x]=5", "Nested[x].Items[0]=5", "Nested[-1].Items[0]=5", "Nested[1].Items[0]=5", "Empty.Items[0]=5"));
+    }
+
+    [Test]
+    public void QuoteLeftOpenAtTheEndOfInputIsABrokenToken()
+    {
+        var tokenizer = new StreamTokenizer(new MemoryStream(Encoding.UTF8.GetBytes("create ipint Name=\"open")));
+        var e = Assert.Throws<InvalidTokenException>(() => new CommonCommandParser().GetNextCommand(tokenizer));
+        Assert.AreEqual(ETokenizerProcessResult.BrokenToken, e.ErrorCode);
     }
 
     [Test]

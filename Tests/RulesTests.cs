@@ -58,6 +58,24 @@ namespace Tests
         }
 
         [Test]
+        public void DetectorConditionWithARangeFilterReadBackUnderACommaCultureIsEqual()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                var macro = MakeMacro();
+                macro.Conditions.Add(1, new DetectorMacroCondition { EventType = "objectSpeed", Source = "hosts/N/AVDetector.1/EventSupplier",
+                    Details = new[] { new SpecialFilter { Key = "speed", Value = Tuple.Create(1.5, 2.5) } } });
+                Assert.IsTrue(Macro.AreEqual(macro, RoundTrip(macro)));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Test]
         public void ChangedActionMakesMacrosDiffer()
         {
             var macro = MakeMacro();
@@ -88,6 +106,28 @@ namespace Tests
             var macro = MakeMacro();
             macro.EventRules.Add(2, new MacroActionRule { Action = new RecordMultimediaAction { Camera = "hosts/N/DeviceIpint.1/SourceEndpoint.video:0:0" } });
             Assert.IsTrue(Macro.AreEqual(macro, (Macro)macro.Clone()));
+        }
+
+        [Test]
+        public void MacroWithActionsWhoseStringsAreNotSetIsCopiedAndCloned()
+        {
+            // as the rule editor's models build them when a string is not given
+            var macro = new Macro { Name = "unset" };
+            macro.EventRules.Add(0, new MacroActionRule { Action = new SendSMSAction() });
+            macro.EventRules.Add(1, new MacroActionRule { Action = new GuiAction { Data = null, CancelData = null } });
+            macro.EventRules.Add(2, new MacroActionRule { Action = new ArmStateAction { Zone = null } });
+            macro.EventRules.Add(3, new MacroActionRule { Action = new MMExportAction { ExportAgent = null, Camera = null, Archive = null } });
+            macro.EventRules.Add(4, new MacroActionRule { Action = new SwitchRelayAction() });
+            macro.EventRules.Add(5, new MacroActionRule { Action = new SinkAudioNotificationAction() });
+            foreach (var copy in new[] { new Macro(macro), (Macro)macro.Clone() })
+            {
+                Assert.IsNull(((SendSMSAction)((MacroActionRule)copy.EventRules[0]).Action).Notifier);
+                Assert.IsNull(((GuiAction)((MacroActionRule)copy.EventRules[1]).Action).Data);
+                Assert.IsNull(((ArmStateAction)((MacroActionRule)copy.EventRules[2]).Action).Zone);
+                Assert.IsNull(((MMExportAction)((MacroActionRule)copy.EventRules[3]).Action).Camera);
+                Assert.IsNull(((SwitchRelayAction)((MacroActionRule)copy.EventRules[4]).Action).Relay);
+                Assert.IsNull(((SinkAudioNotificationAction)((MacroActionRule)copy.EventRules[5]).Action).SinkEndpoint);
+            }
         }
 
         [Test]
