@@ -17,7 +17,6 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             internal RefreshInfoIntervalGuard()
             {
-                _timer.Dispose();
                 _timer = new System.Timers.Timer(REFRESH_INFO_INTERVAL_CORRECTED);
                 _timer.Elapsed+=  onTimer;
             }
@@ -109,7 +108,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             private int? _refreshInfoInterval;
             private bool _changeLater;
             private object _lock = new object();
-            private System.Timers.Timer _timer = new System.Timers.Timer();
+            private System.Timers.Timer _timer;
 
         }
         private struct StringWrapper
