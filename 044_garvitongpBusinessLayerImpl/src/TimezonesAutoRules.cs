@@ -14,7 +14,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         private IVideoComponent _camera; 
         private Host _host;
         private TzManager _tzMgr; 
-        private Dictionary<Timezone, IAutomaticRulesTrigger> _triggers;
+        private Dictionary<Timezone, IAutomaticRulesTrigger> _triggers = new Dictionary<Timezone, IAutomaticRulesTrigger>();
 
         private Object _lockThis;
 
@@ -51,7 +51,6 @@ namespace garvito.ngp.BusinessLayer.Impl
                     catch (System.Exception e)
                     {
                         Log.Error(e, "Can not initialize, an error has occured");
-                        if (_triggers == null) _triggers = new Dictionary<Timezone, IAutomaticRulesTrigger>();
                         break;
                     }
                 }
