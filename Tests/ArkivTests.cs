@@ -1,4 +1,4 @@
-// 001, the client (issue 18): its run as Program.Main joins it (AppRunInitializer.DecorateRun over Program's
+// 001, the client: its run as Program.Main joins it (AppRunInitializer.DecorateRun over Program's
 // runApplication: ApplicationFormFactory, HostNamesList, AppContext.OpenConnectionWindow, Application.Run), on the
 // test's own thread while a script drives it, against the server stand-in; its command-line options; the connection window's rules.
 using System;

@@ -1,4 +1,4 @@
-// 002 BackupTool (issue 16): its jobs through the wizard as Main joins it (the view, the controller, the states
+// 002 BackupTool: its jobs through the wizard as Main joins it (the view, the controller, the states
 // factory, the login state first), against the server stand-in that ServerSetUp starts, with ngpsh's stand-in run
 // from bin/ (the current folder); message boxes are read and closed as they come.
 using System;

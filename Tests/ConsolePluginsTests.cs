@@ -1,4 +1,4 @@
-// Issue 13: the console's plug-ins 034 and 036 through 025's real classes, as the console drives them (a ManagerImpl
+// the console's plug-ins 034 and 036 through 025's real classes, as the console drives them (a ManagerImpl
 // connected to the server stand-in that ServerSetUp starts; the loader finds the plug-in DLLs in bin/; objects
 // created through CreateNewConfiguration, opened with CreateConfiguratorControl, saved with the container's Save),
 // and 037's storage monitor over the stand-in's multimedia storage; plus the export configurator's list mappings.

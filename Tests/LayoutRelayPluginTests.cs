@@ -1,4 +1,4 @@
-// Issue 13, the layout, relay and telemetry plug-ins (027, 028, 047, 048, 053) as the console reaches them: 025's
+// the layout, relay and telemetry plug-ins (027, 028, 047, 048, 053) as the console reaches them: 025's
 // ManagerImpl, connected to the server stand-in that ServerSetUp starts, finds them in bin/ through its loader;
 // their objects sit in a role of the shared database's GUI manager, the relay is the one of a virtual device.
 using System;

@@ -1,4 +1,4 @@
-// Issue 15: 030's licence wizard as its Main joins it (the wizard view, the states factory, the controller, the
+// 030's licence wizard as its Main joins it (the wizard view, the states factory, the controller, the
 // framework services), driven page by page against a server stand-in of its own (--port 0: the domain is renamed and
 // left here) and the sale service stand-in; LS_tool, the licence service and the sale service refuse. Then the rules
 // the jobs rest on: the administrators' check, the activation request's content, the sale service's refusals and the

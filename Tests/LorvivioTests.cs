@@ -1,4 +1,4 @@
-// 049 lorvivio (issue 14): its jobs through the tool's own parsers, command factory and commands (LorvivioTool as
+// 049 lorvivio: its jobs through the tool's own parsers, command factory and commands (LorvivioTool as
 // Program.Main composes it) against the server stand-in that ServerSetUp starts, its two front ends from their real
 // start (the console of Lorvivio.exe with a script on standard input, the HTTP controller on a free port), and the
 // rules of its statement and request parsers.

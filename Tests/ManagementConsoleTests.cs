@@ -1,4 +1,4 @@
-// 033's console (issue 12) as its Main starts it, against the server stand-in that ServerSetUp starts: the
+// 033's console as its Main starts it, against the server stand-in that ServerSetUp starts: the
 // window runs on a UI thread of its own, its menus are clicked as the user would (PerformClick), and the dialogs
 // it opens are answered in turn by a timer on that thread. A configurator plug-in for the type "ConsoleProbe" is
 // compiled into a folder the console searches (--search-path=).

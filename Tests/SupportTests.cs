@@ -1,4 +1,4 @@
-// Issue 17: the support tool (051): its wizard run as Main joins it (the steps chosen on the first page, the
+// the support tool (051): its wizard run as Main joins it (the steps chosen on the first page, the
 // collection into the archive, the finish page), -s, and the rules the collection rests on.
 using System;
 using System.Collections.Generic;

@@ -68,7 +68,7 @@ namespace DRAREREX.Framework.UI.LocalizableResources
         }
     
 
-        // Issue 15 (030 LicenseTool; shared with 002 BackupTool and 001): the licence tool's strings, the message box's and the password dialog's.
+        // 030 LicenseTool; shared with 002 BackupTool and 001: the licence tool's strings, the message box's and the password dialog's.
         public static string ChangePasswordDialog_Caption => get();
         public static string ChangePasswordDialog_UserNameLabel => get();
         public static string ChangePasswordDialog_PasswordLabel => get();
@@ -292,7 +292,7 @@ namespace DRAREREX.Framework.UI.LocalizableResources
         }
     
 
-        // Issue 15 (030 LicenseTool): the wizard window's and the licence service's.
+        // 030 LicenseTool: the wizard window's and the licence service's.
         public static string LicenseTool_Title => get();
         public static string Global_BackButton => get();
         public static string Global_NextButton => get();
@@ -304,7 +304,7 @@ namespace DRAREREX.Framework.UI.LocalizableResources
             return string.Format(Culture, LicenseTool_LicenseServiceError, arg0);
         }
 
-        // Issue 16 (002 BackupTool): the backup wizard's.
+        // 002 BackupTool: the backup wizard's.
         public static string BackupTool_Backup_ButtonCheckAll => get();
         public static string BackupTool_Backup_ChooseFolder => get();
         public static string BackupTool_Backup_ChooseServers => get();

@@ -23,7 +23,7 @@ namespace DRAREREX.Framework.UI.OEM.Properties
         public static Bitmap ToolSplashTall => get<Bitmap>();
         public static Icon Support => get<Icon>();
 
-        // Issue 15 (030 LicenseTool; AppIcon also 001's): the product's icon, the key page's buttons and drag image.
+        // 030 LicenseTool; AppIcon also 001's: the product's icon, the key page's buttons and drag image.
         public static Icon AppIcon => get<Icon>();
         public static Bitmap Save => get<Bitmap>();
         public static Bitmap Folder => get<Bitmap>();
