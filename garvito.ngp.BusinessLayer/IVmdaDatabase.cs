@@ -5,7 +5,7 @@ using Drarerex.Ngp.BusinessLayer.Configuration;
 
 namespace garvito.ngp.BusinessLayer
 {
-#if false // a repeat of SourcesChangedDelegate; the build uses the one in BusinessLayer.2.cs
+#if false // a repeat of SourcesChangedDelegate; the build uses the one in BusinessLayerTypes.cs
 	public delegate void SourcesChangedDelegate( IEnumerable<string> newSources );
 #endif
 
