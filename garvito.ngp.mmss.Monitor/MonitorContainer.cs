@@ -452,7 +452,7 @@ namespace garvito.ngp.mmss.Monitor
             TimeSpan searchingTimeInterval = TimeSpan.FromSeconds(120);
             TimeSpan timeStep = TimeSpan.FromMilliseconds(500);
             var ior = MonitorContainer.CreateTimeCompressorEndpoint(_containerPtr,
-                ((string)OrbServices.GetSingleton().object_to_string(vmdaStorageSource)), archiveIOR,
+                OrbServices.GetSingleton().object_to_string(vmdaStorageSource), archiveIOR,
                 0.6f, maxError.ToString(), maxObjects, searchingTimeInterval.ToString(), timeStep.ToString(),
                 startTime.ToPosixString(), stopTime.ToPosixString(),
                 trackIds, (trackIds != null) ? trackIds.Length : (0));
@@ -486,7 +486,7 @@ namespace garvito.ngp.mmss.Monitor
         /// </summary>
         public void ReleaseTimeCompressor(Endpoint tc)
         {
-            string stc = (String)OrbServices.GetSingleton().object_to_string(tc);
+            string stc = OrbServices.GetSingleton().object_to_string(tc);
             MonitorContainer.DestroyTimeCompressorEndpoint(_containerPtr, stc);
         }
         #endregion TimeCompression
@@ -505,7 +505,7 @@ namespace garvito.ngp.mmss.Monitor
             List<string> sourceIORs = new List<string>();
             foreach (StorageSource s in sources)
             {
-                var ior = (string)OrbServices.GetSingleton().object_to_string(s);
+                var ior = OrbServices.GetSingleton().object_to_string(s);
                 sourceIORs.Add(ior);
             }
             var tmsIOR = MonitorContainer.CreatePullStylePlannedSequenceSource(_containerPtr,
