@@ -126,12 +126,12 @@ namespace garvito.ngp.mmss.Monitor
 
         public static DateTime Convert(ulong timestampQword)
         {
-            return Zero.Add(new TimeSpan((long)timestampQword * 10000)); // 1 ms = 10000 ticks
+            return Zero.Add(new TimeSpan((long)timestampQword * TimeSpan.TicksPerMillisecond));
         }
 
         public static ulong Convert(DateTime timestamp)
         {
-            return (ulong)((timestamp.Ticks - Zero.Ticks) / 10000);
+            return (ulong)((timestamp.Ticks - Zero.Ticks) / TimeSpan.TicksPerMillisecond);
         }
     }
 }
