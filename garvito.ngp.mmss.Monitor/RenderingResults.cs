@@ -48,8 +48,7 @@ namespace garvito.ngp.mmss.Monitor
             while (index < this._length)
             {
                 yield return this._results[index];
-                int num = index + 1;
-                index = num;
+                index = index + 1;
             }
         }
 
@@ -59,8 +58,7 @@ namespace garvito.ngp.mmss.Monitor
             while (index < this._length)
             {
                 yield return (object)this._results[index];
-                int num = index + 1;
-                index = num;
+                index = index + 1;
             }
         }
 
