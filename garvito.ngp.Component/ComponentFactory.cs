@@ -35,9 +35,7 @@ namespace garvito.ngp.Component {
 		}
 
 		public virtual ComponentBase Deserialize(Type componentType, Stream stream) {
-			XmlSerializer serial = GetSerializer(componentType);
-			ComponentBase obj = (ComponentBase)serial.Deserialize(stream);
-			return obj;
+			return (ComponentBase)GetSerializer(componentType).Deserialize(stream);
 		}
 
 		public virtual void Serialize(ComponentBase component, Stream stream) {
