@@ -60,8 +60,7 @@ namespace garvito.ngp.Common.Config
         }
         public static BoostConfig Deserialize(Stream s, Type type)
         {
-            object ret = GetSerializer(type).Deserialize(s);
-            return ret as BoostConfig;
+            return GetSerializer(type).Deserialize(s) as BoostConfig;
         }
         public static T Deserialize<T>(Stream s) where T : BoostConfig
         {
