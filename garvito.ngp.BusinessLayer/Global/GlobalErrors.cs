@@ -90,8 +90,7 @@ namespace garvito.ngp.BusinessLayer.Global
 		{
 			try
 			{
-				Win32Exception win32Ex = new Win32Exception(errorCode);
-				return win32Ex.Message;
+				return new Win32Exception(errorCode).Message;
 			}
 			catch (Exception)
 			{
