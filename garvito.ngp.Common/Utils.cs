@@ -469,7 +469,7 @@ namespace garvito.ngp.Common
             get
             {
                 int p = (int) Environment.OSVersion.Platform;
-                return (p == 4) || (p == 6) || (p == 128);
+                return (p == (int) PlatformID.Unix) || (p == (int) PlatformID.MacOSX) || (p == 128);
             }
         }
     }    
