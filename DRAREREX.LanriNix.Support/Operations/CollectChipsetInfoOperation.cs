@@ -38,7 +38,7 @@ namespace DRAREREX.LanriNix.Support.Operations
                     FileName = fullFileName
                 };
                 using (CurrentProcess = new ProcessEx(processStartInfo))
-                    isProcessExecuted = CurrentProcess.StartEx(60000);
+                    isProcessExecuted = CurrentProcess.StartEx(Settings.PROCESS_EXECUTION_TIMEOUT);
 
                 // The extracted program is deleted whatever StartEx returned, leaving only the
                 // report output behind.

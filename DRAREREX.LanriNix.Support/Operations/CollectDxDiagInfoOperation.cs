@@ -34,7 +34,7 @@ namespace DRAREREX.LanriNix.Support.Operations
                     FileName = fullFileName
                 };
                 using (CurrentProcess = new ProcessEx(processStartInfo))
-                    isProcessExecuted = CurrentProcess.StartEx(60000);
+                    isProcessExecuted = CurrentProcess.StartEx(Settings.PROCESS_EXECUTION_TIMEOUT);
 
                 // The copy is deleted whatever the process result was; the report file in the
                 // report folder stays.

@@ -28,7 +28,7 @@ namespace DRAREREX.LanriNix.Support.Operations
                 // argument string, so paths with spaces stay whole.
                 var processStartInfo = new ProcessStartInfo("\"" + fullName + "\"", string.Format("-local -l \"{0}\" -v", Path.Combine(Locations.ReportFolder, "ports.txt")));
                 using (CurrentProcess = new ProcessEx(processStartInfo))
-                    isProcessExecuted = CurrentProcess.StartEx(60000);
+                    isProcessExecuted = CurrentProcess.StartEx(Settings.PROCESS_EXECUTION_TIMEOUT);
 
                 if (File.Exists(fullName))
                     File.Delete(fullName);

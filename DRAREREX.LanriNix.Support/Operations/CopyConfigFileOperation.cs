@@ -76,7 +76,7 @@ namespace DRAREREX.LanriNix.Support.Operations
                 {
                     // StartEx gets 60000 ms, one minute, and its boolean becomes the operation's
                     // result.
-                    snapshotDone = CurrentProcess.StartEx(60000);
+                    snapshotDone = CurrentProcess.StartEx(Settings.PROCESS_EXECUTION_TIMEOUT);
                 }
             }
             

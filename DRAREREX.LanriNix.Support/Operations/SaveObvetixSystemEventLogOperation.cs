@@ -47,8 +47,8 @@ namespace DRAREREX.LanriNix.Support.Operations
                 // The start info is changed after the ProcessEx is built but before StartEx,
                 // because environment and shell settings take effect only when the process starts.
                 customizeForExecutePostgressDumper(CurrentProcess.StartInfo);
-                // 10 * 60 * 1000 ms is ten minutes.
-                executeLogsSaveSuccess = CurrentProcess.StartEx(10 * 60 * 1000);
+                // PROCESS_EXECUTION_LONG_TIMEOUT, 600000 ms, is ten minutes.
+                executeLogsSaveSuccess = CurrentProcess.StartEx(Settings.PROCESS_EXECUTION_LONG_TIMEOUT);
             }
 
             return executeLogsSaveSuccess;

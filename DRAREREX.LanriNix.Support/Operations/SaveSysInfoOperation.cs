@@ -27,7 +27,7 @@ namespace DRAREREX.LanriNix.Support.Operations
 
 			using (CurrentProcess = new ProcessEx(pi))
 			{
-				return CurrentProcess.StartEx(600000);
+				return CurrentProcess.StartEx(Settings.PROCESS_EXECUTION_LONG_TIMEOUT);
 			}
 		}
 

@@ -94,7 +94,7 @@ namespace DRAREREX.LanriNix.Support.Operations
 
 				using (CurrentProcess = new ProcessEx(processStartInfo))
 				{
-					CurrentProcess.StartEx(600000);
+					CurrentProcess.StartEx(Settings.PROCESS_EXECUTION_LONG_TIMEOUT);
 				}
 			}
 			catch (Exception ex)

@@ -29,7 +29,7 @@ namespace DRAREREX.LanriNix.Support.Operations.ReestrOperation
 			// в 7-ке ключ сам собирается 30-40сек
 			{
 				return CurrentProcess.
-					StartEx(60000);
+					StartEx(Settings.PROCESS_EXECUTION_TIMEOUT);
 			}
 		}
 	}
