@@ -11,7 +11,6 @@ using System.Threading;
 using System.IO;
 
 using DRAREREX.LanriNix.Support.Const;
-using DRAREREX.LanriNix.Support.Contracts;
 using DRAREREX.LanriNix.Support.Operations;
 using DRAREREX.LanriNix.Support.Wizard;
 using DRAREREX.Framework.BaseUtils.Logging;
@@ -70,7 +69,7 @@ namespace DRAREREX.LanriNix.Support
 			    mutex.ReleaseMutex();
                 copyLogFile();
                 Log.Shutdown();
-                ((IOperation)new DeleteTempFilesOperation()).Execute();
+                new DeleteTempFilesOperation().Execute();
 			}
         }
 
