@@ -25,8 +25,7 @@ namespace DRAREREX.LanriNix.Support.Operations
             // the base class's success.
             try
             {
-                var writer = new StreamWriter(fileName, false) { AutoFlush = true };
-                using (var streamWriter = writer)
+                using (var streamWriter = new StreamWriter(fileName, false) { AutoFlush = true })
                 {
                     streamWriter.WriteLine(DrivesReport.GetReport());
                     streamWriter.Close();
