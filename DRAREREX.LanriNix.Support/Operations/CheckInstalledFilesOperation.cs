@@ -13,8 +13,7 @@ namespace DRAREREX.LanriNix.Support.Operations
 
         protected override bool ExecuteOperation()
         {
-            var fileVersionsChecker = new InstalledFileVersionsChecker();
-            return fileVersionsChecker.CheckInstalledFiles();
+            return new InstalledFileVersionsChecker().CheckInstalledFiles();
         }
     }
 }
