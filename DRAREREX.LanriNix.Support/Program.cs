@@ -85,8 +85,7 @@ namespace DRAREREX.LanriNix.Support
 
 	    private static void executeInstalledFilesVersionSaver()
         {
-            var saver = new InstalledFileVersionsSaver();
-            saver.Save();
+            new InstalledFileVersionsSaver().Save();
         }
 
         private static void copyLogFile()
