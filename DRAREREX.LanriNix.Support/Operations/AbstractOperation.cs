@@ -49,12 +49,12 @@ namespace DRAREREX.LanriNix.Support.Operations
             bool executionResult;
             try
             {
-                var oname = GetType().Name;
-                Log.Debug("[{0}] Operation starting.", oname);
+                var operationName = GetType().Name;
+                Log.Debug("[{0}] Operation starting.", operationName);
 
                 executionResult = ExecuteOperation();
 
-                Log.Debug("[{0}] Operation executed.", oname);
+                Log.Debug("[{0}] Operation executed.", operationName);
 
                 CurrentProcess = null;
             }
