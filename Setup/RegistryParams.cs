@@ -54,10 +54,10 @@ namespace Setup
 
         public static void SaveAll()
         {
-            Save(ADD, (string)Program.CurrentAddComponents);
-            Save(REMOVE, (string)Program.CurrentRemoveComponents);
-            Save(CMD, (string)Program.CurrentInstallCommandLine);
-            Save(DEBUG, (string)(Program.IsDebug ? "1" : "0"));
+            Save(ADD, Program.CurrentAddComponents);
+            Save(REMOVE, Program.CurrentRemoveComponents);
+            Save(CMD, Program.CurrentInstallCommandLine);
+            Save(DEBUG, Program.IsDebug ? "1" : "0");
         }
 
         public static void CreateRunOnce()
