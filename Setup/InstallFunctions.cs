@@ -35,7 +35,7 @@ namespace Setup
                 LastExitCode = pr.ExitCode;
                 // Exit codes 0, 3010 and 1638 count as success here; for example, 1638 gives
                 // Success, while InstallPathProcess reports it as Failure.
-                if (LastExitCode != 0 && LastExitCode != Constants.MsiReturnRebootNeed && LastExitCode != Constants.MsiAlreadyInstalled)
+                if (LastExitCode != Constants.MsiReturnOk && LastExitCode != Constants.MsiReturnRebootNeed && LastExitCode != Constants.MsiAlreadyInstalled)
                     installRes = Constants.InstallResult.Failure;
                 if (LastExitCode == Constants.MsiReturnRebootNeed)
                 {
@@ -79,7 +79,7 @@ namespace Setup
                 Process pr = Process.Start(procStartInfo);
                 pr.WaitForExit();
                 LastExitCode = pr.ExitCode;
-                if (LastExitCode != 0 && LastExitCode != Constants.MsiReturnRebootNeed)
+                if (LastExitCode != Constants.MsiReturnOk && LastExitCode != Constants.MsiReturnRebootNeed)
                 {
                     installRes = Constants.InstallResult.Failure;
                 }
