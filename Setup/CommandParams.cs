@@ -47,13 +47,13 @@ namespace Setup
         {
             get
             {
-                // The first argument with the prefix wins; the fixed 6 is the length of "/lang=",
-                // so "/Lang=ru" yields "ru" with its own casing kept.
+                // The first argument with the prefix wins, and the value after the prefix keeps its
+                // casing: "/Lang=ru" yields "ru".
                 foreach (string sArg in _arguments)
                 {
                     if (sArg.ToLower().StartsWith(ParamNames.Lang))
                     {
-                        return sArg.Substring(6);
+                        return sArg.Substring(ParamNames.Lang.Length);
                     }
                 }
                 return null;
@@ -163,10 +163,9 @@ namespace Setup
                 {
                     if (sArg.ToLower().StartsWith(ParamNames.Installtype))
                     {
-                        // 13 is the length of "/installtype=". An unknown name such as "server"
-                        // matches no case, so the loop moves on to later arguments and may end by
-                        // returning InstallType.No.
-                        string sInstTypeName = sArg.Substring(13).ToLower();
+                        // An unknown name such as "server" matches no case, so the loop moves on to
+                        // later arguments and may end by returning InstallType.No.
+                        string sInstTypeName = sArg.Substring(ParamNames.Installtype.Length).ToLower();
                         switch (sInstTypeName)
                         {
                             case "serverclient":
@@ -192,7 +191,7 @@ namespace Setup
                     {
                         // Single quotes become double quotes, e.g. /cmd=PROP='a b' gives PROP="a
                         // b".
-                        return sArg.Substring(5).Replace('\'', '"');
+                        return sArg.Substring(ParamNames.Cmd.Length).Replace('\'', '"');
                     }
                 }
                 return "";
@@ -205,11 +204,10 @@ namespace Setup
             {
                 foreach (string sArg in _arguments)
                 {
-                    // "/add=" is 5 characters long; the list is returned raw, with no splitting
-                    // here.
+                    // The list is returned raw, with no splitting here.
                     if (sArg.ToLower().StartsWith(ParamNames.Add))
                     {
-                        return sArg.Substring(5);
+                        return sArg.Substring(ParamNames.Add.Length);
                     }
                 }
                 return "";
@@ -222,11 +220,10 @@ namespace Setup
             {
                 foreach (string sArg in _arguments)
                 {
-                    // The prefix "/remove=" (8 characters) includes the "=", so "/removeall" never
-                    // matches here.
+                    // The prefix "/remove=" includes the "=", so "/removeall" never matches here.
                     if (sArg.ToLower().StartsWith(ParamNames.Remove))
                     {
-                        return sArg.Substring(8);
+                        return sArg.Substring(ParamNames.Remove.Length);
                     }
                 }
                 return "";
