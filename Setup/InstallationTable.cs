@@ -44,7 +44,7 @@ namespace Setup
 
         private readonly SetupOSInfo.Platform _currentPlatform = SetupOSInfo.Platform.x86;
 
-        public InstallationTable(Constants.InstallType bServer, SetupOSInfo.Platform pl)
+        public InstallationTable(Constants.InstallType installType, SetupOSInfo.Platform platform)
         {
             InstallationTbl = new DataTable();
 
@@ -59,9 +59,9 @@ namespace Setup
 
             // ServerClient and RaftServer count as server installs; Client and No do not. Only
             // RaftServer adds the launcher row to BASE.
-            _isServer = bServer == Constants.InstallType.ServerClient || bServer == Constants.InstallType.RaftServer;
-            _isRaftServer = bServer == Constants.InstallType.RaftServer;
-            _currentPlatform = pl;
+            _isServer = installType == Constants.InstallType.ServerClient || installType == Constants.InstallType.RaftServer;
+            _isRaftServer = installType == Constants.InstallType.RaftServer;
+            _currentPlatform = platform;
 
             // This must run after the flags and platform are set, because the fill methods read
             // them.

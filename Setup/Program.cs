@@ -491,7 +491,7 @@ namespace Setup
     {
         readonly ComponentsInfo _componentsInfoTbl;
 
-        public WorkingTable(Constants.InstallType bServer, SetupOSInfo.Platform pl) : base(bServer, pl)
+        public WorkingTable(Constants.InstallType installType, SetupOSInfo.Platform platform) : base(installType, platform)
         {
             _componentsInfoTbl = new ComponentsInfo();
 
