@@ -228,8 +228,8 @@ namespace Setup
             }
 
             //working with installed info
-            Constants.InstallStatus bInstalled = MsiBaseProduct.IsInstalled(MsiBaseProduct.DistrPath);
-            bool isInstalled = (bInstalled == Constants.InstallStatus.Installed);
+            Constants.InstallStatus installStatus = MsiBaseProduct.IsInstalled(MsiBaseProduct.DistrPath);
+            bool isInstalled = (installStatus == Constants.InstallStatus.Installed);
 
             // Determine setup's install type
             // First, set CurrentInstallType from command line (used for silent installation)
@@ -256,14 +256,14 @@ namespace Setup
             // Determine setup's current action
             // This can be set to Install if no BestShot server installed, else it will be set
             // to Repair (Not Installed) or UpgradeNewVersion (installed)
-            if (bInstalled == Constants.InstallStatus.Oldversion)
+            if (installStatus == Constants.InstallStatus.Oldversion)
             {
                 InstallationAction = Constants.InstallationAction.UpgradeOldVersion;
             }
             else
             {
-                InstallationAction = ((bInstalled == Constants.InstallStatus.Installed) ||
-                                            (bInstalled == Constants.InstallStatus.Newerversion))
+                InstallationAction = ((installStatus == Constants.InstallStatus.Installed) ||
+                                            (installStatus == Constants.InstallStatus.Newerversion))
                                                 ? Constants.InstallationAction.Repair
                                                 : Constants.InstallationAction.Install;
             }
