@@ -313,8 +313,7 @@ namespace Setup
 
         public static void Exit()
         {
-            ExitDialog x = new ExitDialog(false);
-            x.Show();
+            new ExitDialog(false).Show();
         }
 
         /// <summary>
@@ -474,8 +473,7 @@ namespace Setup
 
         public static void ShowDlg()
         {
-            WaitDialog d = new WaitDialog();
-            d.ShowDialog();
+            new WaitDialog().ShowDialog();
         }
 
         internal static void SetRunAfterRestart()
@@ -610,8 +608,7 @@ namespace Setup
                 // with next component.
                 if (result == Constants.InstallResult.Failure)
                 {
-                    string l = String.Format("Error installing {0}, but will continue because this element is not marked as necessary", row["ID"]);
-                    Program.Logger.Error(l);
+                    Program.Logger.Error(String.Format("Error installing {0}, but will continue because this element is not marked as necessary", row["ID"]));
                 }
             }
 
