@@ -674,12 +674,12 @@ namespace Setup
             }
         }
 
-        public void SetIsToInstall(string addComponentsStr, bool isToInstall)
+        public void SetIsToInstall(string componentIdList, bool isToInstall)
         {
-            var addComponents = addComponentsStr.Split(' ');
-            foreach (var addc in addComponents)
+            var componentIds = componentIdList.Split(' ');
+            foreach (var componentId in componentIds)
             {
-                SetIsToInstallById(addc, isToInstall, false);
+                SetIsToInstallById(componentId, isToInstall, false);
             }
         }
 
