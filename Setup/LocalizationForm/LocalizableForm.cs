@@ -34,11 +34,11 @@ namespace Setup.LocalizationForm
         /// <summary>
         /// Конструктор
         /// </summary>
-        /// <param name="processname">Имя файла в котором содержатся ресурсы</param>
-        public LocalizableForm(string processname, string pathToResourceFolder)
+        /// <param name="resourceName">Имя файла в котором содержатся ресурсы</param>
+        public LocalizableForm(string resourceName, string pathToResourceFolder)
         {
             this.PathToResourceFolder = pathToResourceFolder;
-            this.ResourceName = processname;
+            this.ResourceName = resourceName;
         }
 
         public LocalizableForm(string pathToResourceFolder)
