@@ -39,8 +39,7 @@ namespace Setup
             
             if (Program.CmdParams.LaunchProduct)
             {
-                BaseProduct baseProduct = new BaseProduct();
-                baseProduct.Launch();
+                new BaseProduct().Launch();
             }
         }
 
