@@ -85,18 +85,18 @@ namespace Setup
 
             try
             {
-                string getUninstallString;
+                string uninstallString;
                 using (RegistryKey uninstallKey = Registry.LocalMachine.OpenSubKey(Constants.ProductUninstallRegKey))
                 {
-                    getUninstallString = uninstallKey.GetValue("UninstallString").ToString();
+                    uninstallString = uninstallKey.GetValue("UninstallString").ToString();
                 }
-                if (!string.IsNullOrEmpty(getUninstallString))
+                if (!string.IsNullOrEmpty(uninstallString))
                 {
                     string uninstallProcessName = "msiexec.exe";
                     // TrimStart drops any leading run of characters from the set in "msiexec.exe "
                     // (in either case), not the exact prefix; for example, "msiexec.exe /X{id}"
                     // becomes "/X{id}".
-                    string pathForUninstall = getUninstallString.TrimStart((uninstallProcessName + uninstallProcessName.ToUpperInvariant() + " ").ToCharArray());
+                    string pathForUninstall = uninstallString.TrimStart((uninstallProcessName + uninstallProcessName.ToUpperInvariant() + " ").ToCharArray());
                     InstallFunctions.InstallSingleProcess(
                         uninstallProcessName, pathForUninstall + " " + Program.CurrentInstallCommandLine);
                 }
