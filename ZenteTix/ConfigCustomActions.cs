@@ -102,14 +102,12 @@ namespace ZenteTix
             // from session properties.
             string configpath = session.CustomActionData["CONFIG_PATH"];
 
-            string New_Is_To_Copy_Old_Config  = "1";
-            string New_Is_To_Delete_Old_Config = "0";
+            string isToDeleteOldConfig = "1";
+            string isToCopyOldConfig = "0";
 
-            // The arguments are passed by position, so the "0" lands in isToCopyOldConfig and the
-            // "1" in isToDeleteOldConfig. Each folder under configpath is therefore deleted
-            // recursively and nothing is copied.
-            copyOrMoveConfigFolder(configpath, "", "Config.local", New_Is_To_Delete_Old_Config, New_Is_To_Copy_Old_Config);
-            copyOrMoveConfigFolder(configpath, "", "Config.shared", New_Is_To_Delete_Old_Config, New_Is_To_Copy_Old_Config);
+            // Nothing is copied, and each folder under configpath is deleted recursively.
+            copyOrMoveConfigFolder(configpath, "", "Config.local", isToCopyOldConfig, isToDeleteOldConfig);
+            copyOrMoveConfigFolder(configpath, "", "Config.shared", isToCopyOldConfig, isToDeleteOldConfig);
             // Tickets is cleared after the config folders. Files with a .key extension are kept,
             // so license.key survives the reset.
             ClearTicketsFolder(configpath);
