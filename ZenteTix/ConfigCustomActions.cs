@@ -413,10 +413,10 @@ namespace ZenteTix
                     CommonHelper.Log(null, "ClearTicketsFolder. Folder {0} not found ", pathToOldConfiguration);
                     return;
                 }
-                var dInf = new DirectoryInfo(Path.Combine(pathToOldConfiguration, "Tickets"));
+                var ticketsDirectory = new DirectoryInfo(Path.Combine(pathToOldConfiguration, "Tickets"));
                 // The extension comparison is case-sensitive, so only an exact lowercase ".key" is
                 // kept.
-                var files = dInf.GetFiles().Where(p => p != null && p.Extension != ".key").ToArray();
+                var files = ticketsDirectory.GetFiles().Where(p => p != null && p.Extension != ".key").ToArray();
                 foreach (var file in files)
                 {
                     try
