@@ -117,7 +117,7 @@ namespace ZenteTix
                                 new ManagementObject(
                                     new ManagementPath("Win32_Service.Name='" + escapedServiceName + "'"));
 
-                            object[] Ctype = new object[] { startupType };
+                            object[] startModeArgs = new object[] { startupType };
 
 
                             // Without updateAnyType, only a Disabled service is changed and other
@@ -125,7 +125,7 @@ namespace ZenteTix
                             if (ManagementService.GetPropertyValue("StartMode").ToString() == "Disabled" ||
                                 updateAnyType)
                             {
-                                ManagementService.InvokeMethod("ChangeStartMode", Ctype);
+                                ManagementService.InvokeMethod("ChangeStartMode", startModeArgs);
                             }
 
                             // Success means only that no exception was thrown. The return code of
