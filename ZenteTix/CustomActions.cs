@@ -659,8 +659,7 @@ namespace ZenteTix
                 var regValue = RegistryHelper.INSTALL_PROPERTY_INFO_REGKEY.GetStrValue("ServerDebugLevel");
                 //регистрируем в реестре
                 regValue.SetData(logLevel);
-                string message = string.Format("[SaveServerDebugLevel] Saved server logging options value = {0} to the registry = {1}", logLevel, regValue.RegKey.FullPath);
-                CommonHelper.Log(session, message);
+                CommonHelper.Log(session, string.Format("[SaveServerDebugLevel] Saved server logging options value = {0} to the registry = {1}", logLevel, regValue.RegKey.FullPath));
             }
             catch (Exception exc)
             {
