@@ -357,9 +357,9 @@ namespace lorvivio.Commands
         private bool deleteVisualElements(IDetector2  detector, ICamera  camera, IDetector2  parentDetector)
         {
             List<string>  list = new List<string> ();
-            var ttt = detector.GetSettings().PropertiesValue.First(x => x.Key.Name == "VisualElements");
+            var visualElementsSetting = detector.GetSettings().PropertiesValue.First(x => x.Key.Name == "VisualElements");
 
-            var visualelements =  ttt.Value.Value as IUnitCollection<IVisualElement>;
+            var visualelements =  visualElementsSetting.Value.Value as IUnitCollection<IVisualElement>;
             foreach (var visualelement in visualelements)
             {
                 if (Regex.Match(visualelement.GetUid(), _parsedCommand.ObjectId, RegexOptions.IgnoreCase).Success)
