@@ -144,33 +144,33 @@ namespace lorvivio.Commands
             {
                 throw new BadCommandException("Can't get supported detector types list");
             }
-            Func<UnitTypeWrapper, bool> func1 = u => u.Value.Id == detectorType;
-            Func<UnitTypeWrapper, bool> func2 = u => u.Value.Id == detectorType &&
-                                                     u.Value.Driver.Name.Equals(detectorModule,
-                                                                                StringComparison.OrdinalIgnoreCase);
+            Func<UnitTypeWrapper, bool> hasType = u => u.Value.Id == detectorType;
+            Func<UnitTypeWrapper, bool> hasTypeAndModule = u => u.Value.Id == detectorType &&
+                                                                u.Value.Driver.Name.Equals(detectorModule,
+                                                                                           StringComparison.OrdinalIgnoreCase);
             var detectorModel =
-                supportedTypes.FirstOrDefault(string.IsNullOrEmpty(detectorModule) ? func1 : func2);
+                supportedTypes.FirstOrDefault(string.IsNullOrEmpty(detectorModule) ? hasType : hasTypeAndModule);
             if (detectorModel == null)
             {
                 throw new BadCommandException(
                     string.Format("Failed to create detector {0}. Type is not supported by any engines", detectorType));
             }
-            ISettingsPropertyValue val2 = null;
+            ISettingsPropertyValue detectorTypeValue = null;
             foreach (var propPair in initializationParameters.PropertiesValue)
             {
                 if (propPair.Key.Name.Equals(PROP_DETECTOR_TYPE, StringComparison.OrdinalIgnoreCase))
                 {
-                    val2 = propPair.Value;
+                    detectorTypeValue = propPair.Value;
                     break;
                 }
             }
-            if (val2 == null)
+            if (detectorTypeValue == null)
             {
                 throw new BadCommandException(
                     string.Format("Failed to create detector {0}. Factory method doesn\'t have {1} propetry",
                                   detectorType, PROP_DETECTOR_TYPE));
             }
-            val2.Value = detectorModel;
+            detectorTypeValue.Value = detectorModel;
             if (!string.IsNullOrEmpty(_parsedCommand.ObjectId))
             {
                 factory.Id = _parsedCommand.ObjectId;
@@ -245,29 +245,29 @@ namespace lorvivio.Commands
             {
                 throw new BadCommandException("Can't get supported device node types list");
             }
-            UnitTypeWrapper val = supportedTypes.FirstOrDefault(u => u.Value.Id == deviceNodeType);
-            if (val == null)
+            UnitTypeWrapper deviceNodeModel = supportedTypes.FirstOrDefault(u => u.Value.Id == deviceNodeType);
+            if (deviceNodeModel == null)
             {
                 throw new BadCommandException(
                     string.Format("Failed to create device node {0}. Type is not supported by any engines",
                                   deviceNodeType));
             }
-            ISettingsPropertyValue val2 = null;
+            ISettingsPropertyValue deviceNodeTypeValue = null;
             foreach (var propPair in initializationParameters.PropertiesValue)
             {
                 if (propPair.Key.Name.Equals(PROP_DEVICE_NODE_TYPE, StringComparison.OrdinalIgnoreCase))
                 {
-                    val2 = propPair.Value;
+                    deviceNodeTypeValue = propPair.Value;
                     break;
                 }
             }
-            if (val2 == null)
+            if (deviceNodeTypeValue == null)
             {
                 throw new BadCommandException(
                     string.Format("Failed to create unit {0}. Factory method doesn\'t have {1} propetry", deviceNodeType,
                                   PROP_DEVICE_NODE_TYPE));
             }
-            val2.Value = val;
+            deviceNodeTypeValue.Value = deviceNodeModel;
             if (!string.IsNullOrEmpty(_parsedCommand.ObjectId))
             {
                 factory.Id = _parsedCommand.ObjectId;
