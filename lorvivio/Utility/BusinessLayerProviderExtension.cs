@@ -13,8 +13,7 @@ namespace lorvivio.Utility
 				return null;
 			}
 			string hostName = string.IsNullOrEmpty(host) ? blProvider.CurrentHost : host;
-			var nhost = blProvider.Root.Domain.Hosts.Lookup(hostName);
-			return nhost;
+			return blProvider.Root.Domain.Hosts.Lookup(hostName);
 		}
 	}
 }
