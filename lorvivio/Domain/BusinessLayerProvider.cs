@@ -204,8 +204,7 @@ namespace lorvivio.Domain
 
             try
             {
-                var session = Root.SecurityInfoProvider.Authenticate(name, password);
-                return session;
+                return Root.SecurityInfoProvider.Authenticate(name, password);
             }
             catch (Exception e)
             {
