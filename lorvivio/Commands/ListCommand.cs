@@ -158,7 +158,7 @@ namespace lorvivio.Commands
         protected override CommandResult HandleWebServer(IHost currentHost)
         {
             var webServerInfo = new EquipmentInfo(null);
-            _equipmentParser.PrintSettings((IConfigurable)currentHost.WebServerEx, webServerInfo);
+            _equipmentParser.PrintSettings(currentHost.WebServerEx, webServerInfo);
             return new CommandResult(ECommandResult.Success, webServerInfo);
         }
 
@@ -282,7 +282,7 @@ namespace lorvivio.Commands
                 return;
             }
             info.Children = _equipmentParser.Parse(ipDevice.Equipment, _printSettings);
-            var settings = ((IConfigurable)ipDevice).GetSettings();
+            var settings = ipDevice.GetSettings();
             settings.Update();
             var videoChannelsSetting = settings.PropertiesValue.FirstOrDefault(setting => setting.Key.Name == "VideoChannels");
             var videoChannels = (videoChannelsSetting.Value == null
