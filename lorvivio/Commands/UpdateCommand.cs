@@ -330,8 +330,7 @@ namespace lorvivio.Commands
             // обновление ролей
             foreach (var role in modifiedRoles)
             {
-                var r1 = role;
-                GlobalRolePermissions rolePermission = globalPermissions.FirstOrDefault(gp => gp.RoleId == r1.Id);
+                GlobalRolePermissions rolePermission = globalPermissions.FirstOrDefault(gp => gp.RoleId == role.Id);
                 var permissions = rolePermission.Equals(default(GlobalRolePermissions))
                     ? roleParams.Permissions.SavePermissions(null)
                     : roleParams.Permissions.SavePermissions(rolePermission.OperationsId);
