@@ -75,11 +75,9 @@ namespace DRAREREX.LanriNix.Support
 
         private static bool checkIfToLaunchInstalledFilesVersionSaver(string[] args)
         {
-            var size = args.Length;
-
             // Needs exactly one argument, compared case-insensitively: "-S" qualifies, "-s x" does
             // not.
-            return size == 1 && 
+            return args.Length == 1 && 
                    String.Compare(args[0], COMMAND_LINE_ARG_FOR_INSTALLED_FILE_VERSION_SAVER, StringComparison.InvariantCultureIgnoreCase) == 0;
         }
 
