@@ -226,10 +226,10 @@ namespace Drarerex.Ngp.BusinessLayer.Configuration.IpintImpl
             }
         }
 
-        /// <summary>The values, then each child unit as &lt;item collection="..." key="..."&gt;&lt;unit&gt;...&lt;/item&gt;.</summary>
         /// <summary>The values by name, for a unit that writes its own document.</summary>
         internal IEnumerable<KeyValuePair<string, string>> Values { get { return _values; } }
 
+        /// <summary>The values, then each child unit as &lt;item collection="..." key="..."&gt;&lt;unit&gt;...&lt;/item&gt;.</summary>
         internal virtual XElement ToXml()
         {
             BeforeSave();
