@@ -62,7 +62,7 @@ namespace DRAREREX.Application.BackupTool.Factory
         }
 
         /// <summary>The mode choice after the given state; with none, a new one after the login state.</summary>
-        public ChooseModeState GetChooseLicenseUtilityModeState(IState previousState)
+        public ChooseModeState GetChooseModeState(IState previousState)
         {
             if (previousState == null)
             {

@@ -132,7 +132,7 @@ namespace DRAREREX.Application.BackupTool.States
                         // state is requested, with this state as its previous state.
                         StatesFactory.InitAllStates();
                         StatesFactory.BusinessLayerFacade = facade;
-                        return StatesFactory.GetChooseLicenseUtilityModeState(this);
+                        return StatesFactory.GetChooseModeState(this);
                     }
 
                     return this;

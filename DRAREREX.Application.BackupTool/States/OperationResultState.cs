@@ -22,7 +22,7 @@ namespace DRAREREX.Application.BackupTool.States
 
         public override IState GetNextState()
         {
-            return StatesFactory.GetChooseLicenseUtilityModeState(null);
+            return StatesFactory.GetChooseModeState(null);
         }
 
         public void SetStatus(string status, string header)
