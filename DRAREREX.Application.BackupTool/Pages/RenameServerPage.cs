@@ -70,9 +70,9 @@ namespace DRAREREX.Application.BackupTool.Pages
 			}
 
 			// An empty result means the name passed; anything else is shown as the error.
-			var errorMassage = _domainNameValidator.Validate(_domainNameTextBox.Text, StringResources.Validator_IncorrectDomainName);
-			_errorTextBox.Text = errorMassage;
-			IsNextPageAvailable = string.IsNullOrEmpty(errorMassage);
+			var errorMessage = _domainNameValidator.Validate(_domainNameTextBox.Text, StringResources.Validator_IncorrectDomainName);
+			_errorTextBox.Text = errorMessage;
+			IsNextPageAvailable = string.IsNullOrEmpty(errorMessage);
 		}
 	}
 }
