@@ -69,7 +69,7 @@ namespace DRAREREX.Application.BackupTool.States
 
                 if (ngpService.IsWaitForRunning())
                 {
-                    restoreTikets(newName, tempFile);
+                    restoreTickets(newName, tempFile);
                 }
                 else
                 {
@@ -124,7 +124,7 @@ namespace DRAREREX.Application.BackupTool.States
             File.WriteAllText(filename, json.ToString());
         }
 
-        private void restoreTikets(string newName, string filename)
+        private void restoreTickets(string newName, string filename)
         {
             _bl.Root.As<IBackupRestoreProcessorFactory>()
                .CreateRestoreProcessor(new RestoreParameters
