@@ -25,7 +25,7 @@ namespace DRAREREX.Application.BackupTool.Pages
     /// </summary>
     public partial class LoginPage : BasePage
     {
-        private Timer _searchigTimer;
+        private Timer _searchingTimer;
         private ICollection<ConnectionNode> _hostCollections;
         private IList<ConnectionNode> _clusterNodeCollections;
 
@@ -60,11 +60,11 @@ namespace DRAREREX.Application.BackupTool.Pages
         this._hosts.AutoCompleteSource = AutoCompleteSource.ListItems;
         this._hosts.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
 
-        this._searchigTimer = new Timer();
+        this._searchingTimer = new Timer();
         // Each 50 ms tick calls ProcessAnimation on the wait image, but only while IsSearching has
         // enabled the timer.
-        this._searchigTimer.Interval = 50;
-        this._searchigTimer.Tick += this.searchigTimer_Tick;
+        this._searchingTimer.Interval = 50;
+        this._searchingTimer.Tick += this.searchingTimer_Tick;
     }
     /// <summary>
     /// Keeps the collection for later Url lookups and updates the combo items in place instead of
@@ -249,7 +249,7 @@ namespace DRAREREX.Application.BackupTool.Pages
         set
         {
             this._animatedWaitImage.Visible = value;
-            this._searchigTimer.Enabled = value;
+            this._searchingTimer.Enabled = value;
             if (value)
             {
                 this._comboClusterNodes.Visible = false;
@@ -314,11 +314,11 @@ namespace DRAREREX.Application.BackupTool.Pages
     }
 
     /// <summary>
-    /// The searchig timer_ tick.
+    /// The searching timer_ tick.
     /// </summary>
     /// <param name="sender">The sender.</param>
     /// <param name="e">The e.</param>
-    private void searchigTimer_Tick(object sender, EventArgs e)
+    private void searchingTimer_Tick(object sender, EventArgs e)
     {
         // Advances the wait image animation on each timer tick.
         this._animatedWaitImage.ProcessAnimation();

@@ -28,7 +28,7 @@ namespace DRAREREX.Application.LicenseTool.Pages
         /// <summary>
         /// Drives the wait image's animation while IsSearching is true; one frame step per tick.
         /// </summary>
-        private Timer _searchigTimer;
+        private Timer _searchingTimer;
         /// <summary>
         /// Last collection passed to SetHostNames; Url searches it when no cluster node matches.
         /// </summary>
@@ -63,8 +63,8 @@ namespace DRAREREX.Application.LicenseTool.Pages
             _hosts.AutoCompleteSource = AutoCompleteSource.ListItems;
             _hosts.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
 
-            _searchigTimer = new Timer {Interval = 50};
-            _searchigTimer.Tick += searchigTimer_Tick;
+            _searchingTimer = new Timer {Interval = 50};
+            _searchingTimer.Tick += searchingTimer_Tick;
         }
         #endregion
 
@@ -206,7 +206,7 @@ namespace DRAREREX.Application.LicenseTool.Pages
             set
             {
                 _animatedWaitImage.Visible = value;
-                _searchigTimer.Enabled = value;
+                _searchingTimer.Enabled = value;
                 if (value)
                     _comboClusterNodes.Visible = false;
             }
@@ -249,7 +249,7 @@ namespace DRAREREX.Application.LicenseTool.Pages
         {
             OnNextPageRequested();
         }
-        private void searchigTimer_Tick(object sender, EventArgs e)
+        private void searchingTimer_Tick(object sender, EventArgs e)
         {
             _animatedWaitImage.ProcessAnimation();
         }
@@ -260,8 +260,8 @@ namespace DRAREREX.Application.LicenseTool.Pages
         {
             if (disposing && (components != null))
                 components.Dispose();
-            if (disposing && (_searchigTimer != null))
-                _searchigTimer.Dispose();
+            if (disposing && (_searchingTimer != null))
+                _searchingTimer.Dispose();
             base.Dispose(disposing);
         }
         #endregion
