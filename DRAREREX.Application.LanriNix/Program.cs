@@ -65,7 +65,7 @@ namespace DRAREREX.Application.LanriNix
 
 			Directory.SetCurrentDirectory(appFolder);
 
-			Type statisticsServreType = null;
+			Type statisticsServerType = null;
 			object statisticsServer = null;
 
 			args.ParseArgsAndRun<UiCmdOptions>(
@@ -87,10 +87,10 @@ namespace DRAREREX.Application.LanriNix
 					{
 						var assembly =
 							Assembly.LoadFile(Path.Combine(appFolder, "DRAREREX.Framework.StatisticsServer.dll"));
-						statisticsServreType = assembly.GetExportedTypes()[0];
+						statisticsServerType = assembly.GetExportedTypes()[0];
 
 						statisticsServer = Activator.CreateInstance(
-							statisticsServreType,
+							statisticsServerType,
 							statisticsPort,
 							Log4NetLogger.Instace.CurrentLogDirectory);
 					}
