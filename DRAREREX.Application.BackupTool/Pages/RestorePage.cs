@@ -39,7 +39,6 @@ namespace DRAREREX.Application.BackupTool.Pages
 			_labelServers.Text = StringResources.BackupTool_Backup_ChooseServers;
 			_buttonBrowse.Text = StringResources.LicenseTool_LicenseKeyLoadPage_browseButton;
 			_buttonCheckAll.Text = StringResources.BackupTool_Backup_ButtonCheckAll;
-			var myDocumentsPath = Environment.GetFolderPath( Environment.SpecialFolder.Personal );
 			_textFolder.TextChanged += textFolder_TextChanged;
 			// Must be assigned before the next line, because setting the folder text raises
 			// textFolder_TextChanged, which saves through _configStorage.
