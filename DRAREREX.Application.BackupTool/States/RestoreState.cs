@@ -68,9 +68,7 @@ namespace DRAREREX.Application.BackupTool.States
                     }
                 }
 
-                var configStorage = ServiceLocator.GetInstance<DRAREREX.Framework.UI.Utility.ConfigurationStorage>();
-
-                var cfgFileName = configStorage.FileName;
+                var cfgFileName = ServiceLocator.GetInstance<DRAREREX.Framework.UI.Utility.ConfigurationStorage>().FileName;
                 FileTransfer.CopyFile(Path.GetFileName(cfgFileName), path, Path.GetDirectoryName(cfgFileName));
                 FileTransfer.CopyFile("config.xml", path, Directory.GetCurrentDirectory());
                 FileTransfer.CopyFiles(path, Directory.GetCurrentDirectory(), "*.exe.config");
