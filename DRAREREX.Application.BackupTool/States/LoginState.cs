@@ -106,8 +106,7 @@ namespace DRAREREX.Application.BackupTool.States
             var hostname = _loginPage.ClusterNodeName != string.Empty ? _loginPage.ClusterNodeName : _loginPage.HostName;
             if (url == string.Empty && hostname == string.Empty && _loginPage.ClusterNodeName != string.Empty)
             {
-                var cluster = Root.DiscoverCluster(_loginPage.HostName);
-                var ngpNode = cluster.NgpNodes.FirstOrDefault();
+                var ngpNode = Root.DiscoverCluster(_loginPage.HostName).NgpNodes.FirstOrDefault();
                 if (ngpNode == null)
                 {
                     return this;
