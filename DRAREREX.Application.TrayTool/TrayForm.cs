@@ -387,8 +387,7 @@ namespace DRAREREX.Application.TrayTool
         {
             // The Run Client item is disabled while any process named Arkiv exists, so a second
             // client cannot be opened from the menu.
-            Process[] myprocess = Process.GetProcessesByName("Arkiv");
-            toolStripMenuRunClient.Enabled = !myprocess.Any();
+            toolStripMenuRunClient.Enabled = !Process.GetProcessesByName("Arkiv").Any();
 
             if ( e.Button == MouseButtons.Left )
             {
