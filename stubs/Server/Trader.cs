@@ -85,9 +85,9 @@ namespace NgpServerStub
         {
             if (p.value.Type.kind() != TCKind.tk_alias)
                 return p;
-            if ((string)p.value.Type.id() == ServiceReference)
+            if (p.value.Type.id() == ServiceReference)
                 return new _Property(p.name, new Any(names.Qualify((string)p.value.Value), p.value.Type));
-            if ((string)p.value.Type.id() == ServiceReferenceSeq)
+            if (p.value.Type.id() == ServiceReferenceSeq)
                 return new _Property(p.name, new Any(((string[])p.value.Value).Select(names.Qualify).ToArray(), p.value.Type));
             return p;
         }
@@ -181,7 +181,7 @@ namespace NgpServerStub
             {
                 pos++;
                 var a = Not(t, ref pos);
-                return p => { object v = a(p); return v is bool ? (object)!(bool)v : false; };
+                return p => { object v = a(p); return v is bool ? !(bool)v : false; };
             }
             var left = Factor(t, ref pos);
             if (pos < t.Count && new[] { "==", "!=", "<", "<=", ">", ">=", "~", "in" }.Contains(t[pos]))
