@@ -108,13 +108,13 @@ namespace ConfiguratorInterface
 				// IsReference members, so all other values pass through unchanged.
 				if (props[ndx].value.Type.kind() == TCKind.tk_alias)
 				{
-					if ((string)props[ndx].value.Type.id() == "IDL:garvito.ru/InfraServer/ServiceReference:1.0" )
+					if (props[ndx].value.Type.id() == "IDL:garvito.ru/InfraServer/ServiceReference:1.0" )
 					{
 						// The new Any keeps the original alias TypeCode, so the value stays marked
 						// as a service reference.
 						props[ndx].value = new Any(cvt.Unqualify((string)props[ndx].value.Value), props[ndx].value.Type);
 					}
-					else if ((string)props[ndx].value.Type.id() == "IDL:garvito.ru/InfraServer/ServiceReferenceSeq:1.0" )
+					else if (props[ndx].value.Type.id() == "IDL:garvito.ru/InfraServer/ServiceReferenceSeq:1.0" )
 					{
 						props[ndx].value = new Any(cvt.Unqualify((string[])props[ndx].value.Value), props[ndx].value.Type);
 					}
