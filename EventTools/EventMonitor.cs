@@ -77,7 +77,7 @@ namespace EventTools {
 				// order on the control's thread.
 				foreach (_Event theEvent in e) {
 					this.Invoke(new PutEventDelegate(delegate(_Event x) {						
-						theEventSet.PutEvent((object)x.Body);
+						theEventSet.PutEvent(x.Body);
 					}), theEvent);
 				}
 			}
