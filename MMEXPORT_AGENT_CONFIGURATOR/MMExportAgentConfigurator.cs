@@ -71,7 +71,7 @@ namespace MMEXPORT_AGENT_CONFIGURATOR
             conf.ImageDir = (string)_imageFolderCtrl.Text.Clone();
             conf.VideoDir = (string)_videoFolderCtrl.Text.Clone();
             // ToUInt32 drops any fraction, so 12.7 becomes 12.
-            conf.MaxFileSize = (uint)Decimal.ToUInt32(_fileSizeCtrl.Value);
+            conf.MaxFileSize = Decimal.ToUInt32(_fileSizeCtrl.Value);
 
             // An unselected list (index -1) falls to the last branch, giving 4 for the video
             // format, 1 for the image format and an empty codec.
