@@ -322,8 +322,7 @@ namespace GuiClient
                     Robust<ConfigRepository> robust = new Robust<ConfigRepository>(
                         delegate
                         {
-                            ConfigRepoNew tmp = new ConfigRepoNew(RootContainer, host, Transaction, BatchLoader);
-                            return tmp as ConfigRepository;
+                            return new ConfigRepoNew(RootContainer, host, Transaction, BatchLoader);
                         }
                         );
 
