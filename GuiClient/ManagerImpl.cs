@@ -309,8 +309,7 @@ namespace GuiClient
 
 		internal Configuration GetConfig(string objectUid)
 		{
-			Configuration cfg = GetConfigRepository(objectUid).GetConfig(CorbaHelpers.StringToCosName(objectUid));
-			return cfg;
+			return GetConfigRepository(objectUid).GetConfig(CorbaHelpers.StringToCosName(objectUid));
 		}
 
         Robust<ConfigRepository> getConfigRepositoryByHost(string host)
