@@ -862,8 +862,7 @@ namespace ManagementConsole {
 		/// for object nodes is the uid.
 		/// </summary>
 		private System.Windows.Forms.TreeNode[] FindObjects(string objName) {
-			System.Windows.Forms.TreeNode [] objNode = this.theTreeView.Nodes.Find(objName, true);
-			return objNode;
+			return this.theTreeView.Nodes.Find(objName, true);
 		}
 
 		/// <summary>
