@@ -131,8 +131,8 @@ namespace GuiClient
                         {
                             var packet = ConfigPacket.Empty();
                             packet.ServiceName = serviceName;
-                            packet.Mask = 15;
-                            packet.Version = repo.GetConfigPart(serviceName, 1).Version;
+                            packet.Mask = CONF_ALL.ConstVal;
+                            packet.Version = repo.GetConfigPart(serviceName, CONF_MAIN.ConstVal).Version;
                             repo.Commit(new SChangeSet(new SConfigPacket[0], new SConfigPacket[0], new[] {packet}),
                                         string.Format("Remove service {0}", parsedServiceName.ToString()));
                         },
