@@ -1290,7 +1290,7 @@ namespace GuiClient
             ObjectName globalConfigUid = accessPoint.ReplaceAccessPoint(string.Empty);
             string parentUid = globalConfigUid.ToString();
 
-            SConfigPacket configPart = GetConfigManager(accessPoint.ObjectParent).GetLocalRepositoryProxy().GetConfigPart(globalConfigUid.ToCosName(), 8);
+            SConfigPacket configPart = GetConfigManager(accessPoint.ObjectParent).GetLocalRepositoryProxy().GetConfigPart(globalConfigUid.ToCosName(), CONF_META_OFFERS.ConstVal);
             if (configPart.MetaOffers == null || configPart.MetaOffers.Length == 0) return null;
 
             List<T> result = new List<T>();
@@ -1395,7 +1395,7 @@ namespace GuiClient
 			SConfigPacket configPart;
 			try
 			{
-				configPart = nextConfigRepo.GetConfigPart(globalConfigUid.ToCosName(), 8);
+				configPart = nextConfigRepo.GetConfigPart(globalConfigUid.ToCosName(), CONF_META_OFFERS.ConstVal);
 			}
 			catch(garvito.ru.InfraServer._New.ConfigRepository_package.XNotFound ex)
 			{
@@ -1475,7 +1475,7 @@ namespace GuiClient
 			}
 
 			configPart.MetaOffers = offersNewList.ToArray();
-			configPart.Mask = 8;
+			configPart.Mask = CONF_META_OFFERS.ConstVal;
 
 			SChangeSet changeSet = new SChangeSet();
 
