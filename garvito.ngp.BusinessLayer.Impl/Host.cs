@@ -150,7 +150,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         private EPriority _priority;
 
         private SinkConnection _eventSink;
-        private SinkConnection _globaEventlSink;
+        private SinkConnection _globalEventSink;
 
         private NotifierServiceProvider _gsmNotifiers;
         private readonly object _lockGsm = new object();
@@ -455,7 +455,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             _priority = EPriority.PRIORITY_NORMAL;
 
             _eventSink = new SinkConnection(_adminHelper.RootContainer, "EventChannel.1/EventConsumer");
-            _globaEventlSink = new SinkConnection(_adminHelper.RootContainer, "ExecutionManager/EventChannel");
+            _globalEventSink = new SinkConnection(_adminHelper.RootContainer, "ExecutionManager/EventChannel");
 
             _accessPointResolver = AccessPointResolverFactory.Create(_adminHelper.HostName, _tradingHelper);
 
@@ -2781,7 +2781,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                             _domain.Root.ConfigUnlocked -= rootConfigUnlocked;
                         }
                         _alertManager?.Dispose();
-                        if (_globaEventlSink != null)
+                        if (_globalEventSink != null)
                             IsDisconnected = true;
 
                         if (_multiplexerEventsReceiver != null)
@@ -3105,7 +3105,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             _infraServerEventsReceiver.Consumer.Dispose();
             _multiplexerEventsReceiver.Consumer.Dispose();
             _eventSink.Dispose();
-            _globaEventlSink.Dispose();
+            _globalEventSink.Dispose();
         }
 
         public bool IsDisconnected
@@ -3555,7 +3555,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             ev.ObjectId = obj;
             ev.State = included ? EGroupMemberState.GMS_INCLUDED : EGroupMemberState.GMS_EXCLUDED;
 
-            _globaEventlSink.SendEvents(
+            _globalEventSink.SendEvents(
                 new[] {new _Event(EEventScope.ES_DOMAIN, "SGroupMemberEvent", new[] {ev.ObjectId}, ev, false)});
         }
 
