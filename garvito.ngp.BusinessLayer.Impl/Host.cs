@@ -164,7 +164,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         private RecognizerExternalServiceProvider _externalFaceRecognizers;
         private readonly object _lockRExternal = new object();
 
-        private HeatMapBuilderService _heapMapBuilder;
+        private HeatMapBuilderService _heatMapBuilder;
         private readonly object _lockHeatMap = new object();
 
         private NTPServiceProvider _ntpService;
@@ -1739,7 +1739,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             var offers = _tradingHelper.GetApplicationOffersByAccessPoint(ThOfferType.Make("HeatMapBuilder"), string.Empty);
             if (offers.Length == 0)
                 return;
-            _heapMapBuilder = new HeatMapBuilderService(this, offers.FirstOrDefault().GetAccessPoint());
+            _heatMapBuilder = new HeatMapBuilderService(this, offers.FirstOrDefault().GetAccessPoint());
         }
 
         private void investigateNtpService()
@@ -2034,12 +2034,12 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 lock (_lockHeatMap)
                 {
-                    if (_heapMapBuilder == null)
+                    if (_heatMapBuilder == null)
                     {
                         investigateHeatMapBuilders();
                     }
                 }
-                return _heapMapBuilder;
+                return _heatMapBuilder;
             }
         }
 
@@ -2049,12 +2049,12 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 lock (_lockHeatMap)
                 {
-                    if (_heapMapBuilder == null)
+                    if (_heatMapBuilder == null)
                     {
                         investigateHeatMapBuilders();
                     }
                 }
-                return _heapMapBuilder;
+                return _heatMapBuilder;
             }
         }
 
