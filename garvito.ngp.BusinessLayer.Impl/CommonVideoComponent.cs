@@ -305,20 +305,20 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         public IExportController CreateExportController(IArchiveDataSource archive, IMonitorContainer monitor, IDictionary<string, object> exportTunes)
         {
-            var setsgings = ExportSettingsHelper.ExtractCommonSettings(exportTunes, HostImpl.Domain);
+            var settings = ExportSettingsHelper.ExtractCommonSettings(exportTunes, HostImpl.Domain);
             var contexts = ExportSettingsHelper.MakeContexts(_parentComponent, archive != null ? archive.Name : "", exportTunes);
             var session = monitor.CreateExportSession();
-            return new ExportSessionController(session, contexts, setsgings.ToArray());
+            return new ExportSessionController(session, contexts, settings.ToArray());
         }
 
         public IExportController CreateExportController(IEnumerable<IArchiveDataSource> archives, IMonitorContainer monitor, IDictionary<string, object> exportTunes)
         {
-            var setsgings = ExportSettingsHelper.ExtractCommonSettings(exportTunes, HostImpl.Domain);
+            var settings = ExportSettingsHelper.ExtractCommonSettings(exportTunes, HostImpl.Domain);
             var contexts = archives != null
                 ? ExportSettingsHelper.MakeContexts(_parentComponent, archives.Select(arch => arch.Name).ToArray(), exportTunes)
                 : ExportSettingsHelper.MakeContexts(_parentComponent, "", exportTunes);
             var session = monitor.CreateExportSession();
-            return new ExportSessionController(session, contexts, setsgings.ToArray());
+            return new ExportSessionController(session, contexts, settings.ToArray());
         }
 
         public ITimeCompressorController CreateTimeCompressor(IMonitorContainer monitor, DateTime startingPoint, DateTime stopTime, uint maxObjects, IArchiveDataSource archive, IVmdaSource vmdaSource, TrackId[] trackIds)
