@@ -321,7 +321,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
         public event EventHandler<DetectorEventArgs> DetectorEvent;
         private EventReceiver.Subscription _videoDetectorEventsSubsc;
         private List<EventReceiver.Subscription> _audioDetectorEventsSubsc;
-        private object _surscLock = new object();
+        private object _subscLock = new object();
 
         public void RequestRemoteSettings() {
             var deviceUnit = _ipDevice.Unit.Value;
@@ -498,7 +498,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
 
         protected override void OnDisposing() {
             _videoDetectorEventsSubsc.Dispose();
-            lock(_surscLock) {
+            lock(_subscLock) {
                 if(_audioDetectorEventsSubsc != null) {
                     _audioDetectorEventsSubsc.ForEach(s => {
                         s.Dispose();
@@ -673,7 +673,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
                 updateCameraComponentCollection<IRay>(cameraLinks, io.Rays);
                 updateCameraComponentCollection<IRelay>(cameraLinks, io.Relays);
             }
-            lock(_surscLock) {
+            lock(_subscLock) {
                 _audioDetectorEventsSubsc = new List<EventReceiver.Subscription>();
                 foreach(var micro in holder.Microphones) {
                     _audioDetectorEventsSubsc.Add(HostImpl.MultiplexerEvents.Subscribe<DetectorEventArgs>(micro.Name, (sender, args) => {
