@@ -281,8 +281,8 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 		public VisualisationInfo GetVisualisation(string id)
 		{
-			var list1 = new List<Visualisation<IIconVisualisation>>();
-			var list2 = new List<Visualisation<PolylineVisualisation>>();
+			var iconVisualisations = new List<Visualisation<IIconVisualisation>>();
+			var polylineVisualisations = new List<Visualisation<PolylineVisualisation>>();
 
 			var idGen = new IdGenerator();
 
@@ -315,11 +315,11 @@ namespace garvito.ngp.BusinessLayer.Impl
 
 										if (type == "image")
 										{
-											getVisualisation(list1, _id, type, name, states, getIconVisualisation);
+											getVisualisation(iconVisualisations, _id, type, name, states, getIconVisualisation);
 										}
 										else if (type == "line" || type == "area")
 										{
-											getVisualisation(list2, _id, type, name, states, getLineVisualisation);
+											getVisualisation(polylineVisualisations, _id, type, name, states, getLineVisualisation);
 										}
 									}
 								}
@@ -333,7 +333,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 				Log.Error(ex, "GetVisualisation error");
 			}
 
-			return new VisualisationInfo(list1, list2);
+			return new VisualisationInfo(iconVisualisations, polylineVisualisations);
 		}
 
 		private void getVisualisation<T>(List<Visualisation<T>> list, string id, string type, string name, JArray states,
