@@ -78,9 +78,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 					zone.AutoRules.RemoveAllRules();
 				}
 
-				var rbt = camera.Equipment.IoDeviceChannels.SelectMany(io => io.Rays).ToList();
+				var rays = camera.Equipment.IoDeviceChannels.SelectMany(io => io.Rays).ToList();
 
-				_host.RulesPersistenceHelper.RemoveRulesForGroup(new List<IAutomaticRulesTrigger>(rbt));
+				_host.RulesPersistenceHelper.RemoveRulesForGroup(new List<IAutomaticRulesTrigger>(rays));
 			}
 			catch (Exception ex)
 			{
