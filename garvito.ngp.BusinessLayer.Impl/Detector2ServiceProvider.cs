@@ -314,11 +314,11 @@ namespace garvito.ngp.BusinessLayer.Impl
 
                         foreach (var cu in h.ExternalFaceRecognizers)
                         {
-                            var ccu = cu as RealtimeRecognizerExternal;
-                            if (ccu != null)
+                            var externalRecognizer = cu as RealtimeRecognizerExternal;
+                            if (externalRecognizer != null)
                             {
-                                ccu.Unit.Value.RemoveCamera(_camera.Name);
-                                ccu.Unit.Value.Save();
+                                externalRecognizer.Unit.Value.RemoveCamera(_camera.Name);
+                                externalRecognizer.Unit.Value.Save();
                             }
                         }
                     }
