@@ -20,7 +20,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 {
     internal interface EventVisitor
     {
-        void GrpcRetranstaledEvent(string id, GrpcEventReceivedEventArgs ge);
+        void GrpcRetranslatedEvent(string id, GrpcEventReceivedEventArgs ge);
         void MaskedEvent(string id, MaskedEventArgs me);
         void DetectorEvent(string id, DetectorEventArgs de);
         void StateChanged(string id, StateControlChangeEventArgs se);

@@ -187,7 +187,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
                 _parent = parent;
             }
             #region EventVisitor
-            public void GrpcRetranstaledEvent(string id, GrpcEventReceivedEventArgs ge)
+            public void GrpcRetranslatedEvent(string id, GrpcEventReceivedEventArgs ge)
             {
                 _parent.sendEvent(id, ge);
             }
@@ -289,7 +289,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
                 {
                     var wrappedEvnt = (WrappedGRPCEvents)ev;
 
-                    visitor.GrpcRetranstaledEvent(wrappedEvnt.EventDatabaseName, new GrpcEventReceivedEventArgs(wrappedEvnt.events));
+                    visitor.GrpcRetranslatedEvent(wrappedEvnt.EventDatabaseName, new GrpcEventReceivedEventArgs(wrappedEvnt.events));
                     continue;
                 }
 
@@ -510,7 +510,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
                 cacheUpdate = new Dictionary<string, Dictionary<string, Object>>();
             }
             #region EventVisitor
-            public void GrpcRetranstaledEvent(string id, GrpcEventReceivedEventArgs ge) {registerCache(id, ge);  }
+            public void GrpcRetranslatedEvent(string id, GrpcEventReceivedEventArgs ge) {registerCache(id, ge);  }
             public void MaskedEvent(string id, MaskedEventArgs me) { registerCache(id, me); }
             public void DetectorEvent(string id, DetectorEventArgs de) { registerCache(id, de); }
             public void StateChanged(string id, StateControlChangeEventArgs se) { registerCache(id, se); }
