@@ -146,7 +146,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 lock (_lock)
                 {
-                    return (AlertReasonMask)(Int64)Convert.ToInt64(_alertAnyValues["reason_mask"]);
+                    return (AlertReasonMask)Convert.ToInt64(_alertAnyValues["reason_mask"]);
                 }
             }
         }
