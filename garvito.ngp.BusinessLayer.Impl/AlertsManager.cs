@@ -57,7 +57,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
                     var filters = Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, IEnumerable<AlertsSearchFilter>> { { "filters" , new[] { filter } } });  
                     fullAlerts = ConvertReadAlertsResult(
-                        ((IDL.EventDatabase)eventDatabase).ReadAlerts(
+                        eventDatabase.ReadAlerts(
                             new IdlNotification.Guid(Guid.NewGuid().ToByteArray()),
                             new IdlNotification.TimeRange(
                                 new IdlNotification.DateTime(rangeRaised.Begin.ToPosixString()),
