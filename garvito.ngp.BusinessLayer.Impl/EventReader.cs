@@ -61,7 +61,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                           {
                               NullValueHandling = NullValueHandling.Ignore
                           });
-                result = ((EventDatabase)eventDatabase).ReadEvents(new garvito.ru.Notification.Guid(System.Guid.NewGuid().ToByteArray()), timeRange, jFilter, limit, offset, true);
+                result = eventDatabase.ReadEvents(new garvito.ru.Notification.Guid(System.Guid.NewGuid().ToByteArray()), timeRange, jFilter, limit, offset, true);
             }, e => Log.Error(e, "Can't execute ReadEvents"));
             return result;
         }
@@ -86,7 +86,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                           {
                               NullValueHandling = NullValueHandling.Ignore
                           });
-                result = ((EventDatabase)eventDatabase).ReadTextEvents(new garvito.ru.Notification.Guid(System.Guid.NewGuid().ToByteArray()), timeRange, jFilter, limit, offset, true);
+                result = eventDatabase.ReadTextEvents(new garvito.ru.Notification.Guid(System.Guid.NewGuid().ToByteArray()), timeRange, jFilter, limit, offset, true);
             }, e => Log.Error(e, "Can't execute ReadTextEvents"));
             return result;
         }
@@ -109,7 +109,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                           {
                               NullValueHandling = NullValueHandling.Ignore
                           });
-                result = ((EventDatabase)eventDatabase).ReadLprEvents(new garvito.ru.Notification.Guid(System.Guid.NewGuid().ToByteArray()), timeRange, jFilter, searchPredicate, limit, offset, true);
+                result = eventDatabase.ReadLprEvents(new garvito.ru.Notification.Guid(System.Guid.NewGuid().ToByteArray()), timeRange, jFilter, searchPredicate, limit, offset, true);
             }, e => Log.Error(e, "Can't execute ReadLprEvents"));
             return result;
         }
@@ -133,7 +133,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                           {
                               NullValueHandling = NullValueHandling.Ignore
                           });
-                result = ((EventDatabase)eventDatabase).ReadCount(new garvito.ru.Notification.Guid(System.Guid.NewGuid().ToByteArray()), timeRange, jFilter);
+                result = eventDatabase.ReadCount(new garvito.ru.Notification.Guid(System.Guid.NewGuid().ToByteArray()), timeRange, jFilter);
             }, e => Log.Error(e, "Can't execute ReadCount"));
             return result;
         }
