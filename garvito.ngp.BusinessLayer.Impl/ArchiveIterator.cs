@@ -95,7 +95,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 throw new Exception("Iterator is not connected to rendering controller yet.");
             }
             _velocityMul = velocityDiv == 0 ? 0 : velocityMul;
-            _velocityDiv = (uint) (_velocityMul == 0 ? 1 : velocityDiv);
+            _velocityDiv = _velocityMul == 0 ? 1 : velocityDiv;
             updateLastRenderedTime();
 
             if (!IsGroupwise)

@@ -80,7 +80,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             checkConnected();
             _velocityMul = velocityDiv == 0 ? 0 : velocityMul;
-            _velocityDiv = (uint)(_velocityMul == 0 ? 1 : velocityDiv);
+            _velocityDiv = _velocityMul == 0 ? 1 : velocityDiv;
             var reverse = ArchiveIterator.CalcReverse(_velocityMul, _reverse);
             if (reverse != _reverse)
             {
