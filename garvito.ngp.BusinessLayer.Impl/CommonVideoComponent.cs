@@ -54,7 +54,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             _archivesChannelsCache = new Dictionary<string, IGrabberChannel>();
 
             _parentComponent = parentComponent;
-            _host = ((IDeviceComponent)parentComponent).Host as Host;
+            _host = parentComponent.Host as Host;
 
             _defaultArchiveAP = getAccessPointFromDefaultArchiveTag();
         }
@@ -720,7 +720,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     cameraStreamReadOnly = camera.HighQualityVideoChannel.ChannelAccessPoint == camera.LowQualityVideoChannel.ChannelAccessPoint
                           && camera.LowQualityAuxillaryRawVideoChannel == null;
 
-                    var host = ((IDeviceComponent)camera).Host as Host;
+                    var host = camera.Host as Host;
                     var offers = host.TradingHelper.GetApplicationOffersByAccessPoint(ThOfferType.Make("VideoSource"), mediaSource);
 
                     if (offers.Length > 0 && !cameraStreamReadOnly)
