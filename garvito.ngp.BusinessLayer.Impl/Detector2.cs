@@ -92,7 +92,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                         break;
                     case CameraStreamEnum.Low:
                         source = _camera.LowQualityAuxillaryRawVideoChannel == null ?
-                            GrabberChannel.InvestigateDecoderAccessPoint(Utils.SourceAccessPoint2LowQualityChannelAccessPoint(((INamedComponent)_camera).Name), HostImpl.TradingHelper) :
+                            GrabberChannel.InvestigateDecoderAccessPoint(Utils.SourceAccessPoint2LowQualityChannelAccessPoint(_camera.Name), HostImpl.TradingHelper) :
                             _camera.LowQualityAuxillaryRawVideoChannel.ChannelAccessPoint;
                         break;
                 }
@@ -122,7 +122,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                             RealtimeRecognizerExternal externalRealtimeRecognizer = recognizer as RealtimeRecognizerExternal;
                             if (externalRealtimeRecognizer != null)
                             {
-                                externalRealtimeRecognizer.Unit.Value.AddCamera(((INamedComponent)_camera).Name);
+                                externalRealtimeRecognizer.Unit.Value.AddCamera(_camera.Name);
                             }
                         }
                     }
@@ -133,7 +133,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                             RealtimeRecognizerExternal externalRealtimeRecognizer = recognizer as RealtimeRecognizerExternal;
                             if (externalRealtimeRecognizer != null)
                             {
-                                externalRealtimeRecognizer.Unit.Value.RemoveCamera(((INamedComponent)_camera).Name);
+                                externalRealtimeRecognizer.Unit.Value.RemoveCamera(_camera.Name);
                             }
                         }
                     }
@@ -145,23 +145,23 @@ namespace garvito.ngp.BusinessLayer.Impl
                 if (avDetector.IsFaceRecognitionDetector)
                 {
                     if (avDetector.EnableRealtimeRecognition)
-                        HostImpl.RealtimeRecognizer.Unit.Value.AddFaceCamera(((INamedComponent)_camera).Name);
+                        HostImpl.RealtimeRecognizer.Unit.Value.AddFaceCamera(_camera.Name);
                     else
-                        HostImpl.RealtimeRecognizer.Unit.Value.RemoveFaceCamera(((INamedComponent)_camera).Name);
+                        HostImpl.RealtimeRecognizer.Unit.Value.RemoveFaceCamera(_camera.Name);
                 }
                 else if (avDetector.IsNeuroObjectExtractor)
                 {
                     if (avDetector.EnableRealtimeRecognition)
-                        HostImpl.RealtimeRecognizer.Unit.Value.AddNeuroObjectCamera(((INamedComponent)_camera).Name);
+                        HostImpl.RealtimeRecognizer.Unit.Value.AddNeuroObjectCamera(_camera.Name);
                     else
-                        HostImpl.RealtimeRecognizer.Unit.Value.RemoveNeuroObjectCamera(((INamedComponent)_camera).Name);
+                        HostImpl.RealtimeRecognizer.Unit.Value.RemoveNeuroObjectCamera(_camera.Name);
                 }
                 else
                 {
                     if (avDetector.EnableRealtimeRecognition)
-                        HostImpl.RealtimeRecognizer.Unit.Value.AddLPRCamera(((INamedComponent)_camera).Name);
+                        HostImpl.RealtimeRecognizer.Unit.Value.AddLPRCamera(_camera.Name);
                     else
-                        HostImpl.RealtimeRecognizer.Unit.Value.RemoveLPRCamera(((INamedComponent)_camera).Name);
+                        HostImpl.RealtimeRecognizer.Unit.Value.RemoveLPRCamera(_camera.Name);
                 }
             }
             else if (e.PropertyName == "Enabled")
@@ -174,21 +174,21 @@ namespace garvito.ngp.BusinessLayer.Impl
                         if (avDetector.EnableRealtimeRecognition)
                         {
                             if (avDetector.IsFaceRecognitionDetector)
-                                HostImpl.RealtimeRecognizer.Unit.Value.AddFaceCamera(((INamedComponent)_camera).Name);
+                                HostImpl.RealtimeRecognizer.Unit.Value.AddFaceCamera(_camera.Name);
                             else if (avDetector.IsNeuroObjectExtractor)
-                                HostImpl.RealtimeRecognizer.Unit.Value.AddNeuroObjectCamera(((INamedComponent)_camera).Name);
+                                HostImpl.RealtimeRecognizer.Unit.Value.AddNeuroObjectCamera(_camera.Name);
                             else if (avDetector.IsLprDetector)
-                                HostImpl.RealtimeRecognizer.Unit.Value.AddLPRCamera(((INamedComponent)_camera).Name);
+                                HostImpl.RealtimeRecognizer.Unit.Value.AddLPRCamera(_camera.Name);
                         }
                     }
                     else if (avDetector.EnableRealtimeRecognition)
                     {
                         if (avDetector.IsFaceRecognitionDetector)
-                            HostImpl.RealtimeRecognizer.Unit.Value.RemoveFaceCamera(((INamedComponent)_camera).Name);
+                            HostImpl.RealtimeRecognizer.Unit.Value.RemoveFaceCamera(_camera.Name);
                         else if (avDetector.IsNeuroObjectExtractor)
-                            HostImpl.RealtimeRecognizer.Unit.Value.RemoveNeuroObjectCamera(((INamedComponent)_camera).Name);
+                            HostImpl.RealtimeRecognizer.Unit.Value.RemoveNeuroObjectCamera(_camera.Name);
                         else if (avDetector.IsLprDetector)
-                            HostImpl.RealtimeRecognizer.Unit.Value.RemoveLPRCamera(((INamedComponent)_camera).Name);
+                            HostImpl.RealtimeRecognizer.Unit.Value.RemoveLPRCamera(_camera.Name);
                     }
                 }
             }
