@@ -204,7 +204,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     {
                         return string.Empty;
                     }
-                    return ((UnitType)(Unit.Value.DetectorType)).Id;
+                    return Unit.Value.DetectorType.Id;
                 }
                 catch (Exception e)
                 {

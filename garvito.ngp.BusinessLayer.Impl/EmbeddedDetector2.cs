@@ -180,7 +180,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 try
                 {
                     if (Unit.Value.DetectorType == null) return string.Empty;
-                    return ((UnitType)Unit.Value.DetectorType).Id;
+                    return Unit.Value.DetectorType.Id;
                 }
                 catch (Exception ex)
                 {
