@@ -41,7 +41,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             Parent = parent;
             Nodes = isRoot ? ipDevice.Equipment.DeviceNodes : new DeviceNodeServiceProvider(ipDevice, lazyNodeUnit.Value);
             Nodes.ForEach(u => u.IsActivatedChanged += childOnIsActivatedChanged);
-            _operationProvider = new Robust<garvito.ru.Equipment.DeviceNodeOperation>(() => (HostImpl.AdminHelper as IAdminHelper).ConfigContainer.FindExternalObject(accessPoint) as garvito.ru.Equipment.DeviceNodeOperation);
+            _operationProvider = new Robust<garvito.ru.Equipment.DeviceNodeOperation>(() => HostImpl.AdminHelper.ConfigContainer.FindExternalObject(accessPoint) as garvito.ru.Equipment.DeviceNodeOperation);
 
             updateIsActivated();
             if (accessPoint.Contains(ACFA)) acfaActivated();
