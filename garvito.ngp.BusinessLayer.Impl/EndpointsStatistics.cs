@@ -32,7 +32,7 @@ namespace garvito.ngp.BusinessLayer.Impl
       _subscription = host.MultiplexerEvents.Subscribe<EndpointsStatisticsEventArgs>(EndpointsStatisticsEventArgs.ENDPOINTS_STATISTICS_EVENT, _endpointStatisticsEventHandler);
 
       _statisticsService = new Robust<garvito.ru.NVRBL.StatisticsService>(
-        () => { return (_host.AdminHelper as IClientHelper).ResolveObject("StatisticsServer.0/StatisticsService") as garvito.ru.NVRBL.StatisticsService; }
+        () => { return _host.AdminHelper.ResolveObject("StatisticsServer.0/StatisticsService") as garvito.ru.NVRBL.StatisticsService; }
       );       
     }
 
