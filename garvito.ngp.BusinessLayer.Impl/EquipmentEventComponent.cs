@@ -29,7 +29,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         private EEquipmentEventType _typeLastEquipmentEvent;
 
         public EquipmentEventComponent(IServiceComponent serviceComponent, String accessPoint, String channelId, String friendlyNameLong, Common.Lazy<T> unit)
-			: base((serviceComponent as IDeviceComponent).Host as Host, accessPoint, unit)
+			: base(serviceComponent.Host as Host, accessPoint, unit)
 		{
 			if (friendlyNameLong != null)
 			{
