@@ -69,7 +69,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 								{
 									if (_objectIds.Contains(ray.Name))
 									{
-										clone.AddRay((IRay)ray);
+										clone.AddRay(ray);
 									}
 								}
 
@@ -77,15 +77,15 @@ namespace garvito.ngp.BusinessLayer.Impl
 								{
 									if (_objectIds.Contains(relay.Name))
 									{
-										clone.AddRelay((IRelay)relay);
+										clone.AddRelay(relay);
 									}
 								}
 
-								result.Add((IIoDeviceChannel)clone);
+								result.Add(clone);
 							}
 							else if (clone.IsJoystickSupported)
 							{
-								result.Add((IIoDeviceChannel)clone);
+								result.Add(clone);
 							}
 						}
 					}
@@ -138,7 +138,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 							}
 						}
 
-						if ((deviceName == _deviceName) && component != null && parentIoDevice != null && ((RelatedBaseUnit)parentIoDevice.Unit.Value).RelatedChannel == -1)
+						if ((deviceName == _deviceName) && component != null && parentIoDevice != null && parentIoDevice.Unit.Value.RelatedChannel == -1)
 						{
 							return;
 						}
