@@ -20,7 +20,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         private readonly RelativeNamesConverter _cvt;
 
         public HeatMapBuilderService(Host host, string accessPoint)
-            : base(host, accessPoint, new garvito.ngp.Common.Lazy<HeatMapBuilderUnit>(() => new HeatMapBuilderUnit(accessPoint, (IAdminHelper)host.AdminHelper, false)))
+            : base(host, accessPoint, new garvito.ngp.Common.Lazy<HeatMapBuilderUnit>(() => new HeatMapBuilderUnit(accessPoint, host.AdminHelper, false)))
         {
             _cvt = new RelativeNamesConverter(Name);
             _builder = new Robust<HeatMapBuilder>(() => HostImpl.AdminHelper.ResolveObject(Name) as HeatMapBuilder);
