@@ -790,7 +790,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 var eventHandler = GuiActionEvent;
                 if (eventHandler != null)
                 {
-                    eventHandler((GuiActionArgs)args);
+                    eventHandler(args);
                 }
             });
         }
@@ -1051,7 +1051,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                                     updateCameraToArchiveLink(b, ChangeAction.RemoveConfig);
                                 }
 
-                                ((IDisposable)archive).Dispose();
+                                archive.Dispose();
                             }
                             Archives.Remove(unitName);
                             break;
@@ -1659,9 +1659,9 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             var storages = IpDevices.SelectMany(ipDev => ipDev.Equipment.EmbeddedStorages);
             var embeddedSources = storages
-                .Where(storage => storage.IsActivated && ((IReplicationSource)storage).GetAllSourceComponent().Any())
+                .Where(storage => storage.IsActivated && storage.GetAllSourceComponent().Any())
                 .OfType<IReplicationSource>();
-            return ((IEnumerable<IReplicationSource>)Archives).Union(embeddedSources).ToList();
+            return Archives.Union(embeddedSources).ToList();
         }
 
         public void StartUpdateIpDevices()
@@ -2864,7 +2864,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                         if (_archives != null)
                         {
                             foreach (var archive in _archives)
-                                 ((IDisposable)archive).Dispose();
+                                 archive.Dispose();
                         }
                     }
 
