@@ -520,8 +520,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             get
             {
-                var cloneable = new List<IHost>(_hosts);
-                return cloneable;
+                return new List<IHost>(_hosts);
             }
         }
 
