@@ -1009,8 +1009,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             }
             if (_domain != null)
             {
-                var host = _domain.Hosts.Lookup(nodeName);
-                return host;
+                return _domain.Hosts.Lookup(nodeName);
             }
             return null;
         }
