@@ -245,8 +245,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             get
             {
-                var audioSources = _playerUnit.Players.Select(player => new AudioSource {MediaEndpoint = player.Value.MediaEndpoint, StateControl = player.Value.StateControl, MediaFile = player.Value.AudioFile}).ToArray();
-                return audioSources;
+                return _playerUnit.Players.Select(player => new AudioSource {MediaEndpoint = player.Value.MediaEndpoint, StateControl = player.Value.StateControl, MediaFile = player.Value.AudioFile}).ToArray();
             }
         }
 
