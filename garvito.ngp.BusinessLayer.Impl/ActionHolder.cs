@@ -132,8 +132,7 @@ namespace garvito.ngp.BusinessLayer.Impl
     {
       try
       {
-        bool isEmpty = reader.IsEmptyElement;
-        if (isEmpty)
+        if (reader.IsEmptyElement)
         {
           reader.Read();
           return;
