@@ -22,8 +22,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 			EventType = "";
 			Source = "";
 			State = EAlertState.Begin;
-			ISpecialFilter[] emptydetails = new SpecialFilter[0];
-			Details = emptydetails;
+			Details = new SpecialFilter[0];
 		}
 
 		public DetectorMacroCondition(IDetectorMacroCondition cond) : base(cond)
@@ -36,8 +35,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 			foreach(var iDetail in cond.Details)
 				details.Add(new SpecialFilter(iDetail));
 
-			ISpecialFilter[] array = details.ToArray();
-			Details = array;
+			Details = details.ToArray();
 		}
 
 		public override object Clone()
@@ -58,8 +56,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 				{
 					var serializer = XmlSerializersStorage.Get(typeof(BoostVector<SpecialFilter>), "Details");
 					var valuesAsVector = (BoostVector<SpecialFilter>)serializer.Deserialize(reader);
-					ISpecialFilter[] valuesAsArray = valuesAsVector.Data;
-					Details = valuesAsArray;
+					Details = valuesAsVector.Data;
 				}
 			}
 		}
