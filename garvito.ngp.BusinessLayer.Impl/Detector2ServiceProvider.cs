@@ -338,8 +338,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 host.AdminHelper.DeleteObject(detector.Name);
             }
 
-            Host h2 = (_camera.Host as Host);
-            h2.HeatMapBuilderImpl.Unit.Value.Save();
+            (_camera.Host as Host).HeatMapBuilderImpl.Unit.Value.Save();
 
             Remove(detector);
         }
