@@ -71,7 +71,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 SConfigPacket packet;
                 if (HostImpl.AdminHelper.Transaction.TryGetLocalChangeSet(Host.Name, ObjectName.Parse(ServiceComponent.Name).ToCosName(), out packet))
                 {
-                    GuardBl.LogAndAssert((packet.Mask & 2) == 2, "Packet {0} should contain CONF_META flag", ServiceComponent.Name);
+                    GuardBl.LogAndAssert((packet.Mask & CONF_META.ConstVal) == CONF_META.ConstVal, "Packet {0} should contain CONF_META flag", ServiceComponent.Name);
                     //обновление пакета
                     var list = packet.Meta.AccessControlList.Where(p => p.facility != this.Name).ToList();
                     list.AddRange(Unit.Value.Permissions.Dump());
@@ -109,7 +109,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 SConfigPacket packet;
                 if (HostImpl.AdminHelper.Transaction.TryGetLocalChangeSet(Host.Name, ObjectName.Parse(ServiceComponent.Name).ToCosName(), out packet))
                 {
-                    GuardBl.LogAndAssert((packet.Mask & 2) == 2, "Packet {0} should contain CONF_META flag", ServiceComponent.Name);
+                    GuardBl.LogAndAssert((packet.Mask & CONF_META.ConstVal) == CONF_META.ConstVal, "Packet {0} should contain CONF_META flag", ServiceComponent.Name);
                     //обновление пакета
                     var list = packet.Meta.AccessControlList.Where(p => p.facility != this.Name).ToList();
                     list.AddRange(Unit.Value.Permissions.Dump());
