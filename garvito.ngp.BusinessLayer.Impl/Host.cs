@@ -2519,7 +2519,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                         Log.Error(e, "Can't convert " + (o ?? "<NULL>") + " to cosName.");
                     }
                 }
-                packets = repo.GetSeveralConfigParts(cosPath.ToArray(), 2);
+                packets = repo.GetSeveralConfigParts(cosPath.ToArray(), CONF_META.ConstVal);
             },
                 ex =>
                 {
