@@ -182,8 +182,8 @@ namespace garvito.ngp.BusinessLayer.Impl
                             if (temp != null)
                             {
                                 var value = temp.SelectToken("value").ToObject<double>();
-                                var uintStr = temp.SelectToken("unit").ToObject<string>().ToUpper();
-                                var tu = uintStr == "CELSIUS" ? ngp.Common.ETemperatureUnit.ETU_Celsius : uintStr == "FAHRENHEIT" ? ngp.Common.ETemperatureUnit.ETU_Fahrenheit : ngp.Common.ETemperatureUnit.ETU_Kelvin;
+                                var unitStr = temp.SelectToken("unit").ToObject<string>().ToUpper();
+                                var tu = unitStr == "CELSIUS" ? ngp.Common.ETemperatureUnit.ETU_Celsius : unitStr == "FAHRENHEIT" ? ngp.Common.ETemperatureUnit.ETU_Fahrenheit : ngp.Common.ETemperatureUnit.ETU_Kelvin;
 
                                 faceRecognResult.FaceTemperature = new garvito.ngp.Common.Temperature(value, tu);
                             }
