@@ -7,9 +7,9 @@ namespace garvito.ngp.BusinessLayer.Impl
         public static string ENDPOINTS_STATISTICS_EVENT = "EndpointStatisticsEvent";
         public EndpointStatisticsEvent EndpointsStatistics;
 
-        public EndpointsStatisticsEventArgs(EndpointStatisticsEvent endpoinstStatistics)
+        public EndpointsStatisticsEventArgs(EndpointStatisticsEvent endpointsStatistics)
         {
-            EndpointsStatistics = endpoinstStatistics;
+            EndpointsStatistics = endpointsStatistics;
         }
     }
 }
