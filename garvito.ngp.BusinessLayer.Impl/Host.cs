@@ -2172,12 +2172,11 @@ namespace garvito.ngp.BusinessLayer.Impl
                 lexems.ForEach(l => lexemsString = $"{lexemsString} {l}");
                 dict.Add("lexems", lexemsString);
             }
-            JsonEvent ev = new JsonEvent(new garvito.ru.Notification.Guid(auditEvent.Id.ToByteArray()), JsonEventType.Audit,
+            return new JsonEvent(new garvito.ru.Notification.Guid(auditEvent.Id.ToByteArray()), JsonEventType.Audit,
                                  new garvito.ru.Notification.DateTime(Utils.ToPosixString(auditEvent.EventTime)),
                                  string.Format("hosts/{0}/Audit.0", Name),
                                  JsonConvert.SerializeObject(dict),
                                  new byte[0]);
-            return ev;
         }
 
         public static _Event MakeEvent(JsonEvent ev)
