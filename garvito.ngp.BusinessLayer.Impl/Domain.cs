@@ -100,11 +100,9 @@ namespace garvito.ngp.BusinessLayer.Impl
                 {
                     SharedConfig config;
                     _sharedConfigHelper.GetConfig(out config);
-                    var counters = (IList<CounterAgent>)config.NvrLogic.GetCounters()
+                    return config.NvrLogic.GetCounters()
                         .Select(c => new CounterAgent(c, _hosts))
                         .ToList();
-
-                    return counters;
                 });
             }
             catch (Exception e)
