@@ -318,54 +318,54 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 switch (component)
                 {
-                    case IGrabberChannel un:
+                    case IGrabberChannel grabberChannel:
                         {
-                            LinkComponent(un);
+                            LinkComponent(grabberChannel);
                             break;
                         }
-                    case IMicrophone deux:
+                    case IMicrophone microphone:
                         {
-                            LinkComponent(deux);
+                            LinkComponent(microphone);
                             break;
                         }
-                    case ISpeaker trois:
+                    case ISpeaker speaker:
                         {
-                            LinkComponent(trois);
+                            LinkComponent(speaker);
                             break;
                         }
-                    case ITelemetry quatre:
+                    case ITelemetry telemetry:
                         {
-                            LinkComponent(quatre);
+                            LinkComponent(telemetry);
                             break;
                         }
-                    case IIoDeviceChannel cinq:
+                    case IIoDeviceChannel ioChannel:
                         {
-                            LinkComponent(cinq);
+                            LinkComponent(ioChannel);
                             break;
                         }
-                    case ITextEventSource six:
+                    case ITextEventSource textEventSource:
                         {
-                            LinkComponent(six);
+                            LinkComponent(textEventSource);
                             break;
                         }
-                    case IEmbeddedStorage sept:
+                    case IEmbeddedStorage embeddedStorage:
                         {
-                            LinkComponent(sept);
+                            LinkComponent(embeddedStorage);
                             break;
                         }
-                    case IRay huit:
+                    case IRay ray:
                         {
-                            LinkComponent(huit);
+                            LinkComponent(ray);
                             break;
                         }
-                    case IRelay neuf:
+                    case IRelay relay:
                         {
-                            LinkComponent(neuf);
+                            LinkComponent(relay);
                             break;
                         }
-                    case IDeviceNode dix:
+                    case IDeviceNode deviceNode:
                         {
-                            LinkComponent(dix);
+                            LinkComponent(deviceNode);
                             break;
                         }
                     default:
@@ -415,54 +415,54 @@ namespace garvito.ngp.BusinessLayer.Impl
                 {
                     switch (component)
                     {
-                        case IGrabberChannel un:
+                        case IGrabberChannel grabberChannel:
                             {
-                                UnlinkComponent(un);
+                                UnlinkComponent(grabberChannel);
                                 break;
                             }
-                        case IMicrophone deux:
+                        case IMicrophone microphone:
                             {
-                                UnlinkComponent(deux);
+                                UnlinkComponent(microphone);
                                 break;
                             }
-                        case ISpeaker trois:
+                        case ISpeaker speaker:
                             {
-                                UnlinkComponent(trois);
+                                UnlinkComponent(speaker);
                                 break;
                             }
-                        case ITelemetry quatre:
+                        case ITelemetry telemetry:
                             {
-                                UnlinkComponent(quatre);
+                                UnlinkComponent(telemetry);
                                 break;
                             }
-                        case IIoDeviceChannel cinq:
+                        case IIoDeviceChannel ioChannel:
                             {
-                                UnlinkComponent(cinq);
+                                UnlinkComponent(ioChannel);
                                 break;
                             }
-                        case ITextEventSource six:
+                        case ITextEventSource textEventSource:
                             {
-                                UnlinkComponent(six);
+                                UnlinkComponent(textEventSource);
                                 break;
                             }
-                        case IEmbeddedStorage sept:
+                        case IEmbeddedStorage embeddedStorage:
                             {
-                                UnlinkComponent(sept);
+                                UnlinkComponent(embeddedStorage);
                                 break;
                             }
-                        case IRay huit:
+                        case IRay ray:
                             {
-                                UnlinkComponent(huit);
+                                UnlinkComponent(ray);
                                 break;
                             }
-                        case IRelay neuf:
+                        case IRelay relay:
                             {
-                                UnlinkComponent(neuf);
+                                UnlinkComponent(relay);
                                 break;
                             }
-                        case IDeviceNode dix:
+                        case IDeviceNode deviceNode:
                             {
-                                UnlinkComponent(dix);
+                                UnlinkComponent(deviceNode);
                                 break;
                             }
                         default:
