@@ -1,14 +1,14 @@
 using System;
-using boris = garvito.ru.InfraServer.Global;
-using galina = garvito.ngp.BusinessLayer.Global;
+using Raw = garvito.ru.InfraServer.Global;
+using BLGlobal = garvito.ngp.BusinessLayer.Global;
 
 namespace garvito.ngp.BusinessLayer.Impl.Global
 {
     internal class TzHelper
     {
-        static private galina.Start Convert(boris.SStart raw)
+        static private BLGlobal.Start Convert(Raw.SStart raw)
         {
-            galina.Start start = new galina.Start();
+            BLGlobal.Start start = new BLGlobal.Start();
             if (raw.Year != -1) start.Year = raw.Year;
             if (raw.Month != -1) start.Month = raw.Month;
             if (raw.DayOfMonth != -1) start.DayOfMonth = raw.DayOfMonth;
@@ -21,9 +21,9 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
             return start;
         }
 
-        static private boris.SStart Convert(galina.Start s)
+        static private Raw.SStart Convert(BLGlobal.Start s)
         {
-            return new boris.SStart(
+            return new Raw.SStart(
                 s.Year == null ? (short)-1 : s.Year.Value,
                 s.Month == null ? (short)-1 : s.Month.Value,
                 s.DayOfMonth == null ? (short)-1 : s.DayOfMonth.Value,
@@ -34,37 +34,37 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
                 s.Millisecond == null ? (short)-1 : s.Millisecond.Value);
         }
 
-        static private galina.SetOperation Convert(boris.ESetOperation raw)
+        static private BLGlobal.SetOperation Convert(Raw.ESetOperation raw)
         {
             switch (raw)
             {
-                case boris.ESetOperation.SetComplement: return galina.SetOperation.Complement;
-                case boris.ESetOperation.SetUnion: return galina.SetOperation.Union;
-                case boris.ESetOperation.SetIntersection: return galina.SetOperation.Intersection;
-                case boris.ESetOperation.SetSymDifference: return galina.SetOperation.SymDifference;
+                case Raw.ESetOperation.SetComplement: return BLGlobal.SetOperation.Complement;
+                case Raw.ESetOperation.SetUnion: return BLGlobal.SetOperation.Union;
+                case Raw.ESetOperation.SetIntersection: return BLGlobal.SetOperation.Intersection;
+                case Raw.ESetOperation.SetSymDifference: return BLGlobal.SetOperation.SymDifference;
                 default: return 0;
             }
         }
 
-        static private boris.ESetOperation Convert(galina.SetOperation oper)
+        static private Raw.ESetOperation Convert(BLGlobal.SetOperation oper)
         {
             switch (oper)
             {
-                case galina.SetOperation.Complement: return boris.ESetOperation.SetComplement;
-                case galina.SetOperation.Union: return boris.ESetOperation.SetUnion;
-                case galina.SetOperation.Intersection: return boris.ESetOperation.SetIntersection;
-                case galina.SetOperation.SymDifference: return boris.ESetOperation.SetSymDifference;
+                case BLGlobal.SetOperation.Complement: return Raw.ESetOperation.SetComplement;
+                case BLGlobal.SetOperation.Union: return Raw.ESetOperation.SetUnion;
+                case BLGlobal.SetOperation.Intersection: return Raw.ESetOperation.SetIntersection;
+                case BLGlobal.SetOperation.SymDifference: return Raw.ESetOperation.SetSymDifference;
                 default: return 0;
             }
         }
 
-        static public galina.Timezone Convert(boris.STimezone raw)
+        static public BLGlobal.Timezone Convert(Raw.STimezone raw)
         {
-            galina.Timezone tz = null;
+            BLGlobal.Timezone tz = null;
             if (raw.Discriminator == 0)
             {
-                boris.STimezoneBasic basic = raw.GetBasic();
-                tz = new galina.TimezoneBasic(
+                Raw.STimezoneBasic basic = raw.GetBasic();
+                tz = new BLGlobal.TimezoneBasic(
                     GuidHelper.Convert(basic.Id),
                     Convert(basic.Start),
                     new TimeSpan(10000 * (long)basic.Length),
@@ -75,8 +75,8 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
             }
             else
             {
-                boris.SObject composite = raw.GetComposite();
-                tz = new galina.TimezoneComposite(
+                Raw.SObject composite = raw.GetComposite();
+                tz = new BLGlobal.TimezoneComposite(
                     GuidHelper.Convert(composite.Id),
                     Convert(raw.Discriminator),
                     composite.Names.Brief,
@@ -86,27 +86,27 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
             return tz;
         }
 
-        static public boris.STimezone Convert(galina.Timezone tz)
+        static public Raw.STimezone Convert(BLGlobal.Timezone tz)
         {
-            boris.STimezone packet = new boris.STimezone();
-            if (tz is galina.TimezoneBasic)
+            Raw.STimezone packet = new Raw.STimezone();
+            if (tz is BLGlobal.TimezoneBasic)
             {
-                galina.TimezoneBasic basic = (galina.TimezoneBasic)tz;
-                var boricBasic = new boris.STimezoneBasic(
+                BLGlobal.TimezoneBasic basic = (BLGlobal.TimezoneBasic)tz;
+                var rawBasic = new Raw.STimezoneBasic(
                     GuidHelper.Convert(basic.Id),
-                    new boris.SNames(basic.Name.Short, basic.Name.Long, basic.Description),
+                    new Raw.SNames(basic.Name.Short, basic.Name.Long, basic.Description),
                     Convert(basic.Start),
                     (long)basic.Length.TotalMilliseconds,
                     (long)basic.Period.TotalMilliseconds);
-                packet.SetBasic(boricBasic);
+                packet.SetBasic(rawBasic);
             }
-            else if (tz is galina.TimezoneComposite)
+            else if (tz is BLGlobal.TimezoneComposite)
             {
-                galina.TimezoneComposite composite = (galina.TimezoneComposite)tz;
-                var boricComposite = new boris.SObject(
+                BLGlobal.TimezoneComposite composite = (BLGlobal.TimezoneComposite)tz;
+                var rawComposite = new Raw.SObject(
                     GuidHelper.Convert(composite.Id),
-                    new boris.SNames(composite.Name.Short, composite.Name.Long, composite.Description));
-                packet.SetComposite(boricComposite, Convert(composite.Operation));
+                    new Raw.SNames(composite.Name.Short, composite.Name.Long, composite.Description));
+                packet.SetComposite(rawComposite, Convert(composite.Operation));
             }
             return packet;
         }

@@ -2,82 +2,82 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ConfiguratorInterface;
-using boris = garvito.ru.InfraServer.Global;
-using galina = garvito.ngp.BusinessLayer.Global;
+using Raw = garvito.ru.InfraServer.Global;
+using BLGlobal = garvito.ngp.BusinessLayer.Global;
 using garvito.ngp.Common;
 using CommonNotification;
 
 namespace garvito.ngp.BusinessLayer.Impl.Global
 {
-    internal class TimezonesTrans : Transaction<boris.TimezonesManager, galina.Timezone>
+    internal class TimezonesTrans : Transaction<Raw.TimezonesManager, BLGlobal.Timezone>
     {
-        public TimezonesTrans(Robust<boris.TimezonesManager> mgr)
+        public TimezonesTrans(Robust<Raw.TimezonesManager> mgr)
             : base(mgr) { }
 
-        protected override void DoCommit(boris.TimezonesManager mgr, string comment)
+        protected override void DoCommit(Raw.TimezonesManager mgr, string comment)
         {
             mgr.Apply(_change.ToArray(), comment);
         }
 
         protected override void ProcessError(Exception e)
         {
-            if (e.GetType() == typeof(boris.TimezonesManager_package.XContainsNestedZones))
+            if (e.GetType() == typeof(Raw.TimezonesManager_package.XContainsNestedZones))
             {
-                boris.TimezonesManager_package.XContainsNestedZones ex =
-                    (boris.TimezonesManager_package.XContainsNestedZones)e;
-                throw new galina.ContainsNestedZones(ex.Zone);
+                Raw.TimezonesManager_package.XContainsNestedZones ex =
+                    (Raw.TimezonesManager_package.XContainsNestedZones)e;
+                throw new BLGlobal.ContainsNestedZones(ex.Zone);
             }
 
-            if (e.GetType() == typeof(boris.TimezonesManager_package.XTooManyOperands))
+            if (e.GetType() == typeof(Raw.TimezonesManager_package.XTooManyOperands))
             {
-                boris.TimezonesManager_package.XTooManyOperands ex =
-                    (boris.TimezonesManager_package.XTooManyOperands)e;
-                throw new galina.TooManyOperands(ex.SetOperation);
+                Raw.TimezonesManager_package.XTooManyOperands ex =
+                    (Raw.TimezonesManager_package.XTooManyOperands)e;
+                throw new BLGlobal.TooManyOperands(ex.SetOperation);
             }
-            if (e.GetType() == typeof(boris.TimezonesManager_package.XOutOfRange))
+            if (e.GetType() == typeof(Raw.TimezonesManager_package.XOutOfRange))
             {
-                boris.TimezonesManager_package.XOutOfRange ex =
-                    (boris.TimezonesManager_package.XOutOfRange)e;
-                throw new galina.OutOfRange(ex.Field);
+                Raw.TimezonesManager_package.XOutOfRange ex =
+                    (Raw.TimezonesManager_package.XOutOfRange)e;
+                throw new BLGlobal.OutOfRange(ex.Field);
             }
         }
 
-        protected override boris.EPackContent ContentModified
+        protected override Raw.EPackContent ContentModified
         {
-            get { return boris.EPackContent.PackContentModifyTimezone; }
+            get { return Raw.EPackContent.PackContentModifyTimezone; }
         }
 
-        protected override boris.EPackContent ContentNew
+        protected override Raw.EPackContent ContentNew
         {
-            get { return boris.EPackContent.PackContentCreateTimezone; }
+            get { return Raw.EPackContent.PackContentCreateTimezone; }
         }
 
-        protected override boris.EPackContent ContentRemoved
+        protected override Raw.EPackContent ContentRemoved
         {
-            get { return boris.EPackContent.PackContentRemoveTimezone; }
+            get { return Raw.EPackContent.PackContentRemoveTimezone; }
         }
 
-        protected override boris.SPacket Pack(galina.Timezone tz, boris.EPackContent content)
+        protected override Raw.SPacket Pack(BLGlobal.Timezone tz, Raw.EPackContent content)
         {
-            boris.SPacket packet = new boris.SPacket();
+            Raw.SPacket packet = new Raw.SPacket();
             packet.SetTimezone(TzHelper.Convert(tz), content);
             return packet;
         }
     } //TimezonesTrans
 
     internal class TimezonesSnapshot
-        : Snapshot<galina.Timezone, boris.STimezone>
+        : Snapshot<BLGlobal.Timezone, Raw.STimezone>
     {
-        public TimezonesSnapshot(boris.Slice slice)
+        public TimezonesSnapshot(Raw.Slice slice)
             : base(slice) { }
 
-        protected override void Split(boris.SPacket pack, ObjectsDelegate obj)
+        protected override void Split(Raw.SPacket pack, ObjectsDelegate obj)
         {
-            if (boris.EPackContent.PackContentModifyTimezone == pack.Discriminator)
+            if (Raw.EPackContent.PackContentModifyTimezone == pack.Discriminator)
                 obj(pack.GetTimezone());
         }
 
-        protected override galina.Timezone Convert(boris.STimezone raw)
+        protected override BLGlobal.Timezone Convert(Raw.STimezone raw)
         {
             return TzHelper.Convert(raw);
         }
@@ -85,12 +85,12 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
     //full snapshot shared between clients,
     //which is internally controlled by SnapshotMaker
-    internal class SharedSnapshot : galina.ISnapshot<galina.Timezone>
+    internal class SharedSnapshot : BLGlobal.ISnapshot<BLGlobal.Timezone>
     {
-        galina.ISnapshot<galina.Timezone> _theObj;
+        BLGlobal.ISnapshot<BLGlobal.Timezone> _theObj;
         SnapshotMaker _maker;
 
-        public SharedSnapshot(galina.ISnapshot<galina.Timezone> instance, SnapshotMaker maker)
+        public SharedSnapshot(BLGlobal.ISnapshot<BLGlobal.Timezone> instance, SnapshotMaker maker)
         {
             _theObj = instance;
             _maker = maker;
@@ -98,58 +98,58 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
         }
 
         #region ISnapshot Members
-        public IEnumerable<galina.Timezone> Get(galina.Generation gen)
+        public IEnumerable<BLGlobal.Timezone> Get(BLGlobal.Generation gen)
         {
             return _theObj.Get(gen);
         }
 
-        public IEnumerable<galina.Timezone> Get(galina.Generation gen, int offset, int amount)
+        public IEnumerable<BLGlobal.Timezone> Get(BLGlobal.Generation gen, int offset, int amount)
         {
             return _theObj.Get(gen, offset, amount);
         }
 
-        public IEnumerable<galina.Timezone> Relatives(Guid id, galina.Relation rel)
+        public IEnumerable<BLGlobal.Timezone> Relatives(Guid id, BLGlobal.Relation rel)
         {
             return _theObj.Relatives(id, rel);
         }
 
-        public IEnumerable<galina.Timezone> Relatives(Guid id, galina.Relation rel
+        public IEnumerable<BLGlobal.Timezone> Relatives(Guid id, BLGlobal.Relation rel
             , int offset, int amount)
         {
             return _theObj.Relatives(id, rel, offset, amount);
         }
 
-        public galina.Timezone Lookup(Guid id)
+        public BLGlobal.Timezone Lookup(Guid id)
         {
             return _theObj.Lookup(id);
         }
 
-        public IDictionary<Guid, galina.Timezone> Incarnate(IEnumerable<Guid> ids)
+        public IDictionary<Guid, BLGlobal.Timezone> Incarnate(IEnumerable<Guid> ids)
         {
             return _theObj.Incarnate(ids);
         }
 
-        public IDictionary<Guid, galina.Timezone> IncarnateExisting(IEnumerable<Guid> ids)
+        public IDictionary<Guid, BLGlobal.Timezone> IncarnateExisting(IEnumerable<Guid> ids)
         {
             return _theObj.IncarnateExisting(ids);
         }
 
-        public IEnumerable<galina.Timezone> Children(galina.Timezone obj)
+        public IEnumerable<BLGlobal.Timezone> Children(BLGlobal.Timezone obj)
         {
             return _theObj.Children(obj);
         }
 
-        public IEnumerable<galina.Timezone> Children(galina.Timezone obj, int offset, int amount)
+        public IEnumerable<BLGlobal.Timezone> Children(BLGlobal.Timezone obj, int offset, int amount)
         {
             return _theObj.Children(obj, offset, amount);
         }
 
-        public IEnumerable<galina.Timezone> Parents(galina.Timezone obj, int offset, int amount)
+        public IEnumerable<BLGlobal.Timezone> Parents(BLGlobal.Timezone obj, int offset, int amount)
         {
             return _theObj.Parents(obj, offset, amount);
         }
 
-        public IEnumerable<galina.Timezone> Parents(galina.Timezone obj)
+        public IEnumerable<BLGlobal.Timezone> Parents(BLGlobal.Timezone obj)
         {
             return _theObj.Parents(obj);
         }
@@ -174,7 +174,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
     internal class SnapshotMaker : IDisposable
     {
         TzManager _tzmanager;
-        galina.ISnapshot<galina.Timezone> _snapshot;
+        BLGlobal.ISnapshot<BLGlobal.Timezone> _snapshot;
         int _refCounter;
         readonly object _lockThis = new object();
         bool disposed = false;
@@ -186,7 +186,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
             _refCounter = 0;
         }
 
-        public galina.ISnapshot<galina.Timezone> MakeSnapshot()
+        public BLGlobal.ISnapshot<BLGlobal.Timezone> MakeSnapshot()
         {
             lock (_lockThis)
             {
@@ -232,7 +232,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
     } //SnapshotMaker
 
-    internal class TzManager : Manager<galina.Timezone, boris.TimezonesManager>
+    internal class TzManager : Manager<BLGlobal.Timezone, Raw.TimezonesManager>
     {
         BatchLoader _batchLoader;
         public TzManager(string sponsorNode, ActiveConsumerFactory consumerFactory,
@@ -242,17 +242,17 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
             _batchLoader = batchLoader;
         }
 
-        public override galina.ITransaction<galina.Timezone> Begin()
+        public override BLGlobal.ITransaction<BLGlobal.Timezone> Begin()
         {
             return new TimezonesTrans(_mgr);
         }
 
-        protected override boris.TimezonesManager GetManager(garvito.ru.InfraServer.SharedDatabaseManager sharedDb)
+        protected override Raw.TimezonesManager GetManager(garvito.ru.InfraServer.SharedDatabaseManager sharedDb)
         {
             return sharedDb.GetTimezonesManager();
         }
 
-        protected override galina.ISnapshot<galina.Timezone> MakeSnapshot(boris.Slice slice)
+        protected override BLGlobal.ISnapshot<BLGlobal.Timezone> MakeSnapshot(Raw.Slice slice)
         {
             return new TimezonesSnapshot(slice);
         }
@@ -266,7 +266,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
         //the full snapshot is obtained through the batch loader, so the maker of this snapshot
         //can share it with other clients of the same batch
-        public override galina.ISnapshot<galina.Timezone> MakeSnapshot(bool ignoreStale = false)
+        public override BLGlobal.ISnapshot<BLGlobal.Timezone> MakeSnapshot(bool ignoreStale = false)
         {
             var snMaker = _batchLoader == null ? null
                 : _batchLoader.Get<SnapshotMaker>("TzManager.MakeSnapshot", () => new SnapshotMaker(this));
@@ -275,7 +275,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
             return DoMakeSnapshot();
         }
 
-        public galina.ISnapshot<galina.Timezone> DoMakeSnapshot()
+        public BLGlobal.ISnapshot<BLGlobal.Timezone> DoMakeSnapshot()
         {
             return base.MakeSnapshot(false);
         }
