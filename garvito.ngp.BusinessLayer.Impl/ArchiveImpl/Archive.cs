@@ -508,7 +508,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl
 
             Log.Debug("Start volume <{0}> formating", path);
             garvito.ru.MMSS.Volume volume = getVolume(path);
-            volume.Format(4, false);
+            volume.Format(MIN_BLOCK_SIZE, false);
             Log.Debug("Formating volume <{0}> started", path);
         }
 
