@@ -143,7 +143,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             MacroAfterPreviousRule otherRule = other as MacroAfterPreviousRule;
             if(otherRule == null) return false;
             if(Path != otherRule.Path) return false;
-            if(!Timeout.Equals(((MacroAfterPreviousRule)otherRule).Timeout)) return false;
+            if(!Timeout.Equals(otherRule.Timeout)) return false;
             if(!((VarietyDictionary<ushort, object, MacroRuleXmlAdapter>)Rules).Equals((VarietyDictionary<ushort, object, MacroRuleXmlAdapter>)otherRule.Rules)) return false;
             if(!((VarietyDictionary<ushort, object, MacroRuleXmlAdapter>)TimeoutRules).Equals((VarietyDictionary<ushort, object, MacroRuleXmlAdapter>)otherRule.TimeoutRules)) return false;
 

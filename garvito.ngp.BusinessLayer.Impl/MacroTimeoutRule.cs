@@ -64,7 +64,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             MacroTimeoutRule otherRule = other as MacroTimeoutRule;
             if(otherRule == null) return false;
             if(Path != otherRule.Path) return false;
-            if(!Timeout.Equals(((MacroTimeoutRule)otherRule).Timeout)) return false;
+            if(!Timeout.Equals(otherRule.Timeout)) return false;
             return true;
         }
 

@@ -158,7 +158,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             MacroWaitRule otherRule = other as MacroWaitRule;
             if(otherRule == null) return false;
             if(Path != otherRule.Path) return false;
-            if(!Timeout.Equals(((MacroWaitRule)otherRule).Timeout)) return false;
+            if(!Timeout.Equals(otherRule.Timeout)) return false;
             if(!((VarietyDictionary<ushort, object, MacroConditionXmlAdapter>)Conditions).Equals((VarietyDictionary<ushort, object, MacroConditionXmlAdapter>)otherRule.Conditions)) return false;
             if(!((VarietyDictionary<ushort, object, MacroRuleXmlAdapter>)EventRules).Equals((VarietyDictionary<ushort, object, MacroRuleXmlAdapter>)otherRule.EventRules)) return false;
             if(!((VarietyDictionary<ushort, object, MacroRuleXmlAdapter>)TimeoutRules).Equals((VarietyDictionary<ushort, object, MacroRuleXmlAdapter>)otherRule.TimeoutRules)) return false;
