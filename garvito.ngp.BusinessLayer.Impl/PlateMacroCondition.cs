@@ -37,7 +37,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
 			{
 				var serializer = XmlSerializersStorage.Get( typeof( BoostVector<Guid> ), "Objects" );
 				var valuesAsVector = (BoostVector<Guid>)serializer.Deserialize( reader );
-				Objects = valuesAsVector.Data as Guid[];
+				Objects = valuesAsVector.Data;
 			}
 			if ( reader.Name == "Presence" )
 			{
@@ -53,8 +53,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
 
 			if ( Objects.Length > 0 )
 			{
-				var tmp = Objects as Guid[];
-				var objectsVector = new BoostVector<Guid>( tmp );
+				var objectsVector = new BoostVector<Guid>( Objects );
 
 				XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
 				ns.Add( "", "" );
