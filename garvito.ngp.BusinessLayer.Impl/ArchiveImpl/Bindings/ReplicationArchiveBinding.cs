@@ -285,7 +285,7 @@ namespace garvito.ngp.BusinessLayer.Impl.ArchiveImpl.Bindings
 			var ctxSettings = ArchiveImpl.GetContextSettings(name);
 			if (ctxSettings != null)
 			{
-				var srcSettings = ctxSettings.Backups.Data.FirstOrDefault() as BackupSourceSettings;
+				var srcSettings = ctxSettings.Backups.Data.FirstOrDefault();
 				if (srcSettings != null)
 				{
 					bindingParams.MaxFramerate = srcSettings.Fps < 0 ? 0 : srcSettings.Fps;
