@@ -120,8 +120,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             props[OffersPropertyNames.PropertyName.RESERVE_SOURCE] = replSource;
             props[OffersPropertyNames.PropertyName.STORAGE] = storageAP;
 
-            var trading = _tradinghelper as TradingHelper;
-            var backupSources = trading.GetApplicationOffersByFieldsValue(ThOfferType.Make("BackupSource"), props);
+            var backupSources = _tradinghelper.GetApplicationOffersByFieldsValue(ThOfferType.Make("BackupSource"), props);
             Offer offer = backupSources.FirstOrDefault();
             return offer.GetPropertyValueAs<string>(OffersPropertyNames.PropertyName.ACCESS_POINT);
         }
@@ -330,7 +329,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             var result = new List<LiveDetector>();
 
-            var trading = _tradinghelper as TradingHelper;
+            var trading = _tradinghelper;
             var fromSource = trading.GetApplicationOffersByFieldValue(ThOfferType.Make("VideoSource"), "media_source", liveChannel);
             if (!fromSource.Any())
                 return result;
