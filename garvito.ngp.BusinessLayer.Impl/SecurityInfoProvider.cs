@@ -166,7 +166,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
                     foreach (var pwd in resultPasswords)
                     {
-                        result.Add(new Guid(pwd.userId), (SetPasswordError)(int) pwd.status);
+                        result.Add(new Guid(pwd.userId), (SetPasswordError) pwd.status);
                     }
                 },
                 ex =>
