@@ -49,8 +49,8 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
       tzManager.Begin().Add(union).Add(a).Include(union, a).Commit();
       DateTime today = DateTime.Now.Date;
       DateTime weekend = today.AddDays(3);
-      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, a, today, weekend));
-      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, union, today, weekend));
+      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, a, today, weekend));
+      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, union, today, weekend));
       NUnit.Framework.Assert.IsNotEmpty((System.Collections.ICollection) list0);
       NUnit.Framework.Assert.AreEqual((object) list0, (object) list1);
     }
@@ -70,8 +70,8 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
       tzManager.Begin().Add(sdiff).Add(a).Include(sdiff, a).Commit();
       DateTime today = DateTime.Now.Date;
       DateTime weekend = today.AddDays(3);
-      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, a, today, weekend));
-      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, sdiff, today, weekend));
+      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, a, today, weekend));
+      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, sdiff, today, weekend));
       NUnit.Framework.Assert.IsNotEmpty((System.Collections.ICollection) list0);
       NUnit.Framework.Assert.AreEqual((object) list0, (object) list1);
     }
@@ -90,7 +90,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
       TestUtils.Cleanup();
       Timezone timezone = (Timezone) new TimezoneComposite(SetOperation.Union);
       tzManager.Begin().Add(negation).Add(timezone).Include(negation, timezone).Commit();
-      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, negation, DateTime.Now));
+      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, negation, DateTime.Now));
       NUnit.Framework.Assert.AreEqual(list.Count, 1);
       NUnit.Framework.Assert.AreEqual((object) list[0], (object) new TimeRange(DateTime.MinValue));
     }
@@ -126,7 +126,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
       List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(mgr, timezone1, dtBegin1, dtEnd1));
       DateTime dtBegin2 = today;
       DateTime dtEnd2 = weekend;
-      List<TimeRange> list2 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager1, timezone2, dtBegin2, dtEnd2));
+      List<TimeRange> list2 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager1, timezone2, dtBegin2, dtEnd2));
       NUnit.Framework.Assert.IsEmpty((System.Collections.ICollection) list1);
       NUnit.Framework.Assert.IsEmpty((System.Collections.ICollection) list2);
     }
@@ -155,8 +155,8 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime weekend = today.AddDays(3);
-      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, negation, today, weekend));
-      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, union, today, weekend));
+      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, negation, today, weekend));
+      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, union, today, weekend));
       NUnit.Framework.Assert.IsNotEmpty((System.Collections.ICollection) list0);
       NUnit.Framework.Assert.AreEqual((object) list0, (object) list1);
     }
@@ -175,7 +175,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
       TestUtils.Cleanup();
       tzManager.Begin().Add(intersect).Commit();
       DateTime now = DateTime.Now;
-      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, intersect, now, now.AddDays(1.0)));
+      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, intersect, now, now.AddDays(1.0)));
       NUnit.Framework.Assert.IsEmpty((System.Collections.ICollection) list);
     }
 
@@ -204,8 +204,8 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime weekend = today.AddDays(3);
-      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, a, today, weekend));
-      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, intersect, today, weekend));
+      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, a, today, weekend));
+      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, intersect, today, weekend));
       NUnit.Framework.Assert.IsNotEmpty((System.Collections.ICollection) list0);
       NUnit.Framework.Assert.AreEqual((object) list0, (object) list1);
     }
@@ -235,8 +235,8 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime weekend = today.AddDays(3);
-      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, (Timezone) timezone1, today, weekend));
-      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, a, today, weekend));
+      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, timezone1, today, weekend));
+      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, a, today, weekend));
       NUnit.Framework.Assert.IsNotEmpty((System.Collections.ICollection) list0);
       NUnit.Framework.Assert.AreEqual((object) list0, (object) list1);
     }
@@ -268,8 +268,8 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime weekend = today.AddDays(3);
-      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, a, today, weekend));
-      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, intersect, today, weekend));
+      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, a, today, weekend));
+      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, intersect, today, weekend));
       NUnit.Framework.Assert.IsNotEmpty((System.Collections.ICollection) list0);
       NUnit.Framework.Assert.AreEqual((object) list0, (object) list1);
     }
@@ -301,7 +301,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime weekend = today.AddDays(3);
-      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, union, today, weekend));
+      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, union, today, weekend));
       NUnit.Framework.Assert.AreEqual(list0.Count, 1);
       NUnit.Framework.Assert.AreEqual((object) list0[0], (object) new TimeRange(DateTime.MinValue, DateTime.MinValue));
     }
@@ -329,7 +329,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime dtEnd = today.AddDays(1);
-      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, negation, today, dtEnd));
+      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, negation, today, dtEnd));
       NUnit.Framework.Assert.AreEqual(list.Count, 2);
       TimeRange timeRange1 = list[0];
       NUnit.Framework.Assert.AreEqual((object) timeRange1.Begin, (object) DateTime.MinValue);
@@ -354,7 +354,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
       tzManager.Begin().Add(negation).Add(a).Include(negation, a).Commit();
       DateTime today = DateTime.Now.Date;
       DateTime dtEnd = today.AddDays(1);
-      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, negation, today, dtEnd));
+      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, negation, today, dtEnd));
       NUnit.Framework.Assert.AreEqual(list.Count, 2);
       TimeRange timeRange1 = list[0];
       NUnit.Framework.Assert.AreEqual((object) timeRange1.Begin, (object) DateTime.MinValue);
@@ -391,7 +391,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime dtEnd = today.AddDays(1);
-      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, union, today, dtEnd));
+      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, union, today, dtEnd));
       NUnit.Framework.Assert.AreEqual(list.Count, 2);
       TimeRange timeRange1 = list[0];
       NUnit.Framework.Assert.AreEqual((object) timeRange1.Begin, (object) DateTime.MinValue);
@@ -429,7 +429,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime dtEnd = today.AddDays(1);
-      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, negation, today, dtEnd));
+      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, negation, today, dtEnd));
       NUnit.Framework.Assert.AreEqual(list.Count, 1);
       TimeRange timeRange = list[0];
       NUnit.Framework.Assert.AreEqual(timeRange.Begin.Hour, 8);
@@ -479,7 +479,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime weekend = today.AddDays(3);
-      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, negation, today, weekend));
+      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, negation, today, weekend));
       NUnit.Framework.Assert.IsEmpty((System.Collections.ICollection) list);
     }
 
@@ -505,7 +505,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime dtEnd = today.AddDays(1);
-      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, sdiff, today, dtEnd));
+      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, sdiff, today, dtEnd));
       NUnit.Framework.Assert.IsEmpty((System.Collections.ICollection) list);
     }
 
@@ -528,7 +528,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
       tzManager.Begin().Add(sdiff).Add(timezone).Include(sdiff, timezone).Commit();
       DateTime today = DateTime.Now.Date;
       DateTime weekend = today.AddDays(3);
-      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, sdiff, today, weekend));
+      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, sdiff, today, weekend));
       NUnit.Framework.Assert.IsNotEmpty((System.Collections.ICollection) list0);
       int index = list0.Count - 1;
       TimeRange timeRange = list0[index];
@@ -566,8 +566,8 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime now = DateTime.Now;
       DateTime weekend = now.AddDays(3);
-      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, union, now, weekend));
-      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, sdiff, now, weekend));
+      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, union, now, weekend));
+      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, sdiff, now, weekend));
       NUnit.Framework.Assert.IsNotEmpty((System.Collections.ICollection) list0);
       NUnit.Framework.Assert.AreEqual((object) list0, (object) list1);
     }
@@ -596,7 +596,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime weekend = today.AddDays(1);
-      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, sdiff, today, weekend));
+      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, sdiff, today, weekend));
       NUnit.Framework.Assert.IsEmpty((System.Collections.ICollection) list);
     }
 
@@ -634,7 +634,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime weekend = today.AddDays(1);
-      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, intersect, today, weekend));
+      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, intersect, today, weekend));
       NUnit.Framework.Assert.IsEmpty((System.Collections.ICollection) list);
     }
 
@@ -666,7 +666,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime today = DateTime.Now.Date;
       DateTime weekend = today.AddDays(1);
-      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, timezone4, today, weekend));
+      List<TimeRange> list = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, timezone4, today, weekend));
       NUnit.Framework.Assert.IsEmpty((System.Collections.ICollection) list);
     }
 
@@ -700,8 +700,8 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 
       DateTime now = DateTime.Now;
       DateTime weekend = now.AddDays(3);
-      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, negation, now, weekend));
-      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator((TzManager) tzManager, union, now, weekend));
+      List<TimeRange> list0 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, negation, now, weekend));
+      List<TimeRange> list1 = new List<TimeRange>((IEnumerable<TimeRange>) new TzIterator(tzManager, union, now, weekend));
       NUnit.Framework.Assert.IsNotEmpty((System.Collections.ICollection) list0);
       NUnit.Framework.Assert.AreEqual((object) list0, (object) list1);
     }
