@@ -147,8 +147,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 // Keys are the axis Values and values are the Names. A duplicate Value makes
                 // ToDictionary throw.
-                var returnValue = Unit.Value.Axes.ToDictionary(a => a.Value, a => a.Name);
-                return returnValue;
+                return Unit.Value.Axes.ToDictionary(a => a.Value, a => a.Name);
             }
         }
 
@@ -158,8 +157,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 // Each button Value must parse as an int, or int.Parse throws. Duplicate numbers
                 // make ToDictionary throw.
-                var returnValue = Unit.Value.Buttons.ToDictionary(b => int.Parse(b.Value), b => b.Name);
-                return returnValue;
+                return Unit.Value.Buttons.ToDictionary(b => int.Parse(b.Value), b => b.Name);
             }
         }
 
