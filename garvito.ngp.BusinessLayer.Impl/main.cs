@@ -484,8 +484,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
             var notifier = new Robust<GSMNotifier>(
                         () => HostImpl.AdminHelper.RootContainer.FindExternalObject(Name + "/NotifyService") as GSMNotifier);
-            var control = new GSMNotifierTestControler(notifier, gsmUnit != null ? gsmUnit.GetUid() : string.Empty, recipients, message);
-            return control;
+            return new GSMNotifierTestControler(notifier, gsmUnit != null ? gsmUnit.GetUid() : string.Empty, recipients, message);
         }
 
         private INotifierTestControler testEmail(params object[] parameters)
@@ -505,8 +504,7 @@ namespace garvito.ngp.BusinessLayer.Impl
 
             var notifier = new Robust<EMailNotifier>(
                         () => HostImpl.AdminHelper.RootContainer.FindExternalObject(Name + "/NotifyService") as EMailNotifier);
-            var control = new EMailNotifierTestControler(notifier, recipients, subject, message);
-            return control;
+            return new EMailNotifierTestControler(notifier, recipients, subject, message);
         }
 
         private class GSMNotifierTestControler : INotifierTestControler
