@@ -202,8 +202,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 packet.Main.Data = r.Value ?? new byte[] { };
                 return packet;
             };
-            var res = records.Select(rec => convert(rec));
-            return res.ToArray();
+            return records.Select(rec => convert(rec)).ToArray();
         }
 
 
@@ -220,8 +219,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                 packet.Version.Id = r.Revision;
                 return packet;
             };
-            var res = records.Select(rec => convert(rec));
-            return res.ToArray();
+            return records.Select(rec => convert(rec)).ToArray();
         }
 
         private NameComponent[] toRolesName(string name)
