@@ -81,18 +81,18 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             get
             {
-                object _look;
+                object portLock;
                 if (MonitorContainer == null)
                 {
                     return true;
                 }
                 // A missing entry is treated as disposed.
-                if (!ViewPortLock.TryGetValue(viewPortKey, out _look))
+                if (!ViewPortLock.TryGetValue(viewPortKey, out portLock))
                 {
                     return true;
                 }
 
-                lock (_look)
+                lock (portLock)
                 {
                     return _isDisposed;
                 }
@@ -145,10 +145,10 @@ namespace garvito.ngp.BusinessLayer.Impl
         public void SetPortParams(object portParams)
         {
             CheckDisposed();
-            object _look;
-            if (ViewPortLock.TryGetValue(viewPortKey, out _look))
+            object portLock;
+            if (ViewPortLock.TryGetValue(viewPortKey, out portLock))
             {
-                lock (_look)
+                lock (portLock)
                 {
                     // The first parameter type fixes the source type for the life of the binding,
                     // and a different type later throws. The type is recorded before the setter
@@ -173,10 +173,10 @@ namespace garvito.ngp.BusinessLayer.Impl
         public void ConnectLive()
         {
             CheckDisposed();
-            object _look;
-            if (ViewPortLock.TryGetValue(viewPortKey, out _look))
+            object portLock;
+            if (ViewPortLock.TryGetValue(viewPortKey, out portLock))
             {
-                lock (_look)
+                lock (portLock)
                 {
                     // A second live connect is refused with a warning, so Disconnect must come
                     // first.
@@ -201,10 +201,10 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             CheckDisposed();
             bool changed = false;
-            object _look;
-            if (ViewPortLock.TryGetValue(viewPortKey, out _look))
+            object portLock;
+            if (ViewPortLock.TryGetValue(viewPortKey, out portLock))
             {
-                lock (_look)
+                lock (portLock)
                 {
                     // Change is detected by count and by name. Current A,B and new B,C have equal
                     // counts, but C is not found, so the list is replaced. A new list A,A against
@@ -231,7 +231,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     // The event is raised outside the lock, so handlers run without the port lock
                     // held; the lock is taken again only to reapply the parameters.
                     ArchiveChanged.Call(this);
-                    lock (_look)
+                    lock (portLock)
                     {
                         applyPortParams();
                     }
@@ -246,10 +246,10 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 return;
             }
-            object _look;
-            if (ViewPortLock.TryGetValue(viewPortKey, out _look))
+            object portLock;
+            if (ViewPortLock.TryGetValue(viewPortKey, out portLock))
             {
-                lock (_look)
+                lock (portLock)
                 {
                     // Repeated calls return here.
                     if (_isDisposed)
@@ -273,10 +273,10 @@ namespace garvito.ngp.BusinessLayer.Impl
         public void TryCustomConnect(System.Action action, bool force = false)
         {
             CheckDisposed();
-            object _look;
-            if (ViewPortLock.TryGetValue(viewPortKey, out _look))
+            object portLock;
+            if (ViewPortLock.TryGetValue(viewPortKey, out portLock))
             {
-                lock (_look)
+                lock (portLock)
                 {
                     if (IsConnected && !force)
                     {
@@ -302,10 +302,10 @@ namespace garvito.ngp.BusinessLayer.Impl
         public void Disconnect(bool applyRenderingParams)
         {
             CheckDisposed();
-            object _look;
-            if (ViewPortLock.TryGetValue(viewPortKey, out _look))
+            object portLock;
+            if (ViewPortLock.TryGetValue(viewPortKey, out portLock))
             {
-                lock (_look)
+                lock (portLock)
                 {
                     if (!IsConnected)
                     {
@@ -354,15 +354,15 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         protected internal void DoConnectLive(JitterGroup jitterGroup)
         {
-            object _look;
-            if (ViewPortLock.TryGetValue(viewPortKey, out _look))
+            object portLock;
+            if (ViewPortLock.TryGetValue(viewPortKey, out portLock))
             {
-                lock (_look)
+                lock (portLock)
                 {
-                    string ny = LiveAddress;
+                    string liveAddress = LiveAddress;
                     // An empty live address leaves the port unconnected and IsConnected false,
                     // with no warning logged.
-                    if (string.IsNullOrEmpty(ny))
+                    if (string.IsNullOrEmpty(liveAddress))
                     {
                         return;
                     }
@@ -372,7 +372,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                         new ConnectByNsref()
                         {
                             portIndex = ViewPort,
-                            sourceEndpoint = ny
+                            sourceEndpoint = liveAddress
                         }
                     };
 
