@@ -47,23 +47,23 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             List<T> actions = new List<T>();
 
-            foreach (object eventru in SuccessRules.Values)
+            foreach (object successRule in SuccessRules.Values)
             {
-                if (eventru is MacroActionRule && ((MacroActionRule)eventru).Action is T)
-                    actions.Add((T)((MacroActionRule)eventru).Action);
-                else if (eventru is MacroWaitRule)
-                    actions.AddRange(((MacroWaitRule)eventru).FindActions<T>());
-                else if (eventru is MacroAfterPreviousRule)
-                    actions.AddRange(((MacroAfterPreviousRule)eventru).FindActions<T>());
+                if (successRule is MacroActionRule && ((MacroActionRule)successRule).Action is T)
+                    actions.Add((T)((MacroActionRule)successRule).Action);
+                else if (successRule is MacroWaitRule)
+                    actions.AddRange(((MacroWaitRule)successRule).FindActions<T>());
+                else if (successRule is MacroAfterPreviousRule)
+                    actions.AddRange(((MacroAfterPreviousRule)successRule).FindActions<T>());
             }
-            foreach (object timeoutru in FailureRules.Values)
+            foreach (object failureRule in FailureRules.Values)
             {
-                if (timeoutru is MacroActionRule && ((MacroActionRule)timeoutru).Action is T)
-                    actions.Add((T)((MacroActionRule)timeoutru).Action);
-                else if (timeoutru is MacroWaitRule)
-                    actions.AddRange(((MacroWaitRule)timeoutru).FindActions<T>());
-                else if (timeoutru is MacroAfterPreviousRule)
-                    actions.AddRange(((MacroAfterPreviousRule)timeoutru).FindActions<T>());
+                if (failureRule is MacroActionRule && ((MacroActionRule)failureRule).Action is T)
+                    actions.Add((T)((MacroActionRule)failureRule).Action);
+                else if (failureRule is MacroWaitRule)
+                    actions.AddRange(((MacroWaitRule)failureRule).FindActions<T>());
+                else if (failureRule is MacroAfterPreviousRule)
+                    actions.AddRange(((MacroAfterPreviousRule)failureRule).FindActions<T>());
             }
 
             return actions;
