@@ -273,7 +273,7 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
 		}
 
 		/// <summary>
-		/// for entities that not existed in te snapshot IndarnataExisting should not throw
+		/// for entities that not existed in te snapshot IncarnateExisting should not throw
 		/// </summary>
 		[Test()]
 		public void IncarnateExisting()
