@@ -26,7 +26,7 @@ using garvito.ngp.BusinessLayer.Impl.ArchiveImpl;
 namespace garvito.ngp.BusinessLayer.Impl
 {
     /// <summary>
-    /// Base class for GrabberChanell and VmdaSource
+    /// Base class for GrabberChannel and VmdaSource
     /// </summary>
     internal abstract class MediaSourceImpl : IMediaSource, IMediaArchive
     {
