@@ -67,8 +67,8 @@ namespace garvito.ngp.BusinessLayer.Impl.Global
                 tz = new BLGlobal.TimezoneBasic(
                     GuidHelper.Convert(basic.Id),
                     Convert(basic.Start),
-                    new TimeSpan(10000 * (long)basic.Length),
-                    new TimeSpan(10000 * (long)basic.Period),
+                    new TimeSpan(10000 * basic.Length),
+                    new TimeSpan(10000 * basic.Period),
                     basic.Names.Brief,
                     basic.Names.Lengthy,
                     basic.Names.Description);
