@@ -267,8 +267,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             if (!globalRolePermissionses.Any(g => g.RoleId == GetSystemRoleId()))
                 globalRolePermissionses = globalRolePermissionses.Concat(new[] { new GlobalRolePermissions(GetSystemRoleId(), new Guid[0], new string[0]) });
             
-            var res = globalRolePermissionses.Select(gp=> AddSupperUserPermissionIfNeeded(gp));
-            return res.ToArray();
+            return globalRolePermissionses.Select(gp=> AddSupperUserPermissionIfNeeded(gp)).ToArray();
         }
 
         public GlobalRolePermissions[] LoadGlobalPermissions()
