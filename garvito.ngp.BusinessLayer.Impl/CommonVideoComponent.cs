@@ -404,7 +404,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     var accessPointFromOffer = offer.GetAccessPoint();
                     accessPointsFromOffer.Add(accessPointFromOffer);
                     var mimetype = Trading.GetPropertyValue(offer, "mimetype").ToString();
-                    var detector = Trading.GetPropertyValue(offer, OffersPropertyNames.PropertyName.PARENT_DETECTOR).ToString();
+                    var detector = Trading.GetPropertyValue(offer, OffersPropertyNames.PropertyName.PARENT_DETECTOR) as string;
                     if (!dataSource.Exists(accessPointFromOffer))
                         dataSource.Add(new VmdaSource(HostImpl, type, accessPointFromOffer, mimetype, detector));
                 }
