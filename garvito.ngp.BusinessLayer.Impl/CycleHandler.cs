@@ -46,9 +46,9 @@ namespace garvito.ngp.BusinessLayer.Impl
 
         internal void ResetBreakpoint(bool reverse, TimeRange range, ArchiveGroupWrap archiveGroup)
         {
-            // When both direction and range are unchanged, nothing happens, so the current
-            // breakpoint and any pending timer survive.
-            if (_reverse != reverse || _range != range)
+            // When a breakpoint is set and both direction and range are unchanged, nothing
+            // happens, so the current breakpoint and any pending timer survive.
+            if (_breakpointId == 0 || _reverse != reverse || _range != range)
             {
                 _reverse = reverse;
                 _range = range;
