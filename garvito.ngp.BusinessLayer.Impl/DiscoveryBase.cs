@@ -299,7 +299,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         }
 
         /// <summary>
-        /// Any state other than NotStarted and Complete, including Terminated, maps to Failed.
+        /// Any state other than NotStarted, InProgress and Complete, including Terminated, maps to Failed.
         /// </summary>
         private static DiscoveryState convertDiscoveryState(ProgressState state)
         {
@@ -307,6 +307,8 @@ namespace garvito.ngp.BusinessLayer.Impl
             {
                 case ProgressState.NotStarted:
                     return DiscoveryState.NotStarted;
+                case ProgressState.InProgress:
+                    return DiscoveryState.Running;
                 case ProgressState.Complete:
                     return DiscoveryState.Completed;
                 default:
