@@ -68,7 +68,7 @@ namespace DRAREREX.LanriNix.Support
         public static extern int GetFileVersionInfoSize(string sFileName, out int handle);
 
         [DllImport("version.dll")]
-        public static extern bool VerQueryValue(byte[] pBlock, string pSubBlock, out string pValue, out uint len);
+        public static extern bool VerQueryValue(byte[] pBlock, string pSubBlock, out IntPtr pValue, out uint len);
                 
         /// <summary>
         /// This overload reads the translation table, whose value is taken as 16-bit numbers
@@ -123,10 +123,10 @@ namespace DRAREREX.LanriNix.Support
                     // give \StringFileInfo\040904B0\ followed by the field name.
                     string block_info = @"\StringFileInfo\" + pBlock[0].ToString("X4") + pBlock[1].ToString("X4") + "\\" + param_name;
 
-                    if (!VerQueryValue(vInfo, block_info, out string pValue, out uLen)) {
+                    if (!VerQueryValue(vInfo, block_info, out IntPtr pValue, out uLen)) {
                         return ret;
                     }
-                    var v = pValue;
+                    var v = Marshal.PtrToStringAnsi(pValue);
                     v = v.Replace(" ", "");
                     v = v.Replace(",", ".");
                     return v;
@@ -157,10 +157,10 @@ namespace DRAREREX.LanriNix.Support
                 string param_name = "ProductVersion";
                 string block_info = @"\StringFileInfo\" + pBlock[0].ToString("X4") + pBlock[1].ToString("X4") + "\\" + param_name;
 
-                if (!VerQueryValue(vInfo, block_info, out string pValue, out uLen)) {
+                if (!VerQueryValue(vInfo, block_info, out IntPtr pValue, out uLen)) {
                     return ret;
                 }
-                var v = pValue;
+                var v = Marshal.PtrToStringAnsi(pValue);
                 v = v.Replace(" ", "");
                 v = v.Replace(",", ".");
                 return v;
