@@ -109,6 +109,16 @@ namespace Tests
         }
 
         [Test]
+        public void MacroWithAConfigureAndAnEmailActionIsClonedEqual()
+        {
+            var macro = MakeMacro();
+            macro.EventRules.Add(2, new MacroActionRule { Action = new ConfigureAction { Configurable = "hosts/N/DeviceIpint.1",
+                Properties = new garvito.ngp.BusinessLayer.RuleAction.IProperty[] { new ConfigureAction.Property { Name = "fps", Value = 25 } } } });
+            macro.EventRules.Add(3, new MacroActionRule { Action = new SendEmailAction { Recipients = new[] { "guard@example.com" } } });
+            Assert.IsTrue(Macro.AreEqual(macro, (Macro)macro.Clone()));
+        }
+
+        [Test]
         public void MacroWithActionsWhoseStringsAreNotSetIsCopiedAndCloned()
         {
             // as the rule editor's models build them when a string is not given

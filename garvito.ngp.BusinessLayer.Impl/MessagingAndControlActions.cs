@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 using garvito.ngp.Common.Config;
 using garvito.ru.ORM;
@@ -71,7 +72,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             SendEmailAction a = other as SendEmailAction;
             if (a == null) return false;
             return (_notifier == a._notifier)
-                && (_recipients == a._recipients)
+                && (_recipients.Data.SequenceEqual(a._recipients.Data))
                 && (_subject == a._subject)
                 && (_messageText == a._messageText)
                 && (_attachVideo == a._attachVideo)
@@ -636,7 +637,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             ConfigureAction a = other as ConfigureAction;
             if (a == null) return false;
             return (_configurable.Equals(a._configurable))
-                && (_properties == a._properties);
+                && (_properties.Data.Select(p => Tuple.Create(p.Name, p.Value)).SequenceEqual(a._properties.Data.Select(p => Tuple.Create(p.Name, p.Value))));
         }
 
         public override int GetHashCode()
