@@ -194,6 +194,7 @@ namespace garvito.ngp.BusinessLayer.Impl {
 
             var unit = new DetectorEngineUnit(mediaOrigin, accessPoint, driverName, driverVersion, detectorEngineType, eventChannel);
             unit.DisplayName = displayName;
+            unit.DisplayId = displayId.ToString();
             unit.Source = mediaSource;
             unit.DataSupplier = dataSupplier;
 
