@@ -137,6 +137,7 @@ namespace Tests
                 Assert.IsNull(((MMExportAction)((MacroActionRule)copy.EventRules[3]).Action).Camera);
                 Assert.IsNull(((SwitchRelayAction)((MacroActionRule)copy.EventRules[4]).Action).Relay);
                 Assert.IsNull(((SinkAudioNotificationAction)((MacroActionRule)copy.EventRules[5]).Action).SinkEndpoint);
+                Assert.IsTrue(Macro.AreEqual(macro, copy));
             }
         }
 

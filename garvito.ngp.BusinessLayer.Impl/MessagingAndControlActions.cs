@@ -246,7 +246,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             ArmStateAction a = other as ArmStateAction;
             if (a == null) return false;
-            return (_zone.Equals(a._zone))
+            return (_zone == a._zone)
                 && (_newState == a._newState);
         }
 
@@ -327,13 +327,13 @@ namespace garvito.ngp.BusinessLayer.Impl
         {
             MMExportAction a = other as MMExportAction;
             if (a == null) return false;
-            return (_exportAgent.Equals(a._exportAgent))
+            return (_exportAgent == a._exportAgent)
                 && (_exportMode == a._exportMode)
                 && (_timezone.Equals(a._timezone))
                 && (_span.Equals(a._span))
                 && (_offset.Equals(a._offset))
-                && (_camera.Equals(a._camera))
-                && (_archive.Equals(a._archive))
+                && (_camera == a._camera)
+                && (_archive == a._archive)
                 && (_filenameFormat.Equals(a._filenameFormat))
                 && (_commentFormat.Equals(a._commentFormat))
                 && (_burnSubtitle == a._burnSubtitle);
