@@ -96,6 +96,7 @@ namespace omg.org.CORBA
         internal TypeCode[] MemberTypes = new TypeCode[0];
         internal TypeCode Content;
         internal int Length;
+        internal bool Recursive;
 
         internal TypeCode(TCKind kind, string id = "", string name = "")
         {
@@ -260,11 +261,32 @@ namespace omg.org.CORBA
             return WithMembers(new TypeCode(TCKind.tk_except, id, name), members);
         }
 
+        /// <summary>A placeholder for the struct or exception of this id that encloses it; creating that one resolves it.</summary>
+        public TypeCode create_recursive_tc(string id)
+        {
+            return new TypeCode(TCKind.tk_null, id) { Recursive = true };
+        }
+
         private static TypeCode WithMembers(TypeCode tc, StructMember[] members)
         {
             tc.MemberNames = members.Select(m => m.name).ToArray();
-            tc.MemberTypes = members.Select(m => m.type).ToArray();
+            var seen = new HashSet<TypeCode>();
+            tc.MemberTypes = members.Select(m => Resolved(m.type, tc, seen)).ToArray();
             return tc;
+        }
+
+        /// <summary>The type, with each placeholder of tc's id in its contents and members replaced by tc.</summary>
+        private static TypeCode Resolved(TypeCode type, TypeCode tc, HashSet<TypeCode> seen)
+        {
+            if (type.Recursive && type.id() == tc.id())
+                return tc;
+            if (!seen.Add(type))
+                return type;
+            if (type.Content != null)
+                type.Content = Resolved(type.Content, tc, seen);
+            for (int i = 0; i < type.MemberTypes.Length; i++)
+                type.MemberTypes[i] = Resolved(type.MemberTypes[i], tc, seen);
+            return type;
         }
 
         public TypeCode create_tc_for(object value)
