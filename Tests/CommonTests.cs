@@ -155,6 +155,32 @@ namespace Tests
                 Is.EqualTo(new object[] { omg.org.CORBA.TCKind.tk_except, "IDL:E:1.0", 0 }));
         }
 
+        [Serializable]
+        [Ch.Elca.Iiop.Idl.IdlStruct]
+        [Ch.Elca.Iiop.Idl.ExplicitSerializationOrdered]
+        [Ch.Elca.Iiop.Idl.RepositoryID("IDL:Tests/TreeNode:1.0")]
+        public struct TreeNode
+        {
+            [Ch.Elca.Iiop.Idl.ExplicitSerializationOrderNr(0)]
+            [Ch.Elca.Iiop.Idl.IdlSequence(0L)]
+            public TreeNode[] children;
+        }
+
+        [Test]
+        public void ARecursiveStructTypeComesBackFromItsXml()
+        {
+            var orb = omg.org.CORBA.OrbServices.GetSingleton();
+            var serializer = new XmlSerializer(typeof(TypeCodeContainer), new XmlRootAttribute("types"));
+            var stream = new MemoryStream();
+            serializer.Serialize(stream, new TypeCodeContainer(new[] { orb.create_tc_for_type(typeof(TreeNode)) }));
+            stream.Position = 0;
+
+            var back = ((TypeCodeContainer)serializer.Deserialize(stream)).TypeCodes;
+            var inner = back[0].member_type(0).content_type();
+            Assert.That(new object[] { inner.kind(), inner.id(), back[0].equal(orb.create_tc_for_type(typeof(TreeNode))) },
+                Is.EqualTo(new object[] { omg.org.CORBA.TCKind.tk_struct, "IDL:Tests/TreeNode:1.0", true }));
+        }
+
         [Test]
         public void AnInvalidPortBaseFallsBackToTheDefault()
         {

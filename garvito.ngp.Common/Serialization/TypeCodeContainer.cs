@@ -113,7 +113,7 @@ namespace garvito.ngp.Common.Serialization
 
         internal override omg.org.CORBA.TypeCode GetTypeCode(Dictionary<string, omg.org.CORBA.TypeCode> ready)
         {
-            return ready[id];
+            return ready.ContainsKey(id) ? ready[id] : orb.create_recursive_tc(id);
         }
     }
     public class ObjRefType : RefferedType
