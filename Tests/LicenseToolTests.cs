@@ -214,6 +214,13 @@ public class LicenseToolTests
     }
 
     [Test]
+    public void DroppingANodeThatIsNoMemberOfTheDomainFails()
+    {
+        using (var root = Root.CreateRoot(_endpoints, "INFO", null))
+            Assert.Throws<garvito.ngp.BusinessLayer.InvalidSponsorHostException>(() => DRAREREX.BusinessLayer.Contracts.DomainExtensions.RemoveHostFromDomain(root.Domain, "NO-SUCH-NODE"));
+    }
+
+    [Test]
     public void TheResultPageOfAnActivationOffersToStartTheClientAndGoesOn()
     {
         login("admin", "admin");

@@ -916,6 +916,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             }, e => 
             {
                 Log.Error(e, String.Empty);
+                throw new InvalidSponsorHostException("Can't distribute tickets.", e);
             });
         }
 
