@@ -43,7 +43,7 @@ namespace DRAREREX.Application.LicenseTool.States
 				case TypeOfAction.RenameDomain:
 					return StatesFactory.GetRenameDomainState( this, DomainName );
 				case TypeOfAction.ExcludeFromDomain:
-					return DoAsync( excludeFromDomain, StringResources.LicenseTool_AsyncOperations_ExcludingFromDomain );
+					return DoAsync( excludeFromDomain, StringResources.LicenseTool_AsyncOperations_ExcludingFromDomain ) ?? this;
 				default:
 					Guard.LogAndFail( "[AdvancedModeState]: Unknown value {0} for {1} type.", TypedPage.Action, typeof( TypeOfAction ) );
 					return this;
