@@ -17,10 +17,10 @@ namespace garvito.ngp.BusinessLayer.Archive
 		MIRROR,
 		Normal,
 		OffDemand,
-		PermanentWrite,
 		Permanently,
 		REAL_TIME,
-		Temporarily
+		Temporarily,
+		PermanentWrite = Permanent
 	}
 
 	public enum EImportProgressStatus
