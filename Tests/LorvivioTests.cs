@@ -153,6 +153,8 @@ public class LorvivioTests
             var listed = Run("list archive id=Orchid; list camera;");
             StringAssert.Contains("\"BindingName\":\"" + channel + "\"", Json(listed[0]));
             StringAssert.Contains(string.Format("\"DefaultArchive\":\"hosts/{0}/MultimediaStorage.Orchid/MultimediaStorage\"", Node), Json(listed[1]));
+            var permanent = Run(string.Format("update binding pid=Orchid id=\"{0}\" PermanentWrite=true; list archive id=Orchid;", channel));
+            StringAssert.Contains("\"PermanentWrite\":true", Json(permanent[1]), "the write mode the update set");
             AllSucceed(Run(string.Format("delete binding pid=Orchid id=\"{0}\"; delete ipint id=\"DeviceIpint.902$\"; flush; delete archive id=Orchid; flush;", channel)));
             Assert.AreEqual("[]", Json(Run("list archive id=Orchid;")[0]));
         }

@@ -247,7 +247,7 @@ namespace lorvivio.Utility
             BindingName = binding.Name;
             AccessPoints = binding.AccessPoints;
             MaximumFramerate = (uint)binding.MaximumFramerate;
-            PermanentWrite = binding.WriteMode == ArchiveWriteMode.REAL_TIME;
+            PermanentWrite = binding.WriteMode == ArchiveWriteMode.Permanent;
             IsOnline = binding.IsOnline;
             BufferingTime = binding.BufferingTime;
             CurrentState = binding.CurrentState;
