@@ -22,9 +22,9 @@ namespace garvito.ngp.BusinessLayer
 		AudioHost,
 		AudioIpint,
 		Both,
+		Speaker,
 		EMail = Email,
-		GSM = Gsm,
-		Speaker
+		GSM = Gsm
 	}
 
 	public interface WNetObject
