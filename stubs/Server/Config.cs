@@ -4,7 +4,7 @@
 // A commit checks the packets' versions, applies created, modified (only the parts in the mask) and
 // removed packets at once, and raises an item status event for each (S_Added, S_Changed, S_Removed).
 // A device object created on the node gets the parts its driver adds, and the offers of its nodes as it changes (Driver.cs).
-// Local names are stored without their "hosts/<node>/" prefix, and events name them with it.
+// Local names are stored without their "hosts/<node>/" prefix (or "domains/<domain>/<node>/"), and events name them with it.
 // The shared database's Global managers (timezones, groups) are in Global.cs; revisions and backups in Backup.cs.
 using System;
 using System.Collections.Generic;
@@ -36,6 +36,8 @@ namespace NgpServerStub
         private NameComponent[] Local(NameComponent[] name)
         {
             string key = Idl.Key(name);
+            if (_prefix.Length > 0 && _node.DomainName != "" && key.StartsWith("domains/" + _node.DomainName + "/" + _node.Name + "/"))
+                return name.Skip(3).ToArray();
             return _prefix.Length > 0 && key.StartsWith(_prefix) ? name.Skip(2).ToArray() : name;
         }
 
