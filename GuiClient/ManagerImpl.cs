@@ -338,7 +338,7 @@ namespace GuiClient
             switch (objectName.NameType)
             {
                 case ENameType.NT_HOST_NAME:
-                    getConfigRepositoryByHost(Environment.MachineName).ExecuteMethod(
+                    getConfigRepositoryByHost(objectName.ObjectParent).ExecuteMethod(
                             delegate(ConfigRepository repo)
                             {
                                 rez = repo;

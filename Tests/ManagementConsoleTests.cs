@@ -206,6 +206,20 @@ public class ManagementConsoleTests
     }
 
     [Test]
+    public void AnObjectNamedInTheDomainIsReadFromItsOwnNode()
+    {
+        string id = (++_id).ToString();
+        SConfigPacket packet = GuiClient.ConfigPacket.Empty();
+        packet.ServiceName = CorbaHelpers.StringToCosName("hosts/" + Node + "/FileBrowser." + id);
+        packet.Meta.FriendlyName = new SFriendlyName("%r [%i]", "%p/%F");
+        packet.Mask = CONF_MAIN.ConstVal | CONF_META.ConstVal;
+        LocalRepository.Commit(new SChangeSet(new[] { packet }, new SConfigPacket[0], new SConfigPacket[0]), "");
+
+        string global = "domains/" + _manager.GetDomain() + "/" + Node + "/FileBrowser." + id;
+        Assert.That(_manager.GetFriendlyName(global, true), Is.EqualTo(Node + "/File browser [" + id + "]"));
+    }
+
+    [Test]
     public void AHostIsAddedByNameAndRemovedThroughTicketsAndTheTreeFollows()
     {
         string host = "CONSOLE-HOST-" + (++_id);
