@@ -141,16 +141,21 @@ namespace Tests
             Assert.That(added, Is.EqualTo(new[] { 1, 2, 3 }));
         }
 
+        /// <summary>The type codes written to XML as EventTools writes them, and read back.</summary>
+        static omg.org.CORBA.TypeCode[] ThroughXml(params omg.org.CORBA.TypeCode[] typeCodes)
+        {
+            var serializer = new XmlSerializer(typeof(TypeCodeContainer), new XmlRootAttribute("types"));
+            var stream = new MemoryStream();
+            serializer.Serialize(stream, new TypeCodeContainer(typeCodes));
+            stream.Position = 0;
+            return ((TypeCodeContainer)serializer.Deserialize(stream)).TypeCodes;
+        }
+
         [Test]
         public void AnExceptionTypeWithoutMembersComesBackFromItsXml()
         {
             var orb = omg.org.CORBA.OrbServices.GetSingleton();
-            var serializer = new XmlSerializer(typeof(TypeCodeContainer), new XmlRootAttribute("types"));
-            var stream = new MemoryStream();
-            serializer.Serialize(stream, new TypeCodeContainer(new[] { orb.create_exception_tc("IDL:E:1.0", "E", new omg.org.CORBA.StructMember[0]) }));
-            stream.Position = 0;
-
-            var back = ((TypeCodeContainer)serializer.Deserialize(stream)).TypeCodes;
+            var back = ThroughXml(orb.create_exception_tc("IDL:E:1.0", "E", new omg.org.CORBA.StructMember[0]));
             Assert.That(new object[] { back[0].kind(), back[0].id(), back[0].member_count() },
                 Is.EqualTo(new object[] { omg.org.CORBA.TCKind.tk_except, "IDL:E:1.0", 0 }));
         }
@@ -170,12 +175,7 @@ namespace Tests
         public void ARecursiveStructTypeComesBackFromItsXml()
         {
             var orb = omg.org.CORBA.OrbServices.GetSingleton();
-            var serializer = new XmlSerializer(typeof(TypeCodeContainer), new XmlRootAttribute("types"));
-            var stream = new MemoryStream();
-            serializer.Serialize(stream, new TypeCodeContainer(new[] { orb.create_tc_for_type(typeof(TreeNode)) }));
-            stream.Position = 0;
-
-            var back = ((TypeCodeContainer)serializer.Deserialize(stream)).TypeCodes;
+            var back = ThroughXml(orb.create_tc_for_type(typeof(TreeNode)));
             var inner = back[0].member_type(0).content_type();
             Assert.That(new object[] { inner.kind(), inner.id(), back[0].equal(orb.create_tc_for_type(typeof(TreeNode))) },
                 Is.EqualTo(new object[] { omg.org.CORBA.TCKind.tk_struct, "IDL:Tests/TreeNode:1.0", true }));

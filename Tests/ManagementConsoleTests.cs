@@ -171,6 +171,18 @@ public class ManagementConsoleTests
         return uid;
     }
 
+    /// <summary>Commits a file browser with the next id and its friendly names to the node's repository; returns the id.</summary>
+    private string CommitFileBrowser()
+    {
+        string id = (++_id).ToString();
+        SConfigPacket packet = GuiClient.ConfigPacket.Empty();
+        packet.ServiceName = CorbaHelpers.StringToCosName("hosts/" + Node + "/FileBrowser." + id);
+        packet.Meta.FriendlyName = new SFriendlyName("%r [%i]", "%p/%F");
+        packet.Mask = CONF_MAIN.ConstVal | CONF_META.ConstVal;
+        LocalRepository.Commit(new SChangeSet(new[] { packet }, new SConfigPacket[0], new SConfigPacket[0]), "");
+        return id;
+    }
+
     private void ClickObjectMenu(string uid, string item)
     {
         OnUi(() =>
@@ -190,17 +202,13 @@ public class ManagementConsoleTests
     [Test]
     public void SystemTabShowsTheDomainItsNodeAndItsObjectsByFriendlyNameAndTheHostPanel()
     {
-        string uid = "hosts/" + Node + "/FileBrowser." + (++_id);
-        SConfigPacket packet = GuiClient.ConfigPacket.Empty();
-        packet.ServiceName = CorbaHelpers.StringToCosName(uid);
-        packet.Meta.FriendlyName = new SFriendlyName("%r [%i]", "%p/%F");
-        packet.Mask = CONF_MAIN.ConstVal | CONF_META.ConstVal;
-        LocalRepository.Commit(new SChangeSet(new[] { packet }, new SConfigPacket[0], new SConfigPacket[0]), "");
+        string id = CommitFileBrowser();
+        string uid = "hosts/" + Node + "/FileBrowser." + id;
 
         WaitFor(() => ObjectNode(uid) != null, "the object in the tree");
         Assert.That(OnUi(() => HostNode.Parent.Text), Is.EqualTo(_manager.GetDomain()));
-        Assert.That(OnUi(() => ObjectNode(uid).Text), Is.EqualTo("File browser [" + _id + "]"));
-        Assert.That(_manager.GetFriendlyName(uid, true), Is.EqualTo(Node + "/File browser [" + _id + "]"));
+        Assert.That(OnUi(() => ObjectNode(uid).Text), Is.EqualTo("File browser [" + id + "]"));
+        Assert.That(_manager.GetFriendlyName(uid, true), Is.EqualTo(Node + "/File browser [" + id + "]"));
         OnUi(() => Tree.SelectedNode = HostNode);
         Assert.That(OnUi(() => Panel.Controls.OfType<HostViewPanel>().Any()), Is.True);
     }
@@ -208,13 +216,7 @@ public class ManagementConsoleTests
     [Test]
     public void AnObjectNamedInTheDomainIsReadFromItsOwnNode()
     {
-        string id = (++_id).ToString();
-        SConfigPacket packet = GuiClient.ConfigPacket.Empty();
-        packet.ServiceName = CorbaHelpers.StringToCosName("hosts/" + Node + "/FileBrowser." + id);
-        packet.Meta.FriendlyName = new SFriendlyName("%r [%i]", "%p/%F");
-        packet.Mask = CONF_MAIN.ConstVal | CONF_META.ConstVal;
-        LocalRepository.Commit(new SChangeSet(new[] { packet }, new SConfigPacket[0], new SConfigPacket[0]), "");
-
+        string id = CommitFileBrowser();
         string global = "domains/" + _manager.GetDomain() + "/" + Node + "/FileBrowser." + id;
         Assert.That(_manager.GetFriendlyName(global, true), Is.EqualTo(Node + "/File browser [" + id + "]"));
     }
