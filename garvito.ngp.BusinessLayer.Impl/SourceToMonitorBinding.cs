@@ -30,7 +30,7 @@ namespace garvito.ngp.BusinessLayer.Impl
         /// </summary>
         protected static ConcurrentDictionary<ulong, object> ViewPortLock = new ConcurrentDictionary<ulong, object>();
 
-        private object _ownLook;
+        private object _ownLock;
 
         private NetworkTransportType _transport;
         internal bool IsConnected { get; private set; }
@@ -108,7 +108,7 @@ namespace garvito.ngp.BusinessLayer.Impl
             ViewPort = viewport;
             // The key depends on MonitorContainer and ViewPort, so both are set before the lock
             // entry is added.
-            _ownLook = look;
+            _ownLock = look;
             ViewPortLock[viewPortKey] = look;
             LiveAddress = liveAddress;
             IsConnected = false;
@@ -262,7 +262,7 @@ namespace garvito.ngp.BusinessLayer.Impl
                     object _remove;
                     // Removing the entry is what makes IsDisposed report true for this key.
                     ((ICollection<KeyValuePair<ulong, object>>)ViewPortLock).Remove(
-                        new KeyValuePair<ulong, object>(viewPortKey, _ownLook));
+                        new KeyValuePair<ulong, object>(viewPortKey, _ownLock));
                     MonitorContainer = null;
                     _isDisposed = true;
                 }
