@@ -180,9 +180,10 @@ namespace lorvivio.Commands
                     else if (!groupUpdateParams.Unbind.Any())
                         return new CommandResult(ECommandResult.Error, "objectId is not set. Supported parameters are: " + GroupUpdateParameters.GetParameterList());
 
-                    var missing = groupUpdateParams.Unbind.FirstOrDefault(id => !currentHost.Cameras.Any(c => c.Name.Equals(id, StringComparison.Ordinal)));
+                    Func<string, bool> isUnknownCamera = id => !currentHost.Cameras.Any(c => c.Name.Equals(id, StringComparison.Ordinal));
+                    var missing = groupUpdateParams.Unbind.FirstOrDefault(isUnknownCamera);
                     if (missing == null && group != null)
-                        missing = groupUpdateParams.Bind.FirstOrDefault(id => !currentHost.Cameras.Any(c => c.Name.Equals(id, StringComparison.Ordinal)));
+                        missing = groupUpdateParams.Bind.FirstOrDefault(isUnknownCamera);
                     if (missing != null)
                         return new CommandResult(ECommandResult.NotFoundError, string.Format("Can't find camera \"{0}\"", missing));
 
