@@ -178,7 +178,7 @@ public class LorvivioTests
         StringAssert.Contains("\"DisplayName\":\"Front\"", Json(listed[1]));
         Assert.AreEqual(ECommandResult.Error, Run("create visualelement pid=\"DeviceIpint.903/\" VisualElementType=RegionOfInterest;")[0].Result,
             "a second region");
-        Steps("delete visualelement id=CrossingLine; delete devicenode pid=\"DeviceIpint.903$\" id=\".*\"; flush; " +
+        Steps("delete visualelement id=CrossingLine; flush;", "delete devicenode pid=\"DeviceIpint.903$\" id=\".*\"; flush;",
             "delete detector pid=\"DeviceIpint.903/\"; flush;");
         Assert.IsFalse(Json(Run("list detector pid=\"DeviceIpint.903/\";")[0]).Contains("MotionDetection"));
         Run("delete ipint id=\"DeviceIpint.903$\"; flush;");
